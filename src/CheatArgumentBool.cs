@@ -1,0 +1,7 @@
+/// <summary>
+/// On or off argument for a cheat.
+/// </summary>
+public class CheatArgumentBool : CheatArgumentBase
+{
+	public bool Value;
+}

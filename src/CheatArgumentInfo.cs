@@ -1,0 +1,7 @@
+/// <summary>
+/// Read-only text shown next to a cheat.
+/// </summary>
+public class CheatArgumentInfo : CheatArgumentBase
+{
+	public string Value;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DiskFullPopup : BasePopup
+{
+    /// <summary>
+    /// A click outside this popup quits the application.
+    /// </summary>
+    public override void OnOutsideClick()
+    {
+        Application.Quit();
+    }
+}

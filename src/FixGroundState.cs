@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animation state with no behaviour of its own beyond showing its listed props.
+/// </summary>
+public class FixGroundState : GenericAnimationStateBehaviour
+{
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Values are numbered implicitly from 0, so inserting one shifts every later value.
+/// </summary>
+public enum IdleMode
+{
+    Spawn,
+    Loop,
+    Once,
+    NoSuccessiveLoop,
+    NotFirstLoop
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Reservable spot where a character walks idly.
+/// </summary>
+public class IdleWalkMapLocator : ReservableMapLocator
+{
+}

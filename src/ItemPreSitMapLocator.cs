@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Reservable spot a character moves to before sitting.
+/// </summary>
+public class ItemPreSitMapLocator : ReservableMapLocator
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Reservable seat.
+/// </summary>
+public class ItemSitMapLocator : ReservableMapLocator
+{
+}

@@ -1,0 +1,11 @@
+using FluxCore;
+using com.calnero.managers.timeManager;
+using com.calnero.serializer;
+using UnityEngine;
+
+namespace Match3
+{
+    public class Match3Utils
+    {
+	}
+}
