@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public struct AnimatorStateInfo
+    {
+        internal string m_name;
+        internal float m_time, m_length, m_speed;
+        public int shortNameHash => Animator.StringToHash(m_name ?? "");
+        public int fullPathHash => Animator.StringToHash("Base Layer." + m_name);
+        public int nameHash => fullPathHash;
+        public int tagHash => 0;
+        public float normalizedTime => m_length > 0f ? m_time / m_length : m_time;
+        public float length => m_length;
+        public float speed => m_speed;
+        public float speedMultiplier => 1f;
+        public bool loop => false;
+        public bool IsName(string name) => name != null && (name == m_name || name == "Base Layer." + m_name);
+        public bool IsTag(string tag) => false;
+    }
+    public struct AnimatorTransitionInfo
+    {
+        public float normalizedTime => 0f;
+        public bool IsName(string name) => false;
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public int nameHash => Animator.StringToHash(name);
+        public AnimatorControllerParameterType type { get; set; }
+        public float defaultFloat { get; set; }
+        public int defaultInt { get; set; }
+        public bool defaultBool { get; set; }
+    }
+
+    /// <summary>No animation runs: the animator keeps its parameters, pending triggers and the state last played, whose time advances with the frames.</summary>
+    public class Animator : Behaviour, ITicking
+    {
+        [NonSerialized] readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
+        [NonSerialized] readonly Dictionary<int, string> m_names = new Dictionary<int, string>();
+        [NonSerialized] readonly HashSet<int> m_triggers = new HashSet<int>();
+        [NonSerialized] readonly List<StateMachineBehaviour> m_behaviours = new List<StateMachineBehaviour>();
+        [NonSerialized] string m_state = "";
+        [NonSerialized] float m_stateTime;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public bool fireEvents { get; set; } = true;
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
+        public bool hasBoundPlayables => false;
+        public int layerCount => 1;
+        public Vector3 deltaPosition => Vector3.zero;
+        public Quaternion deltaRotation => Quaternion.identity;
+        public AnimatorControllerParameter[] parameters => m_params.Select(kv => new AnimatorControllerParameter { name = m_names[kv.Key], type = Kind(kv.Value) })
+            .Concat(m_triggers.Select(h => new AnimatorControllerParameter { name = m_names[h], type = AnimatorControllerParameterType.Trigger })).ToArray();
+        public int parameterCount => m_params.Count + m_triggers.Count;
+        static AnimatorControllerParameterType Kind(object v) => v is float ? AnimatorControllerParameterType.Float : v is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Bool;
+
+        // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
+        public static int StringToHash(string name) { unchecked { uint h = 2166136261; foreach (var c in name ?? "") { h ^= c; h *= 16777619; } return (int)h; } }
+        int Key(string name) { int h = StringToHash(name); m_names[h] = name; return h; }
+        T Get<T>(int hash) => m_params.TryGetValue(hash, out var v) && v is T t ? t : default;
+
+        public void SetFloat(string name, float value) => m_params[Key(name)] = value;
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public void SetFloat(int id, float value) => m_params[id] = value;
+        public float GetFloat(string name) => Get<float>(StringToHash(name));
+        public float GetFloat(int id) => Get<float>(id);
+        public void SetInteger(string name, int value) => m_params[Key(name)] = value;
+        public void SetInteger(int id, int value) => m_params[id] = value;
+        public int GetInteger(string name) => Get<int>(StringToHash(name));
+        public int GetInteger(int id) => Get<int>(id);
+        public void SetBool(string name, bool value) => m_params[Key(name)] = value;
+        public void SetBool(int id, bool value) => m_params[id] = value;
+        public bool GetBool(string name) => Get<bool>(StringToHash(name));
+        public bool GetBool(int id) => Get<bool>(id);
+        public void SetTrigger(string name) => m_triggers.Add(Key(name));
+        public void SetTrigger(int id) => m_triggers.Add(id);
+        public void ResetTrigger(string name) => m_triggers.Remove(StringToHash(name));
+        public void ResetTrigger(int id) => m_triggers.Remove(id);
+        /// <summary>Whether SetTrigger was called for it and it was not reset since (no transition consumes triggers here).</summary>
+        public bool IsTriggerSet(string name) => m_triggers.Contains(StringToHash(name));
+        public bool IsParameterControlledByCurve(string name) => false;
+
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
+        public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName ?? ""; m_stateTime = normalizedTime >= 0f ? normalizedTime : 0f; }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
+        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, fixedTimeOffset);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state, m_time = m_stateTime, m_length = 1f, m_speed = speed };
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default;
+        public bool IsInTransition(int layerIndex) => false;
+        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
+        public string GetLayerName(int layerIndex) => layerIndex == 0 ? "Base Layer" : null;
+        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
+        public void SetLayerWeight(int layerIndex, float weight) { }
+        public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
+        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_stateTime = 0f; }
+        public void WriteDefaultValues() { }
+        public void StopPlayback() { }
+        void ITicking.Tick() => Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+
+        // One instance per behaviour type and animator, made on first request.
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            foreach (var b in m_behaviours) if (b is T t && b.GetType() == typeof(T)) return t;
+            if (typeof(T).IsAbstract) return m_behaviours.OfType<T>().FirstOrDefault();
+            var n = ScriptableObject.CreateInstance<T>();
+            m_behaviours.Add(n);
+            return n;
+        }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { if (!typeof(T).IsAbstract) GetBehaviour<T>(); return m_behaviours.OfType<T>().ToArray(); }
+    }
+
+    public sealed class Animation : Behaviour
+    {
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+        [NonSerialized] string m_playing;
+        [NonSerialized] double m_start;
+        public bool isPlaying => m_playing != null && (clip == null || Time.s_time - m_start < clip.length);
+        public bool Play() { m_playing = clip != null ? clip.name : ""; m_start = Time.s_time; return true; }
+        public bool Play(string animation) { m_playing = animation; m_start = Time.s_time; return true; }
+        public bool IsPlaying(string name) => isPlaying && m_playing == name;
+        public void Stop() => m_playing = null;
+    }
+}
