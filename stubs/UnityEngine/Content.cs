@@ -26,14 +26,14 @@ namespace UnityEngine
             foreach (var a in f.GetCustomAttributes(true)) if (a.GetType().Name.StartsWith("Inject", StringComparison.Ordinal)) return false;
             return true;
         }
-        // Serialized fields of the project's (non-engine) part of a type, base classes included.
+        // Serialized fields of the project's part of a type, base classes included (the stand-ins' own types fill their fields themselves).
         internal static FieldInfo[] Serialized(Type t)
         {
             lock (s_fields)
             {
                 if (s_fields.TryGetValue(t, out var r)) return r;
                 var l = new List<FieldInfo>();
-                for (var k = t; k != null && k != typeof(object) && !IsEngineType(k); k = k.BaseType)
+                for (var k = t; k != null && k != typeof(object) && k.Assembly != typeof(Object).Assembly; k = k.BaseType)
                     foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (IsSerializedField(f)) l.Add(f);
                 return s_fields[t] = l.ToArray();
@@ -166,7 +166,7 @@ namespace UnityEngine
             {
                 if (v == null) return true;
                 var n = New(v.GetType());
-                foreach (var f in Serialized(v.GetType())) if (TryCopy(f.GetValue(v), f.FieldType, map, depth + 1, out var e)) f.SetValue(n, e);
+                foreach (var f in CopyFields(v.GetType())) if (TryCopy(f.GetValue(v), f.FieldType, map, depth + 1, out var e)) f.SetValue(n, e);
                 result = n; return true;
             }
             return false;
