@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenject;
+using com.calnero.puzzlecafe;
 
 /// <summary>
 /// Popup that grants a free pack of one booster type. The grant happens in OnClose, so the booster

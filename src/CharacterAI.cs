@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
+using com.calnero.xml;
 
 /// <summary>
 /// Base for character behaviour; subclasses react to item clicks, skin selection and cutscenes by

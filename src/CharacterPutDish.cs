@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using Zenject;
 using com.calnero.puzzlecafe;
+using com.calnero.xml;
 
 /// <summary>
 /// Serves a dish to a character seated at a locator with a stand spot and waits for the eating

@@ -117,10 +117,10 @@ public class CheatView : MonoBehaviour
         }
         catch (System.Exception e)
         {
-            _popupManager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "Cheat Error", e.Message, onComplete:() =>
+            _popupManager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "Cheat Error", e.Message, null, AcceptCallback:() =>
             {
                 
-            }, yesButtonTranslationKey:"Ok"));
+            }, AcceptText:"Ok"));
             throw;
         }
     }

@@ -4,6 +4,7 @@ using FluxCore;
 using UnityEngine;
 using UnityEngine.UI;
 using com.calnero.localization.ui;
+using com.calnero.xml;
 
 public class CookbookItem : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using com.calnero.xml;
 
 public class CookbookTab : MonoBehaviour
 {

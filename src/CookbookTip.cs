@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using com.calnero.localization.ui;
+using com.calnero.xml;
 
 public class CookbookTip : MonoBehaviour
 {

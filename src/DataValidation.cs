@@ -4,6 +4,7 @@ using System.Linq;
 using FluxCore.DataGenerator;
 using UnityEngine;
 using Zenject;
+using FluxCore;
 
 /// <summary>
 /// Registers per-section validators and log-extra builders with the DataManager under section keys;

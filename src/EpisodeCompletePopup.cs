@@ -6,6 +6,7 @@ using com.calnero.sounds;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using FluxCore;
 
 /// <summary>
 /// Shows the episode or area reward; coin and booster exchanges are committed on show and submitted

@@ -8,6 +8,7 @@ using Zenject;
 using UnityEngine.U2D;
 using UnityEngine;
 using UnityEngine.Assertions;
+using com.calnero.xml;
 using Random = UnityEngine.Random;
 
 public sealed class FoodManager : BaseManager<FoodManager>
@@ -143,13 +144,13 @@ public sealed class FoodManager : BaseManager<FoodManager>
 
     public Sprite GetSpriteOfFood(FoodInfo foodInfo)
     {
-        return FoodAtlas.GetSprite(foodInfo.Thumbnail.SpriteName);
+        return FoodAtlas.GetSprite(foodInfo.Thumbnail.spritePath);
     }
 
     public Sprite GetLockedSpriteOfFood(FoodInfo foodInfo)
     {
         // Locked sprites are looked up by the normal sprite name with "Locked" appended.
-        return FoodAtlas.GetSprite(foodInfo.Thumbnail.SpriteName + "Locked");
+        return FoodAtlas.GetSprite(foodInfo.Thumbnail.spritePath + "Locked");
     }
 
     public Sprite GetRandomUnlockedFoodSprite()

@@ -3,6 +3,7 @@ using DG.Tweening;
 using FluxCore;
 using UnityEngine;
 using UnityEngine.UI;
+using com.calnero.xml;
 
 public class FoodUnlockAnimation : MonoBehaviour
 {

@@ -7,5 +7,9 @@ public enum IdleMode
     Loop,
     Once,
     NoSuccessiveLoop,
-    NotFirstLoop
+    NotFirstLoop,
+    /// <summary>
+    /// The name IdleManager gives Spawn: idles played when the character spawns.
+    /// </summary>
+    AlwaysPlayOnSpawn = Spawn
 }

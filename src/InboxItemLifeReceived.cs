@@ -6,6 +6,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using FluxCore;
 
 /// <summary>
 /// One inbox row for up to five received lives; accepting plays one flying heart per accepted gift

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Zenject;
+using com.calnero.xml;
 
 /// <summary>
 /// Spot where a reserved character's food sprite is shown.

@@ -6,6 +6,7 @@ using FluxCore.Core.Managers.ExchangeManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;
+using BabyFood.Scripts.Core.Data;
 
 public class JackpotPopup : BasePopup, IPointerClickHandler
 {

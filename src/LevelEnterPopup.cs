@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using com.calnero.managers.playfabManager;
 using com.calnero.localization;
 using System;
+using com.calnero.puzzlecafe;
 
 /// <summary>
 /// Popup shown before a level or as a retry inside a match: lists goals, lets the player preselect

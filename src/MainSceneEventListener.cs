@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Zenject;
 using com.calnero.quests;
+using FluxCore;
 
 /// <summary>
 /// Turns quest completion into popups and holds popups back while a cutscene plays.

@@ -28,11 +28,11 @@ public class MakeMatch3Conclusion : CutsceneCommand
     {
         base.Start();
         CharacterControl character = _characterManager.CreateOrGetCharacter("Meg");
-        var performanceConclusion = _match3ResultTracker.GetPerformanceConclusion();
+        var performanceConclusion = _match3ResultTracker.GetPerformanceConclusion(true);
         // Random.Range with ints excludes 99, so the roll is 0 to 98; a configured 100 always
         // passes and 0 never does.
         if (!_match3ResultTracker.megCommented &&
-            performanceConclusion != Match3ResultTracker.Match3Performance.NoSpeech &&
+            performanceConclusion != Match3ResultTracker.Match3Performance.None &&
             Random.Range(0, 99) < _configManager.GetIntConfiguration("CommentAfterMatch3Percentage", 100))
         {
             // The performance value is cast straight to a bubble type, so both enums must keep

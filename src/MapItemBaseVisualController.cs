@@ -60,7 +60,7 @@ public class MapItemBaseVisualController : MonoBehaviour, IItemVisualController
             return;
 
         // The text is placed at the item's screen position, using the main camera.
-        _uiTweenHelper.CreateUITextTween(UITweenHelper.Type.NotSkinnableItem, Camera.main.WorldToScreenPoint(item.gameObject.transform.position), _localizationManager.GetLocalizedString("ui.tween.itemNotSkinnable"), 125);
+        _uiTweenHelper.CreateUITextTween(UITweenHelper.Type.NotSkinnableItem, Camera.main.WorldToScreenPoint(item.gameObject.transform.position), _localizationManager.GetLocalizedString("ui.tween.itemNotSkinnable"), 125, 0.9f);
 
         foreach (var itemVisual in _itemVisualList)
             ItemInteractionVisualHelper.OnPress(itemVisual);

@@ -5,5 +5,10 @@ public enum MapItemVisualStates
 {
     None,
     Visible,
-    Invisible
+    Invisible,
+    /// <summary>
+    /// Names the visual controllers and cutscene data give None: no target state.
+    /// </summary>
+    Undefined = None,
+    NoState = None
 }

@@ -45,7 +45,7 @@ public class Match3SceneLoader : MonoBehaviour
         }
         else if (_loadingManager.PreviousScene == "Default")
         {
-            _levelManager.LoadLevel();
+            _levelManager.LoadLevel(_levelManager.levelToLoad);
         }
         else
         {

@@ -53,7 +53,7 @@ public class OfflineConflictResolver : SingletonComponent<OfflineConflictResolve
     {
         // Waits for Preloader or MainScene, no running cutscene, and the preloader flag before
         // showing a conflict popup.
-        yield return new WaitUntil(() => (SceneManager.GetActiveScene().name == "Preloader" || SceneManager.GetActiveScene().name == "MainScene")
+        yield return new WaitUntil(() => (SceneManager.GetActiveScene().name == "PreLoader" || SceneManager.GetActiveScene().name == "MainScene")
                                          && !CutsceneManager.Instance.IsAnyCutsceneRunning()
                                          && Preloader.CanShowConflictPopup);
         

@@ -31,7 +31,7 @@ public class PaymentListener : MonoBehaviour, IPaymentSubscriber
     
     public void OnPaymentSuccess(Package package)
     {
-        var popupData = new PaymentSuccessPopupData();
+        var popupData = new PaymentSuccessPopupData(nameof(PaymentSuccessPopup));
         popupData.BoughtPackage = package;
         _popupManager.Show<PaymentSuccessPopup>(popupData);
     }

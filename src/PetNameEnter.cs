@@ -15,7 +15,7 @@ public class PetNameEnter : CutsceneCommand
     public override void Start()
     {
         base.Start();
-        _popupManager.Show<PetNameEnterPopup>(new PetNameEnterPopupData("PetNameEnterPopup"));
+        _popupManager.Show<PetNameEnterPopup>(new PetNameEnterPopupData("PetNameEnterPopup", true));
         _petNameEnterSignal.Listen(OnNameEnterCompleted);
     }
 

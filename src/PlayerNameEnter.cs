@@ -15,7 +15,7 @@ public class PlayerNameEnter : CutsceneCommand
     {
         base.Start();
 
-        _popupManager.Show<NameEnterPopup>(new NameEnterPopupData("NameEnterPopup"));
+        _popupManager.Show<NameEnterPopup>(new NameEnterPopupData("NameEnterPopup", true));
 
         _nameEnterSignal.Listen(OnNameEnterCompleted);
     }

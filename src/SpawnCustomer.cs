@@ -11,7 +11,7 @@ public class SpawnCustomer : CutsceneCommand
     public override void Start()
     {
         base.Start();
-        _customerManager.ForceSpawnCustomerGroup();
+        _customerManager.ForceSpawnCustomerGroup(false);
         Complete();
     }
 }

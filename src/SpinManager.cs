@@ -7,6 +7,7 @@ using com.calnero.managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
+using BabyFood.Scripts.Core.Data;
 
 /// <summary>
 /// Controls the spin cooldown through a time entry under the "Spin" key. Subscribers are told true

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using com.calnero.managers.exchangeManager;
+using BabyFood.Scripts.Core.Data;
 
 public class SpinPopup : BasePopup
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using com.calnero.managers.exchangeManager;
+using FluxCore;
 
 public class SpinRewardItem : MonoBehaviour
 {

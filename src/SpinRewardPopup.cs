@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using Zenject;
 using com.calnero.managers.exchangeManager;
 using com.calnero.localization;
+using BabyFood.Scripts.Core.Data;
+using FluxCore;
 
 public class SpinRewardPopup : BasePopup, IPointerClickHandler
 {

@@ -2,6 +2,7 @@ using FluxCore;
 using UnityEngine;
 using UnityEngine.UI;
 using com.calnero.localization;
+using BabyFood.Scripts.Core.Data;
 
 public class SpinSliceItem : MonoBehaviour
 {

@@ -18,7 +18,7 @@ public class StartFoodUnlockProcess : CutsceneCommand, IExecuteOnStartup
         base.Start();
         _popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", "AssetTab", _foodId, () =>
         {
-            _foodManager.AddTaskUnlockedFood(_foodId);
+            _foodManager.AddTaskUnlockedFood(_foodId, true);
             Complete();
         }));
     }

@@ -6,6 +6,7 @@ using FluxCore.Localization;
 using FluxCore.DataGenerator;
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
+using FluxCore.ScriptableObjects;
 
 public class VendorHandler : IVendorHandler
 {

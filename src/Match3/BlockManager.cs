@@ -65,7 +65,7 @@ namespace Match3
             foreach (SquarePosition templatePosition in blockModel.templatePositions)
             {
                 SquareModel templateModel = BoardManager.Instance.GetSquare(templatePosition);
-                ContainerModel container = ContainerManager.Instance.RemoveContainerAt(templateModel);
+                var container = ContainerManager.Instance.RemoveContainerAt(templateModel);
                 ContainerManager.Instance.DestroyContainerOf(container);
 
                 templateModel.container = new ContainerModel();

@@ -8,6 +8,10 @@ namespace Match3
         Lock,
         Unlocked,
         Complete,
-        Fail
+        Fail,
+        /// <summary>
+        /// Accepted by the auto-play agents like Unlocked; nothing in the game sets it.
+        /// </summary>
+        ReleaseTime
     }
 }

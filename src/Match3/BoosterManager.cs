@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using Zenject;
 using com.calnero.managers.inventoryManager;
 using com.calnero.managers.exchangeManager;
+using com.calnero.puzzlecafe;
 
 namespace Match3
 {

@@ -33,7 +33,11 @@ namespace Match3
         FireworkVertical = 300,
         Rainbow = 400,
         Plane = 500,
-        Almond = 700
+        Almond = 700,
+        /// <summary>
+        /// No drop; DropManager creates nothing for it.
+        /// </summary>
+        Empty = None
     }
 
     /// <summary>
@@ -44,6 +48,13 @@ namespace Match3
     {
         None = 0,
         Base,
+        /// <summary>
+        /// Older names: a cell without a square is Empty (SQUARE_EMPTY, Block), a playable one Normal.
+        /// </summary>
+        Empty = None,
+        SQUARE_EMPTY = None,
+        Block = None,
+        Normal = Base,
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace Match3
         /// </summary>
         public void OnClick(SquarePosition pos)
         {
-            if (DebugManager.Instance.actionMode != DebugManager.ActionMode.None)
+            if (DebugManager.Instance.actionMode != DebugActionMode.Swap)
                 return;
 
             if (StateManager.Instance.IsUserActionsLocked())
@@ -197,7 +197,7 @@ namespace Match3
         /// </summary>
         public void OnSwap(SquarePosition basePos, SquarePosition directionPos)
         {
-            if (DebugManager.Instance.actionMode != DebugManager.ActionMode.None)
+            if (DebugManager.Instance.actionMode != DebugActionMode.Swap)
                 return;
 
             if (StateManager.Instance.IsUserActionsLocked())
@@ -486,7 +486,7 @@ namespace Match3
         /// </summary>
         public void OnRainbowAnimationEnd()
         {
-            if (rainbowCaseTemplate != null && rainbowCaseTemplate.template.powerUp != PowerUpType.None)
+            if (rainbowCaseTemplate != null && rainbowCaseTemplate.template.powerUp != DropType.None)
             {
                 StartCoroutine(WaitAndCreatePowerup(rainbowCasePosition, rainbowCaseTemplate));
             }

@@ -10,6 +10,11 @@ namespace Match3
         Hammer,
         Match,
         Merge,
-        DropDestroy
+        DropDestroy,
+        /// <summary>
+        /// A direct hit, as a power-up gives; the obstacle and block models name it so.
+        /// </summary>
+        Default = PowerUp,
+        Direct = PowerUp
     }
 }

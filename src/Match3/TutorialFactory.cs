@@ -1,3 +1,4 @@
+using com.calnero.puzzlecafe;
 namespace Match3
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using com.calnero.localization;
 using DG.Tweening;
+using com.calnero.puzzlecafe;
 
 namespace Match3
 {

@@ -236,7 +236,7 @@ namespace Match3Editor
             }
         }
 
-        [ContextMenu("PrintLastStartedData"), ExecuteInEditMode]
+        [ContextMenu("PrintLastStartedData")]
         public void PrintLastStartedData()
         {
             // Reads a different key than the one StartMatch3 writes.

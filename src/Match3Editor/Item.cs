@@ -72,7 +72,7 @@ namespace Match3Editor
                 this.Text.text = string.Empty + toolData.PortalIndex;
                 ToolData = (ToolData) toolData.Clone();
             }
-            else if (toolData.GnomeType != Match3.GnomeType.Null)
+            else if (toolData.GnomeType != Match3.GnomeType.None)
             {
                 // Gnome and plain tools are stored by reference and are not cloned.
                 ToolData = toolData;

@@ -12,6 +12,7 @@ using com.calnero.RateApp;
 using com.calnero.sounds;
 using com.calnero.utils;
 using ManorCafe.VersionPatch;
+using com.calnero.puzzlecafe;
 
 namespace PuzzleCafe.Installer
 {

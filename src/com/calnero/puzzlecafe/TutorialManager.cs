@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Zenject;
+using com.calnero.managers;
  
 namespace com.calnero.puzzlecafe
 {

@@ -18,7 +18,7 @@ namespace com.calnero.xml
 
         public List<string> Tips;
 
-        public SpritePath Thumbnail;
+        public AtlasManager.SpritePath Thumbnail;
 
         public int Order;
 
