@@ -486,7 +486,9 @@ namespace UnityEngine
             ProcessDestroyQueue(true);
             Assets.Reset();
             destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); behaviours.Clear(); ticking.Clear();
-            Input.Reset(); Pointer.Reset(); Screen.Reset(); Random.Reset(); Time.Reset(); Application.ResetEvents(); Camera.Reset();
+            Input.Reset(); Pointer.Reset(); Screen.Reset(); Random.Reset(); Time.Reset(); Application.ResetEvents(); Camera.Reset(); UI.Selectable.ResetAll();
+            Physics.gravity = new Vector3(0f, -9.81f, 0f); Physics.queriesHitTriggers = true; AudioListener.volume = 1f; AudioListener.pause = false;
+            GUIUtility.systemCopyBuffer = ""; Cursor.s_texture = null; Cursor.visible = true; Assertions.Assert.raiseExceptions = true;
             EngineLoop.QuitRequested = false;
             EngineLoop.FrameTime = 1f / 60f;
             Scenes.Reset();

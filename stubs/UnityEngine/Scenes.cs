@@ -185,6 +185,7 @@ namespace UnityEngine
             {
                 if (p.mode == LoadSceneMode.Single) { SetActive(s); foreach (var o in others) UnloadNow(o); }
                 try { s_registry[p.name](); } catch (Exception e) { Debug.LogException(e); }
+                s_loading = prevLoading;   // objects made from here on (in the wakes) go to the active scene
                 // Placeholders of the scene content first (their objects join the scene), then the wakes in creation order.
                 for (int i = 0; i < s.pending.Count; i++) if (s.pending[i] is MonoBehaviour mb && !mb.m_destroyed && mb.m_go.m_content && !mb.m_filled) Placeholders.Fill(mb);
                 s.suspended = false;
