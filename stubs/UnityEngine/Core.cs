@@ -121,9 +121,9 @@ namespace UnityEngine
         public Component GetComponent(string type) { foreach (var c in m_components) if (c.GetType().Name == type) return c; return null; }
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
-        public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, typeof(T), l, false, true); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); Collect(this, typeof(T), results, false, true); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(this, type, l, false, true); return l.ToArray(); }
+        public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, typeof(T), l); return l.ToArray(); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); Collect(this, typeof(T), results); }
+        public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(this, type, l); return l.ToArray(); }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
@@ -148,10 +148,10 @@ namespace UnityEngine
         static void CollectChildren<T>(Transform t, Type type, List<T> l, bool inactive)
         {
             if (!inactive && !t.m_go.activeInHierarchy) return;
-            Collect(t.m_go, type, l, false, true);
+            Collect(t.m_go, type, l);
             foreach (var ch in t.m_children.ToArray()) CollectChildren(ch, type, l, inactive);
         }
-        static void Collect<T>(GameObject go, Type type, List<T> l, bool _, bool __) { foreach (var c in go.m_components) if (type.IsInstanceOfType(c)) l.Add((T)(object)c); }
+        static void Collect<T>(GameObject go, Type type, List<T> l) { foreach (var c in go.m_components) if (type.IsInstanceOfType(c)) l.Add((T)(object)c); }
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
         public Component GetComponentInParent(Type type, bool includeInactive = false)
@@ -162,7 +162,7 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
             var l = new List<T>();
-            for (var t = m_transform; t != null; t = t.m_parent) if (includeInactive || t.m_go.activeInHierarchy) Collect(t.m_go, typeof(T), l, false, true);
+            for (var t = m_transform; t != null; t = t.m_parent) if (includeInactive || t.m_go.activeInHierarchy) Collect(t.m_go, typeof(T), l);
             return l.ToArray();
         }
 

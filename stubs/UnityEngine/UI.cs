@@ -370,8 +370,10 @@ namespace UnityEngine.UI
         public static Selectable[] allSelectablesArray => s_all.ToArray();
         public static int allSelectableCount => s_all.Count;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Graphic targetGraphic { get => m_TargetGraphic != null ? m_TargetGraphic : m_TargetGraphic = ContentGraphic(); set => m_TargetGraphic = value; }
+        public Image image { get => targetGraphic as Image; set => m_TargetGraphic = value; }
+        // Unwritten scene/prefab content: the graphic on the same object, a placeholder one when the object is a placeholder.
+        Graphic ContentGraphic() => m_go is null || !m_go.m_content ? null : m_go.Find(typeof(Graphic)) as Graphic ?? (m_go.m_placeholder && !m_go.m_destroyed ? m_go.AddComponent<Image>() : null);
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public SpriteState spriteState { get; set; }
         public Transition transition { get; set; } = Transition.ColorTint;
