@@ -136,11 +136,7 @@ namespace Zenject
 
         void OnDestroy() => DisposeAll();
 
-        internal override void Adopt(GameObject created)
-        {
-            created.transform.SetParent(transform, false);
-            created.transform.SetParent(null, false);
-        }
+        internal override void Adopt(GameObject created) => UnityEngine.SceneManagement.SceneManager.MoveGameObjectToScene(created, gameObject.scene);
     }
 }
 
