@@ -106,7 +106,17 @@ namespace UnityEngine
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName ?? ""; m_stateTime = normalizedTime >= 0f ? normalizedTime : 0f; }
+        /// <summary>The previous state exits, the new one enters. A state's behaviours are the ones named after it
+        /// ("Popup_Enter" has PopupEnterState). No state has a clip here, so each ends on the animator's next frame.</summary>
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            ExitState();
+            m_state = stateName ?? ""; m_stateTime = normalizedTime >= 0f ? normalizedTime : 0f; m_inState = true;
+            foreach (var b in StateBehaviours()) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+        }
+        [NonSerialized] bool m_inState;
+        List<StateMachineBehaviour> StateBehaviours() { var n = m_state.Replace("_", "") + "State"; return m_behaviours.Where(b => b.GetType().Name == n).ToList(); }
+        void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
@@ -123,7 +133,7 @@ namespace UnityEngine
         public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_stateTime = 0f; }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
-        void ITicking.Tick() => Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+        void ITicking.Tick() { Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime); ExitState(); }
 
         // One instance per behaviour type and animator, made on first request.
         public T GetBehaviour<T>() where T : StateMachineBehaviour
