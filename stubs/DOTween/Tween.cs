@@ -82,7 +82,7 @@ namespace DG.Tweening
             elapsed = e;
             if (callbacks) DOTween.Invoke(onUpdate);
             bool reachedEnd = e >= full;
-            if (reachedEnd && !isComplete)
+            if (reachedEnd && !isComplete && active)   // a callback may have killed it meanwhile
             {
                 isComplete = true;
                 if (callbacks) DOTween.Invoke(onComplete);
