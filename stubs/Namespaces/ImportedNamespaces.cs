@@ -1,5 +1,4 @@
 // Stand-in for namespaces that project files only import (no type of theirs is used): one marker class each
-namespace Assets.Zenject.Source.Core { internal static class NamespaceMarker { } }
 namespace BabyFood.Scripts.ServerSide.Services { internal static class NamespaceMarker { } }
 namespace BabyFood.Scripts.ServerSide.Services.SessionInformation { internal static class NamespaceMarker { } }
 namespace BaseProject { internal static class NamespaceMarker { } }
@@ -46,7 +45,6 @@ namespace Utilities { internal static class NamespaceMarker { } }
 namespace ZalvevoInterface.Monetization { internal static class NamespaceMarker { } }
 namespace ZalvevoMatch { internal static class NamespaceMarker { } }
 namespace ZalvevoMatch.PowerUps { internal static class NamespaceMarker { } }
-namespace Zenject.ListenerExtensions { internal static class NamespaceMarker { } }
 namespace backend { internal static class NamespaceMarker { } }
 namespace com.calnero.UI { internal static class NamespaceMarker { } }
 namespace com.calnero.UI.Popup { internal static class NamespaceMarker { } }
