@@ -166,7 +166,9 @@ namespace UnityEngine
             {
                 if (v == null) return true;
                 var n = New(v.GetType());
+                if (v is ISerializationCallbackReceiver r) Runtime.Guard(r.OnBeforeSerialize);
                 foreach (var f in CopyFields(v.GetType())) if (TryCopy(f.GetValue(v), f.FieldType, map, depth + 1, out var e)) f.SetValue(n, e);
+                if (n is ISerializationCallbackReceiver r2) Runtime.Guard(r2.OnAfterDeserialize);
                 result = n; return true;
             }
             return false;
