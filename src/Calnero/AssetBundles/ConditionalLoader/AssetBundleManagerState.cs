@@ -1,0 +1,11 @@
+namespace Calnero.AssetBundles.ConditionalLoader
+{
+    public enum AssetBundleManagerState
+    {
+        Initializing,
+        Downloading,
+        Loading,
+        Done,
+        Error
+    }
+}

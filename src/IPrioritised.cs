@@ -1,0 +1,5 @@
+/// <summary>An entry that competes by priority: the highest value wins.</summary>
+public interface IPrioritised
+{
+    int GetPriority();
+}
