@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.IO;
+using Backend;
+using FluxCore;
+using FluxCore.DataGenerator;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Framework
+{
+    public class SavedDataTests : FrameworkTest
+    {
+        [Fact]
+        public void SyncedSectionIsReadBackAfterARestartAndAfterAReinstall()
+        {
+            var dataManager = StartWithData();
+            var userId = FluxManager.Instance.GetFluxAppUID();
+            var common = dataManager.GetFluxData<FluxCommonData>("Common");
+            common.Level = 7;
+            common.Name = "Ada";
+            dataManager.SyncFluxData("Common", common, true);
+
+            dataManager = Get<DataManager>(Restart());
+            Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
+            Assert.Equal(7, dataManager.GetFluxData<FluxCommonData>("Common").Level);
+
+            // A reinstall leaves only the server: the device finds its player and data there.
+            EngineLoop.Reset(DataPath);
+            foreach (var file in Directory.GetFiles(DataPath)) File.Delete(file);
+            dataManager = Get<DataManager>(Restart());
+            Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
+            Assert.Equal(userId, FluxManager.Instance.GetFluxAppUID());
+            Assert.Equal("Ada", dataManager.GetFluxData<FluxCommonData>("Common").Name);
+        }
+
+        [Fact]
+        public void DataValidationKeepsALevelZeroCommonSectionOffTheServer()
+        {
+            var dataManager = StartWithData();
+            var userId = FluxManager.Instance.GetFluxAppUID();
+            var common = dataManager.GetFluxData<FluxCommonData>("Common");
+            dataManager.SyncFluxData("Common", common, true);
+            Assert.False(GameServer.GetSections(userId).ContainsKey("Common"));
+
+            common.Level = 1;
+            dataManager.SyncFluxData("Common", common, true);
+            Assert.Contains("\"Level\":1", GameServer.GetSections(userId)["Common"].Json);
+        }
+
+        [Fact]
+        public void WhenDeviceAndServerBothChangedThePlayerChooses()
+        {
+            var dataManager = StartWithData();
+            var userId = FluxManager.Instance.GetFluxAppUID();
+            dataManager.enableSendData = false;
+            dataManager.SyncFluxData("Common", new FluxCommonData { Level = 5 });
+            // Meanwhile another device saves level 9.
+            GameServer.PutSection(userId, GameServer.StartSession(userId), "Common", "{\"Level\":9}", 0);
+
+            var asked = new List<(int Local, int Server)>();
+            dataManager = Get<DataManager>(Restart());
+            DataManager.DataSelectionFunction = (local, server, choose) =>
+            {
+                asked.Add((((FluxCommonData)local["Common"]).Level, ((FluxCommonData)server["Common"]).Level));
+                choose(false);
+            };
+            Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
+
+            Assert.Equal(new[] { (5, 9) }, asked);
+            Assert.Equal(9, dataManager.GetFluxData<FluxCommonData>("Common").Level);
+            EngineLoop.RunSeconds(6);
+            Assert.Equal(1, GameServer.GetSections(userId)["Common"].Revision);
+        }
+
+        [Fact]
+        public void SettingComesFromTheServerOrItsDefault()
+        {
+            GameServer.SetSetting("playerPushEnabled", "false");
+            StartWithData();
+            Assert.Equal("false", FluxManager.Instance.getSettings("playerPushEnabled", "true"));
+            Assert.Equal("true", FluxManager.Instance.getSettings("FacebookGameEnabled", "true"));
+        }
+
+        [Fact]
+        public void UncaughtExceptionReachesThePlayersServerLog()
+        {
+            StartWithData();
+            new GameObject("Faulty").AddComponent<Faulty>();
+            EngineLoop.RunSeconds(6);
+            Assert.Contains(GameServer.ReadLog(FluxManager.Instance.GetFluxAppUID()), line => line.Contains("broken on purpose"));
+        }
+
+        private class Faulty : MonoBehaviour
+        {
+            private void Start() => throw new System.InvalidOperationException("broken on purpose");
+        }
+    }
+}
