@@ -45,6 +45,7 @@ public sealed class SpecialOfferManager : BaseManager<SpecialOfferManager>, ITim
                 paymentPackages.Find(p => p.referenceId == specialOffer.GetReferenceId());
         }
         
+        LoadFluxData();
         SetManagerReady();
         Subscribe();
     }

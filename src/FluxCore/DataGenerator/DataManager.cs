@@ -335,8 +335,7 @@ namespace FluxCore.DataGenerator
                     }
                     else if (e.ErrorCode == 409)
                     {
-                        // Another device saved meanwhile: compare again.
-                        Merge(_fluxManager.client.Send(FluxCoreClients.FluxDataClient, () => GameServer.GetSections(userId)));
+                        CompareWithServer(userId);
                     }
 
                     break;
@@ -344,6 +343,19 @@ namespace FluxCore.DataGenerator
             }
 
             WriteLocal();
+        }
+
+        /// <summary>Another device saved meanwhile: compare with the server's sections again.</summary>
+        private void CompareWithServer(string userId)
+        {
+            try
+            {
+                Merge(_fluxManager.client.Send(FluxCoreClients.FluxDataClient, () => GameServer.GetSections(userId)));
+            }
+            catch (ApiException e)
+            {
+                LogManager.sendLogWarningEvent("Server data not read: " + e.Message, LogPriority.High, nameof(DataManager), nameof(CompareWithServer));
+            }
         }
 
         private bool IsValid(string key, SerializableData data)
