@@ -101,10 +101,11 @@ namespace FluxCore
             bool reached;
             try
             {
-                client.Send(FluxCoreClients.FluxUserClient, () => GameServer.Ping());
+                var serverNow = client.Send(FluxCoreClients.FluxUserClient, () => GameServer.Ping());
                 reached = true;
                 if (_fluxManager != null)
                 {
+                    _fluxManager.SetServerTime(serverNow);
                     _fluxManager.CheckSession();
                 }
             }
