@@ -108,7 +108,7 @@ public class LogManager : BaseManager<LogManager>
 
         var entry = Entry("action", GetReasonName(actionId), priority);
         entry["id"] = actionId;
-        entry["data"] = data;
+        entry["data"] = Plain(data);
         Enqueue(entry, priority);
     }
 
@@ -211,6 +211,41 @@ public class LogManager : BaseManager<LogManager>
         {
             // Kept for the next send.
         }
+    }
+
+    /// <summary>A snapshot of a logged value made of plain values only (numbers, text, lists, dictionaries); anything else as its text.</summary>
+    private static object Plain(object value)
+    {
+        if (value == null || value is string || value.GetType().IsPrimitive || value is Enum || value is decimal)
+        {
+            return value;
+        }
+
+        var dictionary = value as IDictionary;
+        if (dictionary != null)
+        {
+            var plain = new Dictionary<string, object>();
+            foreach (DictionaryEntry item in dictionary)
+            {
+                plain[item.Key.ToString()] = Plain(item.Value);
+            }
+
+            return plain;
+        }
+
+        var list = value as IEnumerable;
+        if (list != null)
+        {
+            var plain = new List<object>();
+            foreach (var item in list)
+            {
+                plain.Add(Plain(item));
+            }
+
+            return plain;
+        }
+
+        return value.ToString();
     }
 
     private static string Format(string message, string className, string methodName)
