@@ -14,6 +14,7 @@ public class VersionUpdaterSettings : IVersionUpdaterSettings
     /// This list receives every VersionPatchBase binding visible to this class.
     /// </summary>
     [Inject] private List<VersionPatchBase> _versionPatches;
+    [Inject] private DiContainer _container;
 
     public Version InstalledVersion => _installedVersion;
 
@@ -30,7 +31,7 @@ public class VersionUpdaterSettings : IVersionUpdaterSettings
     {
         // An active Canvas is required. The popup is parented to the first Canvas found.
         var canvas = UnityEngine.Object.FindObjectOfType<Canvas>();
-        UnityEngine.Object.Instantiate(VersionUpdatePopup, canvas.transform);
+        _container.InjectGameObject(UnityEngine.Object.Instantiate(VersionUpdatePopup, canvas.transform));
     }
 
     public void OnUpdateFail()

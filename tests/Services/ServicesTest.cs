@@ -35,7 +35,7 @@ namespace Tests.Services
         protected DiContainer Container;
 
         /// <summary>Starts (or, on the same device data, restarts) the project and waits for the managers.</summary>
-        protected void Start(bool restart = false)
+        protected void Start(bool restart = false, params System.Type[] installers)
         {
             if (restart)
             {
@@ -46,6 +46,11 @@ namespace Tests.Services
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<ProjectContext>();
             context.Installers.Add(gameObject.AddComponent<ServicesInstaller>());
+            foreach (var installer in installers)
+            {
+                context.Installers.Add((MonoInstaller)gameObject.AddComponent(installer));
+            }
+
             gameObject.SetActive(true);
             Container = context.Container;
             Assert.True(EngineLoop.RunUntil(() => Get<FluxManager>().IsReady() && Get<LocalizationManager>().IsReady()
