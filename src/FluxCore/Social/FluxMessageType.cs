@@ -1,0 +1,8 @@
+namespace FluxCore.Social
+{
+    public enum FluxMessageType
+    {
+        GIFT,
+        GIFTREQUEST
+    }
+}
