@@ -3,11 +3,13 @@
 /// </summary>
 public class FriendSocialData
 {
+    public VendorType Vendor { get; set; }
     public string Id { get; set; }
     public string Name { get; set; }
 
-    public FriendSocialData(string id, string name)
+    public FriendSocialData(VendorType vendor, string id, string name)
     {
+        Vendor = vendor;
         Id = id;
         Name = name;
     }
