@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +52,8 @@ namespace UnityEngine
         public bool defaultBool { get; set; }
     }
 
-    /// <summary>No animation runs: the animator keeps its parameters, pending triggers and the state last played, whose time advances with the frames.</summary>
+    /// <summary>Nothing is drawn: the animator keeps its parameters, pending triggers and the state last played, whose time advances with the frames;
+    /// a state with a clip fires the clip's events (see Play).</summary>
     public class Animator : Behaviour, ITicking
     {
         [NonSerialized] readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
@@ -107,21 +108,63 @@ namespace UnityEngine
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         /// <summary>The previous state exits, the new one enters. A state's behaviours are the ones named after it
-        /// ("Popup_Enter" has PopupEnterState). No state has a clip here, so each ends on the animator's next frame.</summary>
+        /// ("Popup_Enter" has PopupEnterState). A state plays the controller's clip of its name, if it has one: the
+        /// clip's events fire as the frames pass their time and the state ends with the clip (a looping clip starts
+        /// over). A state without a clip ends on the animator's next frame.</summary>
         public void Play(string stateName, int layer, float normalizedTime)
         {
             ExitState();
-            m_state = stateName ?? ""; m_stateTime = normalizedTime >= 0f ? normalizedTime : 0f; m_inState = true;
+            m_state = stateName ?? ""; m_inState = true; m_plays++;
+            m_clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == m_state);
+            m_stateTime = normalizedTime >= 0f ? normalizedTime * StateLength : 0f;
+            m_eventsUpTo = m_stateTime > 0f ? m_stateTime : -1f;
             foreach (var b in StateBehaviours()) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
         }
         [NonSerialized] bool m_inState;
+        [NonSerialized] AnimationClip m_clip;
+        [NonSerialized] float m_eventsUpTo;
+        [NonSerialized] int m_plays;
+        float StateLength => m_clip != null && m_clip.length > 0f ? m_clip.length : 1f;
+
+        /// <summary>Calls the clip's events whose time the state passed since the last call, on every behaviour of
+        /// this object that has the function, with the parameter its signature asks for. An event that plays
+        /// another state ends this round.</summary>
+        void FireEvents()
+        {
+            int play = m_plays;
+            float from = m_eventsUpTo, to = m_stateTime;
+            m_eventsUpTo = to;
+            foreach (var e in m_clip.m_events.Where(e => e.time > from && e.time <= to).OrderBy(e => e.time).ToArray())
+            {
+                foreach (var mb in GetComponents<MonoBehaviour>())
+                {
+                    if (!mb) continue;
+                    var m = Messages.Find(mb.GetType(), e.functionName, 1) ?? Messages.Find(mb.GetType(), e.functionName, 0);
+                    if (m == null) continue;
+                    object[] args = null;
+                    if (m.GetParameters().Length == 1)
+                    {
+                        var pt = m.GetParameters()[0].ParameterType;
+                        object arg = e.objectReferenceParameter;
+                        if (pt == typeof(int)) arg = e.intParameter;
+                        else if (pt == typeof(float)) arg = e.floatParameter;
+                        else if (pt == typeof(string)) arg = e.stringParameter;
+                        else if (pt == typeof(AnimationEvent)) arg = e;
+                        args = new[] { arg };
+                    }
+                    try { m.Invoke(mb, args); }
+                    catch (System.Reflection.TargetInvocationException x) { Debug.LogException(x.InnerException ?? x); }
+                }
+                if (play != m_plays) return;
+            }
+        }
         List<StateMachineBehaviour> StateBehaviours() { var n = m_state.Replace("_", "") + "State"; return m_behaviours.Where(b => b.GetType().Name == n).ToList(); }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, fixedTimeOffset);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state, m_time = m_stateTime, m_length = 1f, m_speed = speed };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state, m_time = m_stateTime, m_length = StateLength, m_speed = speed };
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default;
         public bool IsInTransition(int layerIndex) => false;
@@ -130,10 +173,19 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
         public void SetLayerWeight(int layerIndex, float weight) { }
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
-        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_stateTime = 0f; }
+        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_stateTime = 0f; m_clip = null; }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
-        void ITicking.Tick() { Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime); ExitState(); }
+        void ITicking.Tick()
+        {
+            Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            if (m_clip == null || !m_inState) { ExitState(); return; }
+            int play = m_plays;
+            FireEvents();
+            if (play != m_plays || m_stateTime < m_clip.length) return;
+            if (m_clip.isLooping && m_clip.length > 0f) { m_stateTime %= m_clip.length; m_eventsUpTo = -1f; }
+            else ExitState();
+        }
 
         // One instance per behaviour type and animator, made on first request.
         public T GetBehaviour<T>() where T : StateMachineBehaviour

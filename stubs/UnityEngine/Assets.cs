@@ -149,6 +149,19 @@ namespace UnityEngine
         public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
         public override float averageDuration => length;
+        /// <summary>Functions an Animator playing this clip calls on its object as the clip passes their time.</summary>
+        public AnimationEvent[] events { get => m_events.ToArray(); set => m_events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
+        public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
+        [NonSerialized] internal List<AnimationEvent> m_events = new List<AnimationEvent>();
+    }
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; } = "";
+        public float time { get; set; }
+        public int intParameter { get; set; }
+        public float floatParameter { get; set; }
+        public string stringParameter { get; set; } = "";
+        public Object objectReferenceParameter { get; set; }
     }
     public class RuntimeAnimatorController : Object
     {

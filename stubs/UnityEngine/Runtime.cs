@@ -36,6 +36,13 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
         public static GameObject CreatePrefab(string name, params Type[] components) => Assets.CreatePrefab(name, false, components);
+        /// <summary>An animator controller asset holding these clips; an Animator's state plays the clip of its name.</summary>
+        public static RuntimeAnimatorController CreateAnimatorController(params AnimationClip[] clips)
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.m_clips.AddRange(clips);
+            return controller;
+        }
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
