@@ -11,38 +11,30 @@ using Zenject;
 
 namespace Tests.Framework
 {
-    /// <summary>Starts a project context as the host does, with the project's Flux, asset-bundle and popup installers.</summary>
+    /// <summary>Starts a project context as the host does, with the project's installers (ProjectInstaller, AssetBundleInstaller, PopupCollectionInstaller).</summary>
     public abstract class FrameworkTest : EngineTest
     {
-        /// <summary>The lines of ProjectInstaller these tests run through, on top of FluxInstaller.</summary>
-        public class ManagersInstaller : MonoInstaller
-        {
-            public override void InstallBindings()
-            {
-                Install<FluxInstaller>();
-                Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.Bind<AreaDataManager>().FromMethod(SingletonComponent<AreaDataManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<GlobalExceptionHandler>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.BindInterfacesAndSelfTo<DiskFullListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.BindInterfacesAndSelfTo<MultipleSessionListener>().AsSingle().NonLazy();
-            }
-        }
-
         /// <summary>The popups the tests may open (prefabs named after their class).</summary>
         private static readonly Type[] Popups = { typeof(DiskFullPopup), typeof(MultipleSessionPopup) };
 
         /// <summary>The project container of the last start.</summary>
         protected DiContainer Container { get; private set; }
 
-        protected DiContainer StartProject()
+        /// <summary>The scene's "MainCanvas" with its "PopupContainer", where popups open.</summary>
+        protected static void CreatePopupCanvas()
         {
             var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
             new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+        }
+
+        protected DiContainer StartProject()
+        {
+            CreatePopupCanvas();
 
             var gameObject = new GameObject("ProjectContext");
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ManagersInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
+            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
             var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
                 Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
             context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
