@@ -14,8 +14,14 @@ namespace Tests.Framework
     /// <summary>Starts a project context as the host does, with the project's installers (ProjectInstaller, AssetBundleInstaller, PopupCollectionInstaller).</summary>
     public abstract class FrameworkTest : EngineTest
     {
+        /// <summary>What the game's popup prefabs carry so that an instance gets injected (as Zenject's auto-injecter does).</summary>
+        public class AutoInject : MonoBehaviour
+        {
+            private void Awake() => ProjectContext.Instance.Container.InjectGameObject(gameObject);
+        }
+
         /// <summary>The popups the tests may open (prefabs named after their class).</summary>
-        private static readonly Type[] Popups = { typeof(DiskFullPopup), typeof(MultipleSessionPopup) };
+        private static readonly Type[] Popups = { typeof(DiskFullPopup), typeof(MultipleSessionPopup), typeof(ConfirmationPopup), typeof(LoadDataSelectionPopup) };
 
         /// <summary>The project container of the last start.</summary>
         protected DiContainer Container { get; private set; }
@@ -36,7 +42,7 @@ namespace Tests.Framework
             var context = gameObject.AddComponent<ProjectContext>();
             context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
             var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
+                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, typeof(AutoInject), t).GetComponent(t)).ToList()));
             context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
             {
                 EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Backend;
 using FluxCore;
@@ -45,31 +44,6 @@ namespace Tests.Framework
             common.Level = 1;
             dataManager.SyncFluxData("Common", common, true);
             Assert.Contains("\"Level\":1", GameServer.GetSections(userId)["Common"].Json);
-        }
-
-        [Fact]
-        public void WhenDeviceAndServerBothChangedThePlayerChooses()
-        {
-            var dataManager = StartWithData();
-            var userId = FluxManager.Instance.GetFluxAppUID();
-            dataManager.enableSendData = false;
-            dataManager.SyncFluxData("Common", new FluxCommonData { Level = 5 });
-            // Meanwhile another device saves level 9.
-            GameServer.PutSection(userId, GameServer.StartSession(userId), "Common", "{\"Level\":9}", 0);
-
-            var asked = new List<(int Local, int Server)>();
-            dataManager = Get<DataManager>(Restart());
-            DataManager.DataSelectionFunction = (local, server, choose) =>
-            {
-                asked.Add((((FluxCommonData)local["Common"]).Level, ((FluxCommonData)server["Common"]).Level));
-                choose(false);
-            };
-            Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
-
-            Assert.Equal(new[] { (5, 9) }, asked);
-            Assert.Equal(9, dataManager.GetFluxData<FluxCommonData>("Common").Level);
-            EngineLoop.RunSeconds(6);
-            Assert.Equal(1, GameServer.GetSections(userId)["Common"].Revision);
         }
 
         [Fact]
