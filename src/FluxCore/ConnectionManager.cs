@@ -101,11 +101,10 @@ namespace FluxCore
             bool reached;
             try
             {
-                var serverNow = client.Send(FluxCoreClients.FluxUserClient, () => GameServer.Ping());
+                client.Send(FluxCoreClients.FluxUserClient, () => GameServer.Ping());
                 reached = true;
                 if (_fluxManager != null)
                 {
-                    _fluxManager.SetServerTime(serverNow);
                     _fluxManager.CheckSession();
                 }
             }

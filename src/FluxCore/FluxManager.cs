@@ -33,7 +33,6 @@ namespace FluxCore
         private string _appUid;
         private ServerUser _user;
         private Dictionary<string, string> _settings = new Dictionary<string, string>();
-        private TimeSpan _serverClockOffset;
 
         protected override bool IsUseAssetLoader => false;
 
@@ -73,7 +72,6 @@ namespace FluxCore
             var localUid = HasLocalAPPUID() ? GetLocalAPPUID() : null;
             try
             {
-                SetServerTime(client.Send(FluxCoreClients.FluxUserClient, () => GameServer.Ping()));
                 var onlineUid = client.Send(FluxCoreClients.FluxUserClient, () => GameServer.FindDeviceUser(deviceId));
                 if (localUid == null && onlineUid == null)
                 {
@@ -148,18 +146,6 @@ namespace FluxCore
         {
             base.OnDestroy();
             FluxSessionManager.EndSession();
-        }
-
-        /// <summary>The server's clock (UTC), from the device clock and the difference seen at the server's last answer.</summary>
-        public DateTime GetServerTime()
-        {
-            return DateTime.UtcNow + _serverClockOffset;
-        }
-
-        /// <summary>Learns the server clock from a server answer.</summary>
-        public void SetServerTime(DateTime serverNow)
-        {
-            _serverClockOffset = serverNow - DateTime.UtcNow;
         }
 
         public string GetFluxAppUID()

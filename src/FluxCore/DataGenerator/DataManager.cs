@@ -105,7 +105,7 @@ namespace FluxCore.DataGenerator
             var common = data as FluxCommonData;
             if (common != null)
             {
-                common.LastUpdateTime = GameServer.ToSeconds(_fluxManager.GetServerTime());
+                common.LastUpdateTime = GameServer.ToSeconds(DateTime.UtcNow);
                 common.LastDevice = SystemInfo.deviceUniqueIdentifier;
             }
 
