@@ -15,17 +15,13 @@ namespace Tests.Economy
     /// <summary>Starts a project context with the economy's lines of the project installers and wires the handlers as Preloader does.</summary>
     public abstract class EconomyTest : EngineTest
     {
-        /// <summary>The lines of TorrerenInstaller and ProjectInstaller these tests run through, on top of FluxInstaller.</summary>
+        /// <summary>FluxInstaller, TorrerenInstaller and the lines of ProjectInstaller these tests run through.</summary>
         public class EconomyInstaller : MonoInstaller
         {
             public override void InstallBindings()
             {
                 Install<FluxInstaller>();
-                Container.Bind<InventoryManager>().FromMethod(SingletonComponent<InventoryManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<ExchangeManager>().FromMethod(SingletonComponent<ExchangeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<TimeManager>().FromMethod(SingletonComponent<TimeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<IPaymentHandler>().To<PaymentHandler>().AsSingle();
-                Container.Bind<FluxPaymentManager>().FromMethod(SingletonComponent<FluxPaymentManager>.Inject).AsSingle().NonLazy();
+                Install<TorrerenInstaller>();
                 Container.Bind<ScoreExchangeHandler>().FromNew().AsSingle();
                 Container.Bind<UnlimitedLifeExchangeHandler>().FromNew().AsSingle();
                 Container.Bind<BoosterExchangeHandler>().FromNew().AsSingle();
@@ -33,10 +29,12 @@ namespace Tests.Economy
                 Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
                 Container.Bind<PaymentListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
                 Container.Bind<LifeManager>().FromMethod(SingletonComponent<LifeManager>.Inject).AsSingle().NonLazy();
+                // MainSceneInstaller's.
+                Container.Bind<SceneResourceHolder>().FromMethod(SingletonComponent<SceneResourceHolder>.Inject).AsSingle().NonLazy();
             }
         }
 
-        private static readonly Type[] Popups = { typeof(PaymentSuccessPopup), typeof(PaymentFailPopup) };
+        private static readonly Type[] Popups = { typeof(PaymentSuccessPopup), typeof(PaymentFailPopup), typeof(LivesPopup), typeof(BankPopup) };
 
         protected DiContainer Container { get; private set; }
         protected InventoryManager Inventory => Get<InventoryManager>();
@@ -53,9 +51,9 @@ namespace Tests.Economy
             var gameObject = new GameObject("ProjectContext");
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<EconomyInstaller>() };
+            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<EconomyInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
             var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
+                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, typeof(RectTransform), t).GetComponent(t)).ToList()));
             context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
             {
                 EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))
@@ -70,6 +68,15 @@ namespace Tests.Economy
             Inventory.AddHandler((IInventoryHandler)Activator.CreateInstance(typeof(LevelGetter).Assembly.GetType("BoosterInventoryHandler")));
             Inventory.levelGetter = new LevelGetter();
             Assert.True(EngineLoop.RunUntil(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady(), 10));
+        }
+
+        /// <summary>Opens a popup through PopupManager and injects it, as the injection of the popup prefabs (not in the repo) does.</summary>
+        protected T ShowPopup<T>() where T : BasePopup
+        {
+            var popup = Get<PopupManager>().Show<T>();
+            Container.InjectGameObject(popup.gameObject);
+            EngineLoop.Frame();
+            return popup;
         }
 
         /// <summary>Quits and starts again on the same device and server.</summary>

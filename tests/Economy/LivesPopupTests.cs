@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Economy
+{
+    /// <summary>E6: at 0 lives the lives popup counts down to the next life and refills them for 900 coins, or opens the bank when the coins are too few.</summary>
+    public class LivesPopupTests : EconomyTest
+    {
+        [Fact]
+        public void CountsDownAndRefillsFor900CoinsOrOpensTheBank()
+        {
+            StartProject();
+            Inventory.Process(Score(ScoreType.Coin, 500));
+            var popups = Get<PopupManager>();
+            var popup = ShowPopup<LivesPopup>();
+            var refill = popup.transform.Find("RefillButton").gameObject;
+            Assert.True(refill.activeSelf);
+            // The countdown to the next life.
+            var time = popup.transform.Find("Time").GetComponent<Text>();
+            Assert.Equal("19:59", time.text);
+            EngineLoop.RunSeconds(61);
+            Assert.Equal("18:58", time.text);
+
+            EngineLoop.Click(refill);
+            Assert.True(popups.IsOpen<BankPopup>());
+            Assert.Equal(0, Lives.GetLife());
+            Assert.Equal(500, Coins);
+            Container.InjectGameObject(popups.GetActivePopup<BankPopup>().gameObject);
+
+            Inventory.Process(Score(ScoreType.Coin, 500));
+            EngineLoop.Click(refill);
+            Assert.Equal(5, Lives.GetLife());
+            Assert.Equal(100, Coins);
+            Assert.False(popups.IsOpen<LivesPopup>());
+        }
+    }
+}
