@@ -40,19 +40,22 @@ namespace Tests.Economy
         public void ACommitChangesTheAmountAtOnceAndItsSubmitShowsIt()
         {
             StartProject();
-            Lives.SpendLife(Lives.GetLife(), 0);
             var shown = 0;
             Lives.OnLifeUpdate += () => shown++;
 
-            // A life gift accepted in the inbox (InboxItemLifeReceived).
+            // Life gifts accepted in the inbox (InboxItemLifeReceived): shown as each heart lands.
             var gift = new ExchangeData(ExchangeType.Currency, (int)CurrencyType.FreeLife, 1);
             Exchange.CommitExchange(gift);
-            Assert.Equal(1, Lives.GetLife());
+            Assert.Equal(0, Lives.GetLife());
             Assert.Equal(0, shown);
-
             Exchange.SubmitExchange(gift);
             Assert.Equal(1, Lives.GetLife());
             Assert.Equal(1, shown);
+
+            // A committed gift is kept even when the program ends before its submit.
+            Exchange.CommitExchange(new ExchangeData(ExchangeType.Currency, (int)CurrencyType.FreeLife, 1));
+            Restart();
+            Assert.Equal(2, Lives.GetLife());
         }
 
         [Fact]

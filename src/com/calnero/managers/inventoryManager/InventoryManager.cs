@@ -11,7 +11,9 @@ namespace com.calnero.managers.inventoryManager
     /// <summary>
     /// The player's amounts of scores and boosters, kept in the "Inventory" data (Score and Booster
     /// by subtype). Process applies an exchange if the handler of its type allows it, stores what the
-    /// handler's Clamp leaves, logs it under the reason ids and tells OnInventoryProcess.
+    /// handler's Clamp leaves, logs it under the reason ids and tells OnInventoryProcess. An exchange
+    /// the ExchangeManager commits is stored at once but shown (GetValue, OnInventoryProcess) only
+    /// when it is submitted, so a reward's counter runs from the old amount to the new one.
     /// </summary>
     public class InventoryManager : BaseManager<InventoryManager>
     {
@@ -27,7 +29,8 @@ namespace com.calnero.managers.inventoryManager
 
         private readonly Dictionary<ExchangeType, IInventoryHandler> _handlers = new Dictionary<ExchangeType, IInventoryHandler>();
         private readonly HashSet<ExchangeData> _held = new HashSet<ExchangeData>();
-        private readonly HashSet<ExchangeData> _unshown = new HashSet<ExchangeData>();
+        /// <summary>Committed exchanges not shown yet, with the change they made to the stored amount.</summary>
+        private readonly Dictionary<ExchangeData, int> _unshown = new Dictionary<ExchangeData, int>();
         private FluxInventoryData _data;
 
         protected override bool IsUseAssetLoader => false;
@@ -55,11 +58,19 @@ namespace com.calnero.managers.inventoryManager
             return _handlers.TryGetValue(type, out handler) ? handler : null;
         }
 
+        /// <summary>The amount the player is shown: the stored one less what committed exchanges not yet submitted added.</summary>
         public int GetValue(ExchangeType type, int subType)
         {
-            var amounts = GetAmounts(type);
-            int value;
-            return amounts != null && amounts.TryGetValue(subType.ToString(), out value) ? value : 0;
+            var value = GetStoredValue(type, subType);
+            foreach (var unshown in _unshown)
+            {
+                if (unshown.Key.Type == type && unshown.Key.SubType == subType)
+                {
+                    value -= unshown.Value;
+                }
+            }
+
+            return value;
         }
 
         /// <summary>
@@ -76,7 +87,7 @@ namespace com.calnero.managers.inventoryManager
                 return false;
             }
 
-            var currentValue = GetValue(exchange.Type, exchange.SubType);
+            var currentValue = GetStoredValue(exchange.Type, exchange.SubType);
             if (!handler.IsValid(currentValue, exchange, reasonId, reasonItemId))
             {
                 return false;
@@ -90,7 +101,9 @@ namespace com.calnero.managers.inventoryManager
 
             if (_held.Contains(exchange))
             {
-                _unshown.Add(exchange);
+                int unshownChange;
+                _unshown.TryGetValue(exchange, out unshownChange);
+                _unshown[exchange] = unshownChange + newValue - currentValue;
             }
             else if (OnInventoryProcess != null)
             {
@@ -101,8 +114,8 @@ namespace com.calnero.managers.inventoryManager
         }
 
         /// <summary>
-        /// While held, a processed exchange changes the amounts without telling OnInventoryProcess;
-        /// Show tells it then (the ExchangeManager's commit and submit).
+        /// While held, a processed exchange changes the stored amount without showing it; Show shows
+        /// it and tells OnInventoryProcess (the ExchangeManager's commit and submit).
         /// </summary>
         internal void Hold(ExchangeData exchange)
         {
@@ -116,6 +129,13 @@ namespace com.calnero.managers.inventoryManager
             {
                 OnInventoryProcess(exchange);
             }
+        }
+
+        private int GetStoredValue(ExchangeType type, int subType)
+        {
+            var amounts = GetAmounts(type);
+            int value;
+            return amounts != null && amounts.TryGetValue(subType.ToString(), out value) ? value : 0;
         }
 
         private Dictionary<string, int> GetAmounts(ExchangeType type)
