@@ -8,7 +8,8 @@ namespace com.calnero.localization.ui
     /// <summary>
     /// Shows a remaining time as a clock on the Text of its object. SetCountdown counts it down in
     /// real time, refreshing every updateInterval seconds; when it reaches zero the complete
-    /// callback runs once. SetTimeSpan shows a fixed time and stops a running countdown.
+    /// callback runs once. SetTimeSpan shows a fixed time and stops a running countdown, as does
+    /// another writer of the Text (the HUD's label turning to "full" on the same object).
     /// </summary>
     [RequireComponent(typeof(Text))]
     public class TimeDifferenceUI : MonoBehaviour
@@ -18,6 +19,7 @@ namespace com.calnero.localization.ui
         private float _endTime;
         private float _updateInterval;
         private float _nextRefreshTime;
+        private string _shownText;
 
         public void SetCompleteCallback(Action onComplete)
         {
@@ -50,6 +52,12 @@ namespace com.calnero.localization.ui
                 return;
             }
 
+            if (GetComponent<Text>().text != _shownText)
+            {
+                _isCounting = false;
+                return;
+            }
+
             var remaining = _endTime - Time.realtimeSinceStartup;
             _nextRefreshTime = Time.realtimeSinceStartup + _updateInterval;
             Show(TimeSpan.FromSeconds(remaining));
@@ -66,7 +74,8 @@ namespace com.calnero.localization.ui
 
         private void Show(TimeSpan span)
         {
-            GetComponent<Text>().text = TimeUtils.ToClockText(span);
+            _shownText = TimeUtils.ToClockText(span);
+            GetComponent<Text>().text = _shownText;
         }
     }
 }
