@@ -297,21 +297,23 @@ public class SocialApiManager : BaseManager<SocialApiManager>
 
     private Dictionary<string, SerializableData> LocalData()
     {
-        return new Dictionary<string, SerializableData>
-        {
-            { "Common", _dataManager.GetFluxData<FluxCommonData>("Common") },
-            { "Inventory", _dataManager.GetFluxData<FluxInventoryData>("Inventory") },
-        };
+        return Summary(_dataManager.GetFluxData<FluxCommonData>("Common"), _dataManager.GetFluxData<FluxInventoryData>("Inventory"));
     }
 
     private Dictionary<string, SerializableData> RemoteData(string userId)
     {
         var sections = Send(() => GameServer.GetSections(userId));
-        return new Dictionary<string, SerializableData>
-        {
-            { "Common", ReadSection<FluxCommonData>(sections, "Common") },
-            { "Inventory", ReadSection<FluxInventoryData>(sections, "Inventory") },
-        };
+        return Summary(ReadSection<FluxCommonData>(sections, "Common"), ReadSection<FluxInventoryData>(sections, "Inventory"));
+    }
+
+    /// <summary>What the choice shows of a player's progress: "Common" and the coins of "Inventory" (0 when none are saved).</summary>
+    private static Dictionary<string, SerializableData> Summary(FluxCommonData common, FluxInventoryData inventory)
+    {
+        var coins = new FluxInventoryData();
+        int gold;
+        var goldKey = ((int)FluxCore.Constants.FluxMonetize.Gold).ToString();
+        coins.Score[goldKey] = inventory.Score.TryGetValue(goldKey, out gold) ? gold : 0;
+        return new Dictionary<string, SerializableData> { { "Common", common }, { "Inventory", coins } };
     }
 
     public static T ReadSection<T>(Dictionary<string, ServerSection> sections, string key) where T : SerializableData, new()
