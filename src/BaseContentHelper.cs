@@ -9,7 +9,7 @@ public class BaseContentHelper
 
     public BaseContentHelper()
     {
-        restClient = new RestClient(BaseUrl);
+        restClient = new RestClient(Environment.GetEnvironmentVariable("CONTENT_SERVER_URL") ?? BaseUrl);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ public class CutsceneApiRequester
     private const string BasePath = @"https://content-beta.example";
 
     private const string ApiPath = "/editor/cutscenes";
-    RestClient _restClient = new RestClient(BasePath);
+    RestClient _restClient = new RestClient(Environment.GetEnvironmentVariable("CONTENT_SERVER_URL") ?? BasePath);
 
     public void Create(CutsceneData cutsceneData, Action<CutsceneData> onSucces, Action<string> onError)
     {

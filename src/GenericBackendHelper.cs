@@ -15,7 +15,7 @@ public class GenericBackendHelper
 
     public GenericBackendHelper()
     {
-        restClient = new RestClient(BaseUrl);
+        restClient = new RestClient(Environment.GetEnvironmentVariable("CONTENT_SERVER_URL") ?? BaseUrl);
     }
     /// <summary>
     /// Calls Get(null, callback), which is the (type, callback) overload, so the read has no
