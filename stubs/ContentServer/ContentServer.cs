@@ -87,6 +87,7 @@ namespace StandIns
             Directory.CreateDirectory(dir);
             var items = Directory.GetFiles(dir, "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).OrderBy(i => (int)i["id"]).ToList();
             var query = request.QueryString;
+            var body = ReadBody(request);
             List<JObject> found;
             if (id > 0)
             {
@@ -100,8 +101,8 @@ namespace StandIns
                     return 405;
                 }
                 // A content is replaced by its type and itemId.
-                var body = JObject.Parse(ReadBody(request));
-                found = items.Where(i => Same(i, body, "type") && Same(i, body, "itemId")).ToList();
+                var content = JObject.Parse(body);
+                found = items.Where(i => Same(i, content, "type") && Same(i, content, "itemId")).ToList();
             }
             else
             {
@@ -120,7 +121,7 @@ namespace StandIns
                 case "POST":
                     if (path == collection)
                     {
-                        var item = JObject.Parse(ReadBody(request));
+                        var item = JObject.Parse(body);
                         if (collection == "/api/contents" && items.Any(i => Same(i, item, "type") && Same(i, item, "itemId")))
                         {
                             reply = Reply(true, "Content exists", null);
@@ -136,7 +137,7 @@ namespace StandIns
                 case "PUT":
                     if (found.Count > 0)
                     {
-                        var item = JObject.Parse(ReadBody(request));
+                        var item = JObject.Parse(body);
                         item["id"] = found[0]["id"];
                         Save(dir, item);
                         reply = Reply(false, "Updated", item);
