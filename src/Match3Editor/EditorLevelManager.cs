@@ -39,6 +39,7 @@ namespace Match3Editor
 
                 GenerateBoard(_level.data);
                 IsLoadStaticData = false;
+                IsLoadLast = true;
             }
             else
             {
