@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Match3;
+using Match3Editor;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tests.Editor
+{
+    /// <summary>
+    /// "Match3EditorScene" as the editor tests need it: the editor's objects and the references
+    /// between them, with a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn); the
+    /// rest is left to the engine's placeholders.
+    /// </summary>
+    internal static class EditorScene
+    {
+        public static void Register() => EngineLoop.RegisterScene("Match3EditorScene", Build);
+
+        static void Build()
+        {
+            var locator = Add<ServiceLocator>("ServiceLocator", null);
+            var camera = Add<Camera>("Main Camera", null);
+            camera.tag = "MainCamera";
+            var canvas = Add<Canvas>("Canvas", null).transform;
+
+            var tools = Add<AllTools>("AllTools", canvas);
+            var toolParent = new GameObject("Tools").transform;
+            toolParent.SetParent(canvas, false);
+            Set(tools, "ToolParent", toolParent);
+            var baseTool = Group(toolParent, KeyCode.Q, new ToolData { TargetLayer = Layer.Grid, SquareType = SquareType.Base }, new ToolData { TargetLayer = Layer.Grid });
+            Group(toolParent, KeyCode.W, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color1 }, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color2 });
+            Group(toolParent, KeyCode.E, new ToolData { TargetLayer = Layer.Top, ObstacleType = ObstacleType.Box1 });
+            Group(toolParent, KeyCode.R, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.Spawn });
+            var toolManager = Add<ToolManager>("ToolManager", canvas);
+            Set(toolManager, "DefaultToolButton", baseTool);
+
+            var board = Add<Board>("Board", canvas);
+            // The cell prefab is an asset of its own (its items lie deeper than the scene's placeholders reach).
+            Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
+            var background = Add<BoardBackground>("BoardBackground", canvas);
+            Set(background, "Board", board);
+
+            var tutorial = Add<TutorialDataEnteryPanel>("TutorialPanel", canvas);
+            tutorial.DataScrollRect = Add<ScrollRect>("DataScrollRect", tutorial.transform);
+            tutorial.DataScrollRect.content = (RectTransform)tutorial.DataScrollRect.transform;
+            tutorial.gameObject.SetActive(false);
+
+            var targets = Add<TargetArea>("TargetArea", canvas);
+            targets.Sprites = System.Enum.GetValues(typeof(TargetType)).Cast<TargetType>().Select(t => new TargetSpriteData { Type = t }).ToList();
+            var dropdowns = new List<TargetDropdown>();
+            for (var i = 0; i < 3; i++)
+            {
+                dropdowns.Add(Add<TargetDropdown>("Target" + i, targets.transform));
+                Set(dropdowns[i], "TargetArea", targets);
+            }
+            Set(targets, "Dropdowns", dropdowns);
+
+            var dropSets = Add<DropSets>("DropSets", canvas);
+            var dropSet = DropSet.DefaultSet();
+            Set(dropSets, "DropSet", dropSet);
+            foreach (var dropType in dropSet.dropTypes)
+            {
+                Set(Add<DropSetMenu>("Weight" + dropType, dropSets.transform), "Parent", dropSets);
+            }
+
+            Set(locator, "AllTools", tools);
+            Set(locator, "Board", board);
+            Set(locator, "BoardBackground", background);
+            Set(locator, "Camera", camera);
+            Set(locator, "ToolManager", toolManager);
+            Set(locator, "ShortcutManager", Add<ShortcutManager>("ShortcutManager", canvas));
+            Set(locator, "LimitArea", Add<LimitArea>("LimitArea", canvas));
+            Set(locator, "MultiBoardPanel", Add<MultiBoardPanel>("MultiBoardPanel", canvas));
+            Set(locator, "TutorialPanel", tutorial);
+            var patterns = new GameObject("SquarePatternArea").transform;
+            patterns.SetParent(canvas, false);
+            Set(locator, "SquarePatternArea", patterns);
+        }
+
+        /// <summary>A tool group with one button per tool; returns the first button.</summary>
+        static Button Group(Transform parent, KeyCode key, params ToolData[] tools)
+        {
+            var group = Add<ToolButtonGroup>("Group" + key, parent);
+            group.Key = key;
+            var buttons = new List<ToolButton>();
+            foreach (var toolData in tools)
+            {
+                var name = toolData.DropType != DropType.None ? toolData.DropType.ToString() : toolData.ObstacleType != ObstacleType.None ? toolData.ObstacleType.ToString()
+                    : toolData.MetaType != EditorMetaType.None ? toolData.MetaType.ToString() : toolData.SquareType.ToString();
+                var tool = Add<ToolButton>(name, group.transform);
+                tool.Button = tool.gameObject.AddComponent<Button>();
+                Set(tool, "ToolData", toolData);
+                buttons.Add(tool);
+            }
+            // The buttons the Unity editor collects when the group is edited.
+            Set(group, "Buttons", buttons);
+            return buttons[0].Button;
+        }
+
+        static T Add<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>Sets a serialized field, as the scene file does (the rest get placeholders once the scene is built).</summary>
+        static void Set(Component target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}
