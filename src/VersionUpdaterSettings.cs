@@ -14,7 +14,6 @@ public class VersionUpdaterSettings : IVersionUpdaterSettings
     /// This list receives every VersionPatchBase binding visible to this class.
     /// </summary>
     [Inject] private List<VersionPatchBase> _versionPatches;
-    [Inject] private DiContainer _container;
 
     public Version InstalledVersion => _installedVersion;
 
@@ -31,7 +30,7 @@ public class VersionUpdaterSettings : IVersionUpdaterSettings
     {
         // An active Canvas is required. The popup is parented to the first Canvas found.
         var canvas = UnityEngine.Object.FindObjectOfType<Canvas>();
-        _container.InjectGameObject(UnityEngine.Object.Instantiate(VersionUpdatePopup, canvas.transform));
+        UnityEngine.Object.Instantiate(VersionUpdatePopup, canvas.transform);
     }
 
     public void OnUpdateFail()

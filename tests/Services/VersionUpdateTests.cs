@@ -31,8 +31,11 @@ namespace Tests.Services
             Start(installers: typeof(VersionInstaller));
 
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<VersionUpdatePopup>() != null, 5));
+            // Injected as the game's popup prefabs are.
+            var popup = Object.FindObjectOfType<VersionUpdatePopup>();
+            Container.InjectGameObject(popup.gameObject);
             EngineLoop.Frame();
-            EngineLoop.Click(Object.FindObjectOfType<VersionUpdatePopup>().transform.Find("UpdateButton").gameObject);
+            EngineLoop.Click(popup.transform.Find("UpdateButton").gameObject);
             Assert.Contains("Application.OpenURL: market://details?id=" + Application.identifier, logs);
         }
     }
