@@ -8,31 +8,42 @@ namespace Tests.Services
         private static Badge MakeBadge(string key)
         {
             var prefab = EngineLoop.CreatePrefab("Badge", typeof(Badge));
-            typeof(Badge).GetField("BadgeName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(prefab.GetComponent<Badge>(), key);
+            Set(prefab.GetComponent<Badge>(), "BadgeName", key);
             return Object.Instantiate(prefab).GetComponent<Badge>();
         }
 
         [Fact]
-        public void BadgeFollowsItsKeyAndStaysUntilCleared()
+        public void BadgeStaysAcrossARestartUntilItsTabIsOpened()
         {
             Start();
-            var todo = MakeBadge("taskpopup.todo");
+            var asset = MakeBadge("taskpopup.asset");
             var inbox = MakeBadge("taskpopup.inbox");
             EngineLoop.Frame();
-            Assert.False(todo.gameObject.activeSelf);
+            Assert.False(asset.gameObject.activeSelf);
 
-            Get<BadgeManager>().AddBadge("taskpopup.todo");
-            Assert.True(todo.gameObject.activeSelf);
+            // What a first-time food or character unlock does (FoodManager, CharacterInfoManager).
+            Get<BadgeManager>().AddBadge("taskpopup.asset");
+            Assert.True(asset.gameObject.activeSelf);
             Assert.False(inbox.gameObject.activeSelf);
 
-            // The unlock that added it is not replayed as new after a restart: the badge itself is kept.
+            // The unlock is replayed as not new after a restart: the badge itself is kept.
             Start(restart: true);
-            todo = MakeBadge("taskpopup.todo");
+            asset = MakeBadge("taskpopup.asset");
             EngineLoop.Frame();
-            Assert.True(todo.gameObject.activeSelf);
+            Assert.True(asset.gameObject.activeSelf);
 
-            Get<BadgeManager>().ClearBadge("taskpopup.todo");
-            Assert.False(todo.gameObject.activeSelf);
+            // The collection tab opens (its contacts and cookbook pages stay closed here).
+            var prefab = EngineLoop.CreatePrefab("AssetTab", typeof(AssetTab));
+            foreach (Transform page in prefab.transform)
+            {
+                page.gameObject.SetActive(false);
+            }
+
+            var tab = Object.Instantiate(prefab).GetComponent<AssetTab>();
+            Container.Inject(tab);
+            EngineLoop.Frame();
+            Assert.False(asset.gameObject.activeSelf);
+            Assert.False(Get<BadgeManager>().HasBadge("taskpopup.asset"));
         }
     }
 }

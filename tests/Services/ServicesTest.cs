@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using com.calnero.localization;
 using com.calnero.managers.cheatManager;
 using com.calnero.notification;
@@ -32,10 +34,19 @@ namespace Tests.Services
             }
         }
 
+        /// <summary>ProjectInstaller's PopupManager, with a popup collection of the popup types a test names.</summary>
+        public class PopupInstaller : MonoInstaller
+        {
+            public override void InstallBindings()
+            {
+                Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            }
+        }
+
         protected DiContainer Container;
 
-        /// <summary>Starts (or, on the same device data, restarts) the project and waits for the managers.</summary>
-        protected void Start(bool restart = false, params System.Type[] installers)
+        /// <summary>Starts (or, on the same device data, restarts) the project with more installers and waits for the managers.</summary>
+        protected void Start(bool restart = false, System.Type[] installers = null, System.Type[] popups = null)
         {
             if (restart)
             {
@@ -46,9 +57,19 @@ namespace Tests.Services
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<ProjectContext>();
             context.Installers.Add(gameObject.AddComponent<ServicesInstaller>());
-            foreach (var installer in installers)
+            foreach (var installer in installers ?? new System.Type[0])
             {
                 context.Installers.Add((MonoInstaller)gameObject.AddComponent(installer));
+            }
+
+            if (popups != null)
+            {
+                var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
+                new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+                context.Installers.Add(gameObject.AddComponent<PopupInstaller>());
+                var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
+                    popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
+                context.ScriptableObjectInstallers.Add(EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection)));
             }
 
             gameObject.SetActive(true);
@@ -59,5 +80,8 @@ namespace Tests.Services
         }
 
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
+
+        protected static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -28,7 +28,7 @@ namespace Tests.Services
             new GameObject("MainCanvas").AddComponent<Canvas>();
             var logs = new List<string>();
             Application.logMessageReceived += (message, stack, type) => logs.Add(message);
-            Start(installers: typeof(VersionInstaller));
+            Start(installers: new[] { typeof(VersionInstaller) });
 
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<VersionUpdatePopup>() != null, 5));
             // Injected as the game's popup prefabs are.
