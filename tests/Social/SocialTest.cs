@@ -111,6 +111,17 @@ namespace Tests.Social
             return button;
         }
 
+        /// <summary>Each player starts, connects Facebook as the account of its name and saves its level.</summary>
+        protected void Players(params (string Name, int Level)[] players)
+        {
+            foreach (var player in players)
+            {
+                StartAs(player.Name, player.Name);
+                Connect();
+                SetLevel(player.Level);
+            }
+        }
+
         /// <summary>Saves the player's level, sent at once.</summary>
         protected void SetLevel(int level)
         {
@@ -119,15 +130,14 @@ namespace Tests.Social
             Get<DataManager>().SyncFluxData("Common", common, true);
         }
 
-        /// <summary>A copy of a prefab made of T with its content (set up by prepare), injected as the game's prefabs are and started.</summary>
+        /// <summary>A copy of a prefab made of T with its content, set up by prepare, injected as the game's prefabs are, then started.</summary>
         protected T Show<T>(Action<T> prepare = null) where T : Component
         {
-            var prefab = EngineLoop.CreatePrefab(typeof(T).Name, typeof(T));
-            prepare?.Invoke(prefab.GetComponent<T>());
-            var instance = UnityEngine.Object.Instantiate(prefab);
-            Container.InjectGameObject(instance);
+            var instance = UnityEngine.Object.Instantiate(EngineLoop.CreatePrefab(typeof(T).Name, typeof(T))).GetComponent<T>();
+            prepare?.Invoke(instance);
+            Container.InjectGameObject(instance.gameObject);
             EngineLoop.Frame();
-            return instance.GetComponent<T>();
+            return instance;
         }
 
         /// <summary>The open popup T, injected as the game's popup prefabs are.</summary>

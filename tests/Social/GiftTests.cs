@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using Backend;
+using FluxCore;
+using FluxCore.Social;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Social
+{
+    public class GiftTests : SocialTest
+    {
+        [Fact]
+        public void FriendsAreRankedByLevelWithThePlayer()
+        {
+            Players(("bob", 7), ("carol", 3), ("alice", 5));
+            // The list's content is part of the tab's prefab.
+            var tab = Show<FriendsTab>(t =>
+            {
+                var list = Field<ScrollRect>(t, "ScrollList");
+                list.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+                list.content.SetParent(list.transform, false);
+            });
+            var rows = Field<ScrollRect>(tab, "ScrollList").content.GetComponentsInChildren<TaskFriendItem>();
+            Assert.Equal(new[] { "bob", "alice", "carol" }, rows.Select(r => Field<FriendInfo>(r, "_friendInfo").Id));
+            Assert.Equal(new[] { false, true, false }, rows.Select(r => Field<bool>(r, "_self")));
+        }
+
+        [Fact]
+        public void AGiftGoesToEachFriendOncePerGiftingPeriod()
+        {
+            Players(("bob", 1), ("carol", 1), ("alice", 1));
+            var friends = Gifts.GetGiftSendableFriends();
+            Assert.Equal(new[] { "bob", "carol" }, friends.Select(f => f.Id).OrderBy(id => id));
+            Gifts.SendGiftToAll(friends);
+            Gifts.SendGiftToAll(friends);
+            Assert.Empty(Gifts.GetGiftSendableFriends());
+
+            // The sent list is saved for the period.
+            StartAs("alice", "alice");
+            Assert.Empty(Gifts.GetGiftSendableFriends());
+            Gifts.SendGift("bob");
+
+            // The next period starts again, also while the game runs.
+            GameServer.SetTimeOffset(TimeSpan.FromDays(1));
+            EngineLoop.RunSeconds(11);
+            Assert.Equal(2, Gifts.GetGiftSendableFriends().Count);
+            Gifts.SendGift("bob");
+
+            StartAs("bob", "bob");
+            Assert.Equal(2, Get<MessageManager>().GetMessages(FluxMessageType.GIFT).Count);
+            Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
+        }
+
+        [Fact]
+        public void AcceptingGiftsStopsAtTheMissingLivesAndRequestsAreAnswered()
+        {
+            Players(("alice", 1), ("bob", 1), ("carol", 1), ("dave", 1));
+            foreach (var friend in new[] { "bob", "carol", "dave" })
+            {
+                StartAs(friend, friend);
+                Gifts.SendGift("alice");
+            }
+
+            Gifts.SendGiftRequest("alice");
+            StartAs("alice", "alice");
+            Get<LifeManager>().GainLife(3, 0);
+            Get<BadgeManager>().AddBadge("taskpopup.inbox");
+            new GameObject("Lives").AddComponent<DropFloatTerminal>().Type = DropFloatTerminalType.Life;
+
+            var inbox = Show<InboxTab>();
+            Container.InjectGameObject(inbox.gameObject);
+            EngineLoop.Frame();
+            Assert.False(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
+            var received = Field<Transform>(inbox, "ListItemParent").GetComponentInChildren<InboxItemLifeReceived>();
+            EngineLoop.Click(Field<Button>(received, "AcceptButton").gameObject);
+            EngineLoop.RunSeconds(3);
+            Assert.Equal(5, Get<LifeManager>().GetLife());
+            Assert.Single(Gifts.GetGiftMessages());
+            EngineLoop.Click(Field<Button>(received, "AcceptButton").gameObject);
+            Assert.True(Popup.IsOpen<LifeFullPopup>());
+
+            var request = Field<Transform>(inbox, "ListItemParent").GetComponentInChildren<InboxItemLifeRequest>();
+            EngineLoop.Click(Field<Button>(request, "SendButton").gameObject);
+            StartAs("dave", "dave");
+            Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
+        }
+    }
+}
