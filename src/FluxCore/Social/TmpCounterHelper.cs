@@ -35,7 +35,7 @@ namespace FluxCore.Social
         public TmpCounterHelper(MonoBehaviour owner, int periodSeconds, string syncerKey, Action onPeriodReset)
         {
             _owner = owner;
-            _periodSeconds = Math.Max(1, periodSeconds);
+            _periodSeconds = periodSeconds;
             _syncerKey = syncerKey;
             _onPeriodReset = onPeriodReset;
         }
