@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
-using Match3;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -8,37 +6,6 @@ namespace Tests.Editor
 {
     public class ContentRequesterTests : ContentTest
     {
-        // ED5: a level saved through the level requester is listed by its number and type, read
-        // back by id, and updated in place.
-        [Fact]
-        public void LevelIsSavedListedReadBackAndUpdated()
-        {
-            var requester = new LevelApiRequester();
-            var data = new LevelData { width = 2, height = 1, moveLimit = 15 };
-            data.targets.Add(new TargetData(TargetType.Color1, 15));
-            Level saved = null, read = null;
-            List<Level> listed = null;
-            requester.Create("418", "master", "g1", "ann", "easy", data, l => saved = l);
-            Assert.True(WaitFor(() => saved != null));
-
-            requester.Read("418", "master", null, null, null, l => listed = l);
-            Assert.True(WaitFor(() => listed != null));
-            Assert.Equal(saved.id, listed.Single().id);
-            requester.Read(saved.id, l => read = l);
-            Assert.True(WaitFor(() => read != null));
-            Assert.Equal("level418", read.name);
-            Assert.Equal(TargetType.Color1, read.data.targets.Single().type);
-
-            read.data.moveLimit = 20;
-            Level updated = null;
-            requester.Update(read.id, read, l => updated = l);
-            Assert.True(WaitFor(() => updated != null));
-            read = null;
-            requester.Read(saved.id, l => read = l);
-            Assert.True(WaitFor(() => read != null));
-            Assert.Equal(20, read.data.moveLimit);
-        }
-
         // ED6: the generic content API keeps an envelope {type, itemId, data} per type and name.
         [Fact]
         public void ContentIsCreatedReadUpdatedAndDeleted()

@@ -17,6 +17,12 @@ namespace Tests.Editor
     {
         public static void Register() => EngineLoop.RegisterScene("Match3EditorScene", Build);
 
+        public static Square Cell(int x, int y)
+        {
+            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
+            return square;
+        }
+
         static void Build()
         {
             var locator = Add<ServiceLocator>("ServiceLocator", null);
@@ -63,6 +69,15 @@ namespace Tests.Editor
             {
                 Set(Add<DropSetMenu>("Weight" + dropType, dropSets.transform), "Parent", dropSets);
             }
+
+            var server = Add<ServerLoadPanel>("ServerLoadPanel", canvas);
+            server.gameObject.SetActive(false);
+            var levelManager = Add<EditorLevelManager>("EditorLevelManager", canvas);
+            Set(server, "EditorLevelManager", levelManager);
+            Set(levelManager, "ServerLoadPanel", server);
+            Set(levelManager, "Board", board);
+            Set(levelManager, "Targets", targets);
+            Set(levelManager, "DropSets", dropSets);
 
             Set(locator, "AllTools", tools);
             Set(locator, "Board", board);

@@ -10,12 +10,6 @@ namespace Tests.Editor
 {
     public class ToolTests : EngineTest
     {
-        static Square Cell(int x, int y)
-        {
-            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
-            return square;
-        }
-
         static void Press(KeyCode key)
         {
             EngineLoop.PressKey(key);
@@ -44,34 +38,34 @@ namespace Tests.Editor
             Press(KeyCode.W);
             Press(KeyCode.W);
             Assert.Equal(DropType.Color2, tools.CurrentTool.DropType);
-            Cell(1, 1).UpdateLayerData(tools.CurrentTool);
+            EditorScene.Cell(1, 1).UpdateLayerData(tools.CurrentTool);
             Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text = "5";
             Press(KeyCode.E);
-            Cell(2, 2).UpdateLayerData(tools.CurrentTool);
+            EditorScene.Cell(2, 2).UpdateLayerData(tools.CurrentTool);
             Assert.Equal("0", Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text);
             Assert.Equal(1, locator.DropCountService.GetCount(DropType.Color2));
             Assert.Equal(1, locator.ObstacleCountService.GetCount(ObstacleType.Box1));
-            Assert.Contains(Cell(2, 2).GetSquareData().obstacles, o => o.obstacleType == ObstacleType.Box1);
+            Assert.Contains(EditorScene.Cell(2, 2).GetSquareData().obstacles, o => o.obstacleType == ObstacleType.Box1);
 
             // The right button erases with the tool's rubber.
             Press(KeyCode.W);
             Press(KeyCode.W);
-            Cell(1, 1).UpdateLayerData(tools.CurrentRubber);
+            EditorScene.Cell(1, 1).UpdateLayerData(tools.CurrentRubber);
             EngineLoop.Frame();
             Assert.Equal(0, locator.DropCountService.GetCount(DropType.Color2));
-            Assert.Equal(DropType.None, Cell(1, 1).GetSquareData().drop.dropType);
+            Assert.Equal(DropType.None, EditorScene.Cell(1, 1).GetSquareData().drop.dropType);
             Assert.Equal(5, locator.AllTools.GetLimitData().dropLimits.Single(l => l.dropType == DropType.Color2).levelLimit);
 
             // A spawn cell clicked in pattern mode opens its pattern, which takes the current tool.
             Press(KeyCode.R);
-            Cell(0, 3).UpdateLayerData(tools.CurrentTool);
+            EditorScene.Cell(0, 3).UpdateLayerData(tools.CurrentTool);
             Press(KeyCode.W);
             tools.SetPointerType(PointerType.SpawnPattern);
-            EngineLoop.MouseDown(Cell(0, 3).gameObject);
+            EngineLoop.MouseDown(EditorScene.Cell(0, 3).gameObject);
             EngineLoop.MouseUp();
             var pattern = locator.SquarePatternArea.GetComponentInChildren<SpawnPattern>();
             EngineLoop.Click(Child(pattern, "AddButton"));
-            Assert.Equal(DropType.Color1, Cell(0, 3).GetSquareData().spawnPattern.patternItems.Single().dropType);
+            Assert.Equal(DropType.Color1, EditorScene.Cell(0, 3).GetSquareData().spawnPattern.patternItems.Single().dropType);
 
             EngineLoop.Click(Child(locator.MultiBoardPanel, "AddButton"));
             EngineLoop.Frame();

@@ -1,0 +1,108 @@
+using System.Linq;
+using Match3;
+using Match3Editor;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Editor
+{
+    public class EditorTests : ContentTest
+    {
+        public EditorTests()
+        {
+            EditorScene.Register();
+            EngineLoop.RegisterScene("Match3Scene", () => new GameObject("Match3"));
+            SceneManager.LoadScene("Match3EditorScene");
+            EngineLoop.Frames(2);
+            // ED2: a new 5x6 level of base cells; the editor scene reloads with it.
+            Object.FindObjectOfType<EditorLevelManager>().New(5, 6);
+            EngineLoop.Frames(2);
+        }
+
+        static InputField Field(string path) => GameObject.Find("Canvas").transform.Find(path).GetComponent<InputField>();
+
+        // ED1, ED3, ED4: cells, moves, goals and colour weights edited with the editor's tools are
+        // test-played in the match-3 scene and reopened on the way back.
+        [Fact]
+        public void EditedLevelIsTestPlayedAndReopened()
+        {
+            var locator = ServiceLocator.Instance;
+            Assert.Equal(30, locator.Board.GetBaseSquareCount());
+
+            // W picks the red drop, W again the green one; the left button paints with it.
+            EngineLoop.PressKey(KeyCode.W);
+            EngineLoop.Frame();
+            EngineLoop.PressKey(KeyCode.W);
+            EngineLoop.Frame();
+            Assert.Equal(DropType.Color2, locator.ToolManager.CurrentTool.DropType);
+            EditorScene.Cell(1, 2).UpdateLayerData(locator.ToolManager.CurrentTool);
+            // The base cell tool's rubber (right button) removes a cell.
+            EngineLoop.Click(GameObject.Find("Base"));
+            EditorScene.Cell(4, 5).UpdateLayerData(locator.ToolManager.CurrentRubber);
+            EngineLoop.Frame();
+            Assert.Equal(29, locator.Board.GetBaseSquareCount());
+
+            Field("TargetArea/LimitInput").text = "22";
+            var goal = GameObject.Find("Target1").transform;
+            var dropdown = goal.Find("Dropdown").GetComponent<ExtendedDropdown>();
+            dropdown.value = dropdown.options.FindIndex(o => ((TargetSpriteData)o).Type == TargetType.Color2);
+            goal.Find("InputField").GetComponent<InputField>().text = "12";
+            Field("DropSets/WeightColor3/Input").text = "0";
+
+            Object.FindObjectOfType<EditorLevelManager>().StartMatch3();
+            EngineLoop.Frames(2);
+            Assert.Equal("Match3Scene", SceneManager.GetActiveScene().name);
+            var played = LevelManager.Instance.editorLevelData;
+            Assert.Equal(22, played.moveLimit);
+            Assert.Contains(played.targets, t => t.type == TargetType.Color2 && t.goal == 12);
+            Assert.Equal(0, played.dropSet.dropProbabilities[played.dropSet.dropTypes.IndexOf(DropType.Color3)]);
+            Assert.Equal(DropType.Color2, played.squares.Single(s => s.x == 1 && s.y == 2).drop.dropType);
+            Assert.Equal(SquareType.None, played.squares.Single(s => s.x == 4 && s.y == 5).squareType);
+
+            // Back in the editor the level is drawn again, inside a one-cell border.
+            SceneManager.LoadSceneAsync("Match3EditorScene");
+            EngineLoop.Frames(3);
+            Assert.Equal(22, Object.FindObjectOfType<TargetArea>().GetLimit());
+            Assert.Equal(29, ServiceLocator.Instance.Board.GetBaseSquareCount());
+            Assert.Equal(DropType.Color2, EditorScene.Cell(2, 3).GetSquareData().drop.dropType);
+        }
+
+        // ED5: the board is saved to the content server through the server panel (LevelApiRequester),
+        // listed there, reopened from the list, and saved again over the same level.
+        [Fact]
+        public void LevelIsSavedListedAndReopenedFromTheServer()
+        {
+            var editor = Object.FindObjectOfType<EditorLevelManager>();
+            Field("TargetArea/LimitInput").text = "30";
+            editor.OpenServerPanel();
+            EngineLoop.Frame();
+            Field("ServerLoadPanel/LevelNoInput").text = "417";
+            Field("ServerLoadPanel/TypeInput").text = "master";
+            EngineLoop.Click(GameObject.Find("SaveButton"));
+            Assert.True(WaitFor(() => editor.GetLevel().id > 0));
+            var id = editor.GetLevel().id;
+
+            EngineLoop.Click(GameObject.Find("SearchButton"));
+            var list = GameObject.Find("ListContent").transform;
+            Assert.True(WaitFor(() => list.childCount == 1 && list.GetComponentInChildren<Text>().text.StartsWith($"id:{id} no:417 master")));
+            EngineLoop.Click(list.GetChild(0).gameObject);
+            Assert.True(WaitFor(() => Object.FindObjectOfType<EditorLevelManager>() != editor));
+            EngineLoop.Frames(2);
+            editor = Object.FindObjectOfType<EditorLevelManager>();
+            Assert.Equal(id, editor.GetLevel().id);
+            Assert.Equal(30, Object.FindObjectOfType<TargetArea>().GetLimit());
+
+            Field("TargetArea/LimitInput").text = "25";
+            var opened = editor.GetLevel();
+            editor.SaveNow();
+            Assert.True(WaitFor(() => editor.GetLevel() != opened));
+            Level stored = null;
+            new LevelApiRequester().Read(id, l => stored = l);
+            Assert.True(WaitFor(() => stored != null));
+            Assert.Equal(25, stored.data.moveLimit);
+            Assert.Equal("master", stored.type);
+        }
+    }
+}
