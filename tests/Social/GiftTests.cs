@@ -31,11 +31,10 @@ namespace Tests.Social
         public void AGiftGoesToEachFriendOncePerGiftingPeriod()
         {
             Players(("bob", 1), ("carol", 1), ("alice", 1));
-            var friends = Gifts.GetGiftSendableFriends();
-            Assert.Equal(new[] { "bob", "carol" }, friends.Select(f => f.Id).OrderBy(id => id));
-            Gifts.SendGiftToAll(friends);
-            Gifts.SendGiftToAll(friends);
-            Assert.Empty(Gifts.GetGiftSendableFriends());
+            // Every friend is selected at first.
+            EngineLoop.Click(Field<Button>(OpenLifeRequest(true), "SendButton").gameObject);
+            EngineLoop.Frames(2);
+            Assert.True(Field<GameObject>(OpenLifeRequest(true), "AllSentContainer").activeSelf);
 
             // The sent list is saved for the period.
             StartAs("alice", "alice");
@@ -63,7 +62,7 @@ namespace Tests.Social
                 Gifts.SendGift("alice");
             }
 
-            Gifts.SendGiftRequest("alice");
+            EngineLoop.Click(Field<Button>(OpenLifeRequest(false), "AskButton").gameObject);
             StartAs("alice", "alice");
             Get<LifeManager>().GainLife(3, 0);
             Get<BadgeManager>().AddBadge("taskpopup.inbox");
@@ -85,6 +84,33 @@ namespace Tests.Social
             EngineLoop.Click(Field<Button>(request, "SendButton").gameObject);
             StartAs("dave", "dave");
             Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
+        }
+    
+        /// <summary>What the HUD hears (Hud is an IGiftSubscriber; the HUD needs the main scene's content).</summary>
+        private class Alert : IGiftSubscriber
+        {
+            public int Received;
+            public void GiftReceived() => Received++;
+            public void GiftAccepted() { }
+        }
+
+        [Fact]
+        public void AGiftArrivingWhileThePlayerPlaysIsAnnounced()
+        {
+            Players(("alice", 1), ("bob", 1));
+            Gifts.SendGift("alice");
+            // The server delivers bob's gift only once alice is playing.
+            var delivered = GameServer.GetInbox("alice").Single();
+            GameServer.DeleteMessage("alice", delivered.Id);
+            StartAs("alice", "alice");
+            var alert = new Alert();
+            Gifts.AddDelegate(alert);
+            Assert.Equal(0, Gifts.GetTotalGiftMessageCount());
+
+            GameServer.PostMessage(delivered.SenderId, "alice", delivered.Body);
+            EngineLoop.RunSeconds(11);
+            Assert.Equal(1, alert.Received);
+            Assert.Equal(1, Gifts.GetTotalGiftMessageCount());
         }
     }
 }

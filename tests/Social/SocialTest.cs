@@ -4,14 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Backend;
-using com.calnero.managers.exchangeManager;
-using com.calnero.managers.inventoryManager;
 using FluxCore;
 using FluxCore.DataGenerator;
 using FluxCore.Social;
 using PuzzleCafe.Installer;
 using SignIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -20,34 +19,21 @@ namespace Tests.Social
 {
     /// <summary>
     /// Players on devices of their own (data paths) sharing one game server; the vendor signs a device in
-    /// as the local user the test names. The managers are bound as ProjectInstaller and TorrerenInstaller
-    /// bind them and wired as Preloader wires them.
+    /// as the local user the test names. The project's installers bind the managers and the Preloader wires
+    /// them.
     /// </summary>
     public abstract class SocialTest : EngineTest, IDisposable
     {
-        public class SocialInstaller : MonoInstaller
+        /// <summary>The line of MainSceneInstaller the life request popup needs, in the scene's context.</summary>
+        public class SceneInstaller : MonoInstaller
         {
             public override void InstallBindings()
             {
-                Install<FluxInstaller>();
-                Container.Bind<InventoryManager>().FromMethod(SingletonComponent<InventoryManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<ExchangeManager>().FromMethod(SingletonComponent<ExchangeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<GameConfigurationManager>().FromMethod(SingletonComponent<GameConfigurationManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<SocialApiManager>().FromMethod(SingletonComponent<SocialApiManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<TimeManager>().FromMethod(SingletonComponent<TimeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<ScoreExchangeHandler>().FromNew().AsSingle();
-                Container.Bind<UnlimitedLifeExchangeHandler>().FromNew().AsSingle();
-                Container.Bind<MockScoreManager>().FromMethod(SingletonComponent<MockScoreManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.Bind<LifeManager>().FromMethod(SingletonComponent<LifeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<BadgeManager>().FromMethod(SingletonComponent<BadgeManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<MessageManager>().FromMethod(SingletonComponent<MessageManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<FriendManager>().FromMethod(SingletonComponent<FriendManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<SocialInteractionManager>().FromMethod(SingletonComponent<SocialInteractionManager>.Inject).AsSingle().NonLazy();
+                Container.Bind<SceneResourceHolder>().FromMethod(SingletonComponent<SceneResourceHolder>.Inject).AsSingle().NonLazy();
             }
         }
 
-        private static readonly Type[] Popups = { typeof(ConfirmationPopup), typeof(ConnectionFailPopup), typeof(DataSelectionPopup), typeof(LifeFullPopup) };
+        private static readonly Type[] Popups = { typeof(ConfirmationPopup), typeof(ConnectionFailPopup), typeof(DataSelectionPopup), typeof(LifeFullPopup), typeof(LifeRequestPopup) };
 
         protected DiContainer Container { get; private set; }
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
@@ -67,18 +53,20 @@ namespace Tests.Social
             Environment.SetEnvironmentVariable(SignInService.UserVariable, null);
         }
 
-        /// <summary>Starts the game on player's device (player's id saved there) until the gifts are read; signIn: the account the vendor signs in.</summary>
+        /// <summary>
+        /// Starts the game on player's device (this device now holds player's id) as the host does: the project context
+        /// with the project's installers, then the "PreLoader" scene, until the gifts are read. signIn: the
+        /// account the vendor signs in.
+        /// </summary>
         protected void StartAs(string player, string signIn = null)
         {
             EngineLoop.Reset(Path.Combine(DataPath, player));
-            PlayerPrefs.SetString("FluxAppUserID", player);
+            FluxManager.ChangeFluxUniqueIdentifier(player);
             SignInAs(signIn);
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
             var gameObject = new GameObject("ProjectContext");
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<SocialInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
+            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
             var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
                 Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
             context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
@@ -86,17 +74,18 @@ namespace Tests.Social
                 EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))
             };
             gameObject.SetActive(true);
-            Container = context.Container;
 
-            // As Preloader.PrepareParameters, then OnDataManagerReady.
-            Get<SocialApiManager>().AllowCreate = false;
-            Get<SocialApiManager>().AddDelegate(new VendorController(new VendorHandler(Popup, Get<InventoryManager>(), Get<GameConfigurationManager>()), true));
-            Get<ExchangeManager>().AddHandler(Get<ScoreExchangeHandler>());
-            Get<ExchangeManager>().AddHandler(Get<UnlimitedLifeExchangeHandler>());
-            Get<InventoryManager>().AddHandler((IInventoryHandler)Activator.CreateInstance(typeof(LevelGetter).Assembly.GetType("ScoreInventoryHandler")));
-            Get<InventoryManager>().levelGetter = new LevelGetter();
-            Assert.True(EngineLoop.RunUntil(Get<DataManager>().IsReady, 10));
-            Get<MessageManager>().StartMessageSync();
+            EngineLoop.RegisterScene("PreLoader", () =>
+            {
+                var sceneContext = new GameObject("SceneContext").AddComponent<SceneContext>();
+                sceneContext.Installers = new List<MonoInstaller> { sceneContext.gameObject.AddComponent<SceneInstaller>() };
+                var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
+                new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+                new GameObject("Preloader").AddComponent<Preloader>();
+            });
+            SceneManager.LoadScene("PreLoader");
+            EngineLoop.Frame();
+            Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(EngineLoop.RunUntil(() => Gifts.IsReady() && Get<LifeManager>().IsReady(), 10));
         }
 
@@ -145,6 +134,17 @@ namespace Tests.Social
         {
             var popup = Popup.GetActivePopup<T>();
             Container.InjectGameObject(popup.gameObject);
+            return popup;
+        }
+
+        /// <summary>Opens the life request popup as LivesPopup does (send: SendLife, else AskForLives), its rows injected.</summary>
+        protected LifeRequestPopup OpenLifeRequest(bool send)
+        {
+            Popup.Show<LifeRequestPopup>(new LifeRequestPopupData("LifeRequestPopup", send));
+            var popup = Opened<LifeRequestPopup>();
+            EngineLoop.Frame();
+            Container.InjectGameObject(popup.gameObject);
+            EngineLoop.Frame();
             return popup;
         }
 
