@@ -7,16 +7,30 @@ namespace Tests.Social
     public class NotConnectedTests : SocialTest
     {
         [Fact]
-        public void WithNobodySignedInTheFriendsTabShowsTheNotConnectedView()
+        public void WithNobodySignedInTheSocialViewsOfferToConnect()
         {
             StartAs("alice");
-            var tab = Show<FriendsTab>();
-            Assert.True(Field<GameObject>(tab, "NotConnectedArea").activeSelf);
-            Assert.False(Field<ScrollRect>(tab, "ScrollList").gameObject.activeSelf);
+            var friends = Show<FriendsTab>();
+            Assert.True(Field<GameObject>(friends, "NotConnectedArea").activeSelf);
+            Assert.False(Field<ScrollRect>(friends, "ScrollList").gameObject.activeSelf);
+            var inbox = Show<InboxTab>();
+            Assert.True(Field<GameObject>(inbox, "NotConnectedContainer").activeSelf);
+            Assert.False(Field<GameObject>(inbox, "ListContainer").activeSelf);
 
+            Popup.Show<LifeRequestPopup>(new LifeRequestPopupData("LifeRequestPopup", true));
+            var popup = Opened<LifeRequestPopup>();
+            var connect = Field<VendorConnectionButton>(popup, "ConnectButton");
+            connect.vendor = VendorType.FacebookGame;
+            EngineLoop.Frame();
+            Assert.True(Field<GameObject>(popup, "NotConnectedContainer").activeSelf);
+
+            // Connecting from the popup rebuilds it: alice has no friends yet.
+            SignInAs("alice");
+            EngineLoop.Click(Field<Button>(connect, "ConnectButton").gameObject);
+            EngineLoop.Frames(3);
+            Assert.False(Field<GameObject>(popup, "NotConnectedContainer").activeSelf);
+            Assert.True(Field<GameObject>(popup, "NoFriendContainer").activeSelf);
+            Assert.False(Field<GameObject>(inbox, "NotConnectedContainer").activeSelf);
         }
-
-        static T Field<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
     }
 }
