@@ -65,8 +65,7 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     protected override IEnumerator InitializeManager()
     {
         var facebook = new FacebookApi();
-        bool enabled;
-        if (!bool.TryParse(_fluxManager.getSettings(facebook.VendorType + "Enabled", bool.TrueString), out enabled) || enabled)
+        if (bool.Parse(_fluxManager.getSettings(facebook.VendorType + "Enabled", bool.TrueString)))
         {
             _apis[VendorType.Facebook] = facebook;
             _apis[VendorType.FacebookGame] = facebook;
@@ -94,7 +93,7 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     /// Without a dialog: the account linked to the player is active again if the device is still signed in
     /// to it; otherwise the player is asked to reconnect.
     /// </summary>
-    public void Reconnect(VendorType vendor)
+    private void Reconnect(VendorType vendor)
     {
         var api = getSocialApi(vendor);
         if (api == null || api.IsActive)
