@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using Backend;
+using FluxCore;
+using FluxCore.Social;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Social
+{
+    public class GiftTests : SocialTest
+    {
+        [Fact]
+        public void FriendsAreRankedByLevelWithThePlayer()
+        {
+            Players(("bob", 7), ("carol", 3), ("alice", 5));
+            // The list's content is part of the tab's prefab.
+            var tab = Show<FriendsTab>(t =>
+            {
+                var list = Field<ScrollRect>(t, "ScrollList");
+                list.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+                list.content.SetParent(list.transform, false);
+            });
+            var rows = Field<ScrollRect>(tab, "ScrollList").content.GetComponentsInChildren<TaskFriendItem>();
+            Assert.Equal(new[] { "bob", "alice", "carol" }, rows.Select(r => Field<FriendInfo>(r, "_friendInfo").Id));
+            Assert.Equal(new[] { false, true, false }, rows.Select(r => Field<bool>(r, "_self")));
+        }
+
+        [Fact]
+        public void AGiftGoesToEachFriendOncePerGiftingPeriod()
+        {
+            Players(("bob", 1), ("carol", 1), ("alice", 1));
+            // Every friend is selected at first.
+            EngineLoop.Click(Field<Button>(OpenLifeRequest(true), "SendButton").gameObject);
+            EngineLoop.Frames(2);
+            Assert.True(Field<GameObject>(OpenLifeRequest(true), "AllSentContainer").activeSelf);
+
+            // The sent list is saved for the period.
+            StartAs("alice", "alice");
+            Assert.Empty(Gifts.GetGiftSendableFriends());
+            Gifts.SendGift("bob");
+
+            // The next period starts again, also while the game runs.
+            GameServer.SetTimeOffset(TimeSpan.FromDays(1));
+            EngineLoop.RunSeconds(11);
+            Assert.Equal(2, Gifts.GetGiftSendableFriends().Count);
+            Gifts.SendGift("bob");
+
+            StartAs("bob", "bob");
+            Assert.Equal(2, Get<MessageManager>().GetMessages(FluxMessageType.GIFT).Count);
+            Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
+        }
+
+        [Fact]
+        public void AcceptingGiftsStopsAtTheMissingLivesAndRequestsAreAnswered()
+        {
+            Players(("alice", 1), ("bob", 1), ("carol", 1), ("dave", 1));
+            foreach (var friend in new[] { "bob", "carol", "dave" })
+            {
+                StartAs(friend, friend);
+                Gifts.SendGift("alice");
+            }
+
+            EngineLoop.Click(Field<Button>(OpenLifeRequest(false), "AskButton").gameObject);
+            StartAs("alice", "alice");
+            Get<LifeManager>().GainLife(3, 0);
+            Get<BadgeManager>().AddBadge("taskpopup.inbox");
+            new GameObject("Lives").AddComponent<DropFloatTerminal>().Type = DropFloatTerminalType.Life;
+
+            var inbox = Show<InboxTab>();
+            Container.InjectGameObject(inbox.gameObject);
+            EngineLoop.Frame();
+            Assert.False(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
+            var received = Field<Transform>(inbox, "ListItemParent").GetComponentInChildren<InboxItemLifeReceived>();
+            EngineLoop.Click(Field<Button>(received, "AcceptButton").gameObject);
+            EngineLoop.RunSeconds(3);
+            Assert.Equal(5, Get<LifeManager>().GetLife());
+            Assert.Single(Gifts.GetGiftMessages());
+            EngineLoop.Click(Field<Button>(received, "AcceptButton").gameObject);
+            Assert.True(Popup.IsOpen<LifeFullPopup>());
+
+            var request = Field<Transform>(inbox, "ListItemParent").GetComponentInChildren<InboxItemLifeRequest>();
+            EngineLoop.Click(Field<Button>(request, "SendButton").gameObject);
+            StartAs("dave", "dave");
+            Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
+        }
+    
+        /// <summary>What the HUD hears (Hud is an IGiftSubscriber; the HUD needs the main scene's content).</summary>
+        private class Alert : IGiftSubscriber
+        {
+            public int Received;
+            public void GiftReceived() => Received++;
+            public void GiftAccepted() { }
+        }
+
+        [Fact]
+        public void AGiftArrivingWhileThePlayerPlaysIsAnnounced()
+        {
+            Players(("alice", 1), ("bob", 1));
+            Gifts.SendGift("alice");
+            // The server delivers bob's gift only once alice is playing.
+            var delivered = GameServer.GetInbox("alice").Single();
+            GameServer.DeleteMessage("alice", delivered.Id);
+            StartAs("alice", "alice");
+            var alert = new Alert();
+            Gifts.AddDelegate(alert);
+            Assert.Equal(0, Gifts.GetTotalGiftMessageCount());
+
+            GameServer.PostMessage(delivered.SenderId, "alice", delivered.Body);
+            EngineLoop.RunSeconds(11);
+            Assert.Equal(1, alert.Received);
+            Assert.Equal(1, Gifts.GetTotalGiftMessageCount());
+        }
+    }
+}
