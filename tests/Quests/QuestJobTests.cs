@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using com.calnero.managers.exchangeManager;
+using com.calnero.core.objective;
+using com.calnero.quests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Quests
+{
+    /// <summary>The task jobs M10, M11, M12 and M15 through the tasks list, its rows, the popups and the quest managers.</summary>
+    public class QuestJobTests : QuestTest
+    {
+        [Fact]
+        public void ATaskIsDoneOnlyWhenItsStarsArePaid()
+        {
+            StartGame();
+            // A returning player's main scene (MainSceneLoader): the first quest becomes available.
+            Assert.True(Story.ActivateNextQuest());
+            Assert.Equal(QuestStateType.NEW, Quest(29).QuestState);
+
+            DoTask(OpenTasks(), 29);
+            Assert.Equal(QuestStateType.ACTIVE, Quest(29).QuestState);
+            Assert.True(Popups.IsOpen<NoStarPopup>());
+            Assert.False(Quest(29).ActiveTaskList[0].IsCompleted());
+
+            Popups.Hide<NoStarPopup>();
+            GiveStars(1);
+            DoTask(OpenTasks(), 29);
+            Assert.Equal(0, Stars);
+            Assert.Equal(TaskState.Completed, Quest(29).ActiveTaskList[0].State);
+            // The task's reward is counted at once (AfterCutsceneRewardGiver).
+            Assert.Equal(20, Coins);
+            Assert.Equal(QuestStateType.ACTIVE, Quest(29).QuestState);
+            EngineLoop.RunSeconds(2.5f);
+            Assert.Equal(new[] { "task1_pre", "task1_post", "task2_pre" }, Played);
+        }
+
+        [Fact]
+        public void AQuestEndsWithItsLastTaskThenItsFollowerIsOfferedAndItIsClaimed()
+        {
+            StartGame();
+            GiveStars(3);
+            Story.ActivateNextQuest();
+            DoTask(OpenTasks(), 29);
+            EngineLoop.RunSeconds(2.5f);
+            DoTask(OpenTasks(), 29);
+
+            Assert.Equal(QuestStateType.FINISHED, Quest(29).QuestState);
+            // The next quest waits for the last task's post cutscene.
+            Assert.Null(Quest(30));
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(QuestStateType.NEW, Quest(30).QuestState);
+
+            OpenTasks();
+            Assert.Equal(QuestStateType.ACCEPTED, Quest(29).QuestState);
+            Assert.Equal(QuestStateType.ACTIVE, Quest(30).QuestState);
+            Assert.Equal(50, Story.EpisodeCompletePercentage);
+            Assert.Equal("task3_pre", Played[Played.Count - 1]);
+
+            Restart();
+            Assert.True(Quests.questCollection.FindQuestById(29).isAccepted);
+            Assert.Equal(50, Story.EpisodeCompletePercentage);
+        }
+
+        [Fact]
+        public void ATimedTaskIsPaidThenDoneForFreeOnceItsTimeIsUp()
+        {
+            StartGame();
+            Claim(29);
+            GiveStars(2);
+            Story.ActivateNextQuest();
+            DoTask(OpenTasks(), 30);
+
+            Assert.Equal(0, Stars);
+            var task = Quest(30).ActiveTaskList[0];
+            Assert.Equal(TaskState.Completable, task.State);
+            Assert.True(Get<TimeManager>().activeEntryExists(Story.gameObject, "TimedTasks_3"));
+            // After the time-start cutscene the countdown popup shows.
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 3));
+            Assert.Contains("task3_timestart", Played);
+
+            // Duration is one minute; the popup closes when it has counted down.
+            EngineLoop.FrameTime = 0.5f;
+            EngineLoop.RunSeconds(61);
+            EngineLoop.FrameTime = 1 / 60f;
+            // The time-up cutscene waits in the popup queue (C10), then plays.
+            Assert.False(Popups.IsOpen<TimedTaskPopup>());
+            Assert.True(EngineLoop.RunUntil(() => Played.Contains("task3_timeup"), 3));
+
+            DoTask(OpenTasks(), 30);
+            Assert.True(task.IsCompleted());
+            Assert.Equal(QuestStateType.FINISHED, Quest(30).QuestState);
+        }
+
+        [Fact]
+        public void ARunningTimedTaskIsFinishedNowWith2000CoinsWhichAreKept()
+        {
+            StartGame();
+            Claim(29);
+            GiveStars(2);
+            Story.ActivateNextQuest();
+            DoTask(OpenTasks(), 30);
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 3));
+            EngineLoop.Frame();
+
+            Inventory.Process(new ExchangeData(ExchangeType.Score, (int)ScoreType.Coin, 2000));
+            EngineLoop.Click(Get<Button>(Popups.GetActivePopup<TimedTaskPopup>(), "FinishNowButton").gameObject);
+
+            Assert.True(Quest(30).ActiveTaskList[0].IsCompleted());
+            Assert.Equal(2000, Coins);
+        }
+
+        [Fact]
+        public void TheAreasLastQuestShowsItsRewardWhichIsGivenOnTap()
+        {
+            StartGame();
+            Claim(29, 30, 31);
+            Quests.ActivateQuest(Quests.questCollection.FindQuestById(40));
+            Restart();
+            Assert.Equal(100, Story.EpisodeCompletePercentage);
+            GiveStars(3);
+            var shown = new List<ExchangeData>();
+            Inventory.OnInventoryProcess += shown.Add;
+            DoTask(OpenTasks(), 40);
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<EpisodeCompletePopup>(), 3));
+            var popup = Popups.GetActivePopup<EpisodeCompletePopup>();
+            EngineLoop.Frame();
+
+            // Episode 6's coins and booster count when the popup shows; the HUD shows them after the tap.
+            Assert.Equal(100, Coins);
+            Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, global::Match3.BoosterType.Hammer));
+            Assert.DoesNotContain(shown, e => e.Type != ExchangeType.Score || e.SubType != (int)ScoreType.Star);
+            popup.OnAnimationIdle();
+            // The coin's jump and the popup's close both take 1.25 s: frames that meet that time exactly.
+            EngineLoop.FrameTime = 0.25f;
+            EngineLoop.Click(popup.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => popup == null, 3));
+            Assert.Contains(shown, e => e.SubType == (int)ScoreType.Coin && e.Value == 100);
+            Assert.Contains(shown, e => e.Type == ExchangeType.Booster && e.Value == 1);
+            Assert.Equal(100, Coins);
+        }
+    }
+}
