@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using Match3;
+using UnityEngine;
+using Zenject;
+
+namespace Tests.Match3
+{
+    /// <summary>
+    /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
+    /// Match3SceneLoader, the MainCanvas with its PopupContainer and one object per board manager the code reaches through Instance, plus
+    /// the prefab content the board cannot do without (the container, drop, obstacle and wall
+    /// prefabs with their animation clips, the pool bins PoolManager sizes by name, a match sound).
+    /// Every other serialized field keeps the engine's placeholder.
+    /// </summary>
+    public static class Match3Scene
+    {
+        public const string Name = "Match3Scene";
+
+        public static readonly Type[] Managers =
+        {
+            typeof(AnimationTracker), typeof(PoolManager), typeof(BoardManager), typeof(ContainerManager),
+            typeof(DropManager), typeof(GravityManager), typeof(MatchManager), typeof(SpawnManager),
+            typeof(WallManager), typeof(PowerUpManager), typeof(ObstacleManager), typeof(GnomeManager),
+            typeof(BlockManager), typeof(CarpetManager), typeof(JamManager), typeof(TargetManager),
+            typeof(LimitManager), typeof(StateManager), typeof(PlayerControlManager), typeof(HintManager),
+            typeof(ShuffleManager), typeof(BoosterManager), typeof(DebugManager), typeof(MetricsManager),
+            typeof(Match3TutorialManager), typeof(Match3SoundManager), typeof(AutoPlayManager),
+        };
+
+        public static void Register()
+        {
+            EngineLoop.RegisterScene(Name, Build);
+        }
+
+        private static void Build()
+        {
+            // The SceneContext comes first, so the scene is injected before the other Awakes.
+            var context = new GameObject("SceneContext");
+            context.AddComponent<SceneContext>().Installers = new List<MonoInstaller> { context.AddComponent<Match3SceneInstaller>() };
+            new GameObject("Match3SceneLoader").AddComponent<Match3SceneLoader>();
+            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
+            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+            BuildBoard();
+        }
+
+        /// <summary>
+        /// The board managers and their content.
+        /// </summary>
+        public static void BuildBoard()
+        {
+            var components = new Dictionary<Type, Component>();
+            foreach (var type in Managers)
+            {
+                components[type] = new GameObject(type.Name).AddComponent(type);
+            }
+
+            var container = Prefab("Container", new[] { typeof(ContainerController), typeof(ContainerView), typeof(ContainerAnimationComponent) },
+                Clip("SwapPrimary", 0.2f), Clip("SwapSecondary", 0.2f), Clip("SwapUnavailable", 0.3f), Clip("FireworkShake", 0.3f));
+            var containerController = container.GetComponent<ContainerController>();
+            Own(containerController, "containerAnimationComponent", "animator");
+            // The fall curve: 81 keys, four per row fallen, a row every 0.08 s.
+            var keys = new Keyframe[81];
+            for (int i = 0; i < keys.Length; i++)
+            {
+                keys[i] = new Keyframe(i * 0.02f, i * 0.25f, 12.5f, 12.5f);
+            }
+            containerController.fallCurve = new AnimationCurve(keys);
+
+            var colorDrop = Drop("ColorDrop", typeof(ColorDropController), typeof(ColorDropView));
+            var powerUp = Drop("PowerUpDrop", typeof(PowerUpDropController), typeof(PowerUpDropView));
+
+            // A cookie plays its landing sound from its FallAudio child.
+            var cookie = Drop("Cookie", typeof(TeacupDropController), typeof(TeacupDropView));
+            Sound("FallAudio").transform.SetParent(cookie.transform);
+            ((GravityManager)components[typeof(GravityManager)]).teaCupExitAudio = Sound("TeaCupExitAudio");
+
+            var dropManager = (DropManager)components[typeof(DropManager)];
+            dropManager.dropColorPrefab = colorDrop;
+            dropManager.cookieAnimalPrefab = cookie;
+            dropManager.dropBombPrefab = dropManager.dropFireworkPrefab = dropManager.dropRainbowPrefab = dropManager.dropPlanePrefab = powerUp;
+            ((ContainerManager)components[typeof(ContainerManager)]).containerPrefab = container;
+
+            var box = Prefab("BoxObstacle", new[] { typeof(ObstacleController), typeof(BoxObstacleView), typeof(ObstacleAnimationComponent) },
+                Clip("Box1", 0.4f, "OnChangeSprite", 0.1f, "OnStartFall", 0.2f), Clip("Box2", 0.4f, "OnChangeSprite", 0.1f));
+            Own(box.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
+            ((ObstacleManager)components[typeof(ObstacleManager)]).boxObstaclePrefab = box;
+
+            var wall = Prefab("Wall", new[] { typeof(WallController), typeof(WallView), typeof(WallAnimationComponent) },
+                Clip("DestroyVertical", 0.3f, "OnConnectorUpdate", 0.1f), Clip("DestroyHorizontal", 0.3f, "OnConnectorUpdate", 0.1f));
+            Own(wall.GetComponent<WallController>(), "wallView", "animationComponent", "animator");
+            var walls = (WallManager)components[typeof(WallManager)];
+            walls.wallPrefab = wall;
+            var connector = Prefab("WallConnector", new[] { typeof(WallConnectorView), typeof(SpriteRenderer) });
+            Own(connector.GetComponent<WallConnectorView>(), "spriteRenderer");
+            walls.wallConnectorsController = Child<WallConnectorsController>(walls, "WallConnectors");
+            walls.wallConnectorsController.view = walls.wallConnectorsController.gameObject.AddComponent<WallConnectorsView>();
+            walls.wallConnectorsController.view.connectorPrefab = connector;
+
+            var board = (BoardManager)components[typeof(BoardManager)];
+            var border = Prefab("Border", new[] { typeof(BorderSquareView), typeof(SpriteRenderer) });
+            Own(border.GetComponent<BorderSquareView>(), "SpriteRef");
+            board.boardBordersController = Child<BoardBordersController>(board, "BoardBorders");
+            board.boardBordersController.boardBordersView = board.boardBordersController.gameObject.AddComponent<BoardBordersView>();
+            board.boardBordersController.boardBordersView.borderPrefab = border;
+
+            var square = Prefab("Square", new[] { typeof(SquareView), typeof(SpriteRenderer), typeof(SquareDebugActionComponent) });
+            Own(square.GetComponent<SquareView>(), "spriteRenderer");
+            board.boardSquaresController = Child<BoardSquaresController>(board, "BoardSquares");
+            board.boardSquaresController.boardSquaresView = board.boardSquaresController.gameObject.AddComponent<BoardSquaresView>();
+            board.boardSquaresController.boardSquaresView.squarePrefab = square;
+
+            // The goal panel and the pieces that fly to it.
+            var targets = (TargetManager)components[typeof(TargetManager)];
+            var targetView = Prefab("TargetView", new[] { typeof(TargetView), typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
+            Own(targetView.GetComponent<TargetView>(), "targetItemViewUI");
+            Own(targetView.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            targets.targetsView = Child<TargetsView>(targets, "Targets");
+            targets.targetsView.targetViewPrefab = targetView;
+            var state = (StateManager)components[typeof(StateManager)];
+            state.goalsStartPanel = Child<LevelGoalsStartPanel>(state, "GoalsStartPanel");
+            state.goalsStartPanel.layout = state.goalsStartPanel.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+            var goal = Prefab("LevelGoalItem", new[] { typeof(LevelGoalItem), typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
+            Own(goal.GetComponent<LevelGoalItem>(), "targetItemView");
+            Own(goal.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            state.goalsStartPanel.goalPrefab = goal.GetComponent<LevelGoalItem>();
+            targets.dropTweenUIPrefab = Prefab("DropTween", new[] { typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
+            Own(targets.dropTweenUIPrefab.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+
+            var highlight = EngineLoop.CreatePrefab("SquareHighlightAnimation", typeof(Animator));
+            ((HintManager)components[typeof(HintManager)]).squareHintAnimationPrefab = highlight;
+
+            var pool = (PoolManager)components[typeof(PoolManager)];
+            pool.poolTuples[colorDrop] = 1;
+            pool.poolTuples[container] = 1;
+            pool.poolTuples[highlight] = 1;
+            foreach (var particle in new[] { "IceParticle", "BoxParticle", "ChainParticle", "CoconutParticle", "HoneyParticle", "IceCreamParticle", "JellyParticle" })
+            {
+                pool.poolTuples[EngineLoop.CreatePrefab(particle)] = 0;
+            }
+
+            // The power-up effects are only seen, so blank prefabs do.
+            var effects = ((PowerUpManager)components[typeof(PowerUpManager)]).powerUpAnimationHelper;
+            effects.bombEffectPrefab = EngineLoop.CreatePrefab("BombEffect");
+            effects.fireworkEffectPrefab = EngineLoop.CreatePrefab("FireworkEffect");
+            effects.planeEffectPrefab = EngineLoop.CreatePrefab("PlaneEffect");
+            effects.rainbowEffectPrefab = EngineLoop.CreatePrefab("RainbowEffect");
+            effects.rainbowTrailPrefab = EngineLoop.CreatePrefab("RainbowTrail");
+            effects.explosionEffectPrefab = EngineLoop.CreatePrefab("ExplosionEffect");
+
+            // One art set for the board and the drops (the sprites themselves stay blank).
+            var debug = (DebugManager)components[typeof(DebugManager)];
+            debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
+            debug.dropViewSets.Add(new DropViewSet { sprites = new List<Sprite>(new Sprite[5]), glows = new List<Sprite>(new Sprite[5]) });
+
+            var sounds = (Match3SoundManager)components[typeof(Match3SoundManager)];
+            sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });
+            Own(sounds.audioSourcePrefab.GetComponent<Match3SoundDestroyer>(), "audioSource");
+            sounds.matchSounds = new List<AudioClip> { AudioClip.Create("Match", 1, 1, 44100, false) };
+        }
+
+        /// <summary>
+        /// A sound of the board: a Match3SoundComponent playing its own audio source.
+        /// </summary>
+        private static Match3SoundComponent Sound(string name)
+        {
+            var sound = new GameObject(name).AddComponent<Match3SoundComponent>();
+            var source = sound.gameObject.AddComponent<AudioSource>();
+            source.clip = AudioClip.Create(name, 1, 1, 44100, false);
+            sound.audioSources = new List<AudioSource> { source };
+            return sound;
+        }
+
+        /// <summary>
+        /// A drop prefab: controller, view, animation component and animator on one object.
+        /// </summary>
+        private static GameObject Drop(string name, Type controllerType, Type viewType)
+        {
+            var drop = Prefab(name, new[] { controllerType, viewType, typeof(DropAnimationComponent) },
+                Clip("Destroy", 0.3f, "OnStartFall", 0.15f),
+                Clip("Primary", 0.35f, "OnStartMove", 0.05f), Clip("SecondaryLinear", 0.35f, "OnStartMove", 0.05f), Clip("SecondaryCross", 0.35f, "OnStartMove", 0.05f),
+                Clip("PowerUp", 0.35f, "OnStartMove", 0.05f, "OnStartFall", 0.25f), Clip("PowerUpFast", 0.2f, "OnStartFall", 0.1f),
+                Clip("Born", 0.2f), Clip("Born_Generator", 0.2f), Clip("FireworkDestroy", 0.2f, "OnStartFall", 0.1f), Clip("RainbowStop", 0.3f, "OnStartFall", 0.1f),
+                Clip("BombFirstStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombSecondStageDestroy", 0.25f, "OnStartFall", 0.1f),
+                Clip("BombThirdStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombThirdStageShake", 0.2f));
+            Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
+            return drop;
+        }
+
+        private static T Child<T>(Component parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// Points the named component fields of owner at the components of their type on owner's
+        /// own object.
+        /// </summary>
+        private static void Own(Component owner, params string[] fields)
+        {
+            foreach (var name in fields)
+            {
+                var field = owner.GetType().GetField(name);
+                field.SetValue(owner, owner.GetComponent(field.FieldType));
+            }
+        }
+
+        private static GameObject Prefab(string name, Type[] components, params AnimationClip[] clips)
+        {
+            if (clips.Length == 0)
+            {
+                return EngineLoop.CreatePrefab(name, components);
+            }
+
+            var prefab = EngineLoop.CreatePrefab(name, new List<Type>(components) { typeof(Animator) }.ToArray());
+            prefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController(clips);
+            return prefab;
+        }
+
+        /// <summary>
+        /// A clip of the given length whose events are function, time pairs; every clip ends with
+        /// OnAnimationComplete.
+        /// </summary>
+        private static AnimationClip Clip(string name, float length, params object[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            for (int i = 0; i < events.Length; i += 2)
+            {
+                clip.AddEvent(new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] });
+            }
+            clip.AddEvent(new AnimationEvent { functionName = "OnAnimationComplete", time = length });
+            return clip;
+        }
+    }
+}
