@@ -149,6 +149,19 @@ namespace Tests.Match3
         }
 
         [Fact]
+        public void PortalCarriesAPieceRoundTheGap()
+        {
+            Play(3);
+            var entry = SquarePosition.New(0, 3).squareModel.container.drop;
+
+            // Row 1 clears from the portal exit on; the piece on the entry above the gap comes through.
+            Swap(2, 0, SquarePosition.Up);
+
+            Assert.Same(entry, SquarePosition.New(0, 1).squareModel.container.drop);
+            Assert.NotEqual(DropType.None, DropAt(0, 3));
+        }
+
+        [Fact]
         public void WallBlocksASwap()
         {
             Play(2);
