@@ -57,7 +57,7 @@ namespace Tests.Match3
         /// Starts the project, puts the player on the level and opens the match-3 scene coming
         /// from the map; returns once the level's intro is over and the board takes moves.
         /// </summary>
-        private void Play(int level)
+        private void Play(int level, TutorialData tutorial = null)
         {
             // The scene the game starts in holds the canvas the popups find first.
             var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
@@ -80,12 +80,21 @@ namespace Tests.Match3
             var levels = (LevelManager)context.Container.Resolve(typeof(LevelManager));
             Assert.True(EngineLoop.RunUntil(() => score.IsReady() && levels.IsReady(), 10));
             score.SetLevelCheat(level);
+            if (tutorial != null)
+            {
+                // Opened from the level editor, with a tutorial step added.
+                levels.editorLevelData = levels.GetLevelData(level);
+                levels.editorLevelData.tutorials.Add(tutorial);
+            }
 
             ((LoadingManager)context.Container.Resolve(typeof(LoadingManager))).PreviousScene = "MainScene";
             Match3Scene.Register();
             SceneManager.LoadScene(Match3Scene.Name);
             Assert.True(EngineLoop.RunUntil(() => StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
-            Assert.Equal(level, levels.currentLevelNo);
+            if (tutorial == null)
+            {
+                Assert.Equal(level, levels.currentLevelNo);
+            }
         }
 
         private static void Set(object target, string field, object value) =>
@@ -159,6 +168,28 @@ namespace Tests.Match3
 
             Assert.Same(entry, SquarePosition.New(0, 1).squareModel.container.drop);
             Assert.NotEqual(DropType.None, DropAt(0, 3));
+        }
+
+        [Fact]
+        public void TutorialLetsOnlyItsSwapThrough()
+        {
+            var tutorial = new TutorialData(TutorialType.Swap)
+            {
+                primaryPosition = new TutorialPositionData(2, 3),
+                secondaryPosition = new TutorialPositionData(2, 4),
+                positions = { new TutorialPositionData(0, 4), new TutorialPositionData(1, 4), new TutorialPositionData(2, 4), new TutorialPositionData(2, 3) },
+            };
+            Play(1, tutorial);
+            Assert.True(Match3TutorialManager.Instance.HasTutorial());
+
+            // Any other swap is refused while the step runs, even one that would match.
+            Swap(3, 2, SquarePosition.Right);
+            Assert.Equal(DropType.Color3, DropAt(4, 2));
+            Assert.Equal(5, LimitManager.Instance.GetRemainingMoves());
+
+            Swap(2, 3, SquarePosition.Up);
+            Assert.Equal(4, LimitManager.Instance.GetRemainingMoves());
+            Assert.True(EngineLoop.RunUntil(() => !Match3TutorialManager.Instance.HasTutorial(), 2));
         }
 
         [Fact]

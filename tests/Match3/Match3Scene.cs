@@ -8,7 +8,7 @@ namespace Tests.Match3
 {
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
-    /// Match3SceneLoader, the MainCanvas with its PopupContainer and one object per board manager the code reaches through Instance, plus
+    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer and one object per board manager the code reaches through Instance, plus
     /// the prefab content the board cannot do without (the container, drop, obstacle and wall
     /// prefabs with their animation clips, the pool bins PoolManager sizes by name, a match sound).
     /// Every other serialized field keeps the engine's placeholder.
@@ -39,15 +39,17 @@ namespace Tests.Match3
             var context = new GameObject("SceneContext");
             context.AddComponent<SceneContext>().Installers = new List<MonoInstaller> { context.AddComponent<Match3SceneInstaller>() };
             new GameObject("Match3SceneLoader").AddComponent<Match3SceneLoader>();
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.orthographic = true;
             var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
             new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-            BuildBoard();
+            BuildBoard().boardCamera = camera;
         }
 
         /// <summary>
-        /// The board managers and their content.
+        /// The board managers and their content; returns the board.
         /// </summary>
-        public static void BuildBoard()
+        public static BoardManager BuildBoard()
         {
             var components = new Dictionary<Type, Component>();
             foreach (var type in Managers)
@@ -157,6 +159,7 @@ namespace Tests.Match3
             sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });
             Own(sounds.audioSourcePrefab.GetComponent<Match3SoundDestroyer>(), "audioSource");
             sounds.matchSounds = new List<AudioClip> { AudioClip.Create("Match", 1, 1, 44100, false) };
+            return board;
         }
 
         /// <summary>
