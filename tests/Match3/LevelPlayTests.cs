@@ -106,6 +106,11 @@ namespace Tests.Match3
         private static void Swap(int col, int row, SquarePosition direction)
         {
             PlayerControlManager.Instance.OnSwap(SquarePosition.New(col, row), direction);
+            Settle();
+        }
+
+        private static void Settle()
+        {
             Assert.True(EngineLoop.RunUntil(() => AnimationTracker.Instance.GetRegisteredAnimaitonCount() == 0
                 && BoardManager.Instance.PrintLocks().Length == 0, 10));
         }
@@ -146,15 +151,24 @@ namespace Tests.Match3
         }
 
         [Fact]
-        public void FourInALineMakesAFirework()
+        public void FourInALineMakesAFireworkThatClearsItsRow()
         {
             Play(1);
 
             // Colour 2 moves up into row 1: 2 2 2 2 merges into a horizontal firework there.
             Swap(2, 0, SquarePosition.Up);
-
             Assert.Equal(DropType.FireworkHorizontal, DropAt(2, 1));
             Assert.Equal(4, LimitManager.Instance.GetRemainingMoves());
+
+            // A double tap fires it: the row goes and refills, and the tap is a move.
+            PlayerControlManager.Instance.OnDoubleClick(SquarePosition.New(2, 1));
+            Settle();
+            Assert.Equal(3, LimitManager.Instance.GetRemainingMoves());
+            for (int col = 0; col < 5; col++)
+            {
+                Assert.NotEqual(DropType.None, DropAt(col, 1));
+                Assert.NotEqual(DropType.FireworkHorizontal, DropAt(col, 1));
+            }
         }
 
         [Fact]
