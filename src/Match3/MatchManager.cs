@@ -279,6 +279,10 @@ namespace Match3
             }
 
             cells.RemoveAll(cell => BoardManager.Instance.GetSquare(cell).HasObstacle());
+            if (cells.Count == 0)
+            {
+                return;
+            }
 
             foreach (var cell in cells)
             {
