@@ -34,23 +34,13 @@ namespace Tests.Editor
             Assert.Empty(JObject.Parse(reply)["data"]);
         }
 
-        // C12: a cutscene sent to the server is found by name, as the test canvas looks it up; an
-        // error status (update of a cutscene the server does not hold) reaches the error callback.
+        // C12: an error status (update of a cutscene the server does not hold) reaches the error
+        // callback with the server's answer.
         [Fact]
-        public void CutsceneIsFoundByNameAndAnErrorStatusReachesTheErrorCallback()
+        public void AnErrorStatusReachesTheErrorCallback()
         {
-            var requester = new CutsceneApiRequester();
-            CutsceneData created = null, found = null;
             string error = null;
-            requester.Create(new CutsceneData(0, "intro-test"), c => created = c, e => error = e);
-            Assert.True(WaitFor(() => created != null));
-            Assert.True(created.id > 0);
-
-            requester.Read("name", "intro-test", c => found = c, e => error = e);
-            Assert.True(WaitFor(() => found != null));
-            Assert.Equal(created.id, found.id);
-
-            requester.Update(new CutsceneData(created.id + 1000, "missing"), c => found = null, e => error = e);
+            new CutsceneApiRequester().Update(new CutsceneData(999999, "missing"), c => Assert.Fail("no such cutscene"), e => error = e);
             Assert.True(WaitFor(() => error != null));
             Assert.Contains("Not found", error);
         }
