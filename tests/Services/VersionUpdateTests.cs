@@ -28,11 +28,14 @@ namespace Tests.Services
             new GameObject("MainCanvas").AddComponent<Canvas>();
             var logs = new List<string>();
             Application.logMessageReceived += (message, stack, type) => logs.Add(message);
-            Start(installers: typeof(VersionInstaller));
+            Start(installers: new[] { typeof(VersionInstaller) });
 
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<VersionUpdatePopup>() != null, 5));
+            // Injected as the game's popup prefabs are.
+            var popup = Object.FindObjectOfType<VersionUpdatePopup>();
+            Container.InjectGameObject(popup.gameObject);
             EngineLoop.Frame();
-            EngineLoop.Click(Object.FindObjectOfType<VersionUpdatePopup>().transform.Find("UpdateButton").gameObject);
+            EngineLoop.Click(popup.transform.Find("UpdateButton").gameObject);
             Assert.Contains("Application.OpenURL: market://details?id=" + Application.identifier, logs);
         }
     }
