@@ -6,7 +6,8 @@ namespace Match3Editor
 {
     /// <summary>
     /// The one object of the editor scene through which tools, squares and panels find the editor's
-    /// services. Instance is looked up again once the scene has been reloaded.
+    /// services. Instance is looked up again once the scene has been reloaded; while the scene is
+    /// being unloaded, its items still reach the old one.
     /// </summary>
     public class ServiceLocator : MonoBehaviour
     {
@@ -18,7 +19,7 @@ namespace Match3Editor
             {
                 if (_instance == null)
                 {
-                    _instance = FindObjectOfType<ServiceLocator>();
+                    _instance = FindObjectOfType<ServiceLocator>() ?? _instance;
                 }
                 return _instance;
             }

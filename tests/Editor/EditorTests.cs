@@ -1,10 +1,15 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Match3;
 using Match3Editor;
+using PuzzleCafe.Installer;
+using Tests.Match3;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 
 namespace Tests.Editor
 {
@@ -12,8 +17,18 @@ namespace Tests.Editor
     {
         public EditorTests()
         {
+            // The project's match-3 side, so a test play runs in the match-3 scene.
+            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
+            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+            var project = new GameObject("ProjectContext");
+            project.SetActive(false);
+            var context = project.AddComponent<ProjectContext>();
+            context.Installers = new List<MonoInstaller> { project.AddComponent<LevelPlayTests.Match3ProjectInstaller>(), project.AddComponent<AssetBundleInstaller>() };
+            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller> { EngineLoop.CreateAsset<PopupCollectionInstaller>(i =>
+                typeof(PopupCollectionInstaller).GetField("PopupCollection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(i, EngineLoop.CreateAsset<PopupPrefabsCollection>())) };
+            project.SetActive(true);
+            Match3Scene.Register();
             EditorScene.Register();
-            EngineLoop.RegisterScene("Match3Scene", () => new GameObject("Match3"));
             SceneManager.LoadScene("Match3EditorScene");
             EngineLoop.Frames(2);
             // ED2: a new 5x6 level of base cells; the editor scene reloads with it.
@@ -52,8 +67,8 @@ namespace Tests.Editor
             Field("DropSets/WeightColor3/Input").text = "0";
 
             Object.FindObjectOfType<EditorLevelManager>().StartMatch3();
-            EngineLoop.Frames(2);
-            Assert.Equal("Match3Scene", SceneManager.GetActiveScene().name);
+            Assert.True(EngineLoop.RunUntil(() => StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
+            Assert.Equal(DropType.Color2, SquarePosition.New(1, 2).squareModel.container.drop.type);
             var played = LevelManager.Instance.editorLevelData;
             Assert.Equal(22, played.moveLimit);
             Assert.Contains(played.targets, t => t.type == TargetType.Color2 && t.goal == 12);
@@ -61,7 +76,7 @@ namespace Tests.Editor
             Assert.Equal(DropType.Color2, played.squares.Single(s => s.x == 1 && s.y == 2).drop.dropType);
             Assert.Equal(SquareType.None, played.squares.Single(s => s.x == 4 && s.y == 5).squareType);
 
-            // Back in the editor the level is drawn again, inside a one-cell border.
+            // Quitting goes back to the editor, where the level is drawn again inside a one-cell border.
             SceneManager.LoadSceneAsync("Match3EditorScene");
             EngineLoop.Frames(3);
             Assert.Equal(22, Object.FindObjectOfType<TargetArea>().GetLimit());
