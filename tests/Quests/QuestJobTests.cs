@@ -29,8 +29,8 @@ namespace Tests.Quests
             DoTask(OpenTasks(), 29);
             Assert.Equal(0, Stars);
             Assert.Equal(TaskState.Completed, Quest(29).ActiveTaskList[0].State);
-            // The task's reward is counted at once (AfterCutsceneRewardGiver).
-            Assert.Equal(20, Coins);
+            // The task's reward is counted at once (AfterCutsceneRewardGiver) and shown when it lands.
+            Assert.Equal(20, Saved("Score", (int)ScoreType.Coin));
             Assert.Equal(QuestStateType.ACTIVE, Quest(29).QuestState);
             EngineLoop.RunSeconds(2.5f);
             Assert.Equal(new[] { "task1_pre", "task1_post", "task2_pre" }, Played);
@@ -128,8 +128,9 @@ namespace Tests.Quests
             EngineLoop.Frame();
 
             // Episode 6's coins and booster count when the popup shows; the HUD shows them after the tap.
-            Assert.Equal(100, Coins);
-            Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, global::Match3.BoosterType.Hammer));
+            Assert.Equal(100, Saved("Score", (int)ScoreType.Coin));
+            Assert.Equal(1, Saved("Booster", (int)global::Match3.BoosterType.Hammer));
+            Assert.Equal(0, Coins);
             Assert.DoesNotContain(shown, e => e.Type != ExchangeType.Score || e.SubType != (int)ScoreType.Star);
             popup.OnAnimationIdle();
             // The coin's jump and the popup's close both take 1.25 s: frames that meet that time exactly.
