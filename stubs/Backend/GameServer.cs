@@ -1,4 +1,4 @@
-// Stand-in for the game's backend server: users and devices, saved data sections, settings, logs, inboxes, temporary key/value data, sessions and server time, in a folder on this machine
+// Stand-in for the game's backend server: users and devices, saved data sections (a new user's from new_user.json), settings, logs, inboxes, temporary key/value data, sessions and server time, in a folder on this machine
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -107,7 +107,7 @@ namespace Backend
             Write(DevicesFile, devices);
         }
 
-        /// <summary>A new user (with the given id, else a new one); test groups are handed out in turn.</summary>
+        /// <summary>A new user (with the given id, else a new one) with the starting sections of Backend/new_user.json; test groups are handed out in turn.</summary>
         public static ServerUser CreateUser(string userId = null)
         {
             Check();
@@ -119,6 +119,13 @@ namespace Backend
                 Created = ToSeconds(Now)
             };
             SaveUser(user);
+            var start = Path.Combine(AppContext.BaseDirectory, "Backend", "new_user.json");
+            if (File.Exists(start))
+            {
+                var sections = JsonConvert.DeserializeObject<Dictionary<string, Newtonsoft.Json.Linq.JToken>>(File.ReadAllText(start));
+                Write(UserPath(user.Id, "data.json"), sections.ToDictionary(p => p.Key, p => new ServerSection { Revision = 1, Json = p.Value.ToString(Formatting.None) }));
+            }
+
             return user;
         }
 

@@ -173,11 +173,22 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
         public void SetLayerWeight(int layerIndex, float weight) { }
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
-        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_stateTime = 0f; m_clip = null; }
+        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_entered = false; m_stateTime = 0f; m_clip = null; }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
+        [NonSerialized] bool m_entered;
+        // The controller's state machine: its entry state at the first frame, then the state of a trigger set (which it consumes).
+        void Transition()
+        {
+            var c = runtimeAnimatorController;
+            if (c == null) return;
+            if (!m_entered) { m_entered = true; if (c.m_entry != null && m_state == "") Play(c.m_entry); }
+            foreach (var pair in c.m_triggerStates)
+                if (m_triggers.Remove(StringToHash(pair.Key))) { Play(pair.Value); return; }
+        }
         void ITicking.Tick()
         {
+            Transition();
             Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
             if (m_clip == null || !m_inState) { ExitState(); return; }
             int play = m_plays;

@@ -68,7 +68,8 @@ namespace UnityEngine
         public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string version => "1.0.0";
+        /// <summary>The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest version the game ships a save patch for).</summary>
+        public static string version => Environment.GetEnvironmentVariable("GAME_VERSION") is string v && v.Length > 0 ? v : "1.2.0";
         public static string unityVersion => "2019.4.0f1";
         public static string productName => "CafeGame";
         public static string companyName => "DefaultCompany";
@@ -246,16 +247,17 @@ namespace UnityEngine
     public static class Input
     {
         static bool s_held, s_downPending, s_upPending, s_down, s_up;
+        static int s_button;
         static Vector3 s_pos, s_lastPos;
-        static GameObject s_target;
+        static GameObject s_target, s_over;
         static readonly HashSet<KeyCode> s_keysPending = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition => s_pos;
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool mousePresent => true;
-        public static bool GetMouseButton(int button) => button == 0 && s_held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
+        public static bool GetMouseButton(int button) => button == s_button && s_held;
+        public static bool GetMouseButtonDown(int button) => button == s_button && s_down;
+        public static bool GetMouseButtonUp(int button) => button == s_button && s_up;
         public static bool anyKeyDown => s_down || s_keysDown.Count > 0;
         public static bool anyKey => s_held || s_keysDown.Count > 0;
         public static bool GetKey(KeyCode key) => s_keysDown.Contains(key) || key == KeyCode.Mouse0 && s_held;
@@ -287,7 +289,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            s_held = s_downPending = s_upPending = s_down = s_up = false; s_pos = s_lastPos = Vector3.zero; s_target = null;
+            s_held = s_downPending = s_upPending = s_down = s_up = false; s_button = 0; s_pos = s_lastPos = Vector3.zero; s_target = s_over = null;
             s_keysPending.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
         }
         internal static void PressKey(KeyCode key) => s_keysPending.Add(key);
@@ -299,9 +301,9 @@ namespace UnityEngine
             var cam = Camera.main;
             return cam != null ? cam.WorldToScreenPoint(p) : p;
         }
-        internal static void MouseDown(GameObject target)
+        internal static void MouseDown(GameObject target, int button)
         {
-            s_held = true; s_downPending = true; s_target = target;
+            s_held = true; s_downPending = true; s_target = s_over = target; s_button = button;
             if (target is null || target.m_destroyed) return;
             s_pos = ScreenPointOf(target);
             Send(target, m => m.OnMouseDown);
@@ -314,7 +316,13 @@ namespace UnityEngine
             Send(t, m => m.OnMouseUp);
             Send(t, m => m.OnMouseUpAsButton);
         }
-        internal static void SendDrag() { if (s_held && !(s_target is null) && !s_target.m_destroyed) Send(s_target, m => m.OnMouseDrag); }
+        // The pointer moves onto an object: OnMouseOver goes to it each frame from now on.
+        internal static void MouseOver(GameObject target) { s_over = target; if (!(target is null) && !target.m_destroyed) s_pos = ScreenPointOf(target); }
+        internal static void SendDrag()
+        {
+            if (!(s_over is null) && !s_over.m_destroyed) Send(s_over, m => m.OnMouseOver);
+            if (s_held && !(s_target is null) && !s_target.m_destroyed) Send(s_target, m => m.OnMouseDrag);
+        }
         static void Send(GameObject go, Func<Messages, System.Reflection.MethodInfo> pick)
         {
             if (!go.Live) return;

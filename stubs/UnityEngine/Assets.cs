@@ -167,6 +167,9 @@ namespace UnityEngine
     {
         public virtual AnimationClip[] animationClips => m_clips.ToArray();
         internal readonly List<AnimationClip> m_clips = new List<AnimationClip>();
+        // The state an animator enters when it starts (none: it waits for Play) and the state each trigger leads to, from any state.
+        internal string m_entry;
+        internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
     }
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {

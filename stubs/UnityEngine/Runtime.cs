@@ -43,11 +43,22 @@ namespace UnityEngine
             controller.m_clips.AddRange(clips);
             return controller;
         }
+        /// <summary>The same with a state machine: the animator enters entryState when it starts, and a trigger set on it moves it to its state.</summary>
+        public static RuntimeAnimatorController CreateAnimatorController(string entryState, IDictionary<string, string> triggerStates, params AnimationClip[] clips)
+        {
+            var controller = CreateAnimatorController(clips);
+            controller.m_entry = entryState;
+            foreach (var pair in triggerStates) controller.m_triggerStates[pair.Key] = pair.Value;
+            return controller;
+        }
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
-        public static void MouseDown(GameObject target) => Input.MouseDown(target);
+        /// <summary>Mouse button pressed (0 left, 1 right) over a scene object: OnMouseDown now, OnMouseOver and (while held) OnMouseDrag each frame.</summary>
+        public static void MouseDown(GameObject target, int button = 0) => Input.MouseDown(target, button);
         public static void MouseMove(Vector3 screenPosition) => Input.MouseMove(screenPosition);
+        /// <summary>The pointer moves onto another object (pressed or not): OnMouseOver goes to it each frame; OnMouseDrag stays with the pressed one.</summary>
+        public static void MouseOver(GameObject target) => Input.MouseOver(target);
         public static void MouseUp() => Input.MouseUp();
         /// <summary>Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one after).</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);

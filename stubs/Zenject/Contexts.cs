@@ -1,4 +1,4 @@
-// Stand-in for Zenject: ProjectContext, SceneContext, ZenjectBinding, installers and IInitializable
+// Stand-in for Zenject: ProjectContext, SceneContext, ZenjectBinding, ZenAutoInjecter, installers and IInitializable
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,25 @@ namespace Zenject
     {
         public Component[] Components = new Component[0];
         public string Identifier = "";
+    }
+
+    /// <summary>Prefab content: a prefab made with a plain Instantiate gets its GameObject injected when it wakes, from the container
+    /// of its scene's SceneContext, else the ProjectContext's. An object already injected by a context is left as it is.
+    /// Put it first on the prefab's root, so the other components are injected before their own Awake.</summary>
+    public class ZenAutoInjecter : MonoBehaviour
+    {
+        bool _injected;
+
+        [Inject]
+        void Construct() => _injected = true;
+
+        void Awake()
+        {
+            if (_injected) return;
+            var scene = gameObject.scene;
+            var context = scene.IsValid() ? scene.GetRootGameObjects().Select(r => r.GetComponent<SceneContext>()).FirstOrDefault(c => c != null && c.Container != null) : null;
+            (context != null ? context.Container : ProjectContext.Instance?.Container)?.InjectGameObject(gameObject);
+        }
     }
 
     /// <summary>Runs installers, injects its objects, resolves NonLazy bindings, calls IInitializable.Initialize;

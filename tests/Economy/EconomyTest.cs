@@ -5,6 +5,7 @@ using System.Reflection;
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using FluxCore;
+using Host;
 using PuzzleCafe.Installer;
 using UnityEngine;
 using Xunit;
@@ -34,8 +35,6 @@ namespace Tests.Economy
             }
         }
 
-        private static readonly Type[] Popups = { typeof(PaymentSuccessPopup), typeof(PaymentFailPopup), typeof(LivesPopup), typeof(BankPopup) };
-
         protected DiContainer Container { get; private set; }
         protected InventoryManager Inventory => Get<InventoryManager>();
         protected ExchangeManager Exchange => Get<ExchangeManager>();
@@ -46,20 +45,8 @@ namespace Tests.Economy
         /// <summary>Starts the project, wires the handlers as Preloader.PrepareParameters does and runs until the life manager is ready.</summary>
         protected void StartProject()
         {
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-            var gameObject = new GameObject("ProjectContext");
-            gameObject.SetActive(false);
-            var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<EconomyInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
-            var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, typeof(RectTransform), t).GetComponent(t)).ToList()));
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
-            {
-                EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))
-            };
-            gameObject.SetActive(true);
-            Container = context.Container;
+            Scenes.MainCanvas();
+            Container = Project.Start(typeof(EconomyInstaller), typeof(AssetBundleInstaller));
 
             Exchange.AddHandler(Get<ScoreExchangeHandler>());
             Exchange.AddHandler(Get<BoosterExchangeHandler>());
@@ -70,11 +57,10 @@ namespace Tests.Economy
             Assert.True(EngineLoop.RunUntil(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady(), 10));
         }
 
-        /// <summary>Opens a popup through PopupManager and injects it, as the injection of the popup prefabs (not in the repo) does.</summary>
+        /// <summary>Opens a popup through PopupManager.</summary>
         protected T ShowPopup<T>() where T : BasePopup
         {
             var popup = Get<PopupManager>().Show<T>();
-            Container.InjectGameObject(popup.gameObject);
             EngineLoop.Frame();
             return popup;
         }
@@ -89,8 +75,5 @@ namespace Tests.Economy
         protected int Coins => Inventory.GetValue(ExchangeType.Score, ScoreType.Coin);
 
         protected static ExchangeData Score(ScoreType type, int value) => new ExchangeData(ExchangeType.Score, (int)type, value);
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

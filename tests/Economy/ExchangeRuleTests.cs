@@ -40,6 +40,7 @@ namespace Tests.Economy
         public void ACommitChangesTheAmountAtOnceAndItsSubmitShowsIt()
         {
             StartProject();
+            Lives.SpendLife(5, 0);
             var shown = 0;
             Lives.OnLifeUpdate += () => shown++;
 

@@ -11,6 +11,8 @@ namespace Tests.Economy
         public void CountsDownAndRefillsFor900CoinsOrOpensTheBank()
         {
             StartProject();
+            // A new player's five lives are spent.
+            Lives.SpendLife(5, 0);
             Inventory.Process(Score(ScoreType.Coin, 500));
             var popups = Get<PopupManager>();
             var popup = ShowPopup<LivesPopup>();
@@ -26,7 +28,6 @@ namespace Tests.Economy
             Assert.True(popups.IsOpen<BankPopup>());
             Assert.Equal(0, Lives.GetLife());
             Assert.Equal(500, Coins);
-            Container.InjectGameObject(popups.GetActivePopup<BankPopup>().gameObject);
 
             Inventory.Process(Score(ScoreType.Coin, 500));
             EngineLoop.Click(refill);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Match3;
 using Match3Editor;
+using Host;
 using PuzzleCafe.Installer;
 using Tests.Match3;
 using UnityEngine;
@@ -18,22 +19,20 @@ namespace Tests.Editor
         public EditorTests()
         {
             // The project's match-3 side, so a test play runs in the match-3 scene.
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-            var project = new GameObject("ProjectContext");
-            project.SetActive(false);
-            var context = project.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { project.AddComponent<LevelPlayTests.Match3ProjectInstaller>(), project.AddComponent<AssetBundleInstaller>() };
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller> { EngineLoop.CreateAsset<PopupCollectionInstaller>(i =>
-                typeof(PopupCollectionInstaller).GetField("PopupCollection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(i, EngineLoop.CreateAsset<PopupPrefabsCollection>())) };
-            project.SetActive(true);
-            Match3Scene.Register();
-            EditorScene.Register();
+            Scenes.MainCanvas();
+            Project.Start(typeof(LevelPlayTests.Match3ProjectInstaller), typeof(AssetBundleInstaller));
+            Scenes.RegisterAll();
             SceneManager.LoadScene("Match3EditorScene");
             EngineLoop.Frames(2);
             // ED2: a new 5x6 level of base cells; the editor scene reloads with it.
             Object.FindObjectOfType<EditorLevelManager>().New(5, 6);
             EngineLoop.Frames(2);
+        }
+
+        static Square Cell(int x, int y)
+        {
+            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
+            return square;
         }
 
         static InputField Field(string path) => GameObject.Find("Canvas").transform.Find(path).GetComponent<InputField>();
@@ -52,10 +51,10 @@ namespace Tests.Editor
             EngineLoop.PressKey(KeyCode.W);
             EngineLoop.Frame();
             Assert.Equal(DropType.Color2, locator.ToolManager.CurrentTool.DropType);
-            EditorScene.Cell(1, 2).UpdateLayerData(locator.ToolManager.CurrentTool);
+            Cell(1, 2).UpdateLayerData(locator.ToolManager.CurrentTool);
             // The base cell tool's rubber (right button) removes a cell.
             EngineLoop.Click(GameObject.Find("Base"));
-            EditorScene.Cell(4, 5).UpdateLayerData(locator.ToolManager.CurrentRubber);
+            Cell(4, 5).UpdateLayerData(locator.ToolManager.CurrentRubber);
             EngineLoop.Frame();
             Assert.Equal(29, locator.Board.GetBaseSquareCount());
 
@@ -81,7 +80,7 @@ namespace Tests.Editor
             EngineLoop.Frames(3);
             Assert.Equal(22, Object.FindObjectOfType<TargetArea>().GetLimit());
             Assert.Equal(29, ServiceLocator.Instance.Board.GetBaseSquareCount());
-            Assert.Equal(DropType.Color2, EditorScene.Cell(2, 3).GetSquareData().drop.dropType);
+            Assert.Equal(DropType.Color2, Cell(2, 3).GetSquareData().drop.dropType);
         }
 
         // ED5: the board is saved to the content server through the server panel (LevelApiRequester),

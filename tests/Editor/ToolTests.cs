@@ -1,6 +1,7 @@
 using System.Linq;
 using Match3;
 using Match3Editor;
+using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -16,6 +17,12 @@ namespace Tests.Editor
             EngineLoop.Frame();
         }
 
+        static Square Cell(int x, int y)
+        {
+            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
+            return square;
+        }
+
         static GameObject Child(Component parent, string path) => parent.transform.Find(path).gameObject;
 
         // ED1: tools picked by their shortcuts paint and erase cell layers, the board counts what
@@ -23,7 +30,7 @@ namespace Tests.Editor
         [Fact]
         public void ToolsPaintEraseAndEditTheLevelParts()
         {
-            EditorScene.Register();
+            Scenes.RegisterAll();
             SceneManager.LoadScene("Match3EditorScene");
             EngineLoop.Frames(2);
             var locator = ServiceLocator.Instance;
@@ -38,34 +45,34 @@ namespace Tests.Editor
             Press(KeyCode.W);
             Press(KeyCode.W);
             Assert.Equal(DropType.Color2, tools.CurrentTool.DropType);
-            EditorScene.Cell(1, 1).UpdateLayerData(tools.CurrentTool);
+            Cell(1, 1).UpdateLayerData(tools.CurrentTool);
             Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text = "5";
             Press(KeyCode.E);
-            EditorScene.Cell(2, 2).UpdateLayerData(tools.CurrentTool);
+            Cell(2, 2).UpdateLayerData(tools.CurrentTool);
             Assert.Equal("0", Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text);
             Assert.Equal(1, locator.DropCountService.GetCount(DropType.Color2));
             Assert.Equal(1, locator.ObstacleCountService.GetCount(ObstacleType.Box1));
-            Assert.Contains(EditorScene.Cell(2, 2).GetSquareData().obstacles, o => o.obstacleType == ObstacleType.Box1);
+            Assert.Contains(Cell(2, 2).GetSquareData().obstacles, o => o.obstacleType == ObstacleType.Box1);
 
             // The right button erases with the tool's rubber.
             Press(KeyCode.W);
             Press(KeyCode.W);
-            EditorScene.Cell(1, 1).UpdateLayerData(tools.CurrentRubber);
+            Cell(1, 1).UpdateLayerData(tools.CurrentRubber);
             EngineLoop.Frame();
             Assert.Equal(0, locator.DropCountService.GetCount(DropType.Color2));
-            Assert.Equal(DropType.None, EditorScene.Cell(1, 1).GetSquareData().drop.dropType);
+            Assert.Equal(DropType.None, Cell(1, 1).GetSquareData().drop.dropType);
             Assert.Equal(5, locator.AllTools.GetLimitData().dropLimits.Single(l => l.dropType == DropType.Color2).levelLimit);
 
             // A spawn cell clicked in pattern mode opens its pattern, which takes the current tool.
             Press(KeyCode.R);
-            EditorScene.Cell(0, 3).UpdateLayerData(tools.CurrentTool);
+            Cell(0, 3).UpdateLayerData(tools.CurrentTool);
             Press(KeyCode.W);
             tools.SetPointerType(PointerType.SpawnPattern);
-            EngineLoop.MouseDown(EditorScene.Cell(0, 3).gameObject);
+            EngineLoop.MouseDown(Cell(0, 3).gameObject);
             EngineLoop.MouseUp();
             var pattern = locator.SquarePatternArea.GetComponentInChildren<SpawnPattern>();
             EngineLoop.Click(Child(pattern, "AddButton"));
-            Assert.Equal(DropType.Color1, EditorScene.Cell(0, 3).GetSquareData().spawnPattern.patternItems.Single().dropType);
+            Assert.Equal(DropType.Color1, Cell(0, 3).GetSquareData().spawnPattern.patternItems.Single().dropType);
 
             EngineLoop.Click(Child(locator.MultiBoardPanel, "AddButton"));
             EngineLoop.Frame();

@@ -13,7 +13,6 @@ namespace Tests.Framework
     {
         public ConflictTests()
         {
-            EngineLoop.RegisterScene("PreLoader", CreatePopupCanvas);
             // As after the Preloader has shown the main scene.
             Preloader.CanShowConflictPopup = true;
         }
@@ -59,7 +58,7 @@ namespace Tests.Framework
             dataManager.enableSendData = false;
             dataManager.SyncFluxData("Common", new FluxCommonData { Level = 5 });
             // Meanwhile another device saves level 9.
-            GameServer.PutSection(userId, GameServer.StartSession(userId), "Common", "{\"Level\":9}", 0);
+            GameServer.PutSection(userId, GameServer.StartSession(userId), "Common", "{\"Level\":9}", 1);
 
             EngineLoop.Reset(DataPath);
             var popups = StartInPreloader();
@@ -76,7 +75,7 @@ namespace Tests.Framework
             dataManager = Get<DataManager>(Container);
             Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
             Assert.Equal(9, dataManager.GetFluxData<FluxCommonData>("Common").Level);
-            Assert.Equal(1, GameServer.GetSections(userId)["Common"].Revision);
+            Assert.Equal(2, GameServer.GetSections(userId)["Common"].Revision);
         }
 
         private static string Text(object popup, string field) => Field<UnityEngine.UI.Text>(popup, field).text;

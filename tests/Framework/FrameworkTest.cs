@@ -1,54 +1,26 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
-using FluxCore;
 using FluxCore.DataGenerator;
-using PuzzleCafe.Installer;
+using Host;
 using UnityEngine;
 using Xunit;
 using Zenject;
 
 namespace Tests.Framework
 {
-    /// <summary>Starts a project context as the host does, with the project's installers (ProjectInstaller, AssetBundleInstaller, PopupCollectionInstaller).</summary>
+    /// <summary>Starts the host's project context (ProjectInstaller, AssetBundleInstaller, PopupCollectionInstaller) and scenes.</summary>
     public abstract class FrameworkTest : EngineTest
     {
-        /// <summary>What the game's popup prefabs carry so that an instance gets injected (as Zenject's auto-injecter does).</summary>
-        public class AutoInject : MonoBehaviour
-        {
-            private void Awake() => ProjectContext.Instance.Container.InjectGameObject(gameObject);
-        }
-
-        /// <summary>The popups the tests may open (prefabs named after their class).</summary>
-        private static readonly Type[] Popups = { typeof(DiskFullPopup), typeof(MultipleSessionPopup), typeof(ConfirmationPopup), typeof(LoadDataSelectionPopup) };
-
         /// <summary>The project container of the last start.</summary>
         protected DiContainer Container { get; private set; }
 
+        protected FrameworkTest() => Scenes.RegisterAll();
+
         /// <summary>The scene's "MainCanvas" with its "PopupContainer", where popups open.</summary>
-        protected static void CreatePopupCanvas()
-        {
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-        }
+        protected static void CreatePopupCanvas() => Scenes.MainCanvas();
 
         protected DiContainer StartProject()
         {
             CreatePopupCanvas();
-
-            var gameObject = new GameObject("ProjectContext");
-            gameObject.SetActive(false);
-            var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
-            var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, typeof(AutoInject), t).GetComponent(t)).ToList()));
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
-            {
-                EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))
-            };
-            gameObject.SetActive(true);
-            return Container = context.Container;
+            return Container = Project.Start();
         }
 
         /// <summary>Quits and starts again on the same device data.</summary>
@@ -67,8 +39,5 @@ namespace Tests.Framework
         }
 
         protected static T Get<T>(DiContainer container) => (T)container.Resolve(typeof(T));
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

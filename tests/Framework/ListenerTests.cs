@@ -38,7 +38,8 @@ namespace Tests.Framework
 
             Assert.True(Get<PopupManager>(Container).IsOpen<MultipleSessionPopup>());
             dataManager.SyncFluxData("Common", new FluxCommonData { Level = 3 }, true);
-            Assert.Equal(1, GameServer.GetSections(userId)["Common"].Revision);
+            // A new player's server data starts at revision 1; only the first sync went.
+            Assert.Equal(2, GameServer.GetSections(userId)["Common"].Revision);
         }
     }
 }

@@ -3,7 +3,6 @@ using FluxCore.DataGenerator;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace Tests.Framework
 {
@@ -15,14 +14,9 @@ namespace Tests.Framework
             // Something the buffer file cannot be written over stands where it goes.
             Directory.CreateDirectory(Path.Combine(DataPath, "disk_buffer"));
             var dataManager = Get<DataManager>(StartProject());
-            Preloader preloader = null;
-            EngineLoop.RegisterScene("PreLoader", () =>
-            {
-                new GameObject("SceneContext").AddComponent<SceneContext>();
-                CreatePopupCanvas();
-                preloader = new GameObject("Preloader").AddComponent<Preloader>();
-            });
             SceneManager.LoadScene("PreLoader");
+            EngineLoop.Frame();
+            var preloader = Object.FindObjectOfType<Preloader>();
             Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
             dataManager.SyncFluxData("Common", new FluxCommonData { Level = 2 });
             EngineLoop.RunSeconds(3);

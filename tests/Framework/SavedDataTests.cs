@@ -38,12 +38,13 @@ namespace Tests.Framework
             var dataManager = StartWithData();
             var userId = FluxManager.Instance.GetFluxAppUID();
             var common = dataManager.GetFluxData<FluxCommonData>("Common");
+            common.Level = 0;
             dataManager.SyncFluxData("Common", common, true);
-            Assert.False(GameServer.GetSections(userId).ContainsKey("Common"));
+            Assert.Equal(1, GameServer.GetSections(userId)["Common"].Revision);
 
-            common.Level = 1;
+            common.Level = 2;
             dataManager.SyncFluxData("Common", common, true);
-            Assert.Contains("\"Level\":1", GameServer.GetSections(userId)["Common"].Json);
+            Assert.Contains("\"Level\":2", GameServer.GetSections(userId)["Common"].Json);
         }
 
         [Fact]

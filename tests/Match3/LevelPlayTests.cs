@@ -7,6 +7,7 @@ using com.calnero.managers.inventoryManager;
 using com.calnero.puzzlecafe;
 using com.calnero.sounds;
 using FluxCore;
+using Host;
 using Match3;
 using PuzzleCafe.Installer;
 using UnityEngine;
@@ -60,24 +61,10 @@ namespace Tests.Match3
         private void Play(int level, TutorialData tutorial = null)
         {
             // The scene the game starts in holds the canvas the popups find first.
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-
-            var gameObject = new GameObject("ProjectContext");
-            gameObject.SetActive(false);
-            var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<Match3ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
-            // The popups the level ends with (prefabs named after their class).
-            var popups = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs", new List<BasePopup>
-            {
-                EngineLoop.CreatePrefab(nameof(LevelSuccessPopup), typeof(LevelSuccessPopup)).GetComponent<LevelSuccessPopup>(),
-                EngineLoop.CreatePrefab(nameof(LevelOutOfMovesPopup), typeof(LevelOutOfMovesPopup)).GetComponent<LevelOutOfMovesPopup>(),
-            }));
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller> { EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", popups)) };
-            gameObject.SetActive(true);
-
-            var score = (MockScoreManager)context.Container.Resolve(typeof(MockScoreManager));
-            var levels = (LevelManager)context.Container.Resolve(typeof(LevelManager));
+            Scenes.MainCanvas();
+            var container = Project.Start(typeof(Match3ProjectInstaller), typeof(AssetBundleInstaller));
+            var score = (MockScoreManager)container.Resolve(typeof(MockScoreManager));
+            var levels = (LevelManager)container.Resolve(typeof(LevelManager));
             Assert.True(EngineLoop.RunUntil(() => score.IsReady() && levels.IsReady(), 10));
             score.SetLevelCheat(level);
             if (tutorial != null)
@@ -87,18 +74,15 @@ namespace Tests.Match3
                 levels.editorLevelData.tutorials.Add(tutorial);
             }
 
-            ((LoadingManager)context.Container.Resolve(typeof(LoadingManager))).PreviousScene = "MainScene";
-            Match3Scene.Register();
-            SceneManager.LoadScene(Match3Scene.Name);
+            ((LoadingManager)container.Resolve(typeof(LoadingManager))).PreviousScene = "MainScene";
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.Match3);
             Assert.True(EngineLoop.RunUntil(() => StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
             if (tutorial == null)
             {
                 Assert.Equal(level, levels.currentLevelNo);
             }
         }
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         /// <summary>
         /// Swaps and lets the board settle: animations over, nothing locked.

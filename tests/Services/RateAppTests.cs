@@ -39,7 +39,7 @@ namespace Tests.Services
         [Fact]
         public void PlayerIsAskedAfterTenWinsThenAfterTwentyMoreOnceTheCooldownPassedUntilTheyRate()
         {
-            Start(installers: new[] { typeof(RateAppInstaller) }, popups: new[] { typeof(RateAppPopup) });
+            Start(installers: new[] { typeof(RateAppInstaller) }, popups: true);
             Assert.True(EngineLoop.RunUntil(Get<RateAppManager>().IsReady, 5));
 
             Win(9);
@@ -50,7 +50,7 @@ namespace Tests.Services
 
             // Twenty more wins within the three-hour cooldown do not ask; kept across a restart.
             Win(19);
-            Start(restart: true, installers: new[] { typeof(RateAppInstaller) }, popups: new[] { typeof(RateAppPopup) });
+            Start(restart: true, installers: new[] { typeof(RateAppInstaller) }, popups: true);
             Assert.True(EngineLoop.RunUntil(Get<RateAppManager>().IsReady, 5));
             Win(1);
             Assert.False(Popups.IsOpen<RateAppPopup>());

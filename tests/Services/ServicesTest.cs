@@ -4,7 +4,9 @@ using com.calnero.localization;
 using com.calnero.managers.cheatManager;
 using com.calnero.notification;
 using com.calnero.sounds;
+using System.Collections.Generic;
 using FluxCore;
+using Host;
 using PuzzleCafe.Installer;
 using UnityEngine;
 using Xunit;
@@ -34,7 +36,7 @@ namespace Tests.Services
             }
         }
 
-        /// <summary>ProjectInstaller's PopupManager, with a popup collection of the popup types a test names.</summary>
+        /// <summary>ProjectInstaller's PopupManager (the popups are the host's popup prefabs).</summary>
         public class PopupInstaller : MonoInstaller
         {
             public override void InstallBindings()
@@ -46,34 +48,22 @@ namespace Tests.Services
         protected DiContainer Container;
 
         /// <summary>Starts (or, on the same device data, restarts) the project with more installers and waits for the managers.</summary>
-        protected void Start(bool restart = false, System.Type[] installers = null, System.Type[] popups = null)
+        protected void Start(bool restart = false, System.Type[] installers = null, bool popups = false)
         {
             if (restart)
             {
                 EngineLoop.Reset(DataPath);
             }
 
-            var gameObject = new GameObject("ProjectContext");
-            gameObject.SetActive(false);
-            var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers.Add(gameObject.AddComponent<ServicesInstaller>());
-            foreach (var installer in installers ?? new System.Type[0])
+            var all = new List<System.Type> { typeof(ServicesInstaller) };
+            all.AddRange(installers ?? new System.Type[0]);
+            if (popups)
             {
-                context.Installers.Add((MonoInstaller)gameObject.AddComponent(installer));
+                Scenes.MainCanvas();
+                all.Add(typeof(PopupInstaller));
             }
 
-            if (popups != null)
-            {
-                var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-                new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-                context.Installers.Add(gameObject.AddComponent<PopupInstaller>());
-                var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                    popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
-                context.ScriptableObjectInstallers.Add(EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection)));
-            }
-
-            gameObject.SetActive(true);
-            Container = context.Container;
+            Container = Project.Start(all.ToArray());
             Assert.True(EngineLoop.RunUntil(() => Get<FluxManager>().IsReady() && Get<LocalizationManager>().IsReady()
                 && Get<SoundManager>().IsReady() && Get<NotificationManager>().IsReady() && Get<BadgeManager>().IsReady()
                 && Get<CheatManager>().IsReady(), 10));
@@ -81,7 +71,6 @@ namespace Tests.Services
 
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
 
-        protected static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        protected static void Set(object target, string field, object value) => Project.Set(target, field, value);
     }
 }

@@ -64,7 +64,7 @@ namespace Tests.Social
 
             EngineLoop.Click(Field<Button>(OpenLifeRequest(false), "AskButton").gameObject);
             StartAs("alice", "alice");
-            Get<LifeManager>().GainLife(3, 0);
+            Get<LifeManager>().SpendLife(2, 0);
             Get<BadgeManager>().AddBadge("taskpopup.inbox");
             new GameObject("Lives").AddComponent<DropFloatTerminal>().Type = DropFloatTerminalType.Life;
 

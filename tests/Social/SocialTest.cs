@@ -7,6 +7,7 @@ using Backend;
 using FluxCore;
 using FluxCore.DataGenerator;
 using FluxCore.Social;
+using Host;
 using PuzzleCafe.Installer;
 using SignIn;
 using UnityEngine;
@@ -24,7 +25,7 @@ namespace Tests.Social
     /// </summary>
     public abstract class SocialTest : EngineTest, IDisposable
     {
-        /// <summary>The line of MainSceneInstaller the life request popup needs, in the scene's context.</summary>
+        /// <summary>The line of MainSceneInstaller the life request popup needs (it opens in the main scene).</summary>
         public class SceneInstaller : MonoInstaller
         {
             public override void InstallBindings()
@@ -32,8 +33,6 @@ namespace Tests.Social
                 Container.Bind<SceneResourceHolder>().FromMethod(SingletonComponent<SceneResourceHolder>.Inject).AsSingle().NonLazy();
             }
         }
-
-        private static readonly Type[] Popups = { typeof(ConfirmationPopup), typeof(ConnectionFailPopup), typeof(DataSelectionPopup), typeof(LifeFullPopup), typeof(LifeRequestPopup) };
 
         protected DiContainer Container { get; private set; }
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
@@ -63,27 +62,8 @@ namespace Tests.Social
             EngineLoop.Reset(Path.Combine(DataPath, player));
             FluxManager.ChangeFluxUniqueIdentifier(player);
             SignInAs(signIn);
-            var gameObject = new GameObject("ProjectContext");
-            gameObject.SetActive(false);
-            var context = gameObject.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { gameObject.AddComponent<ProjectInstaller>(), gameObject.AddComponent<AssetBundleInstaller>() };
-            var collection = EngineLoop.CreateAsset<PopupPrefabsCollection>(c => Set(c, "PopupPrefabs",
-                Popups.Select(t => (BasePopup)EngineLoop.CreatePrefab(t.Name, t).GetComponent(t)).ToList()));
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
-            {
-                EngineLoop.CreateAsset<PopupCollectionInstaller>(i => Set(i, "PopupCollection", collection))
-            };
-            gameObject.SetActive(true);
-
-            EngineLoop.RegisterScene("PreLoader", () =>
-            {
-                var sceneContext = new GameObject("SceneContext").AddComponent<SceneContext>();
-                sceneContext.Installers = new List<MonoInstaller> { sceneContext.gameObject.AddComponent<SceneInstaller>() };
-                var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-                new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-                new GameObject("Preloader").AddComponent<Preloader>();
-            });
-            SceneManager.LoadScene("PreLoader");
+            Project.Start(typeof(ProjectInstaller), typeof(AssetBundleInstaller), typeof(SceneInstaller));
+            SceneManager.LoadScene(Scenes.PreLoader);
             EngineLoop.Frame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(EngineLoop.RunUntil(() => Gifts.IsReady() && Get<LifeManager>().IsReady(), 10));
@@ -129,29 +109,18 @@ namespace Tests.Social
             return instance;
         }
 
-        /// <summary>The open popup T, injected as the game's popup prefabs are.</summary>
-        protected T Opened<T>() where T : BasePopup
-        {
-            var popup = Popup.GetActivePopup<T>();
-            Container.InjectGameObject(popup.gameObject);
-            return popup;
-        }
+        protected T Opened<T>() where T : BasePopup => Popup.GetActivePopup<T>();
 
         /// <summary>Opens the life request popup as LivesPopup does (send: SendLife, else AskForLives), its rows injected.</summary>
         protected LifeRequestPopup OpenLifeRequest(bool send)
         {
             Popup.Show<LifeRequestPopup>(new LifeRequestPopupData("LifeRequestPopup", send));
             var popup = Opened<LifeRequestPopup>();
-            EngineLoop.Frame();
-            Container.InjectGameObject(popup.gameObject);
-            EngineLoop.Frame();
+            EngineLoop.Frames(2);
             return popup;
         }
 
         protected static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

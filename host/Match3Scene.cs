@@ -4,7 +4,7 @@ using Match3;
 using UnityEngine;
 using Zenject;
 
-namespace Tests.Match3
+namespace Host
 {
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
@@ -15,8 +15,6 @@ namespace Tests.Match3
     /// </summary>
     public static class Match3Scene
     {
-        public const string Name = "Match3Scene";
-
         public static readonly Type[] Managers =
         {
             typeof(AnimationTracker), typeof(PoolManager), typeof(BoardManager), typeof(ContainerManager),
@@ -28,21 +26,12 @@ namespace Tests.Match3
             typeof(Match3TutorialManager), typeof(Match3SoundManager), typeof(AutoPlayManager),
         };
 
-        public static void Register()
+        public static void Build()
         {
-            EngineLoop.RegisterScene(Name, Build);
-        }
-
-        private static void Build()
-        {
-            // The SceneContext comes first, so the scene is injected before the other Awakes.
-            var context = new GameObject("SceneContext");
-            context.AddComponent<SceneContext>().Installers = new List<MonoInstaller> { context.AddComponent<Match3SceneInstaller>() };
-            new GameObject("Match3SceneLoader").AddComponent<Match3SceneLoader>();
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            camera.orthographic = true;
-            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform), typeof(Canvas));
-            new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
+            Scenes.Context(typeof(Match3SceneInstaller));
+            Scenes.Add<Match3SceneLoader>("Match3SceneLoader");
+            var camera = Scenes.MainCamera();
+            Scenes.MainCanvas();
             BuildBoard().boardCamera = camera;
         }
 

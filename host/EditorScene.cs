@@ -6,24 +6,16 @@ using Match3Editor;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Tests.Editor
+namespace Host
 {
     /// <summary>
     /// "Match3EditorScene" as the editor tests need it: the editor's objects and the references
     /// between them, with a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn); the
     /// rest is left to the engine's placeholders.
     /// </summary>
-    internal static class EditorScene
+    public static class EditorScene
     {
-        public static void Register() => EngineLoop.RegisterScene("Match3EditorScene", Build);
-
-        public static Square Cell(int x, int y)
-        {
-            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
-            return square;
-        }
-
-        static void Build()
+        public static void Build()
         {
             var locator = Add<ServiceLocator>("ServiceLocator", null);
             var camera = Add<Camera>("Main Camera", null);

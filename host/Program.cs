@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: registers the scenes, creates the project context, loads "PreLoader" (or the scene
+    /// named on the command line) and runs frames, in real time while the user types nothing. Each
+    /// line typed (or piped) is one of the user's actions, done between two frames (see Help).
+    /// Application.Quit, "quit" or the end of the input ends it.
+    /// </summary>
+    public static class Program
+    {
+        private const string Help =
+            "press NAME      press a UI object (its button or click handler)\n" +
+            "down NAME       press the mouse on a scene object (a match-3 cell)\n" +
+            "drag NAME       move the pressed mouse onto another object (0.1 s)\n" +
+            "up              release the mouse\n" +
+            "key KEY         press a key for a frame (Escape, W ...)\n" +
+            "wait N | Ns     let N frames or N seconds pass\n" +
+            "wait NAME       run until an object of that name is shown (at most 60 s)\n" +
+            "screen [NAME]   print the shown objects (under NAME) with their texts, and the open popups\n" +
+            "quit            end the program\n" +
+            "NAME is an object's name or the end of its path (Parent/Child); Name#2 is the second of that name.";
+
+        public static int Main(string[] args)
+        {
+            var scene = args.Length > 0 ? args[0] : Scenes.PreLoader;
+            Scenes.RegisterAll();
+            Project.Start();
+            SceneManager.LoadScene(scene);
+
+            var lines = new BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = System.Console.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                }
+
+                lines.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+
+            System.Console.WriteLine("Started " + scene + ". Type help for the commands.");
+            while (!EngineLoop.QuitRequested)
+            {
+                if (lines.TryTake(out var line))
+                {
+                    if (!Run(line.Trim()))
+                    {
+                        break;
+                    }
+
+                    continue;
+                }
+
+                if (lines.IsCompleted)
+                {
+                    break;
+                }
+
+                EngineLoop.Frame();
+                Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+            }
+
+            return 0;
+        }
+
+        /// <summary>Does one typed action; false when it ends the program.</summary>
+        public static bool Run(string line)
+        {
+            var space = line.IndexOf(' ');
+            var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            var argument = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (command)
+            {
+                case "":
+                    return true;
+                case "quit":
+                case "exit":
+                    Application.Quit();
+                    return false;
+                case "help":
+                    System.Console.WriteLine(Help);
+                    return true;
+                case "screen":
+                    System.Console.Write(Display.Print(argument));
+                    return true;
+                case "up":
+                    EngineLoop.MouseUp();
+                    return true;
+                case "key":
+                    if (Enum.TryParse<KeyCode>(argument, true, out var key))
+                    {
+                        EngineLoop.PressKey(key);
+                        EngineLoop.Frame();
+                    }
+                    else
+                    {
+                        System.Console.WriteLine("No key " + argument);
+                    }
+
+                    return true;
+                case "wait":
+                    Wait(argument);
+                    return !EngineLoop.QuitRequested;
+            }
+
+            var target = Display.Find(argument);
+            if (target == null)
+            {
+                System.Console.WriteLine(command is "press" or "down" or "drag" ? "Nothing shown is called " + argument : "Unknown command " + command + " (help lists them)");
+                return true;
+            }
+
+            switch (command)
+            {
+                case "press":
+                    EngineLoop.Click(target);
+                    break;
+                case "down":
+                    EngineLoop.MouseDown(target);
+                    break;
+                case "drag":
+                    EngineLoop.MouseMove(Display.PointOf(target));
+                    EngineLoop.RunSeconds(0.1f);
+                    break;
+                default:
+                    System.Console.WriteLine("Unknown command " + command + " (help lists them)");
+                    return true;
+            }
+
+            System.Console.WriteLine(command + " " + Display.PathOf(target));
+            return true;
+        }
+
+        private static void Wait(string argument)
+        {
+            if (int.TryParse(argument, out var frames))
+            {
+                for (var i = 0; i < frames && !EngineLoop.QuitRequested; i++) EngineLoop.Frame();
+            }
+            else if (argument.EndsWith("s") && float.TryParse(argument.TrimEnd('s'), NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+            {
+                EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
+            }
+            else if (!EngineLoop.RunUntil(() => EngineLoop.QuitRequested || Display.Find(argument) != null, 60))
+            {
+                System.Console.WriteLine("Still nothing shown called " + argument);
+            }
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using FluxCore;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+namespace Host
+{
+    /// <summary>
+    /// The game's scenes, each as the short list of root objects and components the scene file
+    /// holds. Serialized fields keep the engine's placeholders, except what the scene sets and the
+    /// code cannot run without.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string PreLoader = "PreLoader";
+        public const string Main = "MainScene";
+        public const string Loading = "LoadingScene";
+        public const string Match3 = "Match3Scene";
+        public const string Editor = "Match3EditorScene";
+        public const string CutsceneTest = "CutsceneTestScene";
+        public const string CutsceneEditor = "CutsceneEditorSceneFixed";
+        /// <summary>The QA level-test map (its name is not in the code).</summary>
+        public const string LevelTestMap = "LevelTestMapScene";
+
+        public static void RegisterAll()
+        {
+            EngineLoop.RegisterScene(PreLoader, BuildPreLoader);
+            EngineLoop.RegisterScene(Main, BuildMain);
+            EngineLoop.RegisterScene(Loading, BuildLoading);
+            EngineLoop.RegisterScene(Match3, Match3Scene.Build);
+            EngineLoop.RegisterScene(Editor, EditorScene.Build);
+            EngineLoop.RegisterScene(CutsceneTest, BuildCutsceneTest);
+            EngineLoop.RegisterScene(CutsceneEditor, BuildCutsceneEditor);
+            EngineLoop.RegisterScene(LevelTestMap, BuildLevelTestMap);
+        }
+
+        /// <summary>The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.</summary>
+        public static SceneContext Context(params Type[] installers)
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            foreach (var installer in installers)
+            {
+                context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
+            }
+
+            return context;
+        }
+
+        public static Camera MainCamera()
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.orthographic = true;
+            return camera;
+        }
+
+        /// <summary>"MainCanvas" with its "PopupContainer", where popups open.</summary>
+        public static Canvas MainCanvas()
+        {
+            var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform)).AddComponent<Canvas>();
+            Child("PopupContainer", canvas.transform);
+            return canvas;
+        }
+
+        public static T Add<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        public static Transform Child(string name, Transform parent)
+        {
+            var child = new GameObject(name, typeof(RectTransform)).transform;
+            child.SetParent(parent, false);
+            return child;
+        }
+
+        private static void BuildPreLoader()
+        {
+            Context();
+            MainCanvas();
+            var preloader = Add<Preloader>("Preloader");
+            preloader.facebookButton = Add<VendorConnectionButton>("FacebookButton", preloader.transform);
+            preloader.facebookButton.vendor = VendorType.FacebookGame;
+        }
+
+        private static void BuildMain()
+        {
+            Context(typeof(MainSceneInstaller));
+            var camera = MainCamera();
+            camera.gameObject.AddComponent<IsometricCameraController>();
+            Add<MainSceneLoader>("MainSceneLoader").isometricCameraController = camera.GetComponent<IsometricCameraController>();
+            var canvas = MainCanvas();
+            var hud = Add<HudController>("Hud", canvas.transform);
+            hud.transform.SetSiblingIndex(0);
+            Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
+            Project.Set(hud.GetComponent<Hud>(), "HudController", hud);
+            foreach (var type in new[] { DropFloatTerminalType.Star, DropFloatTerminalType.Coin })
+            {
+                Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
+            }
+
+            Add<Canvas>("DialogCanvas");
+            Add<MainSceneEventListener>("MainSceneEventListener");
+            Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver");
+            Add<MainSceneSounds>("MainSceneSounds");
+        }
+
+        private static void BuildLoading()
+        {
+            Context();
+            var curtain = Add<LoadingAnimation>("LoadingAnimation", Add<Canvas>("LoadingCanvas").transform);
+            curtain.Animator = curtain.gameObject.AddComponent<Animator>();
+            curtain.Animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Enter", new Dictionary<string, string> { { "Exit", "Exit" } },
+                Clip("Enter", 0.5f, "OnAnimationIdle"), Clip("Exit", 0.5f, "OnAnimationFinish"));
+        }
+
+        private static void BuildLevelTestMap()
+        {
+            Context(typeof(LevelTestMapSceneInstaller));
+            MainCamera();
+            MainCanvas();
+            Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
+        }
+
+        private static void BuildCutsceneTest()
+        {
+            Context(typeof(CutsceneTestSceneInstaller));
+            // The scene's camera and UI canvas are bound by the scene (ZenjectBinding), the overlay found in it.
+            var camera = MainCamera();
+            camera.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { camera };
+            var canvas = Add<Canvas>("Canvas");
+            var binding = canvas.gameObject.AddComponent<ZenjectBinding>();
+            binding.Components = new Component[] { canvas };
+            binding.Identifier = "MainUI";
+            var hud = Add<HudController>("Hud", canvas.transform);
+            hud.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { hud };
+            Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
+            MainCanvas();
+            Add<PromtOverlay>("PromtOverlay");
+            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
+        }
+
+        private static void BuildCutsceneEditor()
+        {
+            Context(typeof(CutsceneEditorSceneInstaller));
+            MainCamera();
+            MainCanvas();
+            Add<PromtOverlay>("PromtOverlay");
+            Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+        }
+
+        /// <summary>A clip of the given length that ends with the named animation event.</summary>
+        public static AnimationClip Clip(string name, float length, string endEvent)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            clip.AddEvent(new AnimationEvent { functionName = endEvent, time = length });
+            return clip;
+        }
+    }
+}
