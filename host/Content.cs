@@ -7,6 +7,10 @@ namespace Host
     /// <summary>Prefab content the popups cannot do without (the rest of each popup prefab is the engine's placeholders).</summary>
     public static class Content
     {
+        /// <summary>The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).</summary>
+        public static void LevelSuccessPopup(BasePopup popup) =>
+            ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
+
         /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems.</summary>
         public static void TasksPopup(BasePopup popup)
         {
@@ -20,6 +24,14 @@ namespace Host
             scroller.content = (RectTransform)content.transform;
             Project.Set(tab, "TaskScroller", scroller);
             Project.Set(tab, "TaskItemPrefab", Project.Prefab("TaskItem", typeof(TaskItem)).GetComponent<TaskItem>());
+        }
+
+        /// <summary>A UI child of the prefab carrying T (prefab content: its own fields get placeholders).</summary>
+        private static T Part<T>(string name, Component prefab) where T : Component
+        {
+            var part = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(T));
+            part.transform.SetParent(prefab.transform, false);
+            return part.GetComponent<T>();
         }
     }
 }

@@ -49,9 +49,9 @@ namespace Host
         public static string PathOf(GameObject go) =>
             go.transform.parent == null ? Label(go) : PathOf(go.transform.parent.gameObject) + "/" + Label(go);
 
-        /// <summary>Where the object is on the screen: UI objects sit in screen space, others are seen through the main camera.</summary>
+        /// <summary>Where the object is on the screen: objects on a canvas sit in screen space, others are seen through the main camera.</summary>
         public static Vector3 PointOf(GameObject go) =>
-            go.transform is RectTransform || Camera.main == null ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
+            go.GetComponentsInParent<Canvas>(true).Length > 0 || Camera.main == null ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
 
         private static IEnumerable<(GameObject Object, string Path)> Shown()
         {
@@ -94,11 +94,14 @@ namespace Host
             if (shown != null && shown.enabled) text.Append(" \"").Append(shown.text).Append('"');
             var input = Get<InputField>(go);
             if (input != null) text.Append(" [").Append(input.text).Append(']');
+            var slider = Get<Slider>(go);
+            if (slider != null) text.Append(" [").Append(slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             var button = Get<Button>(go);
             if (button != null) text.Append(button.interactable ? " (button)" : " (button, off)");
             var sprite = Get<SpriteRenderer>(go);
-            if (sprite != null && sprite.sprite != null && !string.IsNullOrEmpty(sprite.sprite.name)) text.Append(" <").Append(sprite.sprite.name).Append('>');
-            if (Get<Collider>(go) != null)
+            var named = sprite != null && sprite.sprite != null && !string.IsNullOrEmpty(sprite.sprite.name);
+            if (named) text.Append(" <").Append(sprite.sprite.name).Append('>');
+            if (named || Get<Collider>(go) != null)
             {
                 var point = PointOf(go);
                 text.Append(" @").Append(Mathf.RoundToInt(point.x)).Append(',').Append(Mathf.RoundToInt(point.y));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Match3;
 using UnityEngine;
 using Zenject;
@@ -31,7 +32,10 @@ namespace Host
             Scenes.Context(typeof(Match3SceneInstaller));
             Scenes.Add<Match3SceneLoader>("Match3SceneLoader");
             var camera = Scenes.MainCamera();
-            Scenes.MainCanvas();
+            var canvas = Scenes.MainCanvas().transform;
+            // The panels of the level's HUD that the level's popups hide.
+            Scenes.Child("LeftPanel", canvas);
+            Scenes.Add<SettingsPanel>("SettingsPanel", canvas);
             BuildBoard().boardCamera = camera;
         }
 
@@ -95,7 +99,8 @@ namespace Host
             board.boardBordersController.boardBordersView = board.boardBordersController.gameObject.AddComponent<BoardBordersView>();
             board.boardBordersController.boardBordersView.borderPrefab = border;
 
-            var square = Prefab("Square", new[] { typeof(SquareView), typeof(SpriteRenderer), typeof(SquareDebugActionComponent) });
+            // A cell takes the player's presses and swipes (SwapDetector) over its collider.
+            var square = Prefab("Square", new[] { typeof(SquareView), typeof(SpriteRenderer), typeof(SquareDebugActionComponent), typeof(BoxCollider), typeof(SwapDetector) });
             Own(square.GetComponent<SquareView>(), "spriteRenderer");
             board.boardSquaresController = Child<BoardSquaresController>(board, "BoardSquares");
             board.boardSquaresController.boardSquaresView = board.boardSquaresController.gameObject.AddComponent<BoardSquaresView>();
@@ -139,10 +144,14 @@ namespace Host
             effects.rainbowTrailPrefab = EngineLoop.CreatePrefab("RainbowTrail");
             effects.explosionEffectPrefab = EngineLoop.CreatePrefab("ExplosionEffect");
 
-            // One art set for the board and the drops (the sprites themselves stay blank).
+            // One art set for the board and the drops (blank sprites named after their colour).
             var debug = (DebugManager)components[typeof(DebugManager)];
             debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
-            debug.dropViewSets.Add(new DropViewSet { sprites = new List<Sprite>(new Sprite[5]), glows = new List<Sprite>(new Sprite[5]) });
+            debug.dropViewSets.Add(new DropViewSet
+            {
+                sprites = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i)).ToList(),
+                glows = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + "Glow")).ToList(),
+            });
 
             var sounds = (Match3SoundManager)components[typeof(Match3SoundManager)];
             sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });

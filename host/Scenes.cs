@@ -63,6 +63,14 @@ namespace Host
             return canvas;
         }
 
+        /// <summary>Binds the component in the scene's container (under the id, if one), as the scene's ZenjectBinding does.</summary>
+        public static void Bind(Component component, string id = "")
+        {
+            var binding = component.gameObject.AddComponent<ZenjectBinding>();
+            binding.Components = new[] { component };
+            binding.Identifier = id;
+        }
+
         public static T Add<T>(string name, Transform parent = null) where T : Component
         {
             var go = new GameObject(name);
@@ -90,22 +98,24 @@ namespace Host
         {
             Context(typeof(MainSceneInstaller));
             var camera = MainCamera();
-            camera.gameObject.AddComponent<IsometricCameraController>();
-            Add<MainSceneLoader>("MainSceneLoader").isometricCameraController = camera.GetComponent<IsometricCameraController>();
+            Bind(camera);
+            Add<MainSceneLoader>("MainSceneLoader").isometricCameraController = camera.gameObject.AddComponent<IsometricCameraController>();
             var canvas = MainCanvas();
+            Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
-            hud.transform.SetSiblingIndex(0);
+            hud.transform.SetAsFirstSibling();
+            Bind(hud);
             Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
             Project.Set(hud.GetComponent<Hud>(), "HudController", hud);
-            foreach (var type in new[] { DropFloatTerminalType.Star, DropFloatTerminalType.Coin })
+            foreach (var type in new[] { DropFloatTerminalType.Star, DropFloatTerminalType.Coin, DropFloatTerminalType.Life })
             {
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }
 
             Add<Canvas>("DialogCanvas");
             Add<MainSceneEventListener>("MainSceneEventListener");
-            Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver");
-            Add<MainSceneSounds>("MainSceneSounds");
+            Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
+            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
         }
 
         private static void BuildLoading()
@@ -115,6 +125,10 @@ namespace Host
             curtain.Animator = curtain.gameObject.AddComponent<Animator>();
             curtain.Animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Enter", new Dictionary<string, string> { { "Exit", "Exit" } },
                 Clip("Enter", 0.5f, "OnAnimationIdle"), Clip("Exit", 0.5f, "OnAnimationFinish"));
+            // The tutorial art shown while a level loads: one area of drops.
+            curtain.LoadingTutorial = Add<LoadingTutorials>("LoadingTutorial", curtain.transform);
+            Project.Set(curtain.LoadingTutorial, "TutorialAreas", new List<LoadingTutorialArea> { Add<LoadingTutorialArea>("TutorialArea", curtain.LoadingTutorial.transform) });
+            Project.Set(curtain.LoadingTutorial, "DropSprites", new List<Sprite> { Sprite("Drop") });
         }
 
         private static void BuildLevelTestMap()
@@ -129,14 +143,11 @@ namespace Host
         {
             Context(typeof(CutsceneTestSceneInstaller));
             // The scene's camera and UI canvas are bound by the scene (ZenjectBinding), the overlay found in it.
-            var camera = MainCamera();
-            camera.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { camera };
+            Bind(MainCamera());
             var canvas = Add<Canvas>("Canvas");
-            var binding = canvas.gameObject.AddComponent<ZenjectBinding>();
-            binding.Components = new Component[] { canvas };
-            binding.Identifier = "MainUI";
+            Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
-            hud.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { hud };
+            Bind(hud);
             Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
@@ -151,6 +162,14 @@ namespace Host
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
             Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+        }
+
+        /// <summary>A blank sprite with a name (the art is not in the repo).</summary>
+        public static Sprite Sprite(string name)
+        {
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
         }
 
         /// <summary>A clip of the given length that ends with the named animation event.</summary>
