@@ -48,6 +48,7 @@ public class IdleManager : BaseManager<IdleManager> {
         _questListDirty = false;
         _completedQuests = _questManager.activeQuestCollection.GetActiveQuests(activeQuest => activeQuest.IsCompleted() || activeQuest.IsEndedCompletely())
             .Select(activeQuest => activeQuest.Id).ToList();
+        SetManagerReady();
     }
 
     #region Events

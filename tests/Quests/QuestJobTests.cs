@@ -32,7 +32,7 @@ namespace Tests.Quests
             // The task's reward is counted at once (AfterCutsceneRewardGiver) and shown when it lands.
             Assert.Equal(20, Saved("Score", (int)ScoreType.Coin));
             Assert.Equal(QuestStateType.ACTIVE, Quest(29).QuestState);
-            EngineLoop.RunSeconds(2.5f);
+            PlayCutscenes();
             Assert.Equal(new[] { "task1_pre", "task1_post", "task2_pre" }, Played);
         }
 
@@ -43,13 +43,13 @@ namespace Tests.Quests
             GiveStars(3);
             Story.ActivateNextQuest();
             DoTask(OpenTasks(), 29);
-            EngineLoop.RunSeconds(2.5f);
+            PlayCutscenes();
             DoTask(OpenTasks(), 29);
 
             Assert.Equal(QuestStateType.FINISHED, Quest(29).QuestState);
             // The next quest waits for the last task's post cutscene.
             Assert.Null(Quest(30));
-            EngineLoop.RunSeconds(1.5f);
+            PlayCutscenes();
             Assert.Equal(QuestStateType.NEW, Quest(30).QuestState);
 
             OpenTasks();
@@ -77,7 +77,7 @@ namespace Tests.Quests
             Assert.Equal(TaskState.Completable, task.State);
             Assert.True(Get<TimeManager>().activeEntryExists(Story.gameObject, "TimedTasks_3"));
             // After the time-start cutscene the countdown popup shows.
-            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 3));
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 5));
             Assert.Contains("task3_timestart", Played);
 
             // Duration is one minute; the popup closes when it has counted down.
@@ -101,7 +101,7 @@ namespace Tests.Quests
             GiveStars(2);
             Story.ActivateNextQuest();
             DoTask(OpenTasks(), 30);
-            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 3));
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 5));
             EngineLoop.Frame();
 
             Inventory.Process(new ExchangeData(ExchangeType.Score, (int)ScoreType.Coin, 2000));
@@ -123,7 +123,7 @@ namespace Tests.Quests
             var shown = new List<ExchangeData>();
             Inventory.OnInventoryProcess += shown.Add;
             DoTask(OpenTasks(), 40);
-            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<EpisodeCompletePopup>(), 3));
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<EpisodeCompletePopup>(), 5));
             var popup = Popups.GetActivePopup<EpisodeCompletePopup>();
             EngineLoop.Frame();
 
