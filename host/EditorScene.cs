@@ -9,9 +9,9 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// "Match3EditorScene" as the editor tests need it: the editor's objects and the references
-    /// between them, with a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn); the
-    /// rest is left to the engine's placeholders.
+    /// "Match3EditorScene": the editor's objects and the references between them, its menu buttons,
+    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn); the rest is left
+    /// to the engine's placeholders.
     /// </summary>
     public static class EditorScene
     {
@@ -70,6 +70,12 @@ namespace Host
             Set(levelManager, "Board", board);
             Set(levelManager, "Targets", targets);
             Set(levelManager, "DropSets", dropSets);
+            // The editor's menu buttons.
+            foreach (var (name, action) in new (string, UnityEngine.Events.UnityAction)[]
+                { ("NewButton", levelManager.New), ("TestPlayButton", levelManager.StartMatch3), ("ServerButton", levelManager.OpenServerPanel), ("SaveNowButton", levelManager.SaveNow) })
+            {
+                Add<Button>(name, canvas).onClick.AddListener(action);
+            }
 
             Set(locator, "AllTools", tools);
             Set(locator, "Board", board);

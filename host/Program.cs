@@ -17,8 +17,9 @@ namespace Host
     {
         private const string Help =
             "press NAME      press a UI object (its button or click handler)\n" +
-            "down NAME       press the mouse on a scene object (a match-3 cell)\n" +
-            "drag NAME       move the pressed mouse onto another object (0.1 s)\n" +
+            "down NAME       press the mouse on a scene object (a match-3 or editor cell)\n" +
+            "rdown NAME      the same with the right button (the editor's rubber)\n" +
+            "drag NAME       move the (pressed) mouse onto another object (0.1 s)\n" +
             "up              release the mouse\n" +
             "key KEY         press a key for a frame (Escape, W ...)\n" +
             "wait N | Ns     let N frames or N seconds pass\n" +
@@ -30,6 +31,12 @@ namespace Host
         public static int Main(string[] args)
         {
             var scene = args.Length > 0 ? args[0] : Scenes.PreLoader;
+            // The editor tools' content server: the stand-in, on this machine, unless the setting names one.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("CONTENT_SERVER_URL")))
+            {
+                Environment.SetEnvironmentVariable("CONTENT_SERVER_URL", new StandIns.ContentServer(System.IO.Path.Combine(Application.persistentDataPath, "content")).Url);
+            }
+
             Scenes.RegisterAll();
             Project.Start();
             SceneManager.LoadScene(scene);
@@ -115,7 +122,7 @@ namespace Host
             var target = Display.Find(argument);
             if (target == null)
             {
-                System.Console.WriteLine(command is "press" or "down" or "drag" ? "Nothing shown is called " + argument : "Unknown command " + command + " (help lists them)");
+                System.Console.WriteLine(command is "press" or "down" or "rdown" or "drag" ? "Nothing shown is called " + argument : "Unknown command " + command + " (help lists them)");
                 return true;
             }
 
@@ -125,10 +132,11 @@ namespace Host
                     EngineLoop.Click(target);
                     break;
                 case "down":
-                    EngineLoop.MouseDown(target);
+                case "rdown":
+                    EngineLoop.MouseDown(target, command == "down" ? 0 : 1);
                     break;
                 case "drag":
-                    EngineLoop.MouseMove(Display.PointOf(target));
+                    EngineLoop.MouseOver(target);
                     EngineLoop.RunSeconds(0.1f);
                     break;
                 default:

@@ -3,18 +3,17 @@ using Host;
 using Match3;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Host
 {
+    /// <summary>The start (S2, S3, S5, M1, P1, S6, S7, P2): a new player, typed as the host's user types, from the loading screen to a won level.</summary>
     public class StartTests : EngineTest
     {
-        private readonly ITestOutputHelper _output;
+        private static string Shown(string name) => Display.Find(name).GetComponent<Text>().text;
 
-        public StartTests(ITestOutputHelper output) => _output = output;
-
-        /// <summary>The path of the cell shown at the board position (what the player sees there).</summary>
+        /// <summary>The cell the player sees at the board position.</summary>
         private static string Cell(int col, int row)
         {
             var position = (Vector3)BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(col, row));
@@ -30,30 +29,41 @@ namespace Tests.Host
         }
 
         [Fact]
-        public void NewPlayerGoesFromTheLoadingScreenThroughTheMapToAFinishedLevel()
+        public void NewPlayerGoesFromTheLoadingScreenThroughTheMapToAWonLevel()
         {
             Scenes.RegisterAll();
             Project.Start();
             SceneManager.LoadScene(Scenes.PreLoader);
+            Program.Run("wait 1");
+            var progress = Display.Find("loadingSlider").GetComponent<Slider>();
             Assert.True(EngineLoop.RunUntil(() => Display.Find("Preloader/playButton") != null, 30));
-            Program.Run("press playButton");
-            EngineLoop.RunSeconds(3);
-            _output.WriteLine(Display.Print("Hud"));
-            Program.Run("press Hud/PlayButton");
-            EngineLoop.RunSeconds(2);
-            Program.Run("press LevelEnterPopup/PlayButton");
-            Program.Run("wait 6s");
-            _output.WriteLine("moves " + LimitManager.Instance.GetRemainingMoves());
-            Swipe(2, 3, 2, 4);
-            _output.WriteLine("moves " + LimitManager.Instance.GetRemainingMoves() + " target " + TargetManager.Instance.currentTargets[0].current);
-            Swipe(3, 2, 4, 2);
-            _output.WriteLine("moves " + LimitManager.Instance.GetRemainingMoves() + " target " + TargetManager.Instance.currentTargets[0].current);
-            Program.Run("wait 5s");
-            Program.Run("press LevelSuccessPopup");
             Program.Run("wait 1s");
+            Assert.Equal(1f, progress.value);
+
+            Program.Run("press playButton");
+            Program.Run("wait 3s");
+            Assert.Equal(Scenes.Main, SceneManager.GetActiveScene().name);
+            Assert.Equal(new[] { "5", "0", "1", "0" }, new[] { Shown("Hud/Life"), Shown("Hud/Star"), Shown("Hud/Level"), Shown("Hud/Coin/Text") });
+
+            Program.Run("press Hud/PlayButton");
+            Program.Run("wait 1s");
+            Program.Run("press LevelEnterPopup/PlayButton");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Match3 && !StateManager.Instance.IsUserActionsLocked(), 10));
+            Assert.Equal(1, LevelManager.Instance.currentLevelNo);
+
+            // Colour 1 up into the top row: three of the six; then down column 4: the other three.
+            Swipe(2, 3, 2, 4);
+            Assert.Equal(4, LimitManager.Instance.GetRemainingMoves());
+            Assert.Equal(3, TargetManager.Instance.currentTargets[0].current);
+            Swipe(3, 2, 4, 2);
+            Assert.True(EngineLoop.RunUntil(() => Display.Find("LevelSuccessPopup") != null, 10));
+
+            // Two taps: the count stops, then the rewards fly and the map comes back one level on.
             Program.Run("press LevelSuccessPopup");
-            Program.Run("wait 8s");
-            _output.WriteLine(Display.Print());
+            Program.Run("press LevelSuccessPopup");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Main && SceneManager.sceneCount == 1, 15));
+            Program.Run("wait 2s");
+            Assert.Equal(new[] { "2", "1" }, new[] { Shown("Hud/Level"), Shown("Hud/Star") });
         }
     }
 }

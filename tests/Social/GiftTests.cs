@@ -66,7 +66,6 @@ namespace Tests.Social
             StartAs("alice", "alice");
             Get<LifeManager>().SpendLife(2, 0);
             Get<BadgeManager>().AddBadge("taskpopup.inbox");
-            new GameObject("Lives").AddComponent<DropFloatTerminal>().Type = DropFloatTerminalType.Life;
 
             var inbox = Show<InboxTab>();
             Container.InjectGameObject(inbox.gameObject);

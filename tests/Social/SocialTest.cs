@@ -25,15 +25,6 @@ namespace Tests.Social
     /// </summary>
     public abstract class SocialTest : EngineTest, IDisposable
     {
-        /// <summary>The line of MainSceneInstaller the life request popup needs (it opens in the main scene).</summary>
-        public class SceneInstaller : MonoInstaller
-        {
-            public override void InstallBindings()
-            {
-                Container.Bind<SceneResourceHolder>().FromMethod(SingletonComponent<SceneResourceHolder>.Inject).AsSingle().NonLazy();
-            }
-        }
-
         protected DiContainer Container { get; private set; }
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
         protected SocialInteractionManager Gifts => Get<SocialInteractionManager>();
@@ -53,18 +44,20 @@ namespace Tests.Social
         }
 
         /// <summary>
-        /// Starts the game on player's device (this device now holds player's id) as the host does: the project context
-        /// with the project's installers, then the "PreLoader" scene, until the gifts are read. signIn: the
-        /// account the vendor signs in.
+        /// Starts the game on player's device (this device now holds player's id) as the host does, from the
+        /// "PreLoader" scene into the main scene, until the gifts are read. signIn: the account the vendor signs in.
         /// </summary>
         protected void StartAs(string player, string signIn = null)
         {
             EngineLoop.Reset(Path.Combine(DataPath, player));
             FluxManager.ChangeFluxUniqueIdentifier(player);
             SignInAs(signIn);
-            Project.Start(typeof(ProjectInstaller), typeof(AssetBundleInstaller), typeof(SceneInstaller));
+            Scenes.RegisterAll();
+            Project.Start();
             SceneManager.LoadScene(Scenes.PreLoader);
-            EngineLoop.Frame();
+            Assert.True(EngineLoop.RunUntil(() => Display.Find("Preloader/playButton") != null, 30));
+            Program.Run("press playButton");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.sceneCount == 1, 5));
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(EngineLoop.RunUntil(() => Gifts.IsReady() && Get<LifeManager>().IsReady(), 10));
         }
