@@ -16,7 +16,6 @@ namespace Tests.Quests
         {
             StartGame();
             // A returning player's main scene (MainSceneLoader): the first quest becomes available.
-            Assert.True(Story.ActivateNextQuest());
             Assert.Equal(QuestStateType.NEW, Quest(29).QuestState);
 
             DoTask(OpenTasks(), 29);
@@ -41,7 +40,6 @@ namespace Tests.Quests
         {
             StartGame();
             GiveStars(3);
-            Story.ActivateNextQuest();
             DoTask(OpenTasks(), 29);
             PlayCutscenes();
             DoTask(OpenTasks(), 29);

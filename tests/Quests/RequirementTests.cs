@@ -10,8 +10,9 @@ namespace Tests.Quests
         [Fact]
         public void AQuestIsOfferedOnlyOnceTheQuestItRequiresIsDone()
         {
+            // The main scene of a returning player (MainSceneLoader) offered the first quest.
             StartGame();
-            Assert.True(Story.ActivateNextQuest());
+            Assert.Equal(QuestStateType.NEW, Quest(29).QuestState);
             Assert.Null(Quest(30));
             Assert.False(Story.ActivateNextQuest());
 
