@@ -135,15 +135,6 @@ namespace Host
                 pool.poolTuples[EngineLoop.CreatePrefab(particle)] = 0;
             }
 
-            // The power-up effects are only seen, so blank prefabs do.
-            var effects = ((PowerUpManager)components[typeof(PowerUpManager)]).powerUpAnimationHelper;
-            effects.bombEffectPrefab = EngineLoop.CreatePrefab("BombEffect");
-            effects.fireworkEffectPrefab = EngineLoop.CreatePrefab("FireworkEffect");
-            effects.planeEffectPrefab = EngineLoop.CreatePrefab("PlaneEffect");
-            effects.rainbowEffectPrefab = EngineLoop.CreatePrefab("RainbowEffect");
-            effects.rainbowTrailPrefab = EngineLoop.CreatePrefab("RainbowTrail");
-            effects.explosionEffectPrefab = EngineLoop.CreatePrefab("ExplosionEffect");
-
             // One art set for the board and the drops (blank sprites named after their colour).
             var debug = (DebugManager)components[typeof(DebugManager)];
             debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });

@@ -68,7 +68,11 @@ namespace UnityEngine
         {
             foreach (var f in Serialized(target.GetType()))
             {
-                if (f.FieldType.IsValueType || f.GetValue(target) != null) continue;
+                if (f.FieldType.IsValueType) continue;
+                var current = f.GetValue(target);
+                // A [Serializable] object already there (made by a field initializer or the basic fill) gets its own fields filled.
+                if (current != null && full && depth < MaxNest && IsSerializableClass(current.GetType())) FillObject(current, owner, depth + 1, full);
+                if (current != null) continue;
                 object v;
                 try { v = Make(f.FieldType, FieldName(f.Name), owner, depth, full); }
                 catch (Exception e) { Debug.LogException(e); continue; }
@@ -85,16 +89,31 @@ namespace UnityEngine
             if (IsSerializableClass(t) && depth < MaxNest) { var o = New(t); FillObject(o, owner, depth + 1, full); return o; }
             return null;
         }
+        // An abstract engine component (LayoutGroup, Graphic, Collider …) stands for its first concrete engine subtype by name.
+        static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();
+        static Type Concrete(Type t)
+        {
+            if (!t.IsAbstract || !IsEngineType(t) || !typeof(Component).IsAssignableFrom(t)) return t;
+            lock (s_concrete)
+            {
+                if (!s_concrete.TryGetValue(t, out var c))
+                    s_concrete[t] = c = t.Assembly.GetTypes().Where(k => k.IsPublic && !k.IsAbstract && t.IsAssignableFrom(k)).OrderBy(k => k.Name).FirstOrDefault() ?? t;
+                return c;
+            }
+        }
         static object MakeObject(Type t, string name, GameObject owner, int depth)
         {
-            if (t.IsAbstract || t.IsInterface || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject)) return null;
+            if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+            t = Concrete(t);
+            if (t.IsAbstract || t.IsInterface || t == typeof(Object) || t == typeof(ScriptableObject)) return null;
             int d = (owner?.m_depth ?? depth) + 1;
             if (d > MaxDepth) return null;
             if (typeof(ScriptableObject).IsAssignableFrom(t)) return Assets.CreateScriptable(t, null, true, name, d);
             if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Assets.Blank(t, name);
             bool prefab = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
             var go = prefab ? Assets.CreatePrefab(name, true) : NewChild(owner, name);
-            go.m_depth = d;
+            // A prefab asset is a root of its own: its content is filled, from depth 0, when it is instantiated.
+            go.m_depth = prefab ? 0 : d;
             if (t == typeof(GameObject)) return go;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return go.m_transform;
             return go.AddComponent(t);
