@@ -147,9 +147,12 @@ namespace Host
             Bind(MainCamera());
             var canvas = Add<Canvas>("Canvas");
             Bind(canvas, "MainUI");
+            // The HUD, with its content asleep: the cutscenes only hide and show its areas.
             var hud = Add<HudController>("Hud", canvas.transform);
             Bind(hud);
-            Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
+            var content = Child("HudContent", hud.transform);
+            content.gameObject.SetActive(false);
+            Project.Set(hud, "Hud", content.gameObject.AddComponent<Hud>());
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
             canvas.gameObject.AddComponent<CutsceneTestCanvasController>();

@@ -1,40 +1,17 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using FluxCore;
 using Host;
-using PuzzleCafe.Installer;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
 namespace Tests.Economy
 {
-    /// <summary>Starts a project context with the economy's lines of the project installers and wires the handlers as Preloader does.</summary>
+    /// <summary>Starts the game as the host does, from the "PreLoader" scene (whose Preloader wires the handlers) into the main scene.</summary>
     public abstract class EconomyTest : EngineTest
     {
-        /// <summary>FluxInstaller, TorrerenInstaller and the lines of ProjectInstaller these tests run through.</summary>
-        public class EconomyInstaller : MonoInstaller
-        {
-            public override void InstallBindings()
-            {
-                Install<FluxInstaller>();
-                Install<TorrerenInstaller>();
-                Container.Bind<ScoreExchangeHandler>().FromNew().AsSingle();
-                Container.Bind<UnlimitedLifeExchangeHandler>().FromNew().AsSingle();
-                Container.Bind<BoosterExchangeHandler>().FromNew().AsSingle();
-                Container.Bind<MockScoreManager>().FromMethod(SingletonComponent<MockScoreManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.Bind<PaymentListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.Bind<LifeManager>().FromMethod(SingletonComponent<LifeManager>.Inject).AsSingle().NonLazy();
-                // MainSceneInstaller's.
-                Container.Bind<SceneResourceHolder>().FromMethod(SingletonComponent<SceneResourceHolder>.Inject).AsSingle().NonLazy();
-            }
-        }
-
         protected DiContainer Container { get; private set; }
         protected InventoryManager Inventory => Get<InventoryManager>();
         protected ExchangeManager Exchange => Get<ExchangeManager>();
@@ -42,18 +19,16 @@ namespace Tests.Economy
 
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
 
-        /// <summary>Starts the project, wires the handlers as Preloader.PrepareParameters does and runs until the life manager is ready.</summary>
+        /// <summary>Starts the game into the main scene and runs until the life and payment managers are ready.</summary>
         protected void StartProject()
         {
-            Scenes.MainCanvas();
-            Container = Project.Start(typeof(EconomyInstaller), typeof(AssetBundleInstaller));
-
-            Exchange.AddHandler(Get<ScoreExchangeHandler>());
-            Exchange.AddHandler(Get<BoosterExchangeHandler>());
-            Exchange.AddHandler(Get<UnlimitedLifeExchangeHandler>());
-            Inventory.AddHandler((IInventoryHandler)Activator.CreateInstance(typeof(LevelGetter).Assembly.GetType("ScoreInventoryHandler")));
-            Inventory.AddHandler((IInventoryHandler)Activator.CreateInstance(typeof(LevelGetter).Assembly.GetType("BoosterInventoryHandler")));
-            Inventory.levelGetter = new LevelGetter();
+            Scenes.RegisterAll();
+            Project.Start();
+            SceneManager.LoadScene(Scenes.PreLoader);
+            Assert.True(EngineLoop.RunUntil(() => Display.Find("Preloader/playButton") != null, 30));
+            Program.Run("press playButton");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.sceneCount == 1, 5));
+            Container = Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(EngineLoop.RunUntil(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady(), 10));
         }
 

@@ -1,11 +1,8 @@
-using System.Collections.Generic;
-using System.Reflection;
-using PuzzleCafe.Installer;
+using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Zenject;
 
 namespace Tests.Editor
 {
@@ -16,41 +13,8 @@ namespace Tests.Editor
         [Fact]
         public void ServerCutsceneIsFetchedByNameAndPlayed()
         {
-            var project = new GameObject("ProjectContext");
-            project.SetActive(false);
-            var context = project.AddComponent<ProjectContext>();
-            context.Installers = new List<MonoInstaller> { project.AddComponent<ProjectInstaller>(), project.AddComponent<AssetBundleInstaller>() };
-            var popups = EngineLoop.CreateAsset<PopupPrefabsCollection>();
-            context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
-            {
-                EngineLoop.CreateAsset<PopupCollectionInstaller>(i => i.GetType().GetField("PopupCollection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(i, popups))
-            };
-            project.SetActive(true);
-
-            EngineLoop.RegisterScene("CutsceneTestScene", () =>
-            {
-                var scene = new GameObject("SceneContext");
-                var sceneContext = scene.AddComponent<SceneContext>();
-                sceneContext.Installers = new List<MonoInstaller> { scene.AddComponent<CutsceneTestSceneInstaller>() };
-                // The scene's camera and UI canvas are bound by the scene (ZenjectBinding), the overlay found in it.
-                var camera = new GameObject("Main Camera").AddComponent<Camera>();
-                camera.tag = "MainCamera";
-                camera.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { camera };
-                var canvas = new GameObject("Canvas", typeof(Canvas));
-                var binding = canvas.AddComponent<ZenjectBinding>();
-                binding.Components = new Component[] { canvas.GetComponent<Canvas>() };
-                binding.Identifier = "MainUI";
-                // The HUD, with its content asleep: the cutscene only hides and shows its areas.
-                var hud = new GameObject("Hud").AddComponent<HudController>();
-                hud.gameObject.AddComponent<ZenjectBinding>().Components = new Component[] { hud };
-                var hudContent = new GameObject("HudContent");
-                hudContent.SetActive(false);
-                typeof(HudController).GetField("Hud", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(hud, Object.Instantiate(EngineLoop.CreatePrefab("Hud", typeof(Hud)), hudContent.transform).GetComponent<Hud>());
-                new GameObject("PopupContainer", typeof(RectTransform)).transform.SetParent(new GameObject(PopupManager.DefaultCanvasName, typeof(Canvas)).transform, false);
-                new GameObject("PromtOverlay").AddComponent<PromtOverlay>();
-                canvas.AddComponent<CutsceneTestCanvasController>();
-            });
+            Project.Start();
+            Scenes.RegisterAll();
             SceneManager.LoadScene("CutsceneTestScene");
             EngineLoop.Frames(2);
             var cutscenes = Object.FindObjectOfType<CutsceneManager>();
