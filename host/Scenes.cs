@@ -99,7 +99,7 @@ namespace Host
             Context(typeof(MainSceneInstaller));
             var camera = MainCamera();
             Bind(camera);
-            Add<MainSceneLoader>("MainSceneLoader").isometricCameraController = camera.gameObject.AddComponent<IsometricCameraController>();
+            Add<MainSceneLoader>("MainObject").isometricCameraController = camera.gameObject.AddComponent<IsometricCameraController>();
             var canvas = MainCanvas();
             Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
@@ -114,6 +114,8 @@ namespace Host
             }
 
             Add<Canvas>("DialogCanvas");
+            Add<Canvas>("WorldCanvas");
+            Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
             Add<MainSceneEventListener>("MainSceneEventListener");
             Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
             Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
@@ -143,11 +145,28 @@ namespace Host
         private static void BuildCutsceneTest()
         {
             Context(typeof(CutsceneTestSceneInstaller));
-            // The scene's camera and UI canvas are bound by the scene (ZenjectBinding), the overlay found in it.
+            ToolCanvas().gameObject.AddComponent<CutsceneTestCanvasController>();
+            Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
+        }
+
+        private static void BuildCutsceneEditor()
+        {
+            Context(typeof(CutsceneEditorSceneInstaller));
+            var holder = Add<SceneResourceHolder>("SceneResourceHolder");
+            holder.Hud = ToolCanvas().GetComponentInChildren<HudController>();
+            Bind(holder);
+            Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+        }
+
+        /// <summary>
+        /// The cutscene tool scenes' camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
+        /// HUD the cutscenes hide and show (its content asleep), the popup canvas and the prompt overlay.
+        /// </summary>
+        private static Canvas ToolCanvas()
+        {
             Bind(MainCamera());
             var canvas = Add<Canvas>("Canvas");
             Bind(canvas, "MainUI");
-            // The HUD, with its content asleep: the cutscenes only hide and show its areas.
             var hud = Add<HudController>("Hud", canvas.transform);
             Bind(hud);
             var content = Child("HudContent", hud.transform);
@@ -155,17 +174,7 @@ namespace Host
             Project.Set(hud, "Hud", content.gameObject.AddComponent<Hud>());
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
-            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
-            Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
-        }
-
-        private static void BuildCutsceneEditor()
-        {
-            Context(typeof(CutsceneEditorSceneInstaller));
-            MainCamera();
-            MainCanvas();
-            Add<PromtOverlay>("PromtOverlay");
-            Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+            return canvas;
         }
 
         /// <summary>A blank sprite with a name (the art is not in the repo).</summary>

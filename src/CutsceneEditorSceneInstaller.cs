@@ -17,7 +17,7 @@ public class CutsceneEditorSceneInstaller : MonoInstaller<MainSceneInstaller>
         Container.Bind<CustomerGroupManager>().FromMethod(SingletonComponent<CustomerGroupManager>.Inject).AsSingle().NonLazy();
         // Adds the cutscene manager, command factory and command types to this scene's container.
         CutsceneInstaller.Install(Container);
-        Container.Bind<ItemDataManager>().AsSingle().NonLazy();
+        Container.Bind<ItemDataManager>().FromMethod(SingletonComponent<ItemDataManager>.Inject).AsSingle().NonLazy();
         Container.BindInterfacesAndSelfTo<com.calnero.puzzlecafe.AreaLoader>().AsSingle().NonLazy();
         Container.Bind<LocatorLoader>().AsSingle().NonLazy();
         // Not AsSingle, so this looks up the PromtOverlay already placed in the scene rather than
