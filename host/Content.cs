@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,9 +8,36 @@ namespace Host
     /// <summary>Prefab content the popups cannot do without (the rest of each popup prefab is the engine's placeholders).</summary>
     public static class Content
     {
+        /// <summary>The Resources prefabs whose content the game cannot do without.</summary>
+        public static void RegisterResources()
+        {
+            EngineLoop.RegisterPrefab("Dialog/DialogWindow", DialogWindow);
+        }
+
+        /// <summary>
+        /// The dialog window: its speech box plays its enter and exit clips on its own animator; the idle and
+        /// disabled states they lead to call back the box's AnimationControl.
+        /// </summary>
+        private static GameObject DialogWindow()
+        {
+            var window = EngineLoop.CreatePrefab("DialogWindow", typeof(RectTransform), typeof(DialogWindow)).GetComponent<DialogWindow>();
+            window.Speech = Part<DialogArea>("Speech", window);
+            window.Speech.animator = Part<AnimationControl>("SpeechAnimator", window.Speech);
+            window.Speech.animator.animator = window.Speech.animator.gameObject.AddComponent<Animator>();
+            window.Speech.animator.animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController(null, null,
+                new Dictionary<string, string> { { "Enter_DialogBox", "Idle_DialogBox" }, { "Exit_DialogBox", "Disabled_DialogBox" } },
+                new AnimationClip { name = "Enter_DialogBox", length = 0.3f }, new AnimationClip { name = "Exit_DialogBox", length = 0.3f },
+                Scenes.Clip("Idle_DialogBox", 0f, "OnAnimationCompleteWithName", "Enter_DialogBox"), Scenes.Clip("Disabled_DialogBox", 0f, "OnAnimationCompleteWithName", "Exit_DialogBox"));
+            return window.gameObject;
+        }
+
         /// <summary>The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).</summary>
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
+
+        /// <summary>The spin popup's wheel of eight slices.</summary>
+        public static void SpinPopup(BasePopup popup) =>
+            Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
 
         /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems.</summary>
         public static void TasksPopup(BasePopup popup)
@@ -27,7 +55,7 @@ namespace Host
         }
 
         /// <summary>A UI child of the prefab carrying T (prefab content: its own fields get placeholders).</summary>
-        private static T Part<T>(string name, Component prefab) where T : Component
+        public static T Part<T>(string name, Component prefab) where T : Component
         {
             var part = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(T));
             part.transform.SetParent(prefab.transform, false);

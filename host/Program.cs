@@ -21,6 +21,7 @@ namespace Host
             "rdown NAME      the same with the right button (the editor's rubber)\n" +
             "drag NAME       move the (pressed) mouse onto another object (0.1 s)\n" +
             "up              release the mouse\n" +
+            "type NAME TEXT  type the text into an input field\n" +
             "key KEY         press a key for a frame (Escape, W ...)\n" +
             "wait N | Ns     let N frames or N seconds pass\n" +
             "wait NAME       run until an object of that name is shown (at most 60 s)\n" +
@@ -117,6 +118,17 @@ namespace Host
                 case "wait":
                     Wait(argument);
                     return !EngineLoop.QuitRequested;
+                case "type":
+                    var field = argument.IndexOf(' ') is var cut && cut > 0 ? Display.Find(argument.Substring(0, cut))?.GetComponents<UnityEngine.UI.InputField>() : null;
+                    if (field == null || field.Length == 0)
+                    {
+                        System.Console.WriteLine("No input field shown is called " + argument.Split(' ')[0]);
+                        return true;
+                    }
+
+                    field[0].text = argument.Substring(cut + 1);
+                    field[0].onEndEdit.Invoke(field[0].text);
+                    return true;
             }
 
             var target = Display.Find(argument);

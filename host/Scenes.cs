@@ -26,6 +26,7 @@ namespace Host
 
         public static void RegisterAll()
         {
+            Content.RegisterResources();
             EngineLoop.RegisterScene(PreLoader, BuildPreLoader);
             EngineLoop.RegisterScene(Main, BuildMain);
             EngineLoop.RegisterScene(Loading, BuildLoading);
@@ -126,7 +127,7 @@ namespace Host
             Context();
             var curtain = Add<LoadingAnimation>("LoadingAnimation", Add<Canvas>("LoadingCanvas").transform);
             curtain.Animator = curtain.gameObject.AddComponent<Animator>();
-            curtain.Animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Enter", new Dictionary<string, string> { { "Exit", "Exit" } },
+            curtain.Animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Enter", new Dictionary<string, string> { { "Exit", "Exit" } }, null,
                 Clip("Enter", 0.5f, "OnAnimationIdle"), Clip("Exit", 0.5f, "OnAnimationFinish"));
             // The tutorial art shown while a level loads: one area of drops.
             curtain.LoadingTutorial = Add<LoadingTutorials>("LoadingTutorial", curtain.transform);
@@ -185,11 +186,11 @@ namespace Host
             return sprite;
         }
 
-        /// <summary>A clip of the given length that ends with the named animation event.</summary>
-        public static AnimationClip Clip(string name, float length, string endEvent)
+        /// <summary>A clip of the given length that ends with the named animation event (with a string parameter, if one).</summary>
+        public static AnimationClip Clip(string name, float length, string endEvent, string parameter = null)
         {
             var clip = new AnimationClip { name = name, length = length };
-            clip.AddEvent(new AnimationEvent { functionName = endEvent, time = length });
+            clip.AddEvent(new AnimationEvent { functionName = endEvent, time = length, stringParameter = parameter });
             return clip;
         }
     }

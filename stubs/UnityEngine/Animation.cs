@@ -195,6 +195,7 @@ namespace UnityEngine
             FireEvents();
             if (play != m_plays || m_stateTime < m_clip.length) return;
             if (m_clip.isLooping && m_clip.length > 0f) { m_stateTime %= m_clip.length; m_eventsUpTo = -1f; }
+            else if (runtimeAnimatorController.m_nextStates.TryGetValue(m_state, out var next)) Play(next);
             else ExitState();
         }
 

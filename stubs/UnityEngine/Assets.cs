@@ -170,6 +170,8 @@ namespace UnityEngine
         // The state an animator enters when it starts (none: it waits for Play) and the state each trigger leads to, from any state.
         internal string m_entry;
         internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
+        // The state that follows a state when its clip ends.
+        internal readonly Dictionary<string, string> m_nextStates = new Dictionary<string, string>();
     }
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {

@@ -430,7 +430,18 @@ namespace UnityEngine
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path, Type systemTypeInstance) { var f = AssetFiles.Find(Root, path); return f == null ? null : AssetFiles.Get(f, systemTypeInstance, s_cache); }
+        // Prefab content the host gives a Resources path (EngineLoop.RegisterPrefab); other prefab files load as blank placeholders.
+        internal static readonly Dictionary<string, Func<GameObject>> s_content = new Dictionary<string, Func<GameObject>>();
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var f = AssetFiles.Find(Root, path);
+            if (f == null) return null;
+            var t = systemTypeInstance;
+            if (!s_content.TryGetValue((path ?? "").Replace('\\', '/').Trim('/'), out var build) || !(t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+                return AssetFiles.Get(f, t, s_cache);
+            if (!s_cache.TryGetValue((f, typeof(GameObject)), out var o) || o == null) s_cache[(f, typeof(GameObject))] = o = build();
+            return typeof(Component).IsAssignableFrom(t) ? ((GameObject)o).GetComponent(t) : o;
+        }
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance)

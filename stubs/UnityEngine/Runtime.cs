@@ -36,6 +36,8 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
         public static GameObject CreatePrefab(string name, params Type[] components) => Assets.CreatePrefab(name, false, components);
+        /// <summary>The content of the prefab file at a Resources path (without extension): Resources.Load gives what build makes (once per Reset) instead of a blank placeholder.</summary>
+        public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.s_content[resourcesPath] = build;
         /// <summary>An animator controller asset holding these clips; an Animator's state plays the clip of its name.</summary>
         public static RuntimeAnimatorController CreateAnimatorController(params AnimationClip[] clips)
         {
@@ -43,12 +45,14 @@ namespace UnityEngine
             controller.m_clips.AddRange(clips);
             return controller;
         }
-        /// <summary>The same with a state machine: the animator enters entryState when it starts, and a trigger set on it moves it to its state.</summary>
-        public static RuntimeAnimatorController CreateAnimatorController(string entryState, IDictionary<string, string> triggerStates, params AnimationClip[] clips)
+        /// <summary>The same with a state machine: the animator enters entryState (if any) when it starts, a trigger set on it moves it to
+        /// its state (triggerStates), and a state whose clip ended goes on to the next one (nextStates).</summary>
+        public static RuntimeAnimatorController CreateAnimatorController(string entryState, IDictionary<string, string> triggerStates, IDictionary<string, string> nextStates, params AnimationClip[] clips)
         {
             var controller = CreateAnimatorController(clips);
             controller.m_entry = entryState;
-            foreach (var pair in triggerStates) controller.m_triggerStates[pair.Key] = pair.Value;
+            foreach (var pair in triggerStates ?? new Dictionary<string, string>()) controller.m_triggerStates[pair.Key] = pair.Value;
+            foreach (var pair in nextStates ?? new Dictionary<string, string>()) controller.m_nextStates[pair.Key] = pair.Value;
             return controller;
         }
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject

@@ -90,10 +90,6 @@ namespace Tests.Data
             Assert.Equal("big_pack", offers.GetActiveSpecialOffer().PaymentPackage.referenceId);
 
             // The wheel's eight slices; the jackpot holds boosters not unlocked yet, so it weighs nothing.
-            var spin = (SpinPopup)Get<PopupPrefabsCollection>().GetPopupPrefab(nameof(SpinPopup));
-            var slices = Enumerable.Range(0, 8).Select(i => EngineLoop.CreatePrefab("Slice" + i, typeof(SpinSliceItem)).GetComponent<SpinSliceItem>()).ToList();
-            slices.ForEach(slice => slice.transform.SetParent(spin.transform, false));
-            Project.Set(spin, "SliceItems", slices);
             Get<PopupManager>().Show<SpinPopup>();
             EngineLoop.RunSeconds(1.5f);
             var inventory = Get<DataManager>().GetFluxData<FluxInventoryData>("Inventory");
