@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,6 +14,36 @@ namespace Host
         public static void RegisterResources()
         {
             EngineLoop.RegisterPrefab("Dialog/DialogWindow", DialogWindow);
+            foreach (var name in Files("Characters"))
+            {
+                EngineLoop.RegisterPrefab("Characters/" + name, () => Character(name));
+            }
+
+            // An area's locators: the group that holds its cutscene locators.
+            foreach (var name in Files("Prefabs/Rooms/Locators"))
+            {
+                EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/" + name, () =>
+                {
+                    var locators = EngineLoop.CreatePrefab(name, typeof(MapAreaLocatorController));
+                    EngineLoop.CreatePrefab("CutsceneLocators").transform.SetParent(locators.transform, false);
+                    return locators;
+                });
+            }
+        }
+
+        /// <summary>The names of the prefab files in a Resources folder.</summary>
+        private static IEnumerable<string> Files(string folder)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, "Resources", folder);
+            return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
+        }
+
+        /// <summary>A character (injected when made): its agent, animator, body, item holder and dialog animation on its own object, as the prefab's OnValidate wires them.</summary>
+        private static GameObject Character(string name)
+        {
+            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog)).GetComponent<CharacterControl>();
+            Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
+            return control.gameObject;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Host
             var container = Prefab("Container", new[] { typeof(ContainerController), typeof(ContainerView), typeof(ContainerAnimationComponent) },
                 Clip("SwapPrimary", 0.2f), Clip("SwapSecondary", 0.2f), Clip("SwapUnavailable", 0.3f), Clip("FireworkShake", 0.3f));
             var containerController = container.GetComponent<ContainerController>();
-            Own(containerController, "containerAnimationComponent", "animator");
+            Project.Own(containerController, "containerAnimationComponent", "animator");
             // The fall curve: 81 keys, four per row fallen, a row every 0.08 s.
             var keys = new Keyframe[81];
             for (int i = 0; i < keys.Length; i++)
@@ -78,30 +78,30 @@ namespace Host
 
             var box = Prefab("BoxObstacle", new[] { typeof(ObstacleController), typeof(BoxObstacleView), typeof(ObstacleAnimationComponent) },
                 Clip("Box1", 0.4f, "OnChangeSprite", 0.1f, "OnStartFall", 0.2f), Clip("Box2", 0.4f, "OnChangeSprite", 0.1f));
-            Own(box.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
+            Project.Own(box.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
             ((ObstacleManager)components[typeof(ObstacleManager)]).boxObstaclePrefab = box;
 
             var wall = Prefab("Wall", new[] { typeof(WallController), typeof(WallView), typeof(WallAnimationComponent) },
                 Clip("DestroyVertical", 0.3f, "OnConnectorUpdate", 0.1f), Clip("DestroyHorizontal", 0.3f, "OnConnectorUpdate", 0.1f));
-            Own(wall.GetComponent<WallController>(), "wallView", "animationComponent", "animator");
+            Project.Own(wall.GetComponent<WallController>(), "wallView", "animationComponent", "animator");
             var walls = (WallManager)components[typeof(WallManager)];
             walls.wallPrefab = wall;
             var connector = Prefab("WallConnector", new[] { typeof(WallConnectorView), typeof(SpriteRenderer) });
-            Own(connector.GetComponent<WallConnectorView>(), "spriteRenderer");
+            Project.Own(connector.GetComponent<WallConnectorView>(), "spriteRenderer");
             walls.wallConnectorsController = Child<WallConnectorsController>(walls, "WallConnectors");
             walls.wallConnectorsController.view = walls.wallConnectorsController.gameObject.AddComponent<WallConnectorsView>();
             walls.wallConnectorsController.view.connectorPrefab = connector;
 
             var board = (BoardManager)components[typeof(BoardManager)];
             var border = Prefab("Border", new[] { typeof(BorderSquareView), typeof(SpriteRenderer) });
-            Own(border.GetComponent<BorderSquareView>(), "SpriteRef");
+            Project.Own(border.GetComponent<BorderSquareView>(), "SpriteRef");
             board.boardBordersController = Child<BoardBordersController>(board, "BoardBorders");
             board.boardBordersController.boardBordersView = board.boardBordersController.gameObject.AddComponent<BoardBordersView>();
             board.boardBordersController.boardBordersView.borderPrefab = border;
 
             // A cell takes the player's presses and swipes (SwapDetector) over its collider.
             var square = Prefab("Square", new[] { typeof(SquareView), typeof(SpriteRenderer), typeof(SquareDebugActionComponent), typeof(BoxCollider), typeof(SwapDetector) });
-            Own(square.GetComponent<SquareView>(), "spriteRenderer");
+            Project.Own(square.GetComponent<SquareView>(), "spriteRenderer");
             board.boardSquaresController = Child<BoardSquaresController>(board, "BoardSquares");
             board.boardSquaresController.boardSquaresView = board.boardSquaresController.gameObject.AddComponent<BoardSquaresView>();
             board.boardSquaresController.boardSquaresView.squarePrefab = square;
@@ -109,19 +109,19 @@ namespace Host
             // The goal panel and the pieces that fly to it.
             var targets = (TargetManager)components[typeof(TargetManager)];
             var targetView = Prefab("TargetView", new[] { typeof(TargetView), typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
-            Own(targetView.GetComponent<TargetView>(), "targetItemViewUI");
-            Own(targetView.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            Project.Own(targetView.GetComponent<TargetView>(), "targetItemViewUI");
+            Project.Own(targetView.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
             targets.targetsView = Child<TargetsView>(targets, "Targets");
             targets.targetsView.targetViewPrefab = targetView;
             var state = (StateManager)components[typeof(StateManager)];
             state.goalsStartPanel = Child<LevelGoalsStartPanel>(state, "GoalsStartPanel");
             state.goalsStartPanel.layout = state.goalsStartPanel.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             var goal = Prefab("LevelGoalItem", new[] { typeof(LevelGoalItem), typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
-            Own(goal.GetComponent<LevelGoalItem>(), "targetItemView");
-            Own(goal.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            Project.Own(goal.GetComponent<LevelGoalItem>(), "targetItemView");
+            Project.Own(goal.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
             state.goalsStartPanel.goalPrefab = goal.GetComponent<LevelGoalItem>();
             targets.dropTweenUIPrefab = Prefab("DropTween", new[] { typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
-            Own(targets.dropTweenUIPrefab.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            Project.Own(targets.dropTweenUIPrefab.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
 
             var highlight = EngineLoop.CreatePrefab("SquareHighlightAnimation", typeof(Animator));
             ((HintManager)components[typeof(HintManager)]).squareHintAnimationPrefab = highlight;
@@ -146,7 +146,7 @@ namespace Host
 
             var sounds = (Match3SoundManager)components[typeof(Match3SoundManager)];
             sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });
-            Own(sounds.audioSourcePrefab.GetComponent<Match3SoundDestroyer>(), "audioSource");
+            Project.Own(sounds.audioSourcePrefab.GetComponent<Match3SoundDestroyer>(), "audioSource");
             sounds.matchSounds = new List<AudioClip> { AudioClip.Create("Match", 1, 1, 44100, false) };
             return board;
         }
@@ -175,7 +175,7 @@ namespace Host
                 Clip("Born", 0.2f), Clip("Born_Generator", 0.2f), Clip("FireworkDestroy", 0.2f, "OnStartFall", 0.1f), Clip("RainbowStop", 0.3f, "OnStartFall", 0.1f),
                 Clip("BombFirstStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombSecondStageDestroy", 0.25f, "OnStartFall", 0.1f),
                 Clip("BombThirdStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombThirdStageShake", 0.2f));
-            Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
+            Project.Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
             return drop;
         }
 
@@ -184,19 +184,6 @@ namespace Host
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform);
             return child.AddComponent<T>();
-        }
-
-        /// <summary>
-        /// Points the named component fields of owner at the components of their type on owner's
-        /// own object.
-        /// </summary>
-        private static void Own(Component owner, params string[] fields)
-        {
-            foreach (var name in fields)
-            {
-                var field = owner.GetType().GetField(name);
-                field.SetValue(owner, owner.GetComponent(field.FieldType));
-            }
         }
 
         private static GameObject Prefab(string name, Type[] components, params AnimationClip[] clips)
