@@ -34,6 +34,10 @@ namespace Host
             Set(toolManager, "DefaultToolButton", baseTool);
 
             var board = Add<Board>("Board", canvas);
+            // The board's viewport covers the screen: the cells inside it take the mouse.
+            var viewport = Add<RectTransform>("Viewport", board.transform);
+            viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
+            Set(board, "Viewport", viewport);
             // The cell prefab is an asset of its own (its items lie deeper than the scene's placeholders reach).
             Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
             var background = Add<BoardBackground>("BoardBackground", canvas);

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Editor.EditorCells;
 using Zenject;
 
 namespace Tests.Editor
@@ -29,12 +30,6 @@ namespace Tests.Editor
             EngineLoop.Frames(2);
         }
 
-        static Square Cell(int x, int y)
-        {
-            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
-            return square;
-        }
-
         static InputField Field(string path) => GameObject.Find("Canvas").transform.Find(path).GetComponent<InputField>();
 
         // ED1, ED3, ED4: cells, moves, goals and colour weights edited with the editor's tools are
@@ -51,10 +46,10 @@ namespace Tests.Editor
             EngineLoop.PressKey(KeyCode.W);
             EngineLoop.Frame();
             Assert.Equal(DropType.Color2, locator.ToolManager.CurrentTool.DropType);
-            Cell(1, 2).UpdateLayerData(locator.ToolManager.CurrentTool);
+            Paint(1, 2, 0);
             // The base cell tool's rubber (right button) removes a cell.
             EngineLoop.Click(GameObject.Find("Base"));
-            Cell(4, 5).UpdateLayerData(locator.ToolManager.CurrentRubber);
+            Paint(4, 5, 1);
             EngineLoop.Frame();
             Assert.Equal(29, locator.Board.GetBaseSquareCount());
 

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Editor.EditorCells;
 
 namespace Tests.Editor
 {
@@ -15,12 +16,6 @@ namespace Tests.Editor
         {
             EngineLoop.PressKey(key);
             EngineLoop.Frame();
-        }
-
-        static Square Cell(int x, int y)
-        {
-            ServiceLocator.Instance.Board.TryGetSquare(x, y, out var square);
-            return square;
         }
 
         static GameObject Child(Component parent, string path) => parent.transform.Find(path).gameObject;
@@ -36,7 +31,6 @@ namespace Tests.Editor
             var locator = ServiceLocator.Instance;
             var tools = locator.ToolManager;
             // The board of a new 4x4 level, as the level manager draws it.
-            ((RectTransform)locator.Board.transform.Find("Viewport")).sizeDelta = new Vector2(5000, 5000);
             locator.BoardBackground.InitBoard(4, 4);
             locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
             EngineLoop.Frame();
@@ -45,10 +39,10 @@ namespace Tests.Editor
             Press(KeyCode.W);
             Press(KeyCode.W);
             Assert.Equal(DropType.Color2, tools.CurrentTool.DropType);
-            Cell(1, 1).UpdateLayerData(tools.CurrentTool);
+            Paint(1, 1, 0);
             Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text = "5";
             Press(KeyCode.E);
-            Cell(2, 2).UpdateLayerData(tools.CurrentTool);
+            Paint(2, 2, 0);
             Assert.Equal("0", Child(locator.LimitArea, "LevelLimitInput").GetComponent<InputField>().text);
             Assert.Equal(1, locator.DropCountService.GetCount(DropType.Color2));
             Assert.Equal(1, locator.ObstacleCountService.GetCount(ObstacleType.Box1));
@@ -57,15 +51,14 @@ namespace Tests.Editor
             // The right button erases with the tool's rubber.
             Press(KeyCode.W);
             Press(KeyCode.W);
-            Cell(1, 1).UpdateLayerData(tools.CurrentRubber);
-            EngineLoop.Frame();
+            Paint(1, 1, 1);
             Assert.Equal(0, locator.DropCountService.GetCount(DropType.Color2));
             Assert.Equal(DropType.None, Cell(1, 1).GetSquareData().drop.dropType);
             Assert.Equal(5, locator.AllTools.GetLimitData().dropLimits.Single(l => l.dropType == DropType.Color2).levelLimit);
 
             // A spawn cell clicked in pattern mode opens its pattern, which takes the current tool.
             Press(KeyCode.R);
-            Cell(0, 3).UpdateLayerData(tools.CurrentTool);
+            Paint(0, 3, 0);
             Press(KeyCode.W);
             tools.SetPointerType(PointerType.SpawnPattern);
             EngineLoop.MouseDown(Cell(0, 3).gameObject);
