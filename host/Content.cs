@@ -38,11 +38,17 @@ namespace Host
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
         }
 
-        /// <summary>A character (injected when made): its agent, animator, body, item holder and dialog animation on its own object, as the prefab's OnValidate wires them.</summary>
+        /// <summary>
+        /// A character (injected when made): its agent, animator, body, item holder and dialog animation on its own
+        /// object, as the prefab's OnValidate wires them, and its speech balloon (on a canvas of its own).
+        /// </summary>
         private static GameObject Character(string name)
         {
             var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog)).GetComponent<CharacterControl>();
             Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
+            var balloon = Project.Prefab("SpeechBalloonCanvas", typeof(RectTransform), typeof(Canvas));
+            Part<SpeechBalloon>("SpeechBalloon", balloon.transform);
+            Project.Set(control, "SpeechBalloonPrefab", balloon);
             return control.gameObject;
         }
 
@@ -71,12 +77,12 @@ namespace Host
         public static void SpinPopup(BasePopup popup) =>
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
 
-        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems.</summary>
+        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
             tab.transform.SetParent(popup.transform, false);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab });
+            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup) });
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);

@@ -36,6 +36,8 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
         public static GameObject CreatePrefab(string name, params Type[] components) => Assets.CreatePrefab(name, false, components);
+        /// <summary>Fills a prefab asset's placeholders now (otherwise its first Instantiate does).</summary>
+        public static void FillPlaceholders(GameObject prefab) { if (prefab.IsPrefabAsset) Placeholders.FillTree(prefab); }
         /// <summary>The content of the prefab file at a Resources path (without extension): Resources.Load gives what build makes (once per Reset) instead of a blank placeholder.</summary>
         public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.s_content[resourcesPath] = build;
         /// <summary>An animator controller asset holding these clips; an Animator's state plays the clip of its name.</summary>

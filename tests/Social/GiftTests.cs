@@ -65,11 +65,11 @@ namespace Tests.Social
             EngineLoop.Click(Field<Button>(OpenLifeRequest(false), "AskButton").gameObject);
             StartAs("alice", "alice");
             Get<LifeManager>().SpendLife(2, 0);
-            Get<BadgeManager>().AddBadge("taskpopup.inbox");
-
-            var inbox = Show<InboxTab>();
-            Container.InjectGameObject(inbox.gameObject);
-            EngineLoop.Frame();
+            // The HUD marks the waiting gifts; its gift button opens the tasks popup on the inbox.
+            Assert.True(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
+            global::Host.Program.Run("press GiftNotificationButton");
+            EngineLoop.Frames(2);
+            var inbox = Popup.GetActivePopup<TasksPopup>().GetComponentInChildren<InboxTab>();
             Assert.False(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
             var received = Field<Transform>(inbox, "ListItemParent").GetComponentInChildren<InboxItemLifeReceived>();
             EngineLoop.Click(Field<Button>(received, "AcceptButton").gameObject);
