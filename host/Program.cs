@@ -162,7 +162,11 @@ namespace Host
 
         private static void Wait(string argument)
         {
-            if (int.TryParse(argument, out var frames))
+            if (argument.Length == 0)
+            {
+                EngineLoop.Frame();
+            }
+            else if (int.TryParse(argument, out var frames))
             {
                 for (var i = 0; i < frames && !EngineLoop.QuitRequested; i++) EngineLoop.Frame();
             }
