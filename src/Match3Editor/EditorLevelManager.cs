@@ -39,7 +39,6 @@ namespace Match3Editor
 
                 GenerateBoard(_level.data);
                 IsLoadStaticData = false;
-                IsLoadLast = true;
             }
             else
             {

@@ -70,8 +70,11 @@ namespace Tests.Editor
             Assert.Equal(DropType.Color2, played.squares.Single(s => s.x == 1 && s.y == 2).drop.dropType);
             Assert.Equal(SquareType.None, played.squares.Single(s => s.x == 4 && s.y == 5).squareType);
 
-            // Quitting goes back to the editor, where the level is drawn again inside a one-cell border.
+            // Quitting goes back to the editor; the first load after a handed-over level skips LoadLast, and
+            // the reload after it (New) draws the tested level again inside a one-cell border.
             SceneManager.LoadSceneAsync("Match3EditorScene");
+            EngineLoop.Frames(3);
+            Object.FindObjectOfType<EditorLevelManager>().New();
             EngineLoop.Frames(3);
             Assert.Equal(22, Object.FindObjectOfType<TargetArea>().GetLimit());
             Assert.Equal(29, ServiceLocator.Instance.Board.GetBaseSquareCount());
