@@ -27,7 +27,8 @@ public static class JsonSupport
         return JsonConvert.SerializeObject(obj);
     }
 
-    /// <summary>Reads path (relative to persistentDataPath, with or without ".json"); default when there is no such file.</summary>
+    /// <summary>Reads path (relative to persistentDataPath, with or without ".json"); a new, empty T when there is no such file
+    /// (a device that never saved one, as the 1.2.0 save patch expects).</summary>
     public static T LoadFromPersistent<T>(string path)
     {
         var file = PersistentFile(path);
@@ -36,7 +37,7 @@ public static class JsonSupport
             file += ".json";
         }
 
-        return File.Exists(file) ? LoadFromString<T>(File.ReadAllText(file)) : default(T);
+        return File.Exists(file) ? LoadFromString<T>(File.ReadAllText(file)) : Activator.CreateInstance<T>();
     }
 
     /// <summary>
