@@ -10,27 +10,14 @@ using Zenject;
 namespace Tests.Economy
 {
     /// <summary>Starts the game as the host does, from the "PreLoader" scene (whose Preloader wires the handlers) into the main scene.</summary>
-    public abstract class EconomyTest : EngineTest
+    public abstract class EconomyTest : GameTest
     {
-        protected DiContainer Container { get; private set; }
         protected InventoryManager Inventory => Get<InventoryManager>();
         protected ExchangeManager Exchange => Get<ExchangeManager>();
         protected LifeManager Lives => Get<LifeManager>();
 
-        protected T Get<T>() => (T)Container.Resolve(typeof(T));
-
         /// <summary>Starts the game into the main scene and runs until the life and payment managers are ready.</summary>
-        protected void StartProject()
-        {
-            Scenes.RegisterAll();
-            Project.Start();
-            SceneManager.LoadScene(Scenes.PreLoader);
-            Assert.True(EngineLoop.RunUntil(() => Display.Find("Preloader/playButton") != null, 30));
-            Program.Run("press playButton");
-            Assert.True(EngineLoop.RunUntil(() => SceneManager.sceneCount == 1, 5));
-            Container = Object.FindObjectOfType<SceneContext>().Container;
-            Assert.True(EngineLoop.RunUntil(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady(), 10));
-        }
+        protected void StartProject() => StartGame(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady());
 
         /// <summary>Opens a popup through PopupManager.</summary>
         protected T ShowPopup<T>() where T : BasePopup

@@ -23,10 +23,8 @@ namespace Tests.Social
     /// as the local user the test names. The project's installers bind the managers and the Preloader wires
     /// them.
     /// </summary>
-    public abstract class SocialTest : EngineTest, IDisposable
+    public abstract class SocialTest : GameTest, IDisposable
     {
-        protected DiContainer Container { get; private set; }
-        protected T Get<T>() => (T)Container.Resolve(typeof(T));
         protected SocialInteractionManager Gifts => Get<SocialInteractionManager>();
         protected PopupManager Popup => Get<PopupManager>();
         protected SocialApi Facebook => Get<SocialApiManager>().getSocialApi(VendorType.Facebook);
@@ -52,14 +50,7 @@ namespace Tests.Social
             EngineLoop.Reset(Path.Combine(DataPath, player));
             FluxManager.ChangeFluxUniqueIdentifier(player);
             SignInAs(signIn);
-            Scenes.RegisterAll();
-            Project.Start();
-            SceneManager.LoadScene(Scenes.PreLoader);
-            Assert.True(EngineLoop.RunUntil(() => Display.Find("Preloader/playButton") != null, 30));
-            Program.Run("press playButton");
-            Assert.True(EngineLoop.RunUntil(() => SceneManager.sceneCount == 1, 5));
-            Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-            Assert.True(EngineLoop.RunUntil(() => Gifts.IsReady() && Get<LifeManager>().IsReady(), 10));
+            StartGame(() => Gifts.IsReady() && Get<LifeManager>().IsReady());
         }
 
         protected static void SignInAs(string account) => Environment.SetEnvironmentVariable(SignInService.UserVariable, account);
