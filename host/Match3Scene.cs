@@ -76,10 +76,22 @@ namespace Host
             dropManager.dropBombPrefab = dropManager.dropFireworkPrefab = dropManager.dropRainbowPrefab = dropManager.dropPlanePrefab = powerUp;
             ((ContainerManager)components[typeof(ContainerManager)]).containerPrefab = container;
 
-            var box = Prefab("BoxObstacle", new[] { typeof(ObstacleController), typeof(BoxObstacleView), typeof(ObstacleAnimationComponent) },
-                Clip("Box1", 0.4f, "OnChangeSprite", 0.1f, "OnStartFall", 0.2f), Clip("Box2", 0.4f, "OnChangeSprite", 0.1f));
-            Project.Own(box.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
-            ((ObstacleManager)components[typeof(ObstacleManager)]).boxObstaclePrefab = box;
+            // One prefab per obstacle family: a hit plays the clip of the obstacle's type.
+            var obstacles = (ObstacleManager)components[typeof(ObstacleManager)];
+            obstacles.boxObstaclePrefab = obstacles.boxPowerUpObstaclePrefab = Obstacle("BoxObstacle", typeof(BoxObstacleView), "Box", 5);
+            obstacles.blackBoxObstaclePrefab = Obstacle("BlackBoxObstacle", typeof(BoxObstacleView), "BlackBox", 5);
+            obstacles.chainObstaclePrefab = Obstacle("ChainObstacle", typeof(ChainObstacleView), "Chain", 2, typeof(ChainObstacleController));
+            obstacles.barrelObstaclePrefab = Obstacle("BarrelObstacle", typeof(BarrelObstacleView), "Barrel", 3);
+            obstacles.stoneObstaclePrefab = Obstacle("StoneObstacle", typeof(StoneObstacleView), "Stone", 3, typeof(StoneObstacleController));
+            obstacles.candleObstaclePrefab = Obstacle("CandleObstacle", typeof(CandleObstacleView), "Candle", 2, typeof(CandleObstacleController));
+            obstacles.coconutObstaclePrefab = Obstacle("CoconutObstacle", typeof(CoconutObstacleView), "Coconut", 3);
+            obstacles.icecubeObstaclePrefab = Obstacle("IceCubeObstacle", typeof(IceCubeObstacleView), "IceCube", 2);
+            obstacles.breadsterDoubleObstaclePrefab = Obstacle("BreadsterDoubleObstacle", typeof(BreadsterObstacleView), "BreadsterDouble", 2);
+            obstacles.breadsterSingleObstaclePrefab = Obstacle("BreadsterSingleObstacle", typeof(BreadsterObstacleView), "BreadsterSingle", 0);
+            obstacles.honeyObstaclePrefab = Obstacle("HoneyObstacle", typeof(HoneyObstacleView), "Honey", 6);
+            obstacles.iceCreamObstaclePrefab = Obstacle("IceCreamObstacle", typeof(IceCreamObstacleView), "IceCream", 1);
+            obstacles.jamObstaclePrefab = Obstacle("JamObstacle", typeof(JamObstacleView), "Jam", 1);
+            obstacles.garlandObstaclePrefab = Obstacle("GarlandObstacle", typeof(GarlandObstacleView), "Garland", 4);
 
             var wall = Prefab("Wall", new[] { typeof(WallController), typeof(WallView), typeof(WallAnimationComponent) },
                 Clip("DestroyVertical", 0.3f, "OnConnectorUpdate", 0.1f), Clip("DestroyHorizontal", 0.3f, "OnConnectorUpdate", 0.1f));
@@ -161,6 +173,20 @@ namespace Host
             source.clip = AudioClip.Create(name, 1, 1, 44100, false);
             sound.audioSources = new List<AudioSource> { source };
             return sound;
+        }
+
+        /// <summary>
+        /// An obstacle prefab: controller, view, animation component and animator, with a clip for each
+        /// stage (family name and 1..stages; 0: the name alone) that changes the sprite, lets the
+        /// pieces above fall and ends.
+        /// </summary>
+        private static GameObject Obstacle(string name, Type viewType, string family, int stages, Type controllerType = null)
+        {
+            var clips = (stages == 0 ? new[] { family } : Enumerable.Range(1, stages).Select(i => family + i))
+                .Select(type => Clip(type, 0.4f, "OnChangeSprite", 0.1f, "OnStartFall", 0.2f)).ToArray();
+            var obstacle = Prefab(name, new[] { controllerType ?? typeof(ObstacleController), viewType, typeof(ObstacleAnimationComponent) }, clips);
+            Project.Own(obstacle.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
+            return obstacle;
         }
 
         /// <summary>
