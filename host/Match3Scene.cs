@@ -93,6 +93,11 @@ namespace Host
             obstacles.jamObstaclePrefab = Obstacle("JamObstacle", typeof(JamObstacleView), "Jam", 1);
             obstacles.garlandObstaclePrefab = Obstacle("GarlandObstacle", typeof(GarlandObstacleView), "Garland", 4);
 
+            // The blocks: a cupcake block shows one cupcake per hit it takes (up to four), a smoothie block one glass per colour (five).
+            var blocks = (BlockManager)components[typeof(BlockManager)];
+            blocks.cupcakeBlockPrefab = Block("CupcakeBlock", typeof(CupcakeBlockController), typeof(CupcakeBlockView), typeof(CupcakeAnimationComponent), "cupcakes", "cupcakeTweenObjects", null, 4);
+            blocks.smoothieBlockPrefab = Block("SmoothieBlock", typeof(SmoothieBlockController), typeof(SmoothieBlockView), typeof(SmoothieAnimationComponent), "smoothies", "smoothieTweenObjects", typeof(SmoothieItem), 5);
+
             var wall = Prefab("Wall", new[] { typeof(WallController), typeof(WallView), typeof(WallAnimationComponent) },
                 Clip("DestroyVertical", 0.3f, "OnConnectorUpdate", 0.1f), Clip("DestroyHorizontal", 0.3f, "OnConnectorUpdate", 0.1f));
             Project.Own(wall.GetComponent<WallController>(), "wallView", "animationComponent", "animator");
@@ -187,6 +192,29 @@ namespace Host
             var obstacle = Prefab(name, new[] { controllerType ?? typeof(ObstacleController), viewType, typeof(ObstacleAnimationComponent) }, clips);
             Project.Own(obstacle.GetComponent<ObstacleController>(), "obstacleView", "animationComponent", "animator");
             return obstacle;
+        }
+
+        /// <summary>
+        /// A block prefab: controller, view, animation component and animator (its decrease and destroy
+        /// clips), with its items (each an itemType, if one) and their flying copies in the controller's two lists.
+        /// </summary>
+        private static GameObject Block(string name, Type controllerType, Type viewType, Type animationType, string items, string tweens, Type itemType, int count)
+        {
+            var block = Prefab(name, new[] { controllerType, viewType, animationType }, Clip("Decrease", 0.3f), Clip("Destroy", 0.4f, "OnStartFall", 0.2f));
+            var controller = block.GetComponent(controllerType);
+            Project.Own(controller, "blockView", "animator", "animationComponent");
+            foreach (var list in new[] { items, tweens })
+            {
+                var children = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType ?? typeof(GameObject)));
+                for (int i = 0; i < count; i++)
+                {
+                    var child = EngineLoop.CreatePrefab(list + i, itemType == null ? new Type[0] : new[] { itemType });
+                    child.transform.SetParent(block.transform, false);
+                    children.Add(itemType == null ? (object)child : child.GetComponent(itemType));
+                }
+                Project.Set(controller, list, children);
+            }
+            return block;
         }
 
         /// <summary>
