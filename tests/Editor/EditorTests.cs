@@ -4,8 +4,6 @@ using System.Reflection;
 using Match3;
 using Match3Editor;
 using Host;
-using PuzzleCafe.Installer;
-using Tests.Match3;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -19,11 +17,10 @@ namespace Tests.Editor
     {
         public EditorTests()
         {
-            // The project's match-3 side, so a test play runs in the match-3 scene.
-            Scenes.MainCanvas();
-            Project.Start(typeof(LevelPlayTests.Match3ProjectInstaller), typeof(AssetBundleInstaller));
+            // The host's start of the editor: the project, then the editor scene.
             Scenes.RegisterAll();
-            SceneManager.LoadScene("Match3EditorScene");
+            Project.Start();
+            SceneManager.LoadScene(Scenes.Editor);
             EngineLoop.Frames(2);
             // ED2: a new 5x6 level of base cells; the editor scene reloads with it.
             Object.FindObjectOfType<EditorLevelManager>().New(5, 6);

@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using Match3;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests.Match3
+{
+    /// <summary>
+    /// Starts the game as the host does and plays a level in "Match3Scene": a shipped level from the
+    /// map (Hud play, the level-enter popup's Play), or a board drawn in the test handed over as the
+    /// level editor hands one over.
+    /// </summary>
+    public abstract class Match3Test : GameTest
+    {
+        protected LevelManager Levels => Get<LevelManager>();
+
+        /// <summary>The exceptions the game logged (an exception in a frame is logged, and the frame goes on).</summary>
+        protected readonly List<string> Exceptions = new List<string>();
+
+        protected Match3Test() => Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Exception) Exceptions.Add(message + "\n" + stack);
+        };
+
+        /// <summary>Starts the game with the player on the level; returns once the map is ready.</summary>
+        protected void StartOn(int level)
+        {
+            StartGame(() => Get<MockScoreManager>().IsReady() && Levels.IsReady() && Get<LifeManager>().IsReady());
+            if (level != 1) Get<MockScoreManager>().SetLevelCheat(level);
+        }
+
+        /// <summary>Opens the level-enter popup from the HUD.</summary>
+        protected LevelEnterPopup OpenLevelEnter()
+        {
+            Program.Run("press Hud/PlayButton");
+            EngineLoop.Frames(2);
+            return Object.FindObjectOfType<LevelEnterPopup>();
+        }
+
+        /// <summary>The player on the level opens the match-3 scene from the map; returns once the board takes moves.</summary>
+        protected void PlayLevel(int level)
+        {
+            StartOn(level);
+            Get<LoadingManager>().LoadMatch3Scene();
+            WaitForBoard();
+            Assert.Equal(level, Levels.currentLevelNo);
+        }
+
+        /// <summary>A board drawn in the test (or a shipped level changed), played as the editor hands a level over.</summary>
+        protected void PlayBoard(LevelData level)
+        {
+            if (Container == null) StartOn(1);
+            Levels.editorLevelData = level;
+            Get<LoadingManager>().LoadMatch3Scene();
+            WaitForBoard();
+        }
+
+        protected static void WaitForBoard() =>
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Match3 && StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
+
+        /// <summary>
+        /// A level of the rows given top row first, one letter a cell: 1-5 a colour, B bomb, H/V
+        /// horizontal/vertical firework, P plane, R rainbow, X a box, S a stone (hit by power-ups only), '.' a cell without a drop, '#' no cell. The
+        /// top row spawns colours 1-4; 20 moves, a goal of 99 colour-1 drops.
+        /// </summary>
+        protected static LevelData Board(params string[] rows)
+        {
+            var level = new LevelData
+            {
+                width = rows[0].Length, height = rows.Length, moveLimit = 20,
+                dropSet = new DropSet { dropTypes = { DropType.Color1, DropType.Color2, DropType.Color3, DropType.Color4 }, dropProbabilities = { 100, 100, 100, 100 } },
+                targets = { new TargetData { type = TargetType.Color1, goal = 99 } },
+            };
+            for (int y = 0; y < rows.Length; y++)
+            {
+                for (int x = 0; x < rows[0].Length; x++)
+                {
+                    var c = rows[rows.Length - 1 - y][x];
+                    level.squares.Add(new SquareData(x, y, c == '#' ? SquareType.None : SquareType.Base)
+                    {
+                        drop = new DropData(c >= '1' && c <= '5' ? (DropType)(c - '0') : Letters.TryGetValue(c, out var p) ? p : DropType.None),
+                        spawn = y == rows.Length - 1 && c != '#',
+                    });
+                    if (c == 'X' || c == 'S') Cell(level, x, y).obstacles.Add(new ObstacleData(c == 'X' ? ObstacleType.Box1 : ObstacleType.Stone1));
+                }
+            }
+            return level;
+        }
+
+        private static readonly Dictionary<char, DropType> Letters = new Dictionary<char, DropType>
+        {
+            { 'B', DropType.Bomb }, { 'H', DropType.FireworkHorizontal }, { 'V', DropType.FireworkVertical }, { 'P', DropType.Plane }, { 'R', DropType.Rainbow },
+        };
+
+        protected static SquareData Cell(LevelData level, int x, int y) => level.squares.Single(s => s.x == x && s.y == y);
+
+        protected void Swap(int col, int row, SquarePosition direction)
+        {
+            PlayerControlManager.Instance.OnSwap(SquarePosition.New(col, row), direction);
+            Settle();
+        }
+
+        protected void DoubleTap(int col, int row)
+        {
+            PlayerControlManager.Instance.OnDoubleClick(SquarePosition.New(col, row));
+            Settle();
+        }
+
+        /// <summary>Runs until the board is still (no animation, no locked square) and checks that nothing threw on the way.</summary>
+        protected void Settle()
+        {
+            Assert.True(EngineLoop.RunUntil(() => AnimationTracker.Instance.GetRegisteredAnimaitonCount() == 0 && BoardManager.Instance.PrintLocks().Length == 0, 10));
+            Assert.Empty(Exceptions);
+        }
+
+        protected static DropType DropAt(int col, int row)
+        {
+            var square = SquarePosition.New(col, row).squareModel;
+            return square.HasDrop() ? square.container.drop.type : DropType.None;
+        }
+
+        protected static ObstacleType ObstacleAt(int col, int row) =>
+            ObstacleManager.Instance.GetPriorObstacle(SquarePosition.New(col, row))?.type ?? ObstacleType.None;
+
+        protected static int Moves => LimitManager.Instance.GetRemainingMoves();
+    }
+}
+namespace Tests.Match3
+{
+    public static class Dump
+    {
+        public static string Board()
+        {
+            var sb = new System.Text.StringBuilder();
+            var lvl = global::Match3.LevelManager.Instance.currentLevelData;
+            for (int y = lvl.height - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < lvl.width; x++)
+                {
+                    var sq = global::Match3.SquarePosition.New(x, y).squareModel;
+                    var o = global::Match3.ObstacleManager.Instance.GetPriorObstacle(global::Match3.SquarePosition.New(x, y));
+                    var d = sq.HasDrop() ? sq.container.drop.type.ToString() : "-";
+                    sb.Append((o != null ? o.type + "/" : "") + d).Append('\t');
+                }
+                sb.AppendLine();
+            }
+            return sb.ToString();
+        }
+    }
+}

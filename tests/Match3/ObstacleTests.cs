@@ -1,0 +1,90 @@
+using System.Linq;
+using Match3;
+using Xunit;
+
+namespace Tests.Match3
+{
+    /// <summary>
+    /// The obstacles (P2) and what hits them, as their models' CheckTriggerSource rules: a match beside
+    /// them (Neighbor, and DropDestroy for the drops it clears), their own drop in a match of three (Match)
+    /// or in one that makes a power-up (Merge), a firework's blast (PowerUp).
+    /// </summary>
+    public class ObstacleTests : Match3Test
+    {
+        /// <summary>The obstacle types left on the board, bottom row first.</summary>
+        private static ObstacleType[] Obstacles() =>
+            Enumerable.Range(0, 25).Select(i => ObstacleAt(i % 5, i / 5)).Where(o => o != ObstacleType.None).ToArray();
+
+        /// <summary>
+        /// Colour 1 swapped up into row 2 makes three in a line (four with "merge"), or a vertical firework in
+        /// column 1 is tapped ("blast"). The obstacle sits above the line's second cell (1,3), or on its
+        /// first cell's drop (0,2) for "in" and "merge".
+        /// </summary>
+        [Theory]
+        [InlineData(ObstacleType.Box1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.BlackBox1, "beside", ObstacleType.BlackBox1)]
+        [InlineData(ObstacleType.BlackBox1, "blast", ObstacleType.None)]
+        [InlineData(ObstacleType.Stone1, "beside", ObstacleType.Stone1)]
+        [InlineData(ObstacleType.Stone2, "blast", ObstacleType.Stone1)]
+        [InlineData(ObstacleType.Chain1, "beside", ObstacleType.Chain1)]
+        [InlineData(ObstacleType.Chain1, "in", ObstacleType.Chain1)]
+        [InlineData(ObstacleType.Chain1, "merge", ObstacleType.None)]
+        [InlineData(ObstacleType.Chain2, "blast", ObstacleType.Chain1)]
+        [InlineData(ObstacleType.IceCube1, "in", ObstacleType.IceCube1)]
+        [InlineData(ObstacleType.IceCube1, "merge", ObstacleType.None)]
+        [InlineData(ObstacleType.Barrel1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.Candle1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.Candle2, "beside", ObstacleType.Candle2)]
+        [InlineData(ObstacleType.Candle2, "blast", ObstacleType.Candle1)]
+        [InlineData(ObstacleType.Coconut1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.IceCream1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.BreadsterDouble1, "blast", ObstacleType.BreadsterDouble2)]
+        [InlineData(ObstacleType.Honey1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.Honey2, "blast", ObstacleType.Honey1)]
+        [InlineData(ObstacleType.Jam1, "beside", ObstacleType.None)]
+        [InlineData(ObstacleType.Garland1, "beside", ObstacleType.None)]
+        public void AnObstacleTakesTheHitsItsRulesLetThrough(ObstacleType obstacle, string how, ObstacleType left)
+        {
+            var level = Board("23423", "34234", how == "merge" ? "11314" : "11324", "23143", how == "blast" ? "3V234" : "34234");
+            level.targets.Add(new TargetData(TargetType.Breadster, 99));
+            // Nothing new comes in, so nothing but the move hits the obstacle.
+            level.squares.ForEach(s => s.spawn = false);
+            var cell = how == "in" || how == "merge" ? Cell(level, 0, 2) : Cell(level, 1, 3);
+            cell.obstacles.Add(new ObstacleData(obstacle));
+            PlayBoard(level);
+            Assert.Equal(new[] { obstacle }, Obstacles());
+
+            if (how == "blast") DoubleTap(1, 0);
+            else Swap(2, 1, SquarePosition.Up);
+
+            Assert.Equal(19, Moves);
+            Assert.Equal(left == ObstacleType.None ? new ObstacleType[0] : new[] { left }, Obstacles());
+        }
+    
+
+        /// <summary>
+        /// A cupcake block (2x2 from (1,4)) is hit once by each of its cells beside a match, a smoothie block
+        /// (1x3 from (2,3)) only by a match beside it of one of its glasses' colours. The match: colour 1 in
+        /// row 2, as above. The last hit takes the block off and its cells fill.
+        /// </summary>
+        [Theory]
+        [InlineData(BlockType.CupcakeBlock, 1, 4, 3, "", 1)]
+        [InlineData(BlockType.CupcakeBlock, 1, 4, 2, "", 0)]
+        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "1 1 2 3 4", 4)]
+        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "2 2 3 3 4", 5)]
+        public void ABlockIsHitByMatchesBesideIt(BlockType type, int x, int y, int items, string glasses, int left)
+        {
+            var level = Board("23423", "34234", "11324", "23143", "34234");
+            var block = new BlockData(x, y, type, items);
+            block.dropTypes.AddRange(glasses.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(c => (DropType)int.Parse(c)));
+            level.blocks.Add(block);
+            PlayBoard(level);
+
+            Swap(2, 1, SquarePosition.Up);
+
+            var at = SquarePosition.New(x, y);
+            Assert.Equal(left, BlockManager.Instance.GetBlock(at)?.durability ?? 0);
+            if (left == 0) Assert.True(at.squareModel.HasDrop());
+        }
+    }
+}
