@@ -33,10 +33,23 @@ namespace Host
             Scenes.Add<Match3SceneLoader>("Match3SceneLoader");
             var camera = Scenes.MainCamera();
             var canvas = Scenes.MainCanvas().transform;
-            // The panels of the level's HUD that the level's popups hide.
-            Scenes.Child("LeftPanel", canvas);
+            // The panels of the level's HUD that the level's popups hide; the left one holds the two hammers.
+            var left = Scenes.Child("LeftPanel", canvas);
             Scenes.Add<SettingsPanel>("SettingsPanel", canvas);
             BuildBoard().boardCamera = camera;
+            var boosters = UnityEngine.Object.FindObjectOfType<BoosterManager>();
+            boosters.hammerUIitem = BoosterButton<HammerUIComponent>("HammerButton", left);
+            boosters.rainbowHammerUIitem = BoosterButton<RainbowHammerUIComponent>("RainbowHammerButton", left);
+        }
+
+        /// <summary>A booster button of the HUD: its item, the component that gives it its type, the button that clicks it.</summary>
+        private static Match3BoosterItem BoosterButton<T>(string name, Transform parent) where T : MonoBehaviour
+        {
+            var item = Scenes.Add<Match3BoosterItem>(name, parent);
+            item.button = item.gameObject.AddComponent<UnityEngine.UI.Button>();
+            item.button.onClick.AddListener(item.OnButtonClick);
+            Project.Set(item.gameObject.AddComponent<T>(), "boosterItem", item);
+            return item;
         }
 
         /// <summary>
@@ -140,6 +153,20 @@ namespace Host
             targets.dropTweenUIPrefab = Prefab("DropTween", new[] { typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
             Project.Own(targets.dropTweenUIPrefab.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
 
+            // The hammers' blows: down on the cell, up, gone.
+            var boosterManager = (BoosterManager)components[typeof(BoosterManager)];
+            boosterManager.hammerAnimation = Hammer("HammerAnimation");
+            boosterManager.rainbowHammerAnimation = Hammer("RainbowHammerAnimation");
+
+            // The shuffle's stand-in drops (old and new drops change places), and its "no moves" and "shuffle"
+            // banners, hidden until a shuffle shows them.
+            var shuffle = (ShuffleManager)components[typeof(ShuffleManager)];
+            shuffle.colorDropPrefab = colorDrop;
+            shuffle.noMovesSprite = Child<SpriteRenderer>(shuffle, "NoMovesBanner");
+            shuffle.shuffleSprite = Child<SpriteRenderer>(shuffle, "ShuffleBanner");
+            shuffle.noMovesSprite.gameObject.SetActive(false);
+            shuffle.shuffleSprite.gameObject.SetActive(false);
+
             var highlight = EngineLoop.CreatePrefab("SquareHighlightAnimation", typeof(Animator));
             ((HintManager)components[typeof(HintManager)]).squareHintAnimationPrefab = highlight;
 
@@ -178,6 +205,14 @@ namespace Host
             source.clip = AudioClip.Create(name, 1, 1, 44100, false);
             sound.audioSources = new List<AudioSource> { source };
             return sound;
+        }
+
+        private static GameObject Hammer(string name)
+        {
+            var hammer = EngineLoop.CreatePrefab(name, typeof(HammerAnimationComponent), typeof(Animator));
+            hammer.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("Hit", null, null,
+                Clip("Hit", 0.6f, "OnTriggerTouch", 0.2f, "OnTriggerRelease", 0.4f));
+            return hammer;
         }
 
         /// <summary>
@@ -228,7 +263,9 @@ namespace Host
                 Clip("PowerUp", 0.35f, "OnStartMove", 0.05f, "OnStartFall", 0.25f), Clip("PowerUpFast", 0.2f, "OnStartFall", 0.1f),
                 Clip("Born", 0.2f), Clip("Born_Generator", 0.2f), Clip("FireworkDestroy", 0.2f, "OnStartFall", 0.1f), Clip("RainbowStop", 0.3f, "OnStartFall", 0.1f),
                 Clip("BombFirstStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombSecondStageDestroy", 0.25f, "OnStartFall", 0.1f),
-                Clip("BombThirdStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombThirdStageShake", 0.2f));
+                Clip("BombThirdStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombThirdStageShake", 0.2f),
+                Clip("FadeOutDefault", 0.3f), Clip("FadeOutSteady", 0.3f), Clip("FadeInSteady", 0.3f), Clip("FadeOutLinear", 0.3f), Clip("FadeInLinear", 0.3f, "OnStartFall", 0.15f),
+                Clip("FadeOutCross", 0.3f), Clip("FadeInCross", 0.3f, "OnStartFall", 0.15f));
             Project.Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
             return drop;
         }
