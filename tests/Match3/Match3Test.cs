@@ -126,6 +126,23 @@ namespace Tests.Match3
             ObstacleManager.Instance.GetPriorObstacle(SquarePosition.New(col, row))?.type ?? ObstacleType.None;
 
         protected static int Moves => LimitManager.Instance.GetRemainingMoves();
+
+        /// <summary>The cell the player sees at the board position (its SquareView takes the mouse).</summary>
+        protected static GameObject CellObject(int col, int row)
+        {
+            var position = (Vector3)BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(col, row));
+            return Object.FindObjectsOfType<SquareView>().Single(s => s.transform.position == position).gameObject;
+        }
+
+        /// <summary>A tap on the cell: the mouse pressed and released on it.</summary>
+        protected static void Tap(int col, int row)
+        {
+            EngineLoop.MouseDown(CellObject(col, row));
+            EngineLoop.Frame();
+            EngineLoop.MouseUp();
+        }
+
+        protected static bool Shown(string name) => Display.Find(name) != null;
     }
 }
 namespace Tests.Match3
