@@ -113,7 +113,7 @@ namespace Tests.Match3
         protected void Settle()
         {
             Assert.True(EngineLoop.RunUntil(() => AnimationTracker.Instance.GetRegisteredAnimaitonCount() == 0 && BoardManager.Instance.PrintLocks().Length == 0, 10));
-            Assert.Empty(Exceptions);
+            Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
         }
 
         protected static DropType DropAt(int col, int row)
