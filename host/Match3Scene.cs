@@ -185,6 +185,12 @@ namespace Host
 
             // One art set for the board and the drops (blank sprites named after their colour).
             var debug = (DebugManager)components[typeof(DebugManager)];
+            // The testers' panel, hidden until shown: its board buttons and the two ways out of a test scene.
+            debug.DebugUI = Child<DebugUIComponent>(debug, "DebugUI").gameObject;
+            var back = Child<ReturnButton>(debug.DebugUI.GetComponent<DebugUIComponent>(), "ReturnButton");
+            back.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(back.ReturnToMainScene);
+            Child<UnityEngine.UI.Button>(back, "ReturnToEditorButton").onClick.AddListener(back.ReturnToEditor);
+            debug.DebugUI.SetActive(false);
             debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
             debug.dropViewSets.Add(new DropViewSet
             {
