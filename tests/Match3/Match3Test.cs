@@ -44,9 +44,15 @@ namespace Tests.Match3
         protected void PlayLevel(int level)
         {
             StartOn(level);
+            EnterLevel();
+            Assert.Equal(level, Levels.currentLevelNo);
+        }
+
+        /// <summary>The match-3 scene opened from the map on the player's level, as the level-enter popup opens it.</summary>
+        protected void EnterLevel()
+        {
             Get<LoadingManager>().LoadMatch3Scene();
             WaitForBoard();
-            Assert.Equal(level, Levels.currentLevelNo);
         }
 
         /// <summary>A board drawn in the test (or a shipped level changed), played as the editor hands a level over.</summary>
