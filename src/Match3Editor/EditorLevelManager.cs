@@ -239,10 +239,9 @@ namespace Match3Editor
         [ContextMenu("PrintLastStartedData")]
         public void PrintLastStartedData()
         {
-            // Reads a different key than the one StartMatch3 writes.
-            if (PlayerPrefs.HasKey("DataOfLastStartedLevel"))
+            if (PlayerPrefs.HasKey("LastStartedLevel"))
             {
-                var data = PlayerPrefs.GetString("DataOfLastStartedLevel");
+                var data = PlayerPrefs.GetString("LastStartedLevel");
                 Debug.Log(data);
             }
             else
