@@ -73,6 +73,20 @@ namespace Host
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
 
+        /// <summary>The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with its moves item and three booster slots.</summary>
+        public static void LevelOutOfMovesPopup(BasePopup popup)
+        {
+            var layouts = Part<OutOfMovesOfferLayoutsController>("OfferLayouts", popup);
+            foreach (var name in new[] { "noBoosterLayout", "oneBoosterLayout", "twoBoosterLayout", "threeBoosterLayout" })
+            {
+                var layout = Part<OutOfMovesOfferLayout>(name, layouts);
+                layout.movesItem = Part<OutOfMovesOfferMovesItem>("MovesItem", layout);
+                layout.boosterItems = Enumerable.Range(0, 3).Select(i => Part<OutOfMovesOfferBoosterItem>("BoosterItem" + i, layout)).ToList();
+                Project.Set(layouts, name, layout);
+            }
+            ((LevelOutOfMovesPopup)popup).offerLayoutsController = layouts;
+        }
+
         /// <summary>The spin popup's wheel of eight slices.</summary>
         public static void SpinPopup(BasePopup popup) =>
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
