@@ -4,6 +4,7 @@ using System.Reflection;
 using Match3;
 using Match3Editor;
 using Host;
+using Tests.Match3;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -112,6 +113,62 @@ namespace Tests.Editor
             Assert.True(WaitFor(() => stored != null));
             Assert.Equal(25, stored.data.moveLimit);
             Assert.Equal("master", stored.type);
+        }
+    
+
+        /// <summary>Opens a level (as one from the server opens) with the move limit given, test-plays it and makes one move (the first swap the hint search finds).</summary>
+        private static void TestPlayAMove(string moves)
+        {
+            var level = Match3Test.Board("23423", "34234", "11324", "23143", "34234");
+            level.dropSet = DropSet.DefaultSet();
+            Object.FindObjectOfType<EditorLevelManager>().New(new Level { data = level }, true);
+            EngineLoop.Frames(3);
+            Field("TargetArea/LimitInput").text = moves;
+            Object.FindObjectOfType<EditorLevelManager>().StartMatch3();
+            Assert.True(EngineLoop.RunUntil(() => StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
+            var swap = HintManager.Instance.FindSwapHint();
+            PlayerControlManager.Instance.OnSwap(swap.targetPosition, swap.primaryPosition - swap.targetPosition);
+            Assert.True(EngineLoop.RunUntil(() => LimitManager.Instance.AnyMoveUsed() && AnimationTracker.Instance.GetRegisteredAnimaitonCount() == 0, 10));
+        }
+
+        // ED3: a test-played level lost (out of moves, given up) or quit goes back to the editor.
+        [Theory]
+        [InlineData("lose")]
+        [InlineData("quit")]
+        public void ATestPlayedLevelLostOrQuitReturnsToTheEditor(string end)
+        {
+            TestPlayAMove(end == "lose" ? "1" : "10");
+
+            if (end == "lose")
+            {
+                Assert.True(EngineLoop.RunUntil(() => Display.Find("LevelOutOfMovesPopup") != null, 10));
+                EngineLoop.Frame();
+                Program.Run("press LevelOutOfMovesPopup/CloseButton");
+            }
+            else
+            {
+                EngineLoop.PressKey(KeyCode.Escape);
+                EngineLoop.Frame();
+                Object.FindObjectOfType<LevelQuitPopup>().QuitButtonClick();
+            }
+
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Editor && Object.FindObjectOfType<EditorLevelManager>() != null, 10));
+            Assert.Null(LevelManager.Instance.currentLevel);
+        }
+
+        // ED7: the context menu prints the level last test-played.
+        [Fact]
+        public void TheLastTestedLevelIsPrinted()
+        {
+            var logs = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => logs.Add(message);
+            Field("TargetArea/LimitInput").text = "23";
+            Object.FindObjectOfType<EditorLevelManager>().StartMatch3();
+            EngineLoop.Frames(2);
+
+            new GameObject("Editor").AddComponent<EditorLevelManager>().PrintLastStartedData();
+
+            Assert.Contains(logs, l => l.Contains("\"moveLimit\": 23"));
         }
     }
 }

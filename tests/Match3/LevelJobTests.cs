@@ -59,7 +59,8 @@ namespace Tests.Match3
             return Object.FindObjectOfType<LevelOutOfMovesPopup>();
         }
 
-        // P4: with the coins for the offer (900), playing on takes them and gives five moves; the level goes on.
+        // P4: the offer (5 moves for 900 coins) is shown; with the coins, playing on takes them and gives the
+        // moves; the level goes on.
         [Fact]
         public void PlayingOnAfterTheLastMoveBuysFiveMoves()
         {
@@ -67,6 +68,8 @@ namespace Tests.Match3
             Get<InventoryManager>().Process(new ExchangeData(ExchangeType.Score, (int)ScoreType.Coin, 1000));
             EnterLevel();
             RunOutOfMoves();
+            Assert.Equal(new[] { "900", "+5" }, new[] { "priceText", "moreMoveCountText" }.Select(t => Display.Find("LevelOutOfMovesPopup/" + t).GetComponent<UnityEngine.UI.Text>().text));
+            Assert.Equal("+5", Object.FindObjectOfType<OutOfMovesOfferMovesItem>().amountText.text);
 
             Program.Run("press LevelOutOfMovesPopup/PlayOnButton");
             Assert.True(EngineLoop.RunUntil(() => Moves == 5 && !StateManager.Instance.IsUserActionsLocked(), 5));

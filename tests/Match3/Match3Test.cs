@@ -72,7 +72,7 @@ namespace Tests.Match3
         /// horizontal/vertical firework, P plane, R rainbow, X a box, S a stone (hit by power-ups only), '.' a cell without a drop, '#' no cell. The
         /// top row spawns colours 1-4; 20 moves, a goal of 99 colour-1 drops.
         /// </summary>
-        protected static LevelData Board(params string[] rows)
+        public static LevelData Board(params string[] rows)
         {
             var level = new LevelData
             {
