@@ -10,7 +10,7 @@ namespace Host
 {
     /// <summary>
     /// "Match3EditorScene": the editor's objects and the references between them, its menu buttons,
-    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn); the rest is left
+    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1 gnome); the rest is left
     /// to the engine's placeholders.
     /// </summary>
     public static class EditorScene
@@ -30,6 +30,7 @@ namespace Host
             Group(toolParent, KeyCode.W, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color1 }, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color2 });
             Group(toolParent, KeyCode.E, new ToolData { TargetLayer = Layer.Top, ObstacleType = ObstacleType.Box1 });
             Group(toolParent, KeyCode.R, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.Spawn });
+            Group(toolParent, KeyCode.T, new ToolData { TargetLayer = Layer.Gnome, GnomeType = GnomeType.Gnome2x1H });
             var toolManager = Add<ToolManager>("ToolManager", canvas);
             Set(toolManager, "DefaultToolButton", baseTool);
 
@@ -104,7 +105,7 @@ namespace Host
             foreach (var toolData in tools)
             {
                 var name = toolData.DropType != DropType.None ? toolData.DropType.ToString() : toolData.ObstacleType != ObstacleType.None ? toolData.ObstacleType.ToString()
-                    : toolData.MetaType != EditorMetaType.None ? toolData.MetaType.ToString() : toolData.SquareType.ToString();
+                    : toolData.MetaType != EditorMetaType.None ? toolData.MetaType.ToString() : toolData.GnomeType != GnomeType.None ? toolData.GnomeType.ToString() : toolData.SquareType.ToString();
                 var tool = Add<ToolButton>(name, group.transform);
                 tool.Button = tool.gameObject.AddComponent<Button>();
                 Set(tool, "ToolData", toolData);
