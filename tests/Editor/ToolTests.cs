@@ -72,5 +72,56 @@ namespace Tests.Editor
             Child(locator.MultiBoardPanel, "Content").GetComponentInChildren<BoardAreaItem>().EndX.text = "3";
             Assert.Equal(3, locator.MultiBoardPanel.GetData().Single().endX);
         }
+    
+
+        // ED1: the gnome tool (T) puts a 2x1 gnome where both its cells are free board, marked with its size,
+        // and the level takes it; where its other cell is off the board it is refused.
+        [Fact]
+        public void AGnomeIsPlacedOnlyWhereItFits()
+        {
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("Match3EditorScene");
+            EngineLoop.Frames(2);
+            var locator = ServiceLocator.Instance;
+            locator.BoardBackground.InitBoard(4, 4);
+            locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
+            EngineLoop.Frame();
+
+            Press(KeyCode.T);
+            Paint(0, 2, 0);
+            Paint(2, 1, 0);
+
+            Assert.Equal(GnomeType.None, Cell(0, 2).GetGnomeData().gnomeType);
+            Assert.Equal(GnomeType.Gnome2x1H, Cell(2, 1).GetGnomeData().gnomeType);
+            Assert.Contains(Cell(2, 1).GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == "2x1");
+            locator.Board.GetSquaresAndGnomes(4, 4, out _, out var gnomes, out _);
+            Assert.Equal((2, 1), gnomes.Select(g => (g.x, g.y)).Single());
+        }
+
+        // ED8: the scene-authoring helpers: "Tile!" lays a grid of named locator copies at their offsets;
+        // the curve generator makes a fall curve, the time at which each quarter unit has been fallen.
+        [Fact]
+        public void AuthoringHelpersTileLocatorsAndMakeAFallCurve()
+        {
+            var tiler = new GameObject("Seats").AddComponent<LocatorTiler>();
+            tiler.Prefab = EngineLoop.CreatePrefab("Locator");
+            tiler.CountX = 2;
+            tiler.CountZ = 3;
+            tiler.OffsetX = 1.5f;
+            tiler.OffsetZ = 2;
+            tiler.NamePrefix = "Seat";
+            tiler.Tile();
+
+            Assert.Equal(6, tiler.transform.childCount);
+            Assert.Equal(new Vector3(1.5f, 0, 4), tiler.transform.Find("Seat6").position);
+
+            var generator = new GameObject("Curve").AddComponent<CurveGeneratorScript>();
+            generator.Generate();
+
+            var keys = generator.output.keys;
+            Assert.Equal(Enumerable.Range(0, 11).Select(i => i / 4f), keys.Select(k => k.value));
+            Assert.True(keys.Zip(keys.Skip(1), (a, b) => a.time < b.time).All(x => x));
+            Assert.InRange(generator.altitudeCurve.Evaluate(keys[4].time), 0.999f, 1.001f);
+        }
     }
 }

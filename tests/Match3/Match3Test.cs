@@ -151,26 +151,3 @@ namespace Tests.Match3
         protected static bool Shown(string name) => Display.Find(name) != null;
     }
 }
-namespace Tests.Match3
-{
-    public static class Dump
-    {
-        public static string Board()
-        {
-            var sb = new System.Text.StringBuilder();
-            var lvl = global::Match3.LevelManager.Instance.currentLevelData;
-            for (int y = lvl.height - 1; y >= 0; y--)
-            {
-                for (int x = 0; x < lvl.width; x++)
-                {
-                    var sq = global::Match3.SquarePosition.New(x, y).squareModel;
-                    var o = global::Match3.ObstacleManager.Instance.GetPriorObstacle(global::Match3.SquarePosition.New(x, y));
-                    var d = sq.HasDrop() ? sq.container.drop.type.ToString() : "-";
-                    sb.Append((o != null ? o.type + "/" : "") + d).Append('\t');
-                }
-                sb.AppendLine();
-            }
-            return sb.ToString();
-        }
-    }
-}
