@@ -63,28 +63,48 @@ namespace Tests.Match3
     
 
         /// <summary>
-        /// A cupcake block (2x2 from (1,4)) is hit once by each of its cells beside a match, a smoothie block
-        /// (1x3 from (2,3)) only by a match beside it of one of its glasses' colours. The match: colour 1 in
-        /// row 2, as above. The last hit takes the block off and its cells fill.
+        /// A cupcake block (2x2 from (1,4)) is hit once by each of its cells beside a match or in a blast
+        /// (the vertical firework of column 1), a smoothie block (1x3 from (2,3)) only by a match beside it of
+        /// one of its glasses' colours. The match: colour 1 in row 2, as above. The last hit takes the block
+        /// off and its cells fill.
         /// </summary>
         [Theory]
-        [InlineData(BlockType.CupcakeBlock, 1, 4, 3, "", 1)]
-        [InlineData(BlockType.CupcakeBlock, 1, 4, 2, "", 0)]
-        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "1 1 2 3 4", 4)]
-        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "2 2 3 3 4", 5)]
-        public void ABlockIsHitByMatchesBesideIt(BlockType type, int x, int y, int items, string glasses, int left)
+        [InlineData(BlockType.CupcakeBlock, 1, 4, 3, "", "match", 1)]
+        [InlineData(BlockType.CupcakeBlock, 1, 4, 2, "", "match", 0)]
+        [InlineData(BlockType.CupcakeBlock, 1, 4, 3, "", "blast", 1)]
+        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "1 1 2 3 4", "match", 4)]
+        [InlineData(BlockType.SmoothieBlock, 2, 3, 0, "2 2 3 3 4", "match", 5)]
+        public void ABlockIsHitByMatchesBesideItOrByBlasts(BlockType type, int x, int y, int items, string glasses, string how, int left)
         {
-            var level = Board("23423", "34234", "11324", "23143", "34234");
+            var level = Board("23423", "34234", "11324", "23143", how == "blast" ? "3V234" : "34234");
             var block = new BlockData(x, y, type, items);
             block.dropTypes.AddRange(glasses.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(c => (DropType)int.Parse(c)));
             level.blocks.Add(block);
             PlayBoard(level);
 
-            Swap(2, 1, SquarePosition.Up);
+            if (how == "blast") DoubleTap(1, 0);
+            else Swap(2, 1, SquarePosition.Up);
 
             var at = SquarePosition.New(x, y);
             Assert.Equal(left, BlockManager.Instance.GetBlock(at)?.durability ?? 0);
             if (left == 0) Assert.True(at.squareModel.HasDrop());
+        }
+
+        // A wall (on a square's side) stays through a match beside it; a bomb's blast breaks it.
+        [Fact]
+        public void AWallIsBrokenByABlastNotByAMatch()
+        {
+            var level = Board("23423", "34234", "11324", "2B143", "34234");
+            Cell(level, 1, 3).obstacles.Add(new ObstacleData(ObstacleType.WallDown));
+            Cell(level, 4, 3).obstacles.Add(new ObstacleData(ObstacleType.WallDown));
+            PlayBoard(level);
+
+            Swap(2, 1, SquarePosition.Up);
+            Assert.True(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(1, 3), SquarePosition.New(1, 2)));
+            DoubleTap(1, 1);
+
+            Assert.False(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(1, 3), SquarePosition.New(1, 2)));
+            Assert.True(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(4, 3), SquarePosition.New(4, 2)));
         }
     }
 }
