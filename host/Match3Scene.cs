@@ -167,6 +167,10 @@ namespace Host
             shuffle.noMovesSprite.gameObject.SetActive(false);
             shuffle.shuffleSprite.gameObject.SetActive(false);
 
+            // Jam spreading to a neighbour after a move.
+            var jamAction = Prefab("JamAction", new[] { typeof(JamActionController), typeof(JamActionAnimationComponent) }, Clip("JamSpread", 0.4f));
+            ((JamManager)components[typeof(JamManager)]).jamActionExpPrefab = jamAction;
+
             // The coin a power-up fired after the win flies to the goal panel's coin counter.
             targets.coinTweenUIPrefab = EngineLoop.CreatePrefab("CoinTween", typeof(CoinTweenUIAnimationComponent), typeof(Animator));
             targets.coinTweenUIPrefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("Fly", null, null, Clip("Fly", 0.1f, "OnStartMove", 0.05f));
