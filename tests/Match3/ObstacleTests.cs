@@ -1,3 +1,4 @@
+using UnityEngine;
 using System.Linq;
 using Match3;
 using Xunit;
@@ -105,6 +106,25 @@ namespace Tests.Match3
 
             Assert.False(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(1, 3), SquarePosition.New(1, 2)));
             Assert.True(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(4, 3), SquarePosition.New(4, 2)));
+        }
+    
+
+        // Jam spreads after a move to one neighbour square that holds a drop; not into a gap, an obstacle or
+        // past a wall. The jam at (0,4) has only (0,3) open: (1,4) is a gap.
+        [Fact]
+        public void JamSpreadsAfterAMoveToAFreeNeighbour()
+        {
+            var level = Board("2#423", "34234", "11324", "23143", "34234");
+            Cell(level, 0, 4).obstacles.Add(new ObstacleData(ObstacleType.Jam1));
+            level.targets.Add(new TargetData(TargetType.Jam, 99));
+            PlayBoard(level);
+
+            Swap(2, 1, SquarePosition.Up);
+            EngineLoop.RunSeconds(0.5f);
+            Settle();
+
+            Assert.Equal(ObstacleType.Jam1, ObstacleAt(0, 3));
+            Assert.Equal(new[] { ObstacleType.Jam1, ObstacleType.Jam1 }, Obstacles());
         }
     }
 }
