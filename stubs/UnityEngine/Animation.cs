@@ -67,6 +67,8 @@ namespace UnityEngine
         public bool applyRootMotion { get; set; }
         public bool fireEvents { get; set; } = true;
         public bool keepAnimatorControllerStateOnDisable { get; set; }
+        /// <summary>A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.</summary>
+        internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
@@ -174,8 +176,6 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) { }
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
         public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_entered = false; m_stateTime = 0f; m_clip = null; }
-        /// <summary>A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.</summary>
-        internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
         [NonSerialized] bool m_entered;
