@@ -9,9 +9,9 @@ using Xunit;
 namespace Tests.Match3
 {
     /// <summary>
-    /// Starts the game as the host does and plays a level in "Match3Scene": a shipped level from the
-    /// map (Hud play, the level-enter popup's Play), or a board drawn in the test handed over as the
-    /// level editor hands one over.
+    /// Starts the game as the host does and plays a level in "Match3Scene": the player's shipped level,
+    /// opened as the level-enter popup opens it, or a board drawn in the test, handed over as the level
+    /// editor hands one over. Settle checks that nothing threw on the way.
     /// </summary>
     public abstract class Match3Test : GameTest
     {
@@ -69,8 +69,9 @@ namespace Tests.Match3
 
         /// <summary>
         /// A level of the rows given top row first, one letter a cell: 1-5 a colour, B bomb, H/V
-        /// horizontal/vertical firework, P plane, R rainbow, X a box, S a stone (hit by power-ups only), '.' a cell without a drop, '#' no cell. The
-        /// top row spawns colours 1-4; 20 moves, a goal of 99 colour-1 drops.
+        /// horizontal/vertical firework, P plane, R rainbow, X a box, S a stone (hit by power-ups only),
+        /// '.' a cell without a drop, '#' no cell. The top row spawns colours 1-4; 20 moves, a goal of 99
+        /// colour-1 drops.
         /// </summary>
         public static LevelData Board(params string[] rows)
         {
