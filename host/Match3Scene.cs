@@ -9,10 +9,12 @@ namespace Host
 {
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
-    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer and one object per board manager the code reaches through Instance, plus
-    /// the prefab content the board cannot do without (the container, drop, obstacle and wall
-    /// prefabs with their animation clips, the pool bins PoolManager sizes by name, a match sound).
-    /// Every other serialized field keeps the engine's placeholder.
+    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer
+    /// and the HUD's two hammer buttons, one object per board manager the code reaches through Instance
+    /// (with the testers' panel, hidden), plus the prefab content the board cannot do without (the
+    /// container, drop, obstacle, block and wall prefabs with their animation clips, the hammers' blows,
+    /// the shuffle's banners, the jam's spread, the coins of a win, the pool bins PoolManager sizes by
+    /// name, a match sound). Every other serialized field keeps the engine's placeholder.
     /// </summary>
     public static class Match3Scene
     {
