@@ -208,6 +208,26 @@ namespace Tests.Match3
             Assert.True(Shown("NoLevelPopup"));
         }
 
+        // P1: on its unlock level (13) the rainbow booster is taught: the popup dims round it until it is
+        // picked, and the lesson is saved.
+        [Fact]
+        public void OnItsUnlockLevelTheLevelEnterPopupTeachesTheBooster()
+        {
+            StartOn(13);
+            Get<UnlockManager>().Unlock(UnlockType.Booster, (int)BoosterType.Rainbow);
+            Own(BoosterType.Rainbow, 1);
+            var popup = OpenLevelEnter();
+            Assert.True(EngineLoop.RunUntil(() => popup.tutorialFade.gameObject.activeSelf, 2));
+            Assert.Equal(popup.tutorialFade.transform, popup.rainbowBoosterItem.transform.parent);
+
+            popup.rainbowBoosterItem.OnButtonClick();
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.True(popup.rainbowBoosterItem.IsSelected());
+            Assert.False(popup.tutorialFade.gameObject.activeSelf);
+            Assert.True(Get<TutorialManager>().IsTutorialComplete(TutorialDataType.BoosterRainbowUse));
+        }
+
         // P7: before any move the level is left at no cost; after one, the exit asks first (the game pauses)
         // and Quit records the loss and offers the level again.
         [Fact]
