@@ -189,7 +189,6 @@ namespace Host
                 pool.poolTuples[EngineLoop.CreatePrefab(particle)] = 0;
             }
 
-            // One art set for the board and the drops (blank sprites named after their colour).
             var debug = (DebugManager)components[typeof(DebugManager)];
             // The testers' panel, hidden until shown: its board buttons and the two ways out of a test scene.
             debug.DebugUI = Child<DebugUIComponent>(debug, "DebugUI").gameObject;
@@ -197,18 +196,27 @@ namespace Host
             back.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(back.ReturnToMainScene);
             Child<UnityEngine.UI.Button>(back, "ReturnToEditorButton").onClick.AddListener(back.ReturnToEditor);
             debug.DebugUI.SetActive(false);
-            debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
-            debug.dropViewSets.Add(new DropViewSet
-            {
-                sprites = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i)).ToList(),
-                glows = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + "Glow")).ToList(),
-            });
+            ArtSets(debug);
 
             var sounds = (Match3SoundManager)components[typeof(Match3SoundManager)];
             sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });
             Project.Own(sounds.audioSourcePrefab.GetComponent<Match3SoundDestroyer>(), "audioSource");
             sounds.matchSounds = new List<AudioClip> { AudioClip.Create("Match", 1, 1, 44100, false) };
             return board;
+        }
+
+        /// <summary>
+        /// One art set for the board and the drops (blank sprites named after their colour), which the
+        /// DebugManager hands out (the goal icons read it too).
+        /// </summary>
+        public static void ArtSets(DebugManager debug)
+        {
+            debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
+            debug.dropViewSets.Add(new DropViewSet
+            {
+                sprites = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i)).ToList(),
+                glows = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + "Glow")).ToList(),
+            });
         }
 
         /// <summary>
