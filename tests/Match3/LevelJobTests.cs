@@ -160,7 +160,8 @@ namespace Tests.Match3
         }
     
 
-        // P1: a pre-level booster the player owns, picked in the level-enter popup, goes into the level: its
+        // P1: the level-enter popup lists the level's goal (6 of colour 1); a pre-level booster the player owns,
+        // picked there, goes into the level: its
         // bomb and fireworks are on the board at the start, and the first move spends it with a life.
         [Fact]
         public void ABoosterPickedBeforeTheLevelIsOnTheBoardAndTheFirstMoveSpendsIt()
@@ -169,6 +170,7 @@ namespace Tests.Match3
             Get<UnlockManager>().Unlock(UnlockType.Booster, (int)BoosterType.BombAndFirework);
             Own(BoosterType.BombAndFirework, 1);
             var popup = OpenLevelEnter();
+            Assert.Equal("6", popup.GetComponentInChildren<LevelTargetItem>().transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
             popup.bombFireworkBoosterItem.OnButtonClick();
             Assert.True(popup.bombFireworkBoosterItem.IsSelected());
 
