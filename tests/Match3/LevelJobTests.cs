@@ -160,27 +160,28 @@ namespace Tests.Match3
         }
     
 
-        // P1: the level-enter popup lists the level's goal (6 of colour 1); a pre-level booster the player owns,
-        // picked there, goes into the level: its
-        // bomb and fireworks are on the board at the start, and the first move spends it with a life.
+        // P1: the level-enter popup lists the level's goal (3 cookies on level 3); a pre-level booster the
+        // player owns, picked there, goes into the level: its bomb and fireworks are on the board at the start,
+        // and the first move spends it with a life.
         [Fact]
         public void ABoosterPickedBeforeTheLevelIsOnTheBoardAndTheFirstMoveSpendsIt()
         {
-            StartOn(1);
+            StartOn(3);
             Get<UnlockManager>().Unlock(UnlockType.Booster, (int)BoosterType.BombAndFirework);
             Own(BoosterType.BombAndFirework, 1);
             var popup = OpenLevelEnter();
-            Assert.Equal("6", popup.GetComponentInChildren<LevelTargetItem>().transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("3", popup.GetComponentInChildren<LevelTargetItem>().transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
             popup.bombFireworkBoosterItem.OnButtonClick();
             Assert.True(popup.bombFireworkBoosterItem.IsSelected());
 
+            Reseed();
             Program.Run("press LevelEnterPopup/PlayButton");
             WaitForBoard();
             Settle();
-            var powerUps = Enumerable.Range(0, 25).Where(i => DropAt(i % 5, i / 5) >= DropType.Bomb).ToList();
-            Assert.Equal(new[] { DropType.Bomb, DropType.FireworkHorizontal, DropType.FireworkVertical }, powerUps.Select(i => DropAt(i % 5, i / 5)).OrderBy(d => d));
+            var powerUps = Levels.currentLevel.squares.Values.Where(s => s.HasDrop() && s.container.drop.type >= DropType.Bomb).ToList();
+            Assert.Equal(new[] { DropType.Bomb, DropType.FireworkHorizontal, DropType.FireworkVertical }, powerUps.Select(s => s.container.drop.type).OrderBy(d => d));
             Assert.Equal(1, Own(BoosterType.BombAndFirework));
-            DoubleTap(powerUps[0] % 5, powerUps[0] / 5);
+            DoubleTap(powerUps[0].pos.col, powerUps[0].pos.row);
 
             Assert.Equal(0, Own(BoosterType.BombAndFirework));
             Assert.Equal(4, Lives);

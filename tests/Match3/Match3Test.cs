@@ -51,17 +51,23 @@ namespace Tests.Match3
         /// <summary>The match-3 scene opened from the map on the player's level, as the level-enter popup opens it.</summary>
         protected void EnterLevel()
         {
+            Reseed();
             Get<LoadingManager>().LoadMatch3Scene();
             WaitForBoard();
         }
+
+        /// <summary>
+        /// The random draws start over, so a level is played the same way whatever the start took (it waits on
+        /// the server in wall-clock time).
+        /// </summary>
+        protected static void Reseed() => Random.InitState(12345);
 
         /// <summary>A board drawn in the test (or a shipped level changed), played as the editor hands a level over.</summary>
         protected void PlayBoard(LevelData level)
         {
             if (Container == null) StartOn(1);
             Levels.editorLevelData = level;
-            Get<LoadingManager>().LoadMatch3Scene();
-            WaitForBoard();
+            EnterLevel();
         }
 
         protected static void WaitForBoard() =>

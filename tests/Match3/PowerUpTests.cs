@@ -22,6 +22,8 @@ namespace Tests.Match3
                 Cell(level, cell.x, cell.y).obstacles[0].obstacleType = ObstacleType.Box1;
             }
             PlayBoard(level);
+            // A field of stones has no move left after a blast: no hint or shuffle is wanted on it.
+            HintManager.Instance.DisableHints();
         }
 
         private static IEnumerable<(int x, int y)> Cells(string cells) =>
