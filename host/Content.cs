@@ -19,6 +19,8 @@ namespace Host
                 EngineLoop.RegisterPrefab("Characters/" + name, () => Character(name));
             }
 
+            EngineLoop.RegisterPrefab("Prefabs/CheatAnimationUI", () => Project.Prefab("CheatAnimationUI", typeof(RectTransform), typeof(CheatAnimation)));
+
             // An area's locators: the group that holds its cutscene locators.
             foreach (var name in Files("Prefabs/Rooms/Locators"))
             {
@@ -90,6 +92,15 @@ namespace Host
             scroller.content = (RectTransform)content.transform;
             Project.Set(tab, "TaskScroller", scroller);
             Project.Set(tab, "TaskItemPrefab", Project.Prefab("TaskItem", typeof(TaskItem)).GetComponent<TaskItem>());
+        }
+
+        /// <summary>The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.</summary>
+        public static void CheatPopup(BasePopup popup)
+        {
+            var scroller = Part<ScrollRect>("ScrollView", popup);
+            scroller.viewport = (RectTransform)Scenes.Child("Viewport", scroller.transform);
+            Scenes.Child("Content", scroller.viewport);
+            Project.Set(popup, "ScrollView", scroller);
         }
 
         /// <summary>A UI child of the prefab carrying T (prefab content: its own fields get placeholders).</summary>

@@ -114,6 +114,10 @@ namespace Host
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }
 
+            // The debug auto-player (CheatAutoPlay), which presses the HUD's tasks button.
+            var tasksButton = Add<Button>("TasksButton", hud.transform);
+            Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
+            Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
