@@ -18,6 +18,16 @@ namespace Tests
 
         protected T Get<T>() => (T)Container.Resolve(typeof(T));
 
+        /// <summary>A returning player the server holds at the level, and marks as staff or not.</summary>
+        protected static void ReturningPlayer(int level = 2, bool staff = false)
+        {
+            FluxCore.FluxManager.ChangeFluxUniqueIdentifier("player");
+            var user = Backend.GameServer.CreateUser("player");
+            user.Staff = staff;
+            Backend.GameServer.SaveUser(user);
+            Backend.GameServer.PutSection("player", Backend.GameServer.StartSession("player"), "Common", "{\"Level\":" + level + "}", 1);
+        }
+
         /// <summary>Runs from the loading screen into the main scene, then until ready holds.</summary>
         protected void StartGame(Func<bool> ready = null)
         {
