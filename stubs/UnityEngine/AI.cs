@@ -86,7 +86,16 @@ namespace UnityEngine.AI
         public Vector3 steeringTarget => destination;
         public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
         public Vector3 velocity { get => m_velocity; set => m_velocity = value; }
-        public float remainingDistance => m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f;
+        /// <summary>Arrived (within float error of its stopping point), it reports no more than the stopping distance, as an agent brakes inside it.</summary>
+        public float remainingDistance
+        {
+            get
+            {
+                if (!m_hasPath) return 0f;
+                var d = Vector3.Distance(transform.position, m_destination);
+                return d <= stoppingDistance + 1e-4f ? Math.Min(d, stoppingDistance) : d;
+            }
+        }
         public Vector3 desiredVelocity
         {
             get

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,7 +82,23 @@ namespace UnityEngine
         // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
         public static int StringToHash(string name) { unchecked { uint h = 2166136261; foreach (var c in name ?? "") { h ^= c; h *= 16777619; } return (int)h; } }
         int Key(string name) { int h = StringToHash(name); m_names[h] = name; return h; }
-        T Get<T>(int hash) => m_params.TryGetValue(hash, out var v) && v is T t ? t : default;
+        T Get<T>(int hash) { Bind(); return m_params.TryGetValue(hash, out var v) && v is T t ? t : default; }
+        [NonSerialized] RuntimeAnimatorController m_bound;
+        [NonSerialized] readonly Dictionary<StateMachineBehaviour, string> m_stateOf = new Dictionary<StateMachineBehaviour, string>();
+        // When the animator first plays a controller: its own copies of the controller's state behaviours, and the parameters' defaults.
+        void Bind()
+        {
+            var c = runtimeAnimatorController;
+            if (c == null || ReferenceEquals(c, m_bound)) return;
+            m_bound = c;
+            foreach (var pair in c.m_stateBehaviours)
+            {
+                var b = (StateMachineBehaviour)Instantiate(pair.Value);
+                m_behaviours.Add(b);
+                m_stateOf[b] = pair.Key;
+            }
+            foreach (var d in c.m_defaults) if (!m_params.ContainsKey(StringToHash(d.Key))) m_params[Key(d.Key)] = d.Value;
+        }
 
         public void SetFloat(string name, float value) => m_params[Key(name)] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
@@ -158,7 +174,12 @@ namespace UnityEngine
                 if (play != m_plays) return;
             }
         }
-        List<StateMachineBehaviour> StateBehaviours() { var n = m_state.Replace("_", "") + "State"; return m_behaviours.Where(b => b.GetType().Name == n).ToList(); }
+        List<StateMachineBehaviour> StateBehaviours()
+        {
+            Bind();
+            var n = m_state.Replace("_", "") + "State";
+            return m_behaviours.Where(b => m_stateOf.TryGetValue(b, out var s) ? s == m_state : b.GetType().Name == n).ToList();
+        }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
@@ -173,7 +194,11 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
         public void SetLayerWeight(int layerIndex, float weight) { }
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
-        public void Rebind() { m_params.Clear(); m_triggers.Clear(); m_state = ""; m_entered = false; m_stateTime = 0f; m_clip = null; }
+        public void Rebind()
+        {
+            m_params.Clear(); m_triggers.Clear(); m_state = ""; m_entered = false; m_stateTime = 0f; m_clip = null;
+            if (m_bound != null) foreach (var d in m_bound.m_defaults) m_params[Key(d.Key)] = d.Value;
+        }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
         [NonSerialized] bool m_entered;
@@ -190,8 +215,10 @@ namespace UnityEngine
         {
             Transition();
             Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
-            if (m_clip == null || !m_inState) { ExitState(); return; }
             int play = m_plays;
+            if (m_inState) foreach (var b in StateBehaviours()) if (play == m_plays) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
+            if (play != m_plays) return;
+            if (m_clip == null || !m_inState) { ExitState(); return; }
             FireEvents();
             if (play != m_plays || m_stateTime < m_clip.length) return;
             if (m_clip.isLooping && m_clip.length > 0f) { m_stateTime %= m_clip.length; m_eventsUpTo = -1f; }
@@ -202,13 +229,14 @@ namespace UnityEngine
         // One instance per behaviour type and animator, made on first request.
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
+            Bind();
             foreach (var b in m_behaviours) if (b is T t && b.GetType() == typeof(T)) return t;
             if (typeof(T).IsAbstract) return m_behaviours.OfType<T>().FirstOrDefault();
             var n = ScriptableObject.CreateInstance<T>();
             m_behaviours.Add(n);
             return n;
         }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { if (!typeof(T).IsAbstract) GetBehaviour<T>(); return m_behaviours.OfType<T>().ToArray(); }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { Bind(); if (!typeof(T).IsAbstract && !m_behaviours.OfType<T>().Any()) GetBehaviour<T>(); return m_behaviours.OfType<T>().ToArray(); }
     }
 
     public sealed class Animation : Behaviour

@@ -172,6 +172,9 @@ namespace UnityEngine
         internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
         // The state that follows a state when its clip ends.
         internal readonly Dictionary<string, string> m_nextStates = new Dictionary<string, string>();
+        // The behaviours its states hold (state, behaviour with its fields set) and its parameters' default values.
+        internal readonly List<KeyValuePair<string, StateMachineBehaviour>> m_stateBehaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
+        internal readonly Dictionary<string, object> m_defaults = new Dictionary<string, object>();
     }
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {

@@ -57,6 +57,12 @@ namespace UnityEngine
             foreach (var pair in nextStates ?? new Dictionary<string, string>()) controller.m_nextStates[pair.Key] = pair.Value;
             return controller;
         }
+        /// <summary>Gives a state of the controller a behaviour, its fields set as the controller asset holds them (each animator playing the
+        /// controller gets its own copy); a state also has the behaviours named after it.</summary>
+        public static void AddStateBehaviour(RuntimeAnimatorController controller, string state, StateMachineBehaviour behaviour) =>
+            controller.m_stateBehaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(state, behaviour));
+        /// <summary>A parameter's default value in the controller: an animator starts with it, and Rebind goes back to it.</summary>
+        public static void SetParameterDefault(RuntimeAnimatorController controller, string name, object value) => controller.m_defaults[name] = value;
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
