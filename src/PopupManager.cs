@@ -112,9 +112,8 @@ public class PopupManager : MonoBehaviour
 
     public void ProcessQueue()
     {
-        // Queue locks are not checked here, so a lock only delays showing until the last lock is
-        // removed and this runs again.
-        if (this._activePopups.Count == 0 && this._popupQueue.Count > 0)
+        // A queue lock delays showing until the last lock is removed and this runs again.
+        if (this._queueLockList.Count == 0 && this._activePopups.Count == 0 && this._popupQueue.Count > 0)
         {
             PopupData nextPopup = this._popupQueue.Dequeue();
             this.Show(nextPopup);
