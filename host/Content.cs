@@ -19,19 +19,35 @@ namespace Host
                 EngineLoop.RegisterPrefab("Characters/" + name, () => Character(name));
             }
 
+            EngineLoop.RegisterPrefab("Prefabs/TransitionEffect/SomeTimeLater", SomeTimeLater);
+            EngineLoop.RegisterPrefab("Prefabs/TaskIntroduce/TaskIntroducePopup", () => Project.Prefab("TaskIntroducePopup", typeof(RectTransform), typeof(TaskIntroducePopup)));
             EngineLoop.RegisterPrefab("Prefabs/CheatAnimationUI", () => Project.Prefab("CheatAnimationUI", typeof(RectTransform), typeof(CheatAnimation)));
 
-            // An area's locators: the group that holds its cutscene locators.
+            // An area's locators: the group that holds its cutscene locators, the named map points the cutscenes walk to.
             foreach (var name in Files("Prefabs/Rooms/Locators"))
             {
                 EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/" + name, () =>
                 {
                     var locators = EngineLoop.CreatePrefab(name, typeof(MapAreaLocatorController));
-                    EngineLoop.CreatePrefab("CutsceneLocators").transform.SetParent(locators.transform, false);
+                    var cutscene = EngineLoop.CreatePrefab("CutsceneLocators").transform;
+                    cutscene.SetParent(locators.transform, false);
+                    foreach (var point in CutsceneLocators)
+                    {
+                        var locator = EngineLoop.CreatePrefab(point.Key, typeof(MapLocator)).transform;
+                        locator.SetParent(cutscene, false);
+                        locator.localPosition = point.Value;
+                    }
+
                     return locators;
                 });
             }
         }
+
+        /// <summary>The room's cutscene locators.</summary>
+        private static readonly Dictionary<string, Vector3> CutsceneLocators = new Dictionary<string, Vector3>
+        {
+            { "Door", new Vector3(-4f, 0f, 0f) }, { "Counter", new Vector3(2f, 0f, 1f) }, { "Window", new Vector3(0f, 0f, 4f) },
+        };
 
         /// <summary>The names of the prefab files in a Resources folder.</summary>
         private static IEnumerable<string> Files(string folder)
@@ -41,17 +57,70 @@ namespace Host
         }
 
         /// <summary>
-        /// A character (injected when made): its agent, animator, body, item holder and dialog animation on its own
-        /// object, as the prefab's OnValidate wires them, and its speech balloon (on a canvas of its own).
+        /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the hidden container its text
+        /// tween shows in; the reveal removes the whole overlay.
+        /// </summary>
+        private static GameObject SomeTimeLater()
+        {
+            var overlay = EngineLoop.CreatePrefab("SomeTimeLater", typeof(RectTransform), typeof(Canvas));
+            var effect = Part<SomeTimeLaterTransEffect>("Wipe", overlay.transform);
+            effect.mask = Scenes.Child("Mask", effect.transform);
+            effect.textTweenContainer = Scenes.Child("TextTweenContainer", overlay.transform);
+            effect.textTweenContainer.gameObject.SetActive(false);
+            effect.toDestroy = overlay;
+            return overlay;
+        }
+
+        /// <summary>The characters' panel ids (their ids in the collection "Characters").</summary>
+        private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
+
+        /// <summary>
+        /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
+        /// or a story character's) on its own object, as the prefab's OnValidate wires them, its panel id, its animator
+        /// controller and its speech balloon (on a canvas of its own).
         /// </summary>
         private static GameObject Character(string name)
         {
-            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog)).GetComponent<CharacterControl>();
+            var customer = name.StartsWith("Customer");
+            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog),
+                customer ? typeof(CustomerAI) : typeof(CutsceneAI)).GetComponent<CharacterControl>();
             Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
+            Project.Set(control, "Customer", customer);
+            control.CharacterPanelId = CharacterIds[name];
+            control.GetComponent<Animator>().runtimeAnimatorController = CharacterAnimator();
             var balloon = Project.Prefab("SpeechBalloonCanvas", typeof(RectTransform), typeof(Canvas));
             Part<SpeechBalloon>("SpeechBalloon", balloon.transform);
             Project.Set(control, "SpeechBalloonPrefab", balloon);
             return control.gameObject;
+        }
+
+        /// <summary>
+        /// The characters' animator controller: idle; walking and running (WalkState moves the agent and stops it on
+        /// arrival); the actions PlayAction triggers by their enter parameter (a wave that ends, a looped clap); sitting,
+        /// and eating at the table. WalkSpeed is 1.
+        /// </summary>
+        private static RuntimeAnimatorController CharacterAnimator()
+        {
+            AnimationClip Loop(string clip) => new AnimationClip { name = clip, length = 1f, isLooping = true };
+            var controller = EngineLoop.CreateAnimatorController("Idle",
+                new Dictionary<string, string> { { "StartWalk", "Walk" }, { "StartRun", "Run" }, { "StopWalk", "Idle" }, { "Stop", "Idle" }, { "Wave", "Wave" }, { "Clap", "Clap" }, { "SitEat", "SitEat" } },
+                new Dictionary<string, string> { { "Wave", "Idle" }, { "SitEat", "Sit" } },
+                Loop("Idle"), Loop("Walk"), Loop("Run"), Loop("Clap"), Loop("Sit"), new AnimationClip { name = "Wave", length = 1f }, new AnimationClip { name = "SitEat", length = 1f });
+            EngineLoop.SetParameterDefault(controller, "WalkSpeed", 1f);
+            EngineLoop.AddStateBehaviour(controller, "Walk", ScriptableObject.CreateInstance<WalkState>());
+            EngineLoop.AddStateBehaviour(controller, "Run", ScriptableObject.CreateInstance<WalkState>());
+            EngineLoop.AddStateBehaviour(controller, "Wave", Action<WaveState>("Wave"));
+            EngineLoop.AddStateBehaviour(controller, "Clap", Action<ClapState>("Clap"));
+            EngineLoop.AddStateBehaviour(controller, "SitEat", Action<SitEatState>("SitEat"));
+            return controller;
+        }
+
+        private static T Action<T>(string enterParameter) where T : GenericAnimationStateBehaviour
+        {
+            var state = ScriptableObject.CreateInstance<T>();
+            state.EnterParameter = enterParameter;
+            state.RequiredItems = new List<int>();
+            return state;
         }
 
         /// <summary>

@@ -118,9 +118,13 @@ namespace Host
             var tasksButton = Add<Button>("TasksButton", hud.transform);
             Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
             Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
+            Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
-            Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
+            // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
+            var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
+            someTimeLater.mask = Child("Mask", someTimeLater.transform);
+            someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
             Add<MainSceneEventListener>("MainSceneEventListener");
             Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
             Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
