@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Linq;
+using FluxCore.DataGenerator;
+using Host;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Story
+{
+    /// <summary>
+    /// The cutscene commands (C1's list) played in the cutscenes of the collection "Cutscenes", each checked by its
+    /// effect as it runs.
+    /// </summary>
+    public class CutsceneCommandTests : StoryTest
+    {
+        private static Vector3 Point(string locator) => Object.FindObjectOfType<MapAreaLocatorController>().GetLocator(locator).transform.position;
+
+        private static bool Centred(Vector3 point) =>
+            Vector2.Distance(Camera.main.WorldToScreenPoint(point), new Vector2(Screen.width, Screen.height) / 2) < 1f;
+
+        private static bool HudShown() => GameObject.Find("Hud").transform.Find("BottomAreaAnimator").GetComponent<Animator>().GetBool("Visible");
+
+        // C1 (and C4, C5, C7, C8): Bruno's visit, one command after another, then the match-3 level.
+        [Fact]
+        public void BrunosVisitRunsEveryCommandInOrderThenEnds()
+        {
+            Start();
+            var ended = false;
+            Cutscenes.PlayCutsceneByName("bruno_visit").Then(() => ended = true);
+
+            // While it runs, the HUD is hidden and queued popups wait.
+            Assert.False(HudShown());
+            Popups.Queue<StarInfoPopup>();
+            Assert.False(Popups.IsOpen<StarInfoPopup>());
+
+            // PetNameEnter (C4): the pet's name is saved.
+            Until(Popups.IsOpen<PetNameEnterPopup>);
+            Enter(Popups.GetActivePopup<PetNameEnterPopup>(), "Rex");
+            Assert.Equal("Rex", Get<DataManager>().GetFluxData<FluxCommonData>("Common").PetName);
+
+            // CameraZoomTo, CharacterCreateAndSet, CameraToPoint.
+            var camera = Camera.main;
+            Until(() => Mathf.Approximately(camera.orthographicSize, 5f));
+            Until(() => Character("Bruno") != null);
+            var bruno = Character("Bruno");
+            Assert.True(IsAt(bruno, Point("Door")));
+            Assert.Equal(90f, bruno.transform.eulerAngles.y, 1);
+            Until(() => Centred(Point("Door")));
+
+            // CharacterWalkToWithCamera: the camera follows Bruno to the counter.
+            Until(() => bruno.IsMoving);
+            EngineLoop.Frames(30);
+            Assert.True(Centred(bruno.transform.position));
+            Until(() => IsAt(bruno, Point("Counter")) && !bruno.IsMoving);
+
+            // CharacterLookAt, CharacterWave, CharacterPlayAnimation (a clap of 1 s).
+            Until(() => Vector3.Angle(bruno.transform.forward, Point("Window") - bruno.transform.position) < 1f);
+            Until(() => Plays(bruno, "Wave"));
+            Until(() => Plays(bruno, "Clap"));
+            var clap = Time.time;
+            Until(() => !Plays(bruno, "Clap"));
+            Assert.InRange(Time.time - clap, 0.9f, 1.2f);
+
+            // CharacterSetDialogAnimation, StartDialog: Bruno claps through his dialog.
+            Assert.True(EngineLoop.RunUntil(() => DialogWindow.instance != null && DialogWindow.instance.gameObject.activeSelf, 5));
+            EngineLoop.Frames(2);
+            Assert.True(Plays(bruno, "Clap"));
+            Until(() => DialogWindow.instance.Speech.text.text == "Morning! I brought fresh rolls for everyone.");
+            Until(() => Plays(bruno, "Idle"));
+
+            // CharacterSpeech (C5): each speaker's line in turn, the names filled in.
+            Until(() => Says(bruno) == "Is Rex hungry, Ada?");
+            var meg = Character("Meg");
+            Until(() => Says(meg) == "Always!");
+
+            // CharacterWalkTo, CharacterCustomWalkTo (running at twice the speed), CharacterRandomWalkTo.
+            Until(() => IsAt(meg, Point("Door")) && !meg.IsMoving);
+            Until(() => Plays(bruno, "Run"));
+            Assert.Equal(2.4f, bruno.GetComponent<NavMeshAgent>().speed, 3);
+            Until(() => IsAt(bruno, Point("Window")) && !bruno.IsMoving);
+            Until(() => (IsAt(meg, Point("Counter")) || IsAt(meg, Point("Window"))) && !meg.IsMoving);
+
+            // CharacterKeepAfterCutscene (no keep), CharacterDestroy, FoodUnlock, SubCutscene (task4_post turns Meg).
+            Until(() => bruno == null);
+            Until(() => Mathf.Abs(Mathf.DeltaAngle(meg.transform.eulerAngles.y, 90f)) < 0.5f);
+            Assert.Equal("bruno_visit", Cutscenes.currentCutscene.CutsceneName);
+
+            // SomeTimeLaterTransition (C8): the overlay closes over the scene and says so.
+            Until(() => GameObject.Find("SomeTimeLater(Clone)")?.GetComponentsInChildren<Text>().Any(t => t.text == "Some time later...") == true);
+            // PlayCustomMapAnimation: the map animation plays for its half second.
+            Until(() => GameObject.Find("Sparkle(Clone)") != null);
+            Until(() => GameObject.Find("Sparkle(Clone)") == null);
+            // SomeTimeLaterTransition: the scene's transition opens.
+            Until(() => GameObject.Find("SomeTimeLaterCanvas") == null);
+
+            // NewTaskIntroduce (C7): a row per active quest, then the popup goes.
+            Until(() => Object.FindObjectsOfType<TaskIntroduceItem>().Length == Get<ExtendedQuestManager>().GetActiveQuests().Count);
+            Assert.NotEmpty(Object.FindObjectsOfType<TaskIntroduceItem>());
+
+            // StartMatch3: the level loads; the cutscene has ended and the queued popup shows.
+            Until(() => ended);
+            Assert.Null(Cutscenes.currentCutscene);
+            Assert.True(Popups.IsOpen<StarInfoPopup>());
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(Scenes.Match3).isLoaded, 10));
+        }
+    }
+}
