@@ -119,6 +119,7 @@ namespace Host
             Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
             Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
             Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
