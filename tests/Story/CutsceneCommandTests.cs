@@ -106,5 +106,56 @@ namespace Tests.Story
             Assert.True(Popups.IsOpen<StarInfoPopup>());
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(Scenes.Match3).isLoaded, 10));
         }
+    
+        // CharacterUnlock and StartDialog (task1_pre), CharacterSpeechBalloon (task1_post), StartFoodUnlockProcess
+        // (task3_post): the tasks' cutscenes.
+        [Fact]
+        public void TheTasksCutscenesUnlockMegSpeakAndUnlockTheBread()
+        {
+            Start();
+            Cutscenes.PlayCutsceneByName("task1_pre");
+            Assert.True(Get<CharacterInfoManager>().IsUnlocked("1"));
+            Assert.True(Get<BadgeManager>().HasBadge("taskpopup.contacts.character1"));
+            Until(() => DialogWindow.instance?.Speech.text.text == "Look at all this dust! Let's start with the floor.");
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+
+            Cutscenes.PlayCutsceneByName("task1_post");
+            Assert.Equal("Much better!", Says(Character("Meg")));
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+
+            // The tasks list opens on the cookbook; once it is closed, the bread is unlocked with its badges.
+            Cutscenes.PlayCutsceneByName("task3_post");
+            Until(Popups.IsOpen<TasksPopup>);
+            var food = Get<FoodManager>();
+            Assert.False(food.IsUnlocked("1"));
+            EngineLoop.Frame();
+            EngineLoop.Click(Popups.GetActivePopup<TasksPopup>().transform.Find("CloseButton").gameObject);
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            Assert.True(food.IsUnlocked("1"));
+            Assert.True(Get<BadgeManager>().HasBadge("taskpopup.cookbook.food1"));
+        }
+
+        // MakeMatch3Conclusion (meg_spawn): Meg comments on this session's last match only.
+        [Fact]
+        public void MegCommentsOnThisSessionsLastMatchOnly()
+        {
+            Start();
+            // A level won on its last move, in an earlier session.
+            Get<Match3ResultTracker>().OnMatch3End(true, 0, 5);
+            EngineLoop.Reset(DataPath);
+            StartGame(() => Cutscenes.IsReady() && !Cutscenes.IsAnyCutsceneRunning());
+            var meg = Character("Meg");
+            var ended = false;
+            Cutscenes.PlayCutsceneByName("meg_spawn").Then(() => ended = true);
+            Assert.True(ended);
+            Assert.NotEqual("Phew, on the very last move!", Says(meg));
+
+            // This session's level, won the same way, as its end reports it.
+            Get<Match3ResultTracker>().OnMatch3End(true, 0, 5);
+            Cutscenes.PlayCutsceneByName("meg_spawn");
+            Until(() => Plays(meg, "Wave"));
+            Assert.Equal("Phew, on the very last move!", Says(meg));
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+        }
     }
 }

@@ -21,7 +21,9 @@ namespace Tests.Story
             var session = GameServer.StartSession("player");
             GameServer.PutSection("player", session, "Common", "{\"Level\":2,\"Name\":\"Ada\"}", 2);
             GameServer.PutSection("player", session, "Unlock", "{\"Area\":[1]}", 0);
-            StartGame(() => Cutscenes.IsReady() && !Cutscenes.IsAnyCutsceneRunning());
+            StartGame(() => Cutscenes.IsReady() && !Cutscenes.IsAnyCutsceneRunning() && Character("Meg") != null);
+            // Meg, made as the scene starts, starts on the next frame.
+            EngineLoop.Frame();
         }
 
         /// <summary>Runs until the condition holds (at most 10 s), tapping Next in the dialogs meanwhile.</summary>

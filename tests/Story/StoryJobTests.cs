@@ -1,0 +1,55 @@
+using System.Linq;
+using Backend;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Story
+{
+    /// <summary>The story jobs around the cutscenes: dialogs (C2) and the intro (C11).</summary>
+    public class StoryJobTests : StoryTest
+    {
+        private static bool Shown(GameObject button) => button.activeInHierarchy;
+
+        // C2: each speech types out; Next moves on, Skip ends the dialog (logged); the speaker's balloon shows meanwhile.
+        [Fact]
+        public void ADialogTypesOutItsSpeechesAndMovesOnOrIsSkipped()
+        {
+            Start();
+            var ended = false;
+            var subscriber = new DialogSub { OnDialogEnd = () => ended = true };
+            Get<DialogManager>().AddDelegate(subscriber);
+            Get<DialogManager>().StartDialog("gamestart_1");
+            Assert.Equal("...", Says(Character("Meg")));
+            var window = DialogWindow.instance;
+            const string first = "Oh, hello! You must be the new chef. Welcome to our little cafe!";
+            Assert.True(EngineLoop.RunUntil(() => window.Speech.text.text.Length > 0, 5));
+            Assert.True(first.StartsWith(window.Speech.text.text) && window.Speech.text.text != first);
+            Assert.True(EngineLoop.RunUntil(() => !window.Speech.isLoading && Shown(window.NextButton.gameObject), 5));
+            Assert.Equal(first, window.Speech.text.text);
+
+            EngineLoop.Click(window.NextButton.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => window.Speech.text.text == "I'm Meg. What's your name?" && Shown(window.SkipButton.gameObject), 5));
+            Assert.False(ended);
+            EngineLoop.Click(window.SkipButton.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => ended && !window.gameObject.activeSelf, 5));
+            Assert.NotEqual("...", Says(Character("Meg")));
+            Assert.True(EngineLoop.RunUntil(() => GameServer.ReadLog("player").Any(l => l.Contains("\"id\":200102,")), 10));
+        }
+
+        // C11: the intro slides its text for 4 s, Escape cannot end it, and its callback runs when it goes.
+        [Fact]
+        public void TheIntroPlaysFourSecondsWhateverIsPressed()
+        {
+            Start();
+            var done = false;
+            Popups.Show<IntroPopup>().Init(() => done = true);
+            EngineLoop.RunSeconds(1);
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunSeconds(2.5f);
+            Assert.True(Popups.IsOpen<IntroPopup>());
+            Assert.False(done);
+            Assert.True(EngineLoop.RunUntil(() => done, 1));
+            Assert.False(Popups.IsOpen<IntroPopup>());
+        }
+    }
+}
