@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using com.calnero.managers.exchangeManager;
+using FluxCore.DataGenerator;
+using Tests.Story;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Samples
+{
+    /// <summary>
+    /// The testers and context-menu hooks (T8–T13) in the main scene: each tester is placed as its test scene holds
+    /// it, and the method the engine or the editor calls is called.
+    /// </summary>
+    public class TesterTests : StoryTest
+    {
+        /// <summary>A copy of a prefab with the components (its other content placeholders), injected from the main scene.</summary>
+        private static GameObject Place(string name, params System.Type[] components) => Object.Instantiate(global::Host.Project.Prefab(name, components));
+
+        /// <summary>Calls a context-menu or inspector-button method, as the editor does.</summary>
+        private static object Call(object target, string method) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+
+        private static T Part<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        // T8: the tester's sprite is set from its map atlas, then released.
+        [Fact]
+        public void TheAtlasTesterLoadsAndReleasesItsSprite()
+        {
+            Start();
+            var tester = Place("AtlasTester", typeof(SpriteRenderer), typeof(AtlasManagerTester)).GetComponent<AtlasManagerTester>();
+            var renderer = tester.GetComponent<SpriteRenderer>();
+            EngineLoop.Frame();
+            tester.LoadSprite();
+            Assert.True(EngineLoop.RunUntil(() => renderer.sprite != null, 5));
+            Assert.Equal("area1-Area_1_messy_items-OldChairType1_2", renderer.sprite.name);
+            tester.ReleaseSprite();
+            Assert.Null(renderer.sprite);
+            tester.ReleaseUnusedAssets();
+        }
+
+        // T9: the chosen variants of the furniture under "Items" show, with a test character on each of their seats.
+        [Fact]
+        public void TheSitTesterSeatsTestCharactersOnTheChosenFurniture()
+        {
+            Start();
+            var characters = new GameObject("TestCharacters").transform;
+            Get<CharacterManager>().CreateOrGetCharacter("Janet").transform.SetParent(characters);
+            var room = new GameObject("Room").transform;
+            var items = new GameObject("Items").transform;
+            items.SetParent(room);
+            var stool = new GameObject("Stool").transform;
+            stool.SetParent(items);
+            var stoolSeat = Seat(stool, new Vector3(1, 0, 0));
+            var sofa = new GameObject("Sofa").transform;
+            sofa.SetParent(items);
+            var skins = new GameObject("Skin").transform;
+            skins.SetParent(new GameObject("Visual").transform);
+            skins.parent.SetParent(sofa);
+            var variants = new[] { "A", "B", "C" }.Select(n => new GameObject(n).transform).ToList();
+            variants.ForEach(v => v.SetParent(skins));
+            var variantSeats = variants.Select(v => new[] { Seat(v, new Vector3(3, 0, 0)), Seat(v, new Vector3(4, 0, 0)) }).ToList();
+            var tester = room.gameObject.AddComponent<MapAreaSitTester>();
+            tester.Messy = true;
+            EngineLoop.Frames(3);
+            Assert.Single(stoolSeat.GetComponentsInChildren<CharacterControl>());
+            Assert.True(Vector3.Distance(stoolSeat.GetComponentInChildren<CharacterControl>().transform.position, stoolSeat.position) < 0.01f);
+            Assert.All(variants, v => Assert.False(v.gameObject.activeSelf));
+
+            tester.NiceB = true;
+            EngineLoop.Frames(3);
+            Assert.True(variants[1].gameObject.activeSelf);
+            Assert.False(variants[0].gameObject.activeSelf);
+            Assert.All(variantSeats[1], s => Assert.Single(s.GetComponentsInChildren<CharacterControl>()));
+            Assert.Single(stoolSeat.GetComponentsInChildren<CharacterControl>());
+        }
+
+        private static Transform Seat(Transform item, Vector3 position)
+        {
+            var seat = new GameObject("Sit", typeof(ItemSitMapLocator)).transform;
+            seat.SetParent(item);
+            seat.position = position;
+            return seat;
+        }
+
+        // T10: the offer tester asks for a new offer and logs the offer's state and its signals.
+        [Fact]
+        public void TheOfferTesterRequestsAnOfferAndLogsIt()
+        {
+            Start();
+            var tester = Place("SpecialOfferTest", typeof(SpecialOfferTest)).GetComponent<SpecialOfferTest>();
+            var log = new List<string>();
+            Application.logMessageReceived += (line, stack, type) => log.Add(line);
+            EngineLoop.Frame();
+            var offers = Get<SpecialOfferManager>();
+            Assert.True(EngineLoop.RunUntil(offers.HaveActiveOffer, 5));
+            Call(tester, "IsActive");
+            Assert.Contains("[SpecialOffer] active: True, id 1", log);
+
+            // The offer runs out after a day, and may come again three days after it was shown.
+            EngineLoop.FrameTime = 1800;
+            Assert.True(EngineLoop.RunUntil(() => !offers.HaveActiveOffer(), 86400 + 3600));
+            Assert.Contains("[SpecialOffer] id: 1, started  False", log);
+            EngineLoop.RunSeconds(2 * 86400);
+            Call(tester, "RequestNewOffer");
+            Assert.Contains("[SpecialOffer] id: 1, started  True", log);
+        }
+
+        // T11: one button per animator clip, and a typed name, jump the character to that animation.
+        [Fact]
+        public void TheAnimationTesterJumpsToAnyAnimation()
+        {
+            Start();
+            var meg = Character("Meg");
+            var ui = new GameObject("TestSceneUI", typeof(RectTransform)).AddComponent<TestSceneUI>();
+            ui.CharacterControl = meg;
+            ui.JumpInputField = Part<InputField>("JumpInput", ui.transform);
+            ui.TextJumpButton = Part<Button>("JumpButton", ui.transform);
+            ui.DirectJumpButton = Part<Button>("AnimationButton", ui.transform);
+            Part<Text>("Label", ui.DirectJumpButton.transform);
+            EngineLoop.Frame();
+
+            var buttons = ui.GetComponentsInChildren<Button>().Where(b => b.name.StartsWith("AnimationButton")).ToList();
+            Assert.Equal(meg.GetComponent<Animator>().runtimeAnimatorController.animationClips.Select(c => c.name), buttons.Select(b => b.GetComponentInChildren<Text>().text));
+            EngineLoop.Click(buttons.First(b => b.GetComponentInChildren<Text>().text == "Clap").gameObject);
+            Assert.True(Plays(meg, "Clap"));
+            ui.JumpInputField.text = "Sit";
+            EngineLoop.Click(ui.TextJumpButton.gameObject);
+            Assert.True(Plays(meg, "Sit"));
+        }
+
+        // T13: the editor's context-menu hooks run the real behaviour.
+        [Fact]
+        public void TheContextMenuHooksRunTheirBehaviour()
+        {
+            Start();
+            int Saved(string section, int type) => Get<DataManager>().GetFluxData<FluxInventoryData>("Inventory").Score.TryGetValue(type.ToString(), out var v) ? v : 0;
+            var coins = Saved("Score", (int)ScoreType.Coin);
+            // AfterCutsceneRewardGiver "AddRewards": 500 coins are counted at once.
+            Call(Object.FindObjectOfType<AfterCutsceneRewardGiver>(), "DebugAddRewards");
+            Assert.Equal(coins + 500, Saved("Score", (int)ScoreType.Coin));
+
+            // InboxItemLifeReceived "TestTween": five lives fly to the HUD of a player who has none left.
+            Get<LifeManager>().SpendLife(5, 0);
+            var inbox = Place("InboxItemLifeReceived", typeof(RectTransform), typeof(InboxItemLifeReceived)).GetComponent<InboxItemLifeReceived>();
+            EngineLoop.Frame();
+            Call(inbox, "DebugTestTween");
+            Assert.True(EngineLoop.RunUntil(() => Get<LifeManager>().GetLife() == 5, 10));
+
+            // CharacterControl "Wave", SpeechBalloon "Show" and "BigTest".
+            var meg = Character("Meg");
+            meg.ContexWave();
+            Assert.True(EngineLoop.RunUntil(() => Plays(meg, "Wave"), 3));
+            Call(meg.SpeechBalloon, "BigTest");
+            Assert.StartsWith("Reference site about Lorem Ipsum", meg.SpeechBalloon.GetComponentInChildren<Text>(true).text);
+
+            // TaskItemSlider "Test2": two steps, the first filled after 3 s.
+            var slider = Place("TaskItemSlider", typeof(RectTransform), typeof(TaskItemSlider)).GetComponent<TaskItemSlider>();
+            EngineLoop.Frame();
+            Call(slider, "Test2");
+            EngineLoop.RunSeconds(3.5f);
+            Assert.Equal("1/2", slider.GetComponentsInChildren<Text>(true).Single(t => t.name == "RatioText").text);
+
+            // ItemHoldArrowController "StartAnimation": the arrow fades in, then the promise resolves.
+            var arrow = new GameObject("ItemHoldArrow").AddComponent<ItemHoldArrowController>();
+            arrow.partList.Add(Part<Image>("Part", arrow.transform));
+            var done = false;
+            arrow.StartAnimation().Then(() => done = true);
+            Assert.True(EngineLoop.RunUntil(() => done, 1));
+            Assert.Equal(1f, arrow.partList[0].color.a);
+
+            // ExchangeSpriteCollection "Sort": by type, then subtype.
+            var sprites = ScriptableObject.CreateInstance<ExchangeSpriteCollection>();
+            sprites.ExchangeSprites = new List<ExchangeSpriteCollection.ExchangeSprite>
+            {
+                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Score, SubType = 2 },
+                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Booster, SubType = 1 },
+                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Score, SubType = 1 },
+            };
+            sprites.Sort();
+            Assert.Equal(new[] { (ExchangeType.Score, 1), (ExchangeType.Score, 2), (ExchangeType.Booster, 1) }.OrderBy(p => p.Item1).ThenBy(p => p.Item2),
+                sprites.ExchangeSprites.Select(s => (s.Type, s.SubType)));
+        }
+    }
+}
