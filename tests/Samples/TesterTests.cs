@@ -136,6 +136,30 @@ namespace Tests.Samples
             Assert.True(Plays(meg, "Sit"));
         }
 
+        // T12: set to run after the main scene loads (as CheatQuest's AutoPlay does), the auto-player starts for staff at the
+        // top level with stars to spare, and its stop button ends it; run again (as CheatAutoPlay does), it opens the
+        // tasks list through the tasks button after 2 s.
+        [Fact]
+        public void TheAutoPlayerRunsAfterTheSceneLoadsUntilStopped()
+        {
+            ReturningPlayer(staff: true);
+            AutoPlayer.RunAfterMainSceneLoader = true;
+            StartGame(() => Object.FindObjectOfType<AutoPlayer>()?.transform.Find("StopButton")?.gameObject.activeSelf == true);
+            Assert.Equal(100, Get<MockScoreManager>().GetLevel());
+            var player = Object.FindObjectOfType<AutoPlayer>();
+            var stop = player.transform.Find("StopButton").gameObject;
+            EngineLoop.Click(stop);
+            Assert.False(stop.activeSelf);
+            Assert.False(AutoPlayer.RunAfterMainSceneLoader);
+            EngineLoop.RunSeconds(3);
+            Assert.False(Popups.IsOpen<TasksPopup>());
+
+            player.Run();
+            EngineLoop.RunSeconds(1.5f);
+            Assert.False(Popups.IsOpen<TasksPopup>());
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TasksPopup>(), 1));
+        }
+
         // T13: the editor's context-menu hooks run the real behaviour.
         [Fact]
         public void TheContextMenuHooksRunTheirBehaviour()
