@@ -447,7 +447,9 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var dir = Path.Combine(Root, (path ?? "").Replace('\\', '/').Trim('/'));
-            return AssetFiles.All(dir).Where(f => AssetFiles.Fits(f, systemTypeInstance)).Select(f => AssetFiles.Get(f, systemTypeInstance, s_cache)).Where(o => o != null).ToArray();
+            // Each file as Load gives it (a prefab the host gave content has it).
+            return AssetFiles.All(dir).Where(f => AssetFiles.Fits(f, systemTypeInstance))
+                .Select(f => Load(Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/'), systemTypeInstance)).Where(o => o != null).ToArray();
         }
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
