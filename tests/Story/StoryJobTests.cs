@@ -1,11 +1,15 @@
 using System.Linq;
 using Backend;
+using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Story
 {
-    /// <summary>The story jobs around the cutscenes: dialogs (C2) and the intro (C11).</summary>
+    /// <summary>The story jobs around the cutscenes: dialogs (C2), the intro (C11) and the cutscene editor's helpers (C14).</summary>
     public class StoryJobTests : StoryTest
     {
         private static bool Shown(GameObject button) => button.activeInHierarchy;
@@ -50,6 +54,37 @@ namespace Tests.Story
             Assert.False(done);
             Assert.True(EngineLoop.RunUntil(() => done, 1));
             Assert.False(Popups.IsOpen<IntroPopup>());
+        }
+    
+        // C14: in the cutscene editor scene, the characters and their animations (the looped ones marked) are listed, an
+        // option is found in a dropdown, and the map camera holds still while the pointer is over the editor's UI.
+        [Fact]
+        public void TheCutsceneEditorListsCharactersAndTheirAnimations()
+        {
+            Scenes.RegisterAll();
+            Project.Start();
+            SceneManager.LoadScene(Scenes.CutsceneEditor);
+            Assert.True(EngineLoop.RunUntil(() => ItemDataManager.IsManagerActiveAndReady(), 10));
+
+            var characters = CSECharacterHelper.GetCharacterList().OrderBy(n => n).ToList();
+            Assert.Equal(new[] { "Bruno", "Customer1", "Janet", "Meg" }, characters);
+            Assert.Equal(new[] { ("Wave", false), ("Clap", true), ("SitEat", false) },
+                CSECharacterHelper.GetAnimationListOfCharacter("Meg").Select(a => (a.name, a.isLoopable)));
+            var dropdown = new GameObject("CharacterDropdown", typeof(RectTransform)).AddComponent<Dropdown>();
+            dropdown.AddOptions(characters);
+            Assert.Equal(2, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Janet"));
+            Assert.Equal(4, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Nobody"));
+
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var camera = Camera.main.gameObject.AddComponent<IsometricCamera>();
+            Project.Set(new GameObject("RaycastBlocker").AddComponent<CutsceneEditorRaycastBlocker>(), "IsometricCamera", camera);
+            EngineLoop.Frame();
+            Assert.True(camera.enabled);
+            EngineLoop.Click(dropdown.gameObject);
+            EngineLoop.Frame();
+            Assert.False(camera.enabled);
+            EngineLoop.Frames(2);
+            Assert.True(camera.enabled);
         }
     }
 }
