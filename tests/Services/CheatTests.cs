@@ -346,7 +346,7 @@ namespace Tests.Services
             Assert.Equal("Notification Title", scheduled.Title);
         }
 
-        // CH19
+        // CH19: the panel lists the characters and the first one's animations, plays one, and goes.
         [Fact]
         public void TheAnimationPanelPlaysACharactersAnimation()
         {
@@ -355,6 +355,19 @@ namespace Tests.Services
             Apply();
             var panel = Object.FindObjectOfType<CheatAnimation>();
             Assert.Equal("DialogCanvas", panel.transform.parent.name);
+            EngineLoop.Frame();
+            var dropdowns = panel.GetComponentsInChildren<Dropdown>(true);
+            Assert.Equal(new[] { "Meg", "Bruno", "Janet", "Customer1" }, dropdowns.Single(d => d.name == "CharacterDropdown").options.Select(o => o.text));
+            Assert.Equal(new[] { "Wave", "Clap", "SitEat" }, dropdowns.Single(d => d.name == "AnimationDropdown").options.Select(o => o.text));
+
+            // Play: a new Meg, turned to the default 135°, waves.
+            EngineLoop.Click(panel.transform.Find("PlayButton").gameObject);
+            var meg = UnityEngine.GameObject.Find("Meg");
+            Assert.Equal(135f, meg.transform.eulerAngles.y, 1);
+            Assert.True(EngineLoop.RunUntil(() => meg.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Wave"), 2));
+            EngineLoop.Click(panel.transform.Find("ExitButton").gameObject);
+            EngineLoop.Frame();
+            Assert.True(panel == null && meg == null);
         }
 
         // CH20
