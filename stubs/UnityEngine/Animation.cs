@@ -109,7 +109,12 @@ namespace UnityEngine
         public void SetInteger(int id, int value) => m_params[id] = value;
         public int GetInteger(string name) => Get<int>(StringToHash(name));
         public int GetInteger(int id) => Get<int>(id);
-        public void SetBool(string name, bool value) => m_params[Key(name)] = value;
+        // A bool set to a new value also fires the transition named after the change ("Visible=true"), as a condition on it leads on.
+        public void SetBool(string name, bool value)
+        {
+            if (GetBool(name) != value) { m_triggers.Remove(StringToHash(name + "=" + !value)); m_triggers.Add(Key(name + "=" + value)); }
+            m_params[Key(name)] = value;
+        }
         public void SetBool(int id, bool value) => m_params[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
         public bool GetBool(int id) => Get<bool>(id);
