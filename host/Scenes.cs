@@ -127,7 +127,15 @@ namespace Host
             someTimeLater.mask = Child("Mask", someTimeLater.transform);
             someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
             Add<MainSceneEventListener>("MainSceneEventListener");
-            Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
+            // The HUD's top right area: it slides back in when shown again ("Visible"), its clip's end saying the HUD is
+            // ready to the reward giver beside it.
+            var topRight = Add<Animator>("TopRightArea", hud.transform);
+            Project.Set(hud.GetComponent<Hud>(), "TopRightAreaAnimator", topRight);
+            topRight.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Shown",
+                new Dictionary<string, string> { { "Visible=True", "Show" }, { "Visible=False", "Hidden" } }, new Dictionary<string, string> { { "Show", "Shown" } },
+                Clip("Show", 0.3f, "OnHudReady"));
+            EngineLoop.SetParameterDefault(topRight.runtimeAnimatorController, "Visible", true);
+            Project.Set(topRight.gameObject.AddComponent<AfterCutsceneRewardGiver>(), "HudController", hud);
             Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
         }
 
