@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Story
 {
-    /// <summary>The story jobs around the cutscenes: dialogs (C2), the intro (C11) and the cutscene editor's helpers (C14).</summary>
+    /// <summary>The story jobs around the cutscenes: dialogs (C2), task rewards (C9), the intro (C11) and the cutscene editor's helpers (C14).</summary>
     public class StoryJobTests : StoryTest
     {
         private static bool Shown(GameObject button) => button.activeInHierarchy;
@@ -38,6 +38,33 @@ namespace Tests.Story
             Assert.True(EngineLoop.RunUntil(() => ended && !window.gameObject.activeSelf, 5));
             Assert.NotEqual("...", Says(Character("Meg")));
             Assert.True(EngineLoop.RunUntil(() => GameServer.ReadLog("player").Any(l => l.Contains("\"id\":200102,")), 10));
+        }
+
+        // C9: a task's reward counts at once, and lands (with the coin animation) 2 s after the HUD is back from the
+        // task's cutscenes.
+        [Fact]
+        public void ATasksRewardLandsTwoSecondsAfterTheHudIsBack()
+        {
+            Start();
+            var inventory = Get<com.calnero.managers.inventoryManager.InventoryManager>();
+            inventory.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.Score, (int)ScoreType.Star, 1));
+            int Coins() => inventory.GetValue(ExchangeType.Score, (int)ScoreType.Coin);
+            // The tasks list offers the first quest, whose first cutscene plays.
+            Program.Run("press Hud/TasksButton");
+            Assert.True(EngineLoop.RunUntil(() => Cutscenes.IsAnyCutsceneRunning(), 5));
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            EngineLoop.RunSeconds(1);
+
+            var task = Object.FindObjectsOfType<TaskItem>().Single(i => i.ActiveQuest.Id == 29);
+            EngineLoop.Click(task.transform.Find("TaskButton").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => !Popups.IsOpen<TasksPopup>(), 10));
+            Assert.Equal(20, Get<FluxCore.DataGenerator.DataManager>().GetFluxData<FluxInventoryData>("Inventory").Score["1"]);
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            var back = Time.time;
+            Assert.Equal(0, Coins());
+            Assert.True(EngineLoop.RunUntil(() => Coins() == 20, 3));
+            Assert.InRange(Time.time - back, 2f, 2.5f);
+            Assert.True(GameObject.Find("Hud").transform.Find("CoinAnimator").GetComponent<Animator>().IsTriggerSet("Play"));
         }
 
         // C11: the intro slides its text for 4 s, Escape cannot end it, and its callback runs when it goes.
