@@ -53,6 +53,9 @@ namespace FluxCore
 
         private IEnumerator CheckPeriodically()
         {
+            // As FluxManager's first call: on a later frame, after the objects made with this one (the loading
+            // screen that listens for a lost connection) have started.
+            yield return null;
             while (true)
             {
                 CheckNetwork();
