@@ -82,7 +82,9 @@ namespace UnityEngine
         // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
         public static int StringToHash(string name) { unchecked { uint h = 2166136261; foreach (var c in name ?? "") { h ^= c; h *= 16777619; } return (int)h; } }
         int Key(string name) { int h = StringToHash(name); m_names[h] = name; return h; }
-        T Get<T>(int hash) => m_params.TryGetValue(hash, out var v) && v is T t ? t : default;
+        // A parameter not set yet has its controller's default value.
+        T Get<T>(int hash) => (m_params.TryGetValue(hash, out var v) || runtimeAnimatorController != null
+            && runtimeAnimatorController.m_defaults.TryGetValue(runtimeAnimatorController.m_defaults.Keys.FirstOrDefault(k => StringToHash(k) == hash) ?? "", out v)) && v is T t ? t : default;
 
         public void SetFloat(string name, float value) => m_params[Key(name)] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
@@ -158,7 +160,14 @@ namespace UnityEngine
                 if (play != m_plays) return;
             }
         }
-        List<StateMachineBehaviour> StateBehaviours() { var n = m_state.Replace("_", "") + "State"; return m_behaviours.Where(b => b.GetType().Name == n).ToList(); }
+        List<StateMachineBehaviour> StateBehaviours()
+        {
+            var n = m_state.Replace("_", "") + "State";
+            // The controller's behaviour of this state is made the first time the state is entered.
+            var type = runtimeAnimatorController?.m_behaviours.FirstOrDefault(t => t.Name == n);
+            if (type != null && !m_behaviours.Any(b => b.GetType() == type)) m_behaviours.Add(ScriptableObject.CreateInstance(type) as StateMachineBehaviour);
+            return m_behaviours.Where(b => b.GetType().Name == n).ToList();
+        }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
@@ -191,6 +200,8 @@ namespace UnityEngine
             Transition();
             Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
             if (m_clip == null || !m_inState) { ExitState(); return; }
+            int played = m_plays;
+            foreach (var b in StateBehaviours()) { b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); if (played != m_plays) return; }
             int play = m_plays;
             FireEvents();
             if (play != m_plays || m_stateTime < m_clip.length) return;

@@ -172,6 +172,9 @@ namespace UnityEngine
         internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
         // The state that follows a state when its clip ends.
         internal readonly Dictionary<string, string> m_nextStates = new Dictionary<string, string>();
+        // The parameters' default values, and the state machine behaviours put on its states (a state has the ones named after it).
+        internal readonly Dictionary<string, object> m_defaults = new Dictionary<string, object>();
+        internal readonly List<Type> m_behaviours = new List<Type>();
     }
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {

@@ -57,6 +57,14 @@ namespace UnityEngine
             foreach (var pair in nextStates ?? new Dictionary<string, string>()) controller.m_nextStates[pair.Key] = pair.Value;
             return controller;
         }
+        /// <summary>Gives the controller's parameters default values (a parameter not set reads its default) and puts state machine
+        /// behaviours on its states: an animator in a state calls the behaviour named after it ("Walk" has WalkState) on entry, each frame and on exit.</summary>
+        public static RuntimeAnimatorController SetStateMachine(RuntimeAnimatorController controller, IDictionary<string, object> defaults, params Type[] behaviours)
+        {
+            foreach (var pair in defaults ?? new Dictionary<string, object>()) controller.m_defaults[pair.Key] = pair.Value;
+            controller.m_behaviours.AddRange(behaviours);
+            return controller;
+        }
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
