@@ -19,16 +19,7 @@ namespace Host
                 EngineLoop.RegisterPrefab("Characters/" + name, () => Character(name));
             }
 
-            // An area's locators: the group that holds its cutscene locators.
-            foreach (var name in Files("Prefabs/Rooms/Locators"))
-            {
-                EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/" + name, () =>
-                {
-                    var locators = EngineLoop.CreatePrefab(name, typeof(MapAreaLocatorController));
-                    EngineLoop.CreatePrefab("CutsceneLocators").transform.SetParent(locators.transform, false);
-                    return locators;
-                });
-            }
+            Map.Register();
         }
 
         /// <summary>The names of the prefab files in a Resources folder.</summary>
@@ -38,14 +29,27 @@ namespace Host
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
         }
 
+        /// <summary>The characters' ids in the "Characters" collection.</summary>
+        private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
+
         /// <summary>
-        /// A character (injected when made): its agent, animator, body, item holder and dialog animation on its own
-        /// object, as the prefab's OnValidate wires them, and its speech balloon (on a canvas of its own).
+        /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
+        /// own, else the idle cutscenes') on its own object, as the prefab's OnValidate wires them, its id, and its speech
+        /// balloon (on a canvas of its own). Its animator walks on StartWalk (the Walk state's WalkState moves the agent)
+        /// and stops on StopWalk, at WalkSpeed 1.
         /// </summary>
         private static GameObject Character(string name)
         {
-            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog)).GetComponent<CharacterControl>();
+            var customer = name.StartsWith("Customer");
+            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog),
+                customer ? typeof(CustomerAI) : typeof(CutsceneAI)).GetComponent<CharacterControl>();
             Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
+            Project.Set(control, "Customer", customer);
+            control.CharacterPanelId = CharacterIds[name];
+            control.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.SetStateMachine(
+                EngineLoop.CreateAnimatorController("Idle", new Dictionary<string, string> { { "StartWalk", "Walk" }, { "StopWalk", "Idle" } }, null,
+                    new AnimationClip { name = "Walk", length = 1, isLooping = true }),
+                new Dictionary<string, object> { { "WalkSpeed", 1f } }, typeof(WalkState));
             var balloon = Project.Prefab("SpeechBalloonCanvas", typeof(RectTransform), typeof(Canvas));
             Part<SpeechBalloon>("SpeechBalloon", balloon.transform);
             Project.Set(control, "SpeechBalloonPrefab", balloon);

@@ -114,6 +114,8 @@ namespace Host
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }
 
+            // The UI's event system, which the map asks whether a touch is over the UI.
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
@@ -139,8 +141,11 @@ namespace Host
         {
             Context(typeof(LevelTestMapSceneInstaller));
             MainCamera();
-            MainCanvas();
+            var canvas = MainCanvas();
             Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
+            // The play button: its click starts the player's level.
+            var play = Add<LevelTestPlayButton>("PlayButton", canvas.transform);
+            play.gameObject.AddComponent<Button>().onClick.AddListener(play.StartLevel);
         }
 
         private static void BuildCutsceneTest()

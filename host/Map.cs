@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The cafe map's Resources prefabs, each as the short list of objects the map code needs: area 1's room as its
+    /// editor preprocessing saved it (the counter, item 1, with its plain look and its two skins; a table with two seats
+    /// and a dish spot), the area's locators (the door customers come in and leave by, the cutscene locator group) and
+    /// the skin picker with a row per skin.
+    /// </summary>
+    public static class Map
+    {
+        public static void Register()
+        {
+            EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_1_processed", Room);
+            EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/Area_1_processed_Locators", Locators);
+            EngineLoop.RegisterPrefab("Prefabs/MapUI/SkinSelectionUI", SkinSelection);
+        }
+
+        private static GameObject Room()
+        {
+            var room = Project.Prefab("Area_1_processed", typeof(MapAreaComponent), typeof(Area));
+            var counter = Node<MapItemBase>("Counter", room.transform, Vector3.zero);
+            var visual = Node<MapItemVisualController>("Visual", counter.transform);
+            // The counter's plain look shows once the story puts it there.
+            var plain = Node<MapItemBaseVisualController>("Base", visual.transform);
+            Look(plain.transform);
+            var skins = Node<MapItemSkinController>("Skins", visual.transform);
+            for (var i = 0; i < 2; i++)
+            {
+                var skin = Node<MapItemSkinComponent>("Skin" + i, skins.transform);
+                Look(skin.transform);
+                skin.gameObject.SetActive(false);
+            }
+
+            var table = Node<Table>("Table", room.transform, new Vector3(3, 0, 0));
+            table.ChairGroup = Node<ChairGroup>("Chairs", table.transform);
+            table.ChairGroup.Table = table;
+            table.ChairGroup.LocatorGroups = new List<MapLocatorGroupComponent> { Seat(table, -0.5f), Seat(table, 0.5f) };
+            Node<ItemDishLocator>("Dish", table.transform, new Vector3(3, 0.5f, -0.5f));
+
+            var area = room.GetComponent<Area>();
+            area.AreaId = 1;
+            area.Tables = new List<Table> { table };
+            foreach (var look in room.GetComponentsInChildren<ItemVisualBase>(true))
+            {
+                look.PreProcess();
+            }
+
+            plain.gameObject.SetActive(false);
+            room.GetComponent<MapAreaComponent>().PreProcess();
+            // What the room has none of: a repair look, locators on the counter.
+            EngineLoop.FillPlaceholders(room);
+            foreach (var item in room.GetComponentsInChildren<MapItemVisualController>(true))
+            {
+                None(item.RepairController, () => item.RepairController = null);
+            }
+
+            foreach (var look in room.GetComponentsInChildren<ItemVisualBase>(true))
+            {
+                None(look.LocatorGroup, () => Project.Set(look, "_locatorGroup", null));
+            }
+
+            return room;
+        }
+
+        /// <summary>Takes out a placeholder the room has nothing for.</summary>
+        private static void None(Component placeholder, System.Action clear)
+        {
+            if (placeholder != null)
+            {
+                Object.DestroyImmediate(placeholder.gameObject);
+            }
+
+            clear();
+        }
+
+        /// <summary>An item look: a sprite with its collider, what a tap hits.</summary>
+        private static void Look(Transform parent)
+        {
+            var look = Node<SpriteItemVisual>("Sprite", parent);
+            look.gameObject.AddComponent<SpriteRenderer>().sprite = Scenes.Sprite(parent.name);
+            look.gameObject.AddComponent<BoxCollider>();
+        }
+
+        /// <summary>A seat at the table: the spot a customer walks to, then the one it sits on.</summary>
+        private static MapLocatorGroupComponent Seat(Table table, float x)
+        {
+            var seat = Node<MapLocatorGroupComponent>("Seat", table.transform, table.transform.position + new Vector3(x, 0, -1));
+            Node<ItemPreSitMapLocator>("PreSit", seat.transform, seat.transform.position + new Vector3(0, 0, -0.5f));
+            Node<ItemSitMapLocator>("Sit", seat.transform, seat.transform.position);
+            return seat;
+        }
+
+        private static GameObject Locators()
+        {
+            var locators = EngineLoop.CreatePrefab("Area_1_processed_Locators", typeof(MapAreaLocatorController));
+            var door = Node<MapLocatorGroupComponent>("Door", Node<Transform>("AISpawnLocators", locators.transform), new Vector3(-3, 0, -3));
+            Node<Transform>("Point", door.transform, door.transform.position);
+            Node<Transform>("CutsceneLocators", locators.transform);
+            return locators;
+        }
+
+        /// <summary>The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.</summary>
+        private static GameObject SkinSelection()
+        {
+            var picker = Project.Prefab("SkinSelectionUI", typeof(RectTransform), typeof(SkinSelectionUIController)).GetComponent<SkinSelectionUIController>();
+            picker.selectionBase = Scenes.Child("SelectionBase", picker.transform).gameObject;
+            picker.cancelButton = Content.Part<Button>("CancelButton", picker);
+            picker.confirmButton = Content.Part<Button>("ConfirmButton", picker);
+            for (var i = 0; i < 2; i++)
+            {
+                var row = Content.Part<SkinSelectionSkinItemUIController>("Skin" + i, picker);
+                row.baseButton = row.gameObject.AddComponent<Button>();
+                picker.skinItemControllerList.Add(row);
+            }
+
+            return picker.gameObject;
+        }
+
+        private static T Node<T>(string name, Transform parent, Vector3? position = null) where T : Component
+        {
+            var node = EngineLoop.CreatePrefab(name, typeof(T) == typeof(Transform) ? new System.Type[0] : new[] { typeof(T) }).transform;
+            node.SetParent(parent, false);
+            node.position = position ?? parent.position;
+            return node.GetComponent<T>();
+        }
+    }
+}
