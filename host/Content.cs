@@ -81,12 +81,56 @@ namespace Host
         public static void SpinPopup(BasePopup popup) =>
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
 
+        /// <summary>
+        /// The tasks popup's "AssetTab": the contacts (a list, a bio page) and the cookbook (a list of rows, a tip page whose
+        /// first tip row stays), each page pointing back at its tab and the cookbook at its popup.
+        /// </summary>
+        private static AssetTab AssetTab(BasePopup popup)
+        {
+            var tab = Part<AssetTab>("AssetTab", popup);
+            var contacts = Part<ContactsTab>("ContactsArea", tab);
+            var bio = Part<ContactBio>("ContactsBio", contacts);
+            Project.Set(bio, "ContactsTab", contacts);
+            Project.Set(contacts, "ContactsBio", bio);
+            Project.Set(contacts, "ListItemRect", Scroller("List", contacts));
+            var cookbook = Part<CookbookTab>("CookbookArea", tab);
+            var tip = Part<CookbookTip>("CookbookTip", cookbook);
+            Project.Set(tip, "CookbookTab", cookbook);
+            var tips = Scroller("Tips", tip);
+            Scenes.Child("Intro", tips.content);
+            Project.Set(tip, "TipsScrollRect", tips);
+            Project.Set(cookbook, "CookbookTip", tip);
+            var list = Scroller("List", cookbook);
+            Project.Set(cookbook, "ScrollRect", list);
+            Project.Set(cookbook, "ScrollRectEnsureVisible", list.gameObject.AddComponent<ScrollRectEnsureVisible>());
+            Project.Set(cookbook, "TasksPopup", popup);
+            // A cookbook row; a food's unlock flies its polaroid (a step, then the end, as the clip's events).
+            var row = EngineLoop.CreatePrefab("CookbookItem", typeof(RectTransform), typeof(CookbookItem)).GetComponent<CookbookItem>();
+            var unlock = EngineLoop.CreatePrefab("FoodUnlockAnimation", typeof(RectTransform), typeof(FoodUnlockAnimation), typeof(Animator));
+            var clip = Scenes.Clip("FoodUnlock", 1, "OnAnimationEnd");
+            clip.AddEvent(new AnimationEvent { functionName = "OnAnimationStep", time = 0.3f });
+            unlock.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("FoodUnlock", null, null, clip);
+            Project.Set(row, "FoodUnlockAnimationPrefab", unlock.GetComponent<FoodUnlockAnimation>());
+            Project.Set(cookbook, "CookbookItemPrefab", row);
+            Project.Set(tab, "ContactsArea", contacts);
+            Project.Set(tab, "CookbookArea", cookbook);
+            return tab;
+        }
+
+        /// <summary>A scroll view of the prefab with its content.</summary>
+        private static ScrollRect Scroller(string name, Component prefab)
+        {
+            var scroller = Part<ScrollRect>(name, prefab);
+            scroller.content = (RectTransform)Scenes.Child("Content", scroller.transform);
+            return scroller;
+        }
+
         /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
             tab.transform.SetParent(popup.transform, false);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup) });
+            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup) });
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);

@@ -121,7 +121,7 @@ namespace Host
             Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
             Add<MainSceneEventListener>("MainSceneEventListener");
             Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
-            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
+            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false), AudioClip.Create("Music2", 44100 * 60, 1, 44100, false) });
         }
 
         private static void BuildLoading()
