@@ -1,6 +1,7 @@
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Map
@@ -8,6 +9,134 @@ namespace Tests.Map
     /// <summary>The cafe map's jobs (M5–M9): its items, its story-made state, its customers and story characters.</summary>
     public class MapJobTests : MapTest
     {
+        /// <summary>The popup the HUD button opens, with its enter animation run.</summary>
+        private T Press<T>(string hudButton) where T : BasePopup
+        {
+            global::Host.Program.Run("press Hud/" + hudButton);
+            EngineLoop.RunSeconds(0.5f);
+            return Popups.GetActivePopup<T>();
+        }
+
+        // M2
+        [Fact]
+        public void BackClosesTheOpenPopupElseAsksWhetherToQuit()
+        {
+            StartGame();
+            Press<StarInfoPopup>("StarButton");
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(Popups.IsAnyPopupOpen());
+
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunSeconds(0.5f);
+            var confirmation = Popups.GetActivePopup<ConfirmationPopup>();
+            Assert.Equal("Do you want to leave the cafe?", confirmation.informationLabel.GetComponent<UnityEngine.UI.Text>().text);
+            // Back again is ignored: only its buttons answer.
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(Popups.IsOpen<ConfirmationPopup>());
+            EngineLoop.Click(confirmation.twoButtonModeAccept.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 2));
+        }
+
+        // M3
+        [Fact]
+        public void DraggingTheMapMovesTheViewWithTheFingerWithinTheBounds()
+        {
+            StartGame();
+            var camera = Camera.main;
+            // Once the camera has come to Meg, the map is the player's.
+            Assert.True(EngineLoop.RunUntil(() => camera.GetComponent<IsometricCamera>().enabled, 2));
+            var counter = Counter.transform.position;
+            var start = camera.WorldToScreenPoint(counter);
+            EngineLoop.MouseMove(start);
+            EngineLoop.MouseDown(null);
+            EngineLoop.Frame();
+            for (var x = start.x; x >= start.x - 300; x -= 50)
+            {
+                EngineLoop.MouseMove(new Vector3(x, start.y));
+                EngineLoop.Frame();
+            }
+
+            // The point the finger took stays under it.
+            Assert.Equal(start.x - 300, camera.WorldToScreenPoint(counter).x, 1);
+
+            // Far to the left: the view's right edge stops at the map's bound.
+            camera.GetComponent<IsometricCamera>().WorldUpperBound = new Vector3(30, 0, 30);
+            for (var x = start.x; x >= -20000; x -= 400)
+            {
+                EngineLoop.MouseMove(new Vector3(x, start.y));
+                EngineLoop.Frame();
+            }
+
+            EngineLoop.MouseUp();
+            EngineLoop.Frame();
+            var rightEdge = IsometricCamera.WorldToIsometricPoint(camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height / 2f)));
+            Assert.Equal(30f, (rightEdge.x + rightEdge.z) / 2f, 1);
+        }
+
+        // M4
+        [Fact]
+        public void CameraSettingsTakeTheBoundsFromTheViewAndResetThem()
+        {
+            StartGame();
+            var popup = Popups.Show<CameraSettingsPopup>();
+            EngineLoop.RunSeconds(0.5f);
+            var camera = Camera.main.GetComponent<IsometricCamera>();
+            var corner = IsometricCamera.WorldToIsometricPoint(Camera.main.ScreenToWorldPoint(Vector3.zero));
+            Get<Button>(popup, "SoftMin").onClick.Invoke();
+            Assert.Equal(new Vector3(corner.x + corner.z, 0, corner.z - corner.x) / 2, camera.WorldSoftLowerBound);
+
+            Get<Button>(popup, "ResetMin").onClick.Invoke();
+            Assert.Equal(Vector3.one * -100, camera.WorldSoftLowerBound);
+            Assert.Equal(Vector3.one * -100, camera.WorldLowerBound);
+        }
+
+        // M14; M1: the HUD steps aside while a popup holds its lock.
+        [Fact]
+        public void TheStarButtonExplainsStarsUntilTapped()
+        {
+            StartGame();
+            var hud = Get<Animator>(Object.FindObjectOfType<Hud>(), "BottomAreaAnimator");
+            var popup = Press<StarInfoPopup>("StarButton");
+            Assert.False(hud.GetBool("Visible"));
+            EngineLoop.Click(popup.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => popup == null, 2));
+            Assert.True(hud.GetBool("Visible"));
+        }
+
+        // M1: back from a level with no lives left, the lives popup opens by itself.
+        [Fact]
+        public void BackFromALevelWithoutLivesTheLivesPopupOpens()
+        {
+            StartGame();
+            var loading = Get<LoadingManager>();
+            loading.LoadMatch3Scene();
+            Assert.True(EngineLoop.RunUntil(() => !loading.IsLoading(), 10));
+            Get<LifeManager>().SpendLife(5, 0);
+            loading.LoadMainScene();
+            Assert.True(EngineLoop.RunUntil(() => !loading.IsLoading(), 10));
+            Assert.True(Popups.IsOpen<LivesPopup>());
+        }
+
+        // M21
+        [Fact]
+        public void CafeMusicPlaysItsClipsInTurnAndIsMutedByTheMusicSwitch()
+        {
+            StartGame();
+            var music = Object.FindObjectOfType<MainSceneSounds>().GetComponentInChildren<AudioSource>(true);
+            var first = music.clip;
+            Assert.True(music.isPlaying);
+            Assert.Equal(1f, music.volume);
+            Get<com.calnero.sounds.SoundManager>().MusicEnable = false;
+            Assert.Equal(0f, music.volume);
+
+            EngineLoop.FrameTime = 0.5f;
+            EngineLoop.RunSeconds(first.length);
+            Assert.NotSame(first, music.clip);
+            Assert.True(music.isPlaying);
+        }
+
         // M5
         [Fact]
         public void ATapOnAnItemPressesItAndAHoldSaysItCannotBeChanged()

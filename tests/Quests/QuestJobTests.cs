@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Quests
 {
-    /// <summary>The task jobs M10, M11, M12 and M15 through the tasks list, its rows, the popups and the quest managers.</summary>
+    /// <summary>The task jobs M10, M11, M12, M13 and M15 through the tasks list, its rows, the popups and the quest managers.</summary>
     public class QuestJobTests : QuestTest
     {
         [Fact]
@@ -33,6 +33,24 @@ namespace Tests.Quests
             Assert.Equal(QuestStateType.ACTIVE, Quest(29).QuestState);
             PlayCutscenes();
             Assert.Equal(new[] { "task1_pre", "task1_post", "task2_pre" }, Played);
+        }
+
+        // M13
+        [Fact]
+        public void OutOfStarsThePlayerIsSentBackToTheTasksOrToALevel()
+        {
+            StartGame();
+            DoTask(OpenTasks(), 29);
+            EngineLoop.Frame();
+            EngineLoop.Click(Get<Button>(Popups.GetActivePopup<NoStarPopup>(), "CloseButton").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TasksPopup>(), 3));
+            Popups.Hide<TasksPopup>();
+            Assert.True(EngineLoop.RunUntil(() => !Popups.IsAnyPopupOpen(), 3));
+
+            DoTask(OpenTasks(), 29);
+            EngineLoop.Frame();
+            EngineLoop.Click(Get<Button>(Popups.GetActivePopup<NoStarPopup>(), "PlayButton").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<LevelEnterPopup>(), 3));
         }
 
         [Fact]
