@@ -114,8 +114,11 @@ namespace Host
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }
 
-            // The UI's event system, which the map asks whether a touch is over the UI.
+            // The UI's event system, which the map asks whether a touch is over the UI; the red dot of the HUD's tasks,
+            // lit while a quest is new.
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            Add<NewQuestIcon>("NewQuestIcon", hud.transform);
+            Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
