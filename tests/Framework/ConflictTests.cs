@@ -39,6 +39,8 @@ namespace Tests.Framework
 
             var popups = StartInPreloader();
             Assert.True(EngineLoop.RunUntil(popups.IsOpen<ConfirmationPopup>, 10));
+            // Asked on the loading screen, before the cafe is shown.
+            Assert.Equal("PreLoader", SceneManager.GetActiveScene().name);
             EngineLoop.Frame();
             EngineLoop.Click(popups.GetActivePopup<ConfirmationPopup>().oneButtonModeAccept.gameObject);
             Assert.True(EngineLoop.QuitRequested);

@@ -80,7 +80,11 @@ namespace Tests.Map
             Assert.True(EngineLoop.RunUntil(() => !Get<CutsceneManager>().IsAnyCutsceneRunning(), 15));
             Assert.False(Popups.IsOpen<TasksPopup>());
             Assert.True(Get<FoodManager>().IsUnlocked("1"));
-            Assert.True(new[] { "taskpopup.asset", "taskpopup.cookbook", "taskpopup.cookbook.food1" }.All(Get<BadgeManager>().HasBadge));
+            var badges = new[] { "taskpopup.asset", "taskpopup.cookbook", "taskpopup.cookbook.food1" };
+            Assert.True(badges.All(Get<BadgeManager>().HasBadge));
+            // The red dots stay until their place is opened, also over a restart.
+            Restart();
+            Assert.True(badges.All(Get<BadgeManager>().HasBadge));
         }
     }
 }

@@ -1,6 +1,7 @@
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -105,18 +106,40 @@ namespace Tests.Map
             Assert.True(hud.GetBool("Visible"));
         }
 
-        // M1: back from a level with no lives left, the lives popup opens by itself.
+        /// <summary>Runs until the loading curtain is up; whether it shows a level's tutorial.</summary>
+        private static bool CurtainShowsTutorial()
+        {
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(global::Host.Scenes.Loading).isLoaded, 5));
+            EngineLoop.Frames(2);
+            return Object.FindObjectOfType<LoadingTutorialArea>() != null;
+        }
+
+        // M1: back from a level with no lives left, the lives popup opens by itself. S6: only the curtain before a
+        // level shows a tutorial.
         [Fact]
         public void BackFromALevelWithoutLivesTheLivesPopupOpens()
         {
             StartGame();
             var loading = Get<LoadingManager>();
             loading.LoadMatch3Scene();
+            Assert.True(CurtainShowsTutorial());
             Assert.True(EngineLoop.RunUntil(() => !loading.IsLoading(), 10));
             Get<LifeManager>().SpendLife(5, 0);
             loading.LoadMainScene();
+            Assert.False(CurtainShowsTutorial());
             Assert.True(EngineLoop.RunUntil(() => !loading.IsLoading(), 10));
             Assert.True(Popups.IsOpen<LivesPopup>());
+        }
+
+        // M19
+        [Fact]
+        public void TheTasksRedDotShowsWhileAQuestIsNewUntilTheTasksAreSeen()
+        {
+            StartGame();
+            var dot = Object.FindObjectOfType<Badge>(true).gameObject;
+            Assert.True(dot.activeSelf);
+            OpenTasks();
+            Assert.False(dot.activeSelf);
         }
 
         // M21

@@ -127,27 +127,43 @@ namespace Tests.Start
             Assert.NotNull(GameObject.Find("Area_1_Locators"));
         }
 
-        // S12
-        [Fact]
-        public void TheSavePatchOf120UnlocksTheAreaOfADoneQuestAndMovesTheWaitingOrders()
+        /// <summary>A player the server knows with quest 29 done and a past payment (saved before 1.2.0), as the 1.2.0 save patch finds it.</summary>
+        private static void PlayerOfAnOlderVersion()
         {
             FluxManager.ChangeFluxUniqueIdentifier("player");
             GameServer.CreateUser("player");
             var session = GameServer.StartSession("player");
             GameServer.PutSection("player", session, "Quests", "{\"CompletedQuests\":{\"29\":4}}", 0);
             GameServer.PutSection("player", session, "Common", "{\"Level\":5,\"TotalPayment\":3}", 1);
-            Directory.CreateDirectory(Path.Combine(DataPath, "XML"));
-            File.WriteAllText(Path.Combine(DataPath, "XML", "waitingOrders"), "{\"7\":{\"status\":2,\"orderId\":123}}");
+        }
 
+        private static FluxPaymentData PatchedPayment()
+        {
             StartProject();
             Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("VersionUpdater.Version") == "1.2.0", 10));
+            return Of<DataManager>().GetFluxData<FluxPaymentData>("Payment");
+        }
 
-            var data = Of<DataManager>();
-            Assert.Equal(new[] { 1 }, data.GetFluxData<FluxUnlockData>("Unlock").Area);
-            var payment = data.GetFluxData<FluxPaymentData>("Payment");
+        // S12: a device that kept no waiting orders.
+        [Fact]
+        public void TheSavePatchOf120UnlocksTheAreaOfADoneQuestAndCountsThePaidStarterPack()
+        {
+            PlayerOfAnOlderVersion();
+            var payment = PatchedPayment();
+            Assert.Equal(new[] { 1 }, Of<DataManager>().GetFluxData<FluxUnlockData>("Unlock").Area);
             Assert.Equal(1, payment.PackageBuyCounts["starter"]);
-            Assert.Equal(123, payment.PaymentWaitingOrders["7"].OrderId);
-            Assert.Equal(2, payment.PaymentWaitingOrders["7"].Status);
+            Assert.Empty(payment.PaymentWaitingOrders);
+        }
+
+        // S12: the device's waiting orders move into the saved payment data.
+        [Fact]
+        public void TheSavePatchOf120MovesTheDevicesWaitingOrders()
+        {
+            PlayerOfAnOlderVersion();
+            Directory.CreateDirectory(Path.Combine(DataPath, "XML"));
+            File.WriteAllText(Path.Combine(DataPath, "XML", "waitingOrders"), "{\"7\":{\"status\":2,\"orderId\":123}}");
+            var order = PatchedPayment().PaymentWaitingOrders["7"];
+            Assert.Equal(new[] { 123, 2 }, new[] { order.OrderId, order.Status });
         }
     }
 }
