@@ -7,7 +7,10 @@ using Xunit;
 
 namespace Tests.Map
 {
-    /// <summary>The cafe map's jobs (M5–M9): its items, its story-made state, its customers and story characters.</summary>
+    /// <summary>
+    /// The cafe map's jobs (M1–M9, M14, M19, M21): the HUD and its popups, the back key, the camera, the items, the
+    /// story-made state, the customers and story characters, the music.
+    /// </summary>
     public class MapJobTests : MapTest
     {
         /// <summary>The popup the HUD button opens, with its enter animation run.</summary>
@@ -31,7 +34,7 @@ namespace Tests.Map
             EngineLoop.PressKey(KeyCode.Escape);
             EngineLoop.RunSeconds(0.5f);
             var confirmation = Popups.GetActivePopup<ConfirmationPopup>();
-            Assert.Equal("Do you want to leave the cafe?", confirmation.informationLabel.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Do you want to leave the cafe?", confirmation.informationLabel.GetComponent<Text>().text);
             // Back again is ignored: only its buttons answer.
             EngineLoop.PressKey(KeyCode.Escape);
             EngineLoop.RunSeconds(0.5f);
@@ -225,8 +228,11 @@ namespace Tests.Map
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CustomerAI>() != null, 30));
             var customer = Object.FindObjectOfType<CustomerAI>().transform;
             Assert.True(EngineLoop.RunUntil(() => System.Array.Exists(sits, s => s.IsReserved() && s.GetCharacter().transform == customer && s.transform.position == customer.position), 30));
+            var sat = Time.time;
             var eaten = false;
             Assert.True(EngineLoop.RunUntil(() => (eaten |= dish.enabled) && customer == null, 60));
+            // 30 s at the table, then the walk out of the door.
+            Assert.InRange(Time.time - sat, 30, 45);
         }
 
         // M9
