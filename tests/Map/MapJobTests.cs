@@ -253,6 +253,27 @@ namespace Tests.Map
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<CharacterControl>().Length == 1 && Said("Meg") == "That was easy for you!", 15));
         }
 
+        // M6: the story's first choice of a skin costs nothing and cannot be cancelled.
+        [Fact]
+        public void TheStorysFirstSkinChoiceIsFree()
+        {
+            StartGame();
+            Claim(29, 30);
+            Story.ActivateNextQuest();
+            GiveStars(3);
+            DoTask(OpenTasks(), 31);
+            SkinSelectionUIController picker = null;
+            Assert.True(Data.StoryPlayer.RunUntil(() => (picker = Object.FindObjectOfType<SkinSelectionUIController>()) != null, 10));
+            EngineLoop.Frame();
+            Assert.False(picker.cancelButton.gameObject.activeSelf);
+
+            EngineLoop.Click(picker.skinItemControllerList[1].baseButton.gameObject);
+            EngineLoop.Click(picker.confirmButton.gameObject);
+            PlayCutscenes();
+            Assert.Equal(0, Coins);
+            Assert.Equal(1, Get<SkinInfoManager>().GetSelectedSkin(1));
+        }
+
         // M7
         [Fact]
         public void TheMapIsBuiltFromTheStorysProgress()
