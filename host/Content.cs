@@ -22,32 +22,8 @@ namespace Host
             EngineLoop.RegisterPrefab("Prefabs/TransitionEffect/SomeTimeLater", SomeTimeLater);
             EngineLoop.RegisterPrefab("Prefabs/TaskIntroduce/TaskIntroducePopup", () => Project.Prefab("TaskIntroducePopup", typeof(RectTransform), typeof(TaskIntroducePopup)));
             EngineLoop.RegisterPrefab("Prefabs/CheatAnimationUI", () => Project.Prefab("CheatAnimationUI", typeof(RectTransform), typeof(CheatAnimation)));
-
-            // An area's locators: the group that holds its cutscene locators, the named map points the cutscenes walk to.
-            foreach (var name in Files("Prefabs/Rooms/Locators"))
-            {
-                EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/" + name, () =>
-                {
-                    var locators = EngineLoop.CreatePrefab(name, typeof(MapAreaLocatorController));
-                    var cutscene = EngineLoop.CreatePrefab("CutsceneLocators").transform;
-                    cutscene.SetParent(locators.transform, false);
-                    foreach (var point in CutsceneLocators)
-                    {
-                        var locator = EngineLoop.CreatePrefab(point.Key, typeof(MapLocator)).transform;
-                        locator.SetParent(cutscene, false);
-                        locator.localPosition = point.Value;
-                    }
-
-                    return locators;
-                });
-            }
+            Map.Register();
         }
-
-        /// <summary>The room's cutscene locators.</summary>
-        private static readonly Dictionary<string, Vector3> CutsceneLocators = new Dictionary<string, Vector3>
-        {
-            { "Door", new Vector3(-4f, 0f, 0f) }, { "Counter", new Vector3(2f, 0f, 1f) }, { "Window", new Vector3(0f, 0f, 4f) },
-        };
 
         /// <summary>The names of the prefab files in a Resources folder.</summary>
         private static IEnumerable<string> Files(string folder)
@@ -55,6 +31,9 @@ namespace Host
             var path = Path.Combine(AppContext.BaseDirectory, "Resources", folder);
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
         }
+
+        /// <summary>The characters' ids in the "Characters" collection.</summary>
+        private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
 
         /// <summary>
         /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the hidden container its text
@@ -71,12 +50,9 @@ namespace Host
             return overlay;
         }
 
-        /// <summary>The characters' panel ids (their ids in the collection "Characters").</summary>
-        private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
-
         /// <summary>
         /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
-        /// or a story character's) on its own object, as the prefab's OnValidate wires them, its panel id, its animator
+        /// own, else the idle cutscenes') on its own object, as the prefab's OnValidate wires them, its id, its animator
         /// controller and its speech balloon (on a canvas of its own).
         /// </summary>
         private static GameObject Character(string name)
@@ -106,8 +82,7 @@ namespace Host
                 new Dictionary<string, string> { { "StartWalk", "Walk" }, { "StartRun", "Run" }, { "StopWalk", "Idle" }, { "Stop", "Idle" }, { "Wave", "Wave" }, { "Clap", "Clap" }, { "SitEat", "SitEat" } },
                 new Dictionary<string, string> { { "Wave", "Idle" }, { "SitEat", "Sit" } },
                 Loop("Idle"), Loop("Walk"), Loop("Run"), Loop("Clap"), Loop("Sit"), new AnimationClip { name = "Wave", length = 1f }, new AnimationClip { name = "SitEat", length = 1f });
-            EngineLoop.SetParameterDefault(controller, "WalkSpeed", 1f);
-            EngineLoop.AddStateBehaviour(controller, "Walk", ScriptableObject.CreateInstance<WalkState>());
+            EngineLoop.SetStateMachine(controller, new Dictionary<string, object> { { "WalkSpeed", 1f } }, typeof(WalkState));
             EngineLoop.AddStateBehaviour(controller, "Run", ScriptableObject.CreateInstance<WalkState>());
             EngineLoop.AddStateBehaviour(controller, "Wave", Action<WaveState>("Wave"));
             EngineLoop.AddStateBehaviour(controller, "Clap", Action<ClapState>("Clap"));
@@ -148,12 +123,56 @@ namespace Host
         public static void SpinPopup(BasePopup popup) =>
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
 
+        /// <summary>
+        /// The tasks popup's "AssetTab": the contacts (a list, a bio page) and the cookbook (a list of rows, a tip page whose
+        /// first tip row stays), each page pointing back at its tab and the cookbook at its popup.
+        /// </summary>
+        private static AssetTab AssetTab(BasePopup popup)
+        {
+            var tab = Part<AssetTab>("AssetTab", popup);
+            var contacts = Part<ContactsTab>("ContactsArea", tab);
+            var bio = Part<ContactBio>("ContactsBio", contacts);
+            Project.Set(bio, "ContactsTab", contacts);
+            Project.Set(contacts, "ContactsBio", bio);
+            Project.Set(contacts, "ListItemRect", Scroller("List", contacts));
+            var cookbook = Part<CookbookTab>("CookbookArea", tab);
+            var tip = Part<CookbookTip>("CookbookTip", cookbook);
+            Project.Set(tip, "CookbookTab", cookbook);
+            var tips = Scroller("Tips", tip);
+            Scenes.Child("Intro", tips.content);
+            Project.Set(tip, "TipsScrollRect", tips);
+            Project.Set(cookbook, "CookbookTip", tip);
+            var list = Scroller("List", cookbook);
+            Project.Set(cookbook, "ScrollRect", list);
+            Project.Set(cookbook, "ScrollRectEnsureVisible", list.gameObject.AddComponent<ScrollRectEnsureVisible>());
+            Project.Set(cookbook, "TasksPopup", popup);
+            // A cookbook row; a food's unlock flies its polaroid (a step, then the end, as the clip's events).
+            var row = EngineLoop.CreatePrefab("CookbookItem", typeof(RectTransform), typeof(CookbookItem)).GetComponent<CookbookItem>();
+            var unlock = EngineLoop.CreatePrefab("FoodUnlockAnimation", typeof(RectTransform), typeof(FoodUnlockAnimation), typeof(Animator));
+            var clip = Scenes.Clip("FoodUnlock", 1, "OnAnimationEnd");
+            clip.AddEvent(new AnimationEvent { functionName = "OnAnimationStep", time = 0.3f });
+            unlock.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("FoodUnlock", null, null, clip);
+            Project.Set(row, "FoodUnlockAnimationPrefab", unlock.GetComponent<FoodUnlockAnimation>());
+            Project.Set(cookbook, "CookbookItemPrefab", row);
+            Project.Set(tab, "ContactsArea", contacts);
+            Project.Set(tab, "CookbookArea", cookbook);
+            return tab;
+        }
+
+        /// <summary>A scroll view of the prefab with its content.</summary>
+        private static ScrollRect Scroller(string name, Component prefab)
+        {
+            var scroller = Part<ScrollRect>(name, prefab);
+            scroller.content = (RectTransform)Scenes.Child("Content", scroller.transform);
+            return scroller;
+        }
+
         /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
             tab.transform.SetParent(popup.transform, false);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup) });
+            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup) });
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);

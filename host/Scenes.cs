@@ -119,7 +119,11 @@ namespace Host
             Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
             Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
             Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
-            Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
+            // The UI's event system, which the map asks whether a touch is over the UI; the red dot of the HUD's tasks,
+            // lit while a quest is new.
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            Add<NewQuestIcon>("NewQuestIcon", hud.transform);
+            Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
@@ -131,12 +135,11 @@ namespace Host
             // ready to the reward giver beside it.
             var topRight = Add<Animator>("TopRightArea", hud.transform);
             Project.Set(hud.GetComponent<Hud>(), "TopRightAreaAnimator", topRight);
-            topRight.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Shown",
+            topRight.runtimeAnimatorController = EngineLoop.SetStateMachine(EngineLoop.CreateAnimatorController("Shown",
                 new Dictionary<string, string> { { "Visible=True", "Show" }, { "Visible=False", "Hidden" } }, new Dictionary<string, string> { { "Show", "Shown" } },
-                Clip("Show", 0.3f, "OnHudReady"));
-            EngineLoop.SetParameterDefault(topRight.runtimeAnimatorController, "Visible", true);
+                Clip("Show", 0.3f, "OnHudReady")), new Dictionary<string, object> { { "Visible", true } });
             Project.Set(topRight.gameObject.AddComponent<AfterCutsceneRewardGiver>(), "HudController", hud);
-            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
+            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false), AudioClip.Create("Music2", 44100 * 60, 1, 44100, false) });
         }
 
         private static void BuildLoading()
@@ -156,8 +159,11 @@ namespace Host
         {
             Context(typeof(LevelTestMapSceneInstaller));
             MainCamera();
-            MainCanvas();
+            var canvas = MainCanvas();
             Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
+            // The play button: its click starts the player's level.
+            var play = Add<LevelTestPlayButton>("PlayButton", canvas.transform);
+            play.gameObject.AddComponent<Button>().onClick.AddListener(play.StartLevel);
         }
 
         private static void BuildCutsceneTest()

@@ -85,7 +85,8 @@ namespace UnityEngine
         T Get<T>(int hash) { Bind(); return m_params.TryGetValue(hash, out var v) && v is T t ? t : default; }
         [NonSerialized] RuntimeAnimatorController m_bound;
         [NonSerialized] readonly Dictionary<StateMachineBehaviour, string> m_stateOf = new Dictionary<StateMachineBehaviour, string>();
-        // When the animator first plays a controller: its own copies of the controller's state behaviours, and the parameters' defaults.
+        // When the animator first plays a controller: its own copies of the controller's state behaviours, and the parameters' defaults
+        // (a parameter not set yet has its default value).
         void Bind()
         {
             var c = runtimeAnimatorController;
@@ -183,6 +184,9 @@ namespace UnityEngine
         {
             Bind();
             var n = m_state.Replace("_", "") + "State";
+            // The controller's behaviour of this state is made the first time the state is entered.
+            var type = runtimeAnimatorController?.m_behaviours.FirstOrDefault(t => t.Name == n);
+            if (type != null && !m_behaviours.Any(b => b.GetType() == type && !m_stateOf.ContainsKey(b))) m_behaviours.Add(ScriptableObject.CreateInstance(type) as StateMachineBehaviour);
             return m_behaviours.Where(b => m_stateOf.TryGetValue(b, out var s) ? s == m_state : b.GetType().Name == n).ToList();
         }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }

@@ -83,10 +83,19 @@ namespace Tests.Story
             Until(() => IsAt(bruno, Point("Window")) && !bruno.IsMoving);
             Until(() => (IsAt(meg, Point("Counter")) || IsAt(meg, Point("Window"))) && !meg.IsMoving);
 
-            // CharacterKeepAfterCutscene (no keep), CharacterDestroy, FoodUnlock, SubCutscene (task4_post turns Meg).
+            // CharacterKeepAfterCutscene (no keep), CharacterDestroy, FoodUnlock, SubCutscene: task4_post turns Meg
+            // (CharacterRotate), waits a second (CutsceneWait) and has the counter's skin chosen (StartSkinSelection, C6).
             Until(() => bruno == null);
             Until(() => Mathf.Abs(Mathf.DeltaAngle(meg.transform.eulerAngles.y, 90f)) < 0.5f);
+            var turned = Time.time;
+            SkinSelectionUIController picker = null;
+            Until(() => (picker = Object.FindObjectOfType<SkinSelectionUIController>()) != null);
+            Assert.InRange(Time.time - turned, 1f, 1.2f);
             Assert.Equal("bruno_visit", Cutscenes.currentCutscene.CutsceneName);
+            EngineLoop.Frame();
+            EngineLoop.Click(picker.skinItemControllerList[1].baseButton.gameObject);
+            EngineLoop.Click(picker.confirmButton.gameObject);
+            Assert.Equal(1, Get<SkinInfoManager>().GetSelectedSkin(1));
 
             // SomeTimeLaterTransition (C8): the overlay closes over the scene and says so.
             Until(() => GameObject.Find("SomeTimeLater(Clone)")?.GetComponentsInChildren<Text>().Any(t => t.text == "Some time later...") == true);
@@ -107,17 +116,21 @@ namespace Tests.Story
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(Scenes.Match3).isLoaded, 10));
         }
     
-        // CharacterUnlock and StartDialog (task1_pre), CharacterSpeechBalloon (task1_post), StartFoodUnlockProcess
-        // (task3_post): the tasks' cutscenes.
+        // CharacterUnlock, StartDialog and SetItemVisualState (task1_pre), CharacterSpeechBalloon (task1_post),
+        // StartFoodUnlockProcess (task3_post): the tasks' cutscenes.
         [Fact]
         public void TheTasksCutscenesUnlockMegSpeakAndUnlockTheBread()
         {
             Start();
+            var counter = Object.FindObjectsOfType<MapItemBase>().Single(i => i.name == "Counter").VisualController;
+            Assert.Null(counter.GetComponentInChildren<Collider>());
             Cutscenes.PlayCutsceneByName("task1_pre");
             Assert.True(Get<CharacterInfoManager>().IsUnlocked("1"));
             Assert.True(Get<BadgeManager>().HasBadge("taskpopup.contacts.character1"));
             Until(() => DialogWindow.instance?.Speech.text.text == "Look at all this dust! Let's start with the floor.");
             Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            // The counter's plain look is put in the cafe.
+            Assert.Equal("Base", counter.GetComponentInChildren<Collider>().transform.parent.name);
 
             Cutscenes.PlayCutsceneByName("task1_post");
             Assert.Equal("Much better!", Says(Character("Meg")));
