@@ -135,7 +135,10 @@ namespace UnityEngine
         /// over). A state without a clip ends on the animator's next frame.</summary>
         public void Play(string stateName, int layer, float normalizedTime)
         {
+            int plays = m_plays;
             ExitState();
+            // A state the exit of the last one played wins.
+            if (plays != m_plays) return;
             m_state = stateName ?? ""; m_inState = true; m_plays++;
             m_clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == m_state);
             m_stateTime = normalizedTime >= 0f ? normalizedTime * StateLength : 0f;

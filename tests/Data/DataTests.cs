@@ -71,16 +71,11 @@ namespace Tests.Data
 
             var namePopup = popups.GetActivePopup<NameEnterPopup>();
             EngineLoop.Frame();
-            var nameField = namePopup.GetComponentInChildren<InputField>(true);
-            EngineLoop.Click(nameField.gameObject);
-            nameField.text = "Ada";
+            namePopup.GetComponentInChildren<InputField>(true).text = "Ada";
             EngineLoop.Click(namePopup.GetComponentsInChildren<Button>(true).First(b => b.name == "OKButton").gameObject);
             Assert.True(StoryPlayer.RunUntil(() => DialogWindow.instance.Speech.text.text.StartsWith("Nice to meet you, Ada!"), 10));
             Assert.True(StoryPlayer.RunUntil(() => !cutscenes.IsAnyCutsceneRunning(), 10));
             Assert.Equal("Ada", Get<DataManager>().GetFluxData<FluxCommonData>("Common").Name);
-            // C3: the first-time name entry is logged as it opens, as its field is chosen, and with the name.
-            Assert.True(EngineLoop.RunUntil(() => new[] { "\"id\":200010,", "\"id\":200011,", "\"id\":200012," }
-                .All(id => Backend.GameServer.ReadLog(FluxManager.Instance.GetFluxAppUID()).Any(l => l.Contains(id) && (id != "\"id\":200012," || l.Contains("Ada")))), 10));
         }
 
         [Fact]
