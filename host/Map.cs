@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// The cafe map's Resources prefabs, each as the short list of objects the map code needs: area 1's room as its
-    /// editor preprocessing saved it (the counter, item 1, with its plain look and its two skins; a table with two seats
+    /// editor preprocessing saved it (the counter, item 1, with its plain look (a stool at it) and its two skins; a table with two seats
     /// and a dish spot), the area's locators (the door customers come in and leave by, the cutscenes' named points) and
     /// the skin picker with a row per skin.
     /// </summary>
@@ -27,6 +28,12 @@ namespace Host
             // The counter's plain look shows once the story puts it there.
             var plain = Node<MapItemBaseVisualController>("Base", visual.transform);
             Look(plain.transform);
+            // A stool at the plain counter's look (the spot a character walks to, the seat, a place to stand) and a dish spot.
+            var stool = Node<MapLocatorGroupComponent>("Stool", plain.transform.GetChild(0), new Vector3(0, 0, -1));
+            Node<ItemPreSitMapLocator>("PreSit", stool.transform, new Vector3(0, 0, -1.5f));
+            Node<ItemSitMapLocator>("Sit", stool.transform);
+            Node<ItemStandMapLocator>("Stand", stool.transform, new Vector3(0.5f, 0, -1.5f));
+            Node<ItemDishLocator>("CounterDish", room.transform, new Vector3(0, 0.5f, -0.5f));
             var skins = Node<MapItemSkinController>("Skins", visual.transform);
             for (var i = 0; i < 2; i++)
             {
@@ -51,14 +58,14 @@ namespace Host
 
             plain.gameObject.SetActive(false);
             room.GetComponent<MapAreaComponent>().PreProcess();
-            // What the room has none of: a repair look, locators on the counter.
+            // What the room has none of: a repair look, locators on the counter's skins.
             EngineLoop.FillPlaceholders(room);
             foreach (var item in room.GetComponentsInChildren<MapItemVisualController>(true))
             {
                 None(item.RepairController, () => item.RepairController = null);
             }
 
-            foreach (var look in room.GetComponentsInChildren<ItemVisualBase>(true))
+            foreach (var look in room.GetComponentsInChildren<ItemVisualBase>(true).Where(l => l.LocatorGroup != stool))
             {
                 None(look.LocatorGroup, () => Project.Set(look, "_locatorGroup", null));
             }
