@@ -224,7 +224,7 @@ namespace Tests.Map
             Restart();
             EngineLoop.FrameTime = 0.1f;
             var sits = Object.FindObjectsOfType<ItemSitMapLocator>();
-            var dish = Object.FindObjectOfType<ItemDishLocator>().GetComponent<SpriteRenderer>();
+            var dish = Object.FindObjectOfType<Table>().GetComponentInChildren<ItemDishLocator>().GetComponent<SpriteRenderer>();
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CustomerAI>() != null, 30));
             var customer = Object.FindObjectOfType<CustomerAI>().transform;
             Assert.True(EngineLoop.RunUntil(() => System.Array.Exists(sits, s => s.IsReserved() && s.GetCharacter().transform == customer && s.transform.position == customer.position), 30));

@@ -148,6 +148,78 @@ namespace Tests.Story
             Assert.True(Get<BadgeManager>().HasBadge("taskpopup.cookbook.food1"));
         }
 
+        // CharacterSit, CharacterPutDish, CharacterStand (bruno_breakfast, once the counter stands in the cafe): Bruno walks
+        // to the counter's stool and sits, eats the bread put before him and gets up; StartSkinSetSelection: a skin of the
+        // counter's set is chosen.
+        [Fact]
+        public void BrunoBreakfastsAtTheCounterThenItsSetIsReskinned()
+        {
+            Start();
+            Cutscenes.PlayCutsceneByName("task1_pre");
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            Cutscenes.PlayCutsceneByName("bruno_breakfast");
+            var seat = Object.FindObjectsOfType<ItemSitMapLocator>().Single(s => s.transform.parent.name == "Stool");
+            var dish = GameObject.Find("CounterDish").GetComponent<SpriteRenderer>();
+            var bruno = Character("Bruno");
+            Until(() => bruno.IsMoving);
+            Until(() => Plays(bruno, "Sit"));
+            Assert.True(IsAt(bruno, seat.transform.position));
+            Assert.Equal(bruno, seat.GetCharacter());
+            Until(() => Plays(bruno, "SitEat"));
+            Assert.True(dish.enabled);
+            Until(() => Plays(bruno, "Idle"));
+            Assert.False(dish.enabled);
+
+            SkinSelectionUIController picker = null;
+            Until(() => (picker = Object.FindObjectOfType<SkinSelectionUIController>()) != null);
+            EngineLoop.Frame();
+            EngineLoop.Click(picker.skinItemControllerList[1].baseButton.gameObject);
+            EngineLoop.Click(picker.confirmButton.gameObject);
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            Assert.Equal(1, Get<SkinInfoManager>().GetSelectedSkin(1));
+        }
+
+        // SpawnCustomer (first_guest, once the cafe is open): a guest walks in from the door, sits at the table, and stays
+        // seated when the cutscene ends.
+        [Fact]
+        public void TheFirstGuestWalksInFromTheDoorAndSits()
+        {
+            Start(29, 30, 31, 40);
+            EngineLoop.FrameTime = 0.1f;
+            // Once no guest is in the cafe.
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CustomerAI>() == null && Cutscenes.PlayCutsceneByName("first_guest") != null, 60));
+            var guest = Object.FindObjectOfType<CustomerAI>().GetComponent<CharacterControl>();
+            Assert.True(IsAt(guest, GameObject.Find("AISpawnLocators").transform.GetChild(0).GetChild(0).position));
+            EngineLoop.Frame();
+            Assert.True(guest.IsMoving);
+            Until(() => Object.FindObjectsOfType<ItemSitMapLocator>().Any(s => s.GetCharacter() == guest && IsAt(guest, s.transform.position)));
+            Assert.True(Cutscenes.IsAnyCutsceneRunning());
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            EngineLoop.Frame();
+            Assert.True(guest != null);
+        }
+
+        // PlayerNameEnter (C3), with CharacterRotate and StartDialog (gamestart, played again): the first-time name entry is
+        // logged as it opens, as its field is chosen and with the name, which is saved and then spoken.
+        [Fact]
+        public void TheWelcomeAsksTheNameAgainAndSavesIt()
+        {
+            Start();
+            Cutscenes.PlayCutsceneByName("gamestart");
+            Until(Popups.IsOpen<NameEnterPopup>);
+            var popup = Popups.GetActivePopup<NameEnterPopup>();
+            EngineLoop.Frame();
+            var field = popup.GetComponentInChildren<InputField>(true);
+            Assert.Equal("Ada", field.text);
+            EngineLoop.Click(field.gameObject);
+            Enter(popup, "Bea");
+            Until(() => DialogWindow.instance.Speech.text.text.StartsWith("Nice to meet you, Bea!"));
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            Assert.Equal("Bea", Get<DataManager>().GetFluxData<FluxCommonData>("Common").Name);
+            Assert.True(EngineLoop.RunUntil(() => new[] { "\"id\":200010,", "\"id\":200011,", "\"id\":200012," }
+                .All(id => Backend.GameServer.ReadLog("player").Any(l => l.Contains(id) && (id != "\"id\":200012," || l.Contains("Bea")))), 10));
+        }
+
         // MakeMatch3Conclusion (meg_spawn): Meg comments on this session's last match only.
         [Fact]
         public void MegCommentsOnThisSessionsLastMatchOnly()

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Backend;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,12 +16,14 @@ namespace Tests.Story
         protected CutsceneManager Cutscenes => Get<CutsceneManager>();
         protected PopupManager Popups => Get<PopupManager>();
 
-        protected void Start()
+        /// <summary>Starts the game for the player, who has done and claimed the quests given.</summary>
+        protected void Start(params int[] doneQuests)
         {
             ReturningPlayer();
             var session = GameServer.StartSession("player");
             GameServer.PutSection("player", session, "Common", "{\"Level\":2,\"Name\":\"Ada\"}", 2);
             GameServer.PutSection("player", session, "Unlock", "{\"Area\":[1]}", 0);
+            GameServer.PutSection("player", session, "Quests", "{\"CompletedQuests\":{" + string.Join(",", doneQuests.Select(q => "\"" + q + "\":3")) + "}}", 0);
             StartGame(() => Cutscenes.IsReady() && !Cutscenes.IsAnyCutsceneRunning() && Character("Meg") != null);
             // Meg, made as the scene starts, starts on the next frame.
             EngineLoop.Frame();
