@@ -169,7 +169,10 @@ namespace Host
         private static void BuildCutsceneTest()
         {
             Context(typeof(CutsceneTestSceneInstaller));
-            ToolCanvas().gameObject.AddComponent<CutsceneTestCanvasController>();
+            var canvas = ToolCanvas();
+            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            // The panel that shows the data of the item last tapped.
+            Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
         }
 
@@ -184,7 +187,7 @@ namespace Host
 
         /// <summary>
         /// The cutscene tool scenes' camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
-        /// HUD the cutscenes hide and show (its content asleep), the popup canvas and the prompt overlay.
+        /// HUD the cutscenes hide and show (its content asleep), the popup canvas, the prompt overlay and the UI's event system.
         /// </summary>
         private static Canvas ToolCanvas()
         {
@@ -198,6 +201,7 @@ namespace Host
             Project.Set(hud, "Hud", content.gameObject.AddComponent<Hud>());
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             return canvas;
         }
 
