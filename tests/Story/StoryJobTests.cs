@@ -2,14 +2,13 @@ using System.Linq;
 using Backend;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Story
 {
-    /// <summary>The story jobs around the cutscenes: dialogs (C2), task rewards (C9), the intro (C11) and the cutscene editor's helpers (C14).</summary>
+    /// <summary>The story jobs around the cutscenes: dialogs (C2), task rewards (C9), the intro (C11), the cutscene test scene's item hint (C13) and the cutscene editor's helpers (C14).</summary>
     public class StoryJobTests : StoryTest
     {
         private static bool Shown(GameObject button) => button.activeInHierarchy;
@@ -83,6 +82,32 @@ namespace Tests.Story
             Assert.False(Popups.IsOpen<IntroPopup>());
         }
     
+        // C13: in the cutscene test scene, brought to quest 30's state, a tap on the counter shows its data on the hint
+        // panel, which its button raises.
+        [Fact]
+        public void ATappedItemsDataShowsOnTheTestScenesHint()
+        {
+            Scenes.RegisterAll();
+            Project.Start();
+            SceneManager.LoadScene(Scenes.CutsceneTest);
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Area_1") != null && ExtendedQuestManager.IsManagerActiveAndReady(), 10));
+            var canvas = Object.FindObjectOfType<CutsceneTestCanvasController>();
+            canvas.questId.text = "30";
+            EngineLoop.Click(canvas.progressToQuestButton.gameObject);
+            EngineLoop.Frame();
+
+            var counter = Object.FindObjectOfType<MapItemBase>().VisualController.GetComponentsInChildren<Collider>().First().gameObject;
+            EngineLoop.MouseDown(counter);
+            EngineLoop.Frame();
+            EngineLoop.MouseUp();
+            EngineLoop.Frame();
+            var hint = Object.FindObjectOfType<CutsceneTestSceneItemHint>();
+            Assert.Equal(new[] { "Id:1", "Name:Counter", "TemplateName:Counter", "Price:0", "AreaId:1", "Skinable:True" },
+                new[] { "Id", "Name", "TemplateName", "Price", "AreaId", "Skinable" }.Select(t => hint.transform.Find(t).GetComponent<Text>().text));
+            EngineLoop.Click(hint.transform.Find("Button").gameObject);
+            Assert.Equal(300, ((RectTransform)hint.transform).anchoredPosition.y);
+        }
+
         // C14: in the cutscene editor scene, the characters and their animations (the looped ones marked) are listed, an
         // option is found in a dropdown, and the map camera holds still while the pointer is over the editor's UI.
         [Fact]
@@ -102,7 +127,6 @@ namespace Tests.Story
             Assert.Equal(2, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Janet"));
             Assert.Equal(4, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Nobody"));
 
-            new GameObject("EventSystem").AddComponent<EventSystem>();
             var camera = Camera.main.gameObject.AddComponent<IsometricCamera>();
             Project.Set(new GameObject("RaycastBlocker").AddComponent<CutsceneEditorRaycastBlocker>(), "IsometricCamera", camera);
             EngineLoop.Frame();
