@@ -73,9 +73,70 @@ namespace Host
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
 
-        /// <summary>The spin popup's wheel of eight slices.</summary>
-        public static void SpinPopup(BasePopup popup) =>
+        /// <summary>
+        /// The spin popup's wheel of eight slices, and its bulbs, whose win animation tells the popup when it is over.
+        /// </summary>
+        public static void SpinPopup(BasePopup popup)
+        {
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
+            var wheel = Part<SpinWheel>("Wheel", popup);
+            var bulbs = Part<SpinBulbs>("Bulbs", popup);
+            Project.Set(bulbs, "SpinPopup", popup);
+            var animator = bulbs.gameObject.AddComponent<Animator>();
+            animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController(Scenes.Clip("BulbLights_Win", 1f, "OnWinAnimationFinish"));
+            Project.Set(wheel, "BulpAnimator", animator);
+            Project.Set(popup, "Wheel", wheel);
+        }
+
+        /// <summary>The bank's bundle cards (plain and orange), each with three hidden item slots for a bundle's boosters and lives, and its hidden badges.</summary>
+        public static void BankPopup(BasePopup popup)
+        {
+            foreach (var field in new[] { "SpecialPackagePrefab", "SpecialPackageOrangePrefab" })
+            {
+                var card = EngineLoop.CreatePrefab(field, typeof(RectTransform), typeof(BankSpecialPackage)).GetComponent<BankSpecialPackage>();
+                var slots = Enumerable.Range(1, 3).Select(i => Part<BankPackageItem>("Item" + i, card)).ToList();
+                slots.ForEach(slot => slot.gameObject.SetActive(false));
+                Project.Set(card, "PackageItems", slots);
+                Project.Set(popup, field, card);
+            }
+
+            foreach (var badge in new[] { "BadgeSale", "BadgeMostPopular", "BadgeBestPrice" })
+            {
+                var hidden = Part<RectTransform>(badge, popup).gameObject;
+                hidden.SetActive(false);
+                Project.Set(popup, badge, hidden);
+            }
+        }
+
+        /// <summary>The level entry's three booster items, each with the sound its count plays as it ticks up after a buy.</summary>
+        public static void LevelEnterPopup(BasePopup popup)
+        {
+            var enter = (LevelEnterPopup)popup;
+            enter.rainbowBoosterItem = BoosterItem("rainbowBoosterItem", popup);
+            enter.bombFireworkBoosterItem = BoosterItem("bombFireworkBoosterItem", popup);
+            enter.doublePlaneBoosterItem = BoosterItem("doublePlaneBoosterItem", popup);
+        }
+
+        private static LevelEnterBoosterItem BoosterItem(string name, Component popup)
+        {
+            var item = Part<LevelEnterBoosterItem>(name, popup);
+            item.amountIncreaseSound = Part<Match3.Match3SoundComponent>("amountIncreaseSound", item);
+            var source = item.amountIncreaseSound.gameObject.AddComponent<AudioSource>();
+            source.clip = AudioClip.Create("BoosterIncrease", 1, 1, 44100, false);
+            item.amountIncreaseSound.audioSources.Add(source);
+            return item;
+        }
+
+        /// <summary>The settings popup's version and player id labels, with the keys of their texts.</summary>
+        public static void SettingsPopup(BasePopup popup)
+        {
+            foreach (var (field, key) in new[] { ("Version", "ui.popup.settings.version"), ("PlayerId", "ui.popup.settings.playerid") })
+            {
+                var label = Part<Text>(field, popup);
+                label.text = key;
+                Project.Set(popup, field, label.gameObject.AddComponent<com.calnero.localization.ui.LocalizedLabelUI>());
+            }
+        }
 
         /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
         public static void TasksPopup(BasePopup popup)
