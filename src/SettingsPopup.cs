@@ -217,13 +217,13 @@ public class SettingsPopup : BasePopup, com.calnero.localization.ILocalizationSu
 	{
 		#region Open Freescout url
 
-		// Defaults to the string form of false. Any failure reading the common data leaves it that
+		// Defaults to the string form of false. Any failure reading the payment data leaves it that
 		// way rather than blocking the support page.
 		string havePayment = false.ToString();
 		try
 		{
-			var commonFluxData = _dataManager.GetFluxData<FluxCommonData>("Common");
-			if (commonFluxData.TotalPayment > 0)
+			var paymentFluxData = _dataManager.GetFluxData<FluxCore.DataGenerator.FluxPaymentData>("Payment");
+			if (paymentFluxData.TotalPayment > 0)
 				havePayment = true.ToString();
 		}
 		catch
