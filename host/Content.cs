@@ -138,12 +138,16 @@ namespace Host
             }
         }
 
-        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
+        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab" and its "FriendsTab", whose list has rows of its own.</summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
             tab.transform.SetParent(popup.transform, false);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup) });
+            var friends = Part<FriendsTab>("FriendsTab", popup);
+            var list = Part<ScrollRect>("ScrollList", friends);
+            list.content = Part<RectTransform>("Content", list);
+            Project.Set(friends, "ScrollList", list);
+            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), friends });
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);
