@@ -164,14 +164,14 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister
             // life count.
             if (currentLife >= amount)
             {
-                _inventoryManager.Process(new ExchangeData(ExchangeType.Score, (int) ScoreType.Life, -1 * amount), reasonId, reasonItemId);
                 // Starts refilling only if no timer is running, so spending again does not reset
-                // progress.
+                // progress. It starts before the spend, whose OnLifeUpdate reads the refill time.
                 if (!_timeManager.activeEntryExists(gameObject, TimerKey))
                 {
                     _lastKnownTimerStart = Timestamp.GetServerDateTime();
                     _timeManager.startTimeEntry(gameObject, TimerKey, LifeAddPeriod);
                 }
+                _inventoryManager.Process(new ExchangeData(ExchangeType.Score, (int) ScoreType.Life, -1 * amount), reasonId, reasonItemId);
             }
             else
             {
