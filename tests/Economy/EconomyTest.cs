@@ -4,9 +4,7 @@ using com.calnero.managers.inventoryManager;
 using FluxCore;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace Tests.Economy
 {
@@ -16,8 +14,15 @@ namespace Tests.Economy
         protected InventoryManager Inventory => Get<InventoryManager>();
         protected ExchangeManager Exchange => Get<ExchangeManager>();
         protected LifeManager Lives => Get<LifeManager>();
+        protected PopupManager Popups => Get<PopupManager>();
 
-        /// <summary>Starts the game into the main scene and runs until the life and payment managers are ready.</summary>
+        /// <summary>The actions the game logs (LogManager.logAction), with their data.</summary>
+        protected readonly List<(int Id, Dictionary<string, object> Data)> Actions = new List<(int, Dictionary<string, object>)>();
+
+        /// <summary>The addresses the game opened (Application.OpenURL).</summary>
+        protected readonly List<string> Urls = new List<string>();
+
+        /// <summary>Starts the game into the main scene, runs until the life and payment managers are ready and records the actions and addresses.</summary>
         protected void StartProject()
         {
             StartGame(() => Lives.IsReady() && Get<FluxPaymentManager>().IsReady());
@@ -29,6 +34,7 @@ namespace Tests.Economy
             EngineLoop.Frames(3);
         }
 
+        /// <summary>A logger as the game adds them (LogManager.addLogger).</summary>
         private class Recorder : ILogger
         {
             private readonly List<(int, Dictionary<string, object>)> _actions;
@@ -36,14 +42,6 @@ namespace Tests.Economy
             public void Init() { }
             public void CustomLog(int actionId, Dictionary<string, object> data = null) => _actions.Add((actionId, data));
         }
-
-        protected PopupManager Popups => Get<PopupManager>();
-
-        /// <summary>The actions the game logs (LogManager.logAction), with their data.</summary>
-        protected readonly List<(int Id, Dictionary<string, object> Data)> Actions = new List<(int, Dictionary<string, object>)>();
-
-        /// <summary>The addresses the game opened (Application.OpenURL).</summary>
-        protected readonly List<string> Urls = new List<string>();
 
         /// <summary>Starts a returning player who has reached the level (held in the level commit key until the start syncs it).</summary>
         protected void StartAt(int level)
@@ -67,14 +65,6 @@ namespace Tests.Economy
             Assert.True(Popups.IsOpen<T>(), typeof(T).Name + " is not open");
             EngineLoop.Frame();
             return Popups.GetActivePopup<T>();
-        }
-
-        /// <summary>Opens a popup through PopupManager.</summary>
-        protected T ShowPopup<T>() where T : BasePopup
-        {
-            var popup = Get<PopupManager>().Show<T>();
-            EngineLoop.Frame();
-            return popup;
         }
 
         /// <summary>Quits and starts again on the same device and server.</summary>

@@ -15,7 +15,8 @@ namespace Tests.Economy
             Lives.SpendLife(5, 0);
             Inventory.Process(Score(ScoreType.Coin, 500));
             var popups = Get<PopupManager>();
-            var popup = ShowPopup<LivesPopup>();
+            Press("Hud/LifeButton");
+            var popup = Opened<LivesPopup>();
             var refill = popup.transform.Find("RefillButton").gameObject;
             Assert.True(refill.activeSelf);
             // The countdown to the next life.

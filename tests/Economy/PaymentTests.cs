@@ -11,7 +11,6 @@ namespace Tests.Economy
     public class PaymentTests : EconomyTest
     {
         private FluxPaymentManager Payments => Get<FluxPaymentManager>();
-        private PopupManager Popups => Get<PopupManager>();
 
         private Package Find(string referenceId) => Payments.GetPackages().Find(p => p.referenceId == referenceId);
 

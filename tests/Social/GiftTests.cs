@@ -15,13 +15,12 @@ namespace Tests.Social
         public void FriendsAreRankedByLevelWithThePlayer()
         {
             Players(("bob", 7), ("carol", 3), ("alice", 5));
-            // The list's content is part of the tab's prefab.
-            var tab = Show<FriendsTab>(t =>
-            {
-                var list = Field<ScrollRect>(t, "ScrollList");
-                list.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
-                list.content.SetParent(list.transform, false);
-            });
+            global::Host.Program.Run("press Hud/TasksButton");
+            EngineLoop.Frame();
+            // The player taps the friends tab.
+            var tab = Popup.GetActivePopup<TasksPopup>().GetComponentInChildren<FriendsTab>(true);
+            tab.Toggle.isOn = true;
+            EngineLoop.Frames(2);
             var rows = Field<ScrollRect>(tab, "ScrollList").content.GetComponentsInChildren<TaskFriendItem>();
             Assert.Equal(new[] { "bob", "alice", "carol" }, rows.Select(r => Field<FriendInfo>(r, "_friendInfo").Id));
             Assert.Equal(new[] { false, true, false }, rows.Select(r => Field<bool>(r, "_self")));
@@ -84,14 +83,6 @@ namespace Tests.Social
             StartAs("dave", "dave");
             Assert.Equal(new[] { "alice" }, Gifts.GetGiftMessages().Select(m => m.senderId));
         }
-    
-        /// <summary>What the HUD hears (Hud is an IGiftSubscriber; the HUD needs the main scene's content).</summary>
-        private class Alert : IGiftSubscriber
-        {
-            public int Received;
-            public void GiftReceived() => Received++;
-            public void GiftAccepted() { }
-        }
 
         [Fact]
         public void AGiftArrivingWhileThePlayerPlaysIsAnnounced()
@@ -102,13 +93,14 @@ namespace Tests.Social
             var delivered = GameServer.GetInbox("alice").Single();
             GameServer.DeleteMessage("alice", delivered.Id);
             StartAs("alice", "alice");
-            var alert = new Alert();
-            Gifts.AddDelegate(alert);
-            Assert.Equal(0, Gifts.GetTotalGiftMessageCount());
+            Assert.Null(global::Host.Display.Find("Hud/GiftNotificationButton"));
+            Assert.False(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
 
+            // The HUD shows its gift button and marks the inbox.
             GameServer.PostMessage(delivered.SenderId, "alice", delivered.Body);
             EngineLoop.RunSeconds(11);
-            Assert.Equal(1, alert.Received);
+            Assert.NotNull(global::Host.Display.Find("Hud/GiftNotificationButton"));
+            Assert.True(Get<BadgeManager>().HasBadge("taskpopup.inbox"));
             Assert.Equal(1, Gifts.GetTotalGiftMessageCount());
         }
     }
