@@ -127,6 +127,10 @@ namespace Host
             return item;
         }
 
+        /// <summary>The jackpot popup's five reward items.</summary>
+        public static void JackpotPopup(BasePopup popup) =>
+            Project.Set(popup, "SpinRewardItems", Enumerable.Range(1, 5).Select(i => Part<SpinRewardItem>("Reward" + i, popup)).ToList());
+
         /// <summary>The settings popup's version and player id labels, with the keys of their texts.</summary>
         public static void SettingsPopup(BasePopup popup)
         {
