@@ -1,14 +1,17 @@
 using System;
 using Backend;
 using FluxCore.DataGenerator;
+using System.Linq;
 using Host;
+using Match3;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Tests.Economy
 {
-    /// <summary>E8, E9: the spin wheel and the comeback reward.</summary>
+    /// <summary>E8, E9: the spin wheel and its jackpot, and the comeback reward.</summary>
     public class RewardJobTests : EconomyTest
     {
         private int SavedCoins => Get<DataManager>().GetFluxData<FluxInventoryData>("Inventory").Score.TryGetValue("1", out var coins) ? coins : 0;
@@ -38,6 +41,36 @@ namespace Tests.Economy
         }
 
         [Fact]
+        public void OnceItsBoostersUnlockTheJackpotCanBeWonAndItsFiveRewardsFlyToTheHud()
+        {
+            StartAt(13);
+            foreach (var booster in new[] { BoosterType.BombAndFirework, BoosterType.DoublePlanes, BoosterType.Rainbow })
+            {
+                Get<UnlockManager>().Unlock(UnlockType.Booster, (int)booster);
+            }
+
+            // The spin cheat takes the coins off the wheel.
+            var cheat = new CheatSpinReward();
+            Container.Inject(cheat);
+            cheat.Prepare();
+            cheat.SetIntArgument("Coins", 0);
+            cheat.ApplyCheat();
+
+            Press("Hud/SpinReadyButton");
+            EngineLoop.RunSeconds(1.2f);
+            Press("SpinPopup/StopButton");
+            Assert.True(EngineLoop.RunUntil(Popups.IsOpen<JackpotPopup>, 15));
+            EngineLoop.Frame();
+            Assert.False(Popups.IsOpen<SpinPopup>());
+            Assert.Equal(new[] { "x1000", "x1", "x1", "x1", "x3600" }, Object.FindObjectsOfType<SpinRewardItem>().Select(i => i.GetComponentInChildren<Text>(true).text));
+            Press("JackpotPopup");
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(1000, Coins);
+            Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, BoosterType.Rainbow));
+            Assert.True(Lives.IsLimitless);
+        }
+
+        [Fact]
         public void AfterAWeekAwayThePlayerIsGiven1000CoinsOnce()
         {
             StartAt(2);
@@ -48,7 +81,7 @@ namespace Tests.Economy
             GameServer.SetTimeOffset(TimeSpan.FromHours(167 + 168));
             Restart();
 
-            var popup = Opened<ComebackPopup>();
+            Opened<ComebackPopup>();
             Assert.Equal("1000", Display.Find("ComebackPopup/CoinNumber").GetComponent<Text>().text);
             Press("ComebackPopup/ClaimButton");
             Assert.Equal(1000, Coins);

@@ -100,7 +100,7 @@ namespace Tests.Economy
             Assert.Equal(1, offers.GetActiveSpecialOffer().Id);
             Assert.InRange(offers.GetActiveOfferTimeLeft(), 86390, 86398);
             Press("Hud/SpecialOfferButton");
-            var popup = Opened<SpecialOfferPopup>();
+            Opened<SpecialOfferPopup>();
             Assert.Equal("$14.99", Display.Find("SpecialOfferPopup/NewPrice").GetComponent<Text>().text);
             // The price before the 50% off, in the device's currency format.
             Assert.EndsWith("29.98", Display.Find("SpecialOfferPopup/OldPrice").GetComponent<Text>().text);
@@ -121,7 +121,7 @@ namespace Tests.Economy
             var watcher = new Watcher();
             Get<FluxPaymentManager>().AddDelegate(watcher);
             Press("Hud/CoinButton");
-            var bank = Opened<BankPopup>();
+            Opened<BankPopup>();
             EngineLoop.RunSeconds(0.5f);
 
             // The starter pack and one pack, and four coin packages, at the store's prices, with their badges.
