@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Billing;
+using com.calnero.localization;
 using com.calnero.notification;
 using com.calnero.quests;
 using com.calnero.sounds;
@@ -52,16 +53,25 @@ namespace Tests.Economy
         }
 
         [Fact]
-        public void ALanguageChosenFromSettingsIsUsedAndItsFlagShown()
+        public void ALanguageChosenFromSettingsIsShownAtOnceAndKept()
         {
             OpenSettings();
+            var changes = 0;
+            Get<LanguageChangedSignal>().Listen(() => changes++);
             Assert.Equal("UI_settings_icon_englishSmall", Display.Find("SettingsPopup/LangImage").GetComponent<Image>().sprite.name);
             Press("SettingsPopup/TranslationButton");
             Opened<LanguageSelectPopup>();
+            Assert.Equal("English", Shown("LanguageButtonPrefab(Clone)#1/SelectedText"));
             Press("LanguageButtonPrefab(Clone)#4/_button");
-            Assert.Equal("de", Get<com.calnero.localization.LocalizationManager>().ActiveLanguage);
+
+            Assert.Equal("de", Get<LocalizationManager>().ActiveLanguage);
+            Assert.Equal(1, changes);
             Assert.Equal("Deutsch", Shown("LanguageButtonPrefab(Clone)#4/SelectedText"));
+            Assert.Equal("English", Shown("LanguageButtonPrefab(Clone)#1/UnselectedText"));
             Assert.Equal("UI_settings_icon_germanSmall", Display.Find("SettingsPopup/LangImage").GetComponent<Image>().sprite.name);
+            Assert.StartsWith("Spieler-ID: ", Shown("SettingsPopup/PlayerId"));
+            Restart();
+            Assert.Equal("de", Get<LocalizationManager>().ActiveLanguage);
         }
 
         [Fact]

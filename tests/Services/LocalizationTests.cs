@@ -31,36 +31,5 @@ namespace Tests.Services
             var localization = Get<LocalizationManager>();
             Assert.Equal("Chef and Duck", localization.GetLocalizedString("[[PlayerName]] and [[PetName]]", "PlayerName", "default.name", "PetName", "Duck"));
         }
-
-        [Fact]
-        public void ChosenLanguageReachesButtonsLabelsAndSignalAndIsKept()
-        {
-            Start();
-            var localization = Get<LocalizationManager>();
-            var signalled = 0;
-            Get<LanguageChangedSignal>().Listen(() => signalled++);
-            var label = MakeLabel();
-            label.SetLocalizationTextKey("ui.popup.settings.title");
-            Assert.Equal("Settings", label.GetText());
-
-            var prefab = EngineLoop.CreatePrefab("LanguageButton", typeof(LanguageButton));
-            var english = Object.Instantiate(prefab).GetComponent<LanguageButton>();
-            var german = Object.Instantiate(prefab).GetComponent<LanguageButton>();
-            english.Fill(localization.GetLanguage("en", false));
-            german.Fill(localization.GetLanguage("de", false));
-            Assert.True(english.SelectedText.gameObject.activeSelf);
-
-            EngineLoop.Click(german._button.gameObject);
-            Assert.Equal("de", localization.ActiveLanguage);
-            Assert.Equal("Einstellungen", label.GetText());
-            Assert.Equal(1, signalled);
-            Assert.Equal("Deutsch", german.SelectedText.text);
-            Assert.True(german.SelectedText.gameObject.activeSelf);
-            Assert.False(english.SelectedText.gameObject.activeSelf);
-            Assert.Equal("English", english.UnselectedText.text);
-
-            Start(restart: true);
-            Assert.Equal("de", Get<LocalizationManager>().ActiveLanguage);
-        }
     }
 }

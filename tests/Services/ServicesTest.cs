@@ -4,7 +4,6 @@ using com.calnero.localization;
 using com.calnero.managers.cheatManager;
 using com.calnero.notification;
 using com.calnero.sounds;
-using System.Collections.Generic;
 using FluxCore;
 using Host;
 using PuzzleCafe.Installer;
@@ -30,40 +29,22 @@ namespace Tests.Services
                 Container.DeclareSignal<MusicToggleSignal>();
                 Container.Bind<SoundManager>().FromMethod(SingletonComponent<SoundManager>.Inject).AsSingle().NonLazy();
                 Container.Bind<NotificationManager>().FromMethod(SingletonComponent<NotificationManager>.Inject).AsSingle().NonLazy();
-                Container.Bind<PeriodicNotificationSetter>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
                 Container.Bind<BadgeManager>().FromMethod(SingletonComponent<BadgeManager>.Inject).AsSingle().NonLazy();
                 Container.Bind<CheatManager>().FromMethod(SingletonComponent<CheatManager>.Inject).AsSingle().NonLazy();
             }
         }
 
-        /// <summary>ProjectInstaller's PopupManager (the popups are the host's popup prefabs).</summary>
-        public class PopupInstaller : MonoInstaller
-        {
-            public override void InstallBindings()
-            {
-                Container.Bind<PopupManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-            }
-        }
-
         protected DiContainer Container;
 
-        /// <summary>Starts (or, on the same device data, restarts) the project with more installers and waits for the managers.</summary>
-        protected void Start(bool restart = false, System.Type[] installers = null, bool popups = false)
+        /// <summary>Starts (or, on the same device data, restarts) the project and waits for the managers.</summary>
+        protected void Start(bool restart = false)
         {
             if (restart)
             {
                 EngineLoop.Reset(DataPath);
             }
 
-            var all = new List<System.Type> { typeof(ServicesInstaller) };
-            all.AddRange(installers ?? new System.Type[0]);
-            if (popups)
-            {
-                Scenes.MainCanvas();
-                all.Add(typeof(PopupInstaller));
-            }
-
-            Container = Project.Start(all.ToArray());
+            Container = Project.Start(typeof(ServicesInstaller));
             Assert.True(EngineLoop.RunUntil(() => Get<FluxManager>().IsReady() && Get<LocalizationManager>().IsReady()
                 && Get<SoundManager>().IsReady() && Get<NotificationManager>().IsReady() && Get<BadgeManager>().IsReady()
                 && Get<CheatManager>().IsReady(), 10));
