@@ -19,16 +19,10 @@ namespace Host
                 EngineLoop.RegisterPrefab("Characters/" + name, () => Character(name));
             }
 
-            // An area's locators: the group that holds its cutscene locators.
-            foreach (var name in Files("Prefabs/Rooms/Locators"))
-            {
-                EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/" + name, () =>
-                {
-                    var locators = EngineLoop.CreatePrefab(name, typeof(MapAreaLocatorController));
-                    EngineLoop.CreatePrefab("CutsceneLocators").transform.SetParent(locators.transform, false);
-                    return locators;
-                });
-            }
+            EngineLoop.RegisterPrefab("Prefabs/TransitionEffect/SomeTimeLater", SomeTimeLater);
+            EngineLoop.RegisterPrefab("Prefabs/TaskIntroduce/TaskIntroducePopup", () => Project.Prefab("TaskIntroducePopup", typeof(RectTransform), typeof(TaskIntroducePopup)));
+            EngineLoop.RegisterPrefab("Prefabs/CheatAnimationUI", () => Project.Prefab("CheatAnimationUI", typeof(RectTransform), typeof(CheatAnimation)));
+            Map.Register();
         }
 
         /// <summary>The names of the prefab files in a Resources folder.</summary>
@@ -38,18 +32,70 @@ namespace Host
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
         }
 
+        /// <summary>The characters' ids in the "Characters" collection.</summary>
+        private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
+
         /// <summary>
-        /// A character (injected when made): its agent, animator, body, item holder and dialog animation on its own
-        /// object, as the prefab's OnValidate wires them, and its speech balloon (on a canvas of its own).
+        /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the hidden container its text
+        /// tween shows in; the reveal removes the whole overlay.
+        /// </summary>
+        private static GameObject SomeTimeLater()
+        {
+            var overlay = EngineLoop.CreatePrefab("SomeTimeLater", typeof(RectTransform), typeof(Canvas));
+            var effect = Part<SomeTimeLaterTransEffect>("Wipe", overlay.transform);
+            effect.mask = Scenes.Child("Mask", effect.transform);
+            effect.textTweenContainer = Scenes.Child("TextTweenContainer", overlay.transform);
+            effect.textTweenContainer.gameObject.SetActive(false);
+            effect.toDestroy = overlay;
+            return overlay;
+        }
+
+        /// <summary>
+        /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
+        /// own, else the idle cutscenes') on its own object, as the prefab's OnValidate wires them, its id, its animator
+        /// controller and its speech balloon (on a canvas of its own).
         /// </summary>
         private static GameObject Character(string name)
         {
-            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog)).GetComponent<CharacterControl>();
+            var customer = name.StartsWith("Customer");
+            var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog),
+                customer ? typeof(CustomerAI) : typeof(CutsceneAI)).GetComponent<CharacterControl>();
             Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
+            Project.Set(control, "Customer", customer);
+            control.CharacterPanelId = CharacterIds[name];
+            control.GetComponent<Animator>().runtimeAnimatorController = CharacterAnimator();
             var balloon = Project.Prefab("SpeechBalloonCanvas", typeof(RectTransform), typeof(Canvas));
             Part<SpeechBalloon>("SpeechBalloon", balloon.transform);
             Project.Set(control, "SpeechBalloonPrefab", balloon);
             return control.gameObject;
+        }
+
+        /// <summary>
+        /// The characters' animator controller: idle; walking and running (WalkState moves the agent and stops it on
+        /// arrival); the actions PlayAction triggers by their enter parameter (a wave that ends, a looped clap); sitting,
+        /// and eating at the table. WalkSpeed is 1.
+        /// </summary>
+        private static RuntimeAnimatorController CharacterAnimator()
+        {
+            AnimationClip Loop(string clip) => new AnimationClip { name = clip, length = 1f, isLooping = true };
+            var controller = EngineLoop.CreateAnimatorController("Idle",
+                new Dictionary<string, string> { { "StartWalk", "Walk" }, { "StartRun", "Run" }, { "StopWalk", "Idle" }, { "Stop", "Idle" }, { "Wave", "Wave" }, { "Clap", "Clap" }, { "SitEat", "SitEat" } },
+                new Dictionary<string, string> { { "Wave", "Idle" }, { "SitEat", "Sit" } },
+                Loop("Idle"), Loop("Walk"), Loop("Run"), Loop("Clap"), Loop("Sit"), new AnimationClip { name = "Wave", length = 1f }, new AnimationClip { name = "SitEat", length = 1f });
+            EngineLoop.SetStateMachine(controller, new Dictionary<string, object> { { "WalkSpeed", 1f } }, typeof(WalkState));
+            EngineLoop.AddStateBehaviour(controller, "Run", ScriptableObject.CreateInstance<WalkState>());
+            EngineLoop.AddStateBehaviour(controller, "Wave", Action<WaveState>("Wave"));
+            EngineLoop.AddStateBehaviour(controller, "Clap", Action<ClapState>("Clap"));
+            EngineLoop.AddStateBehaviour(controller, "SitEat", Action<SitEatState>("SitEat"));
+            return controller;
+        }
+
+        private static T Action<T>(string enterParameter) where T : GenericAnimationStateBehaviour
+        {
+            var state = ScriptableObject.CreateInstance<T>();
+            state.EnterParameter = enterParameter;
+            state.RequiredItems = new List<int>();
+            return state;
         }
 
         /// <summary>
@@ -87,16 +133,129 @@ namespace Host
             ((LevelOutOfMovesPopup)popup).offerLayoutsController = layouts;
         }
 
-        /// <summary>The spin popup's wheel of eight slices.</summary>
-        public static void SpinPopup(BasePopup popup) =>
+        /// <summary>
+        /// The spin popup's wheel of eight slices, and its bulbs, whose win animation tells the popup when it is over.
+        /// </summary>
+        public static void SpinPopup(BasePopup popup)
+        {
             Project.Set(popup, "SliceItems", Enumerable.Range(0, 8).Select(i => Part<SpinSliceItem>("Slice" + i, popup)).ToList());
+            var wheel = Part<SpinWheel>("Wheel", popup);
+            var bulbs = Part<SpinBulbs>("Bulbs", popup);
+            Project.Set(bulbs, "SpinPopup", popup);
+            var animator = bulbs.gameObject.AddComponent<Animator>();
+            animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController(Scenes.Clip("BulbLights_Win", 1f, "OnWinAnimationFinish"));
+            Project.Set(wheel, "BulpAnimator", animator);
+            Project.Set(popup, "Wheel", wheel);
+        }
 
-        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, and its "InboxTab".</summary>
+        /// <summary>
+        /// The tasks popup's "AssetTab": the contacts (a list, a bio page) and the cookbook (a list of rows, a tip page whose
+        /// first tip row stays), each page pointing back at its tab and the cookbook at its popup.
+        /// </summary>
+        private static AssetTab AssetTab(BasePopup popup)
+        {
+            var tab = Part<AssetTab>("AssetTab", popup);
+            var contacts = Part<ContactsTab>("ContactsArea", tab);
+            var bio = Part<ContactBio>("ContactsBio", contacts);
+            Project.Set(bio, "ContactsTab", contacts);
+            Project.Set(contacts, "ContactsBio", bio);
+            Project.Set(contacts, "ListItemRect", Scroller("List", contacts));
+            var cookbook = Part<CookbookTab>("CookbookArea", tab);
+            var tip = Part<CookbookTip>("CookbookTip", cookbook);
+            Project.Set(tip, "CookbookTab", cookbook);
+            var tips = Scroller("Tips", tip);
+            Scenes.Child("Intro", tips.content);
+            Project.Set(tip, "TipsScrollRect", tips);
+            Project.Set(cookbook, "CookbookTip", tip);
+            var list = Scroller("List", cookbook);
+            Project.Set(cookbook, "ScrollRect", list);
+            Project.Set(cookbook, "ScrollRectEnsureVisible", list.gameObject.AddComponent<ScrollRectEnsureVisible>());
+            Project.Set(cookbook, "TasksPopup", popup);
+            // A cookbook row; a food's unlock flies its polaroid (a step, then the end, as the clip's events).
+            var row = EngineLoop.CreatePrefab("CookbookItem", typeof(RectTransform), typeof(CookbookItem)).GetComponent<CookbookItem>();
+            var unlock = EngineLoop.CreatePrefab("FoodUnlockAnimation", typeof(RectTransform), typeof(FoodUnlockAnimation), typeof(Animator));
+            var clip = Scenes.Clip("FoodUnlock", 1, "OnAnimationEnd");
+            clip.AddEvent(new AnimationEvent { functionName = "OnAnimationStep", time = 0.3f });
+            unlock.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("FoodUnlock", null, null, clip);
+            Project.Set(row, "FoodUnlockAnimationPrefab", unlock.GetComponent<FoodUnlockAnimation>());
+            Project.Set(cookbook, "CookbookItemPrefab", row);
+            Project.Set(tab, "ContactsArea", contacts);
+            Project.Set(tab, "CookbookArea", cookbook);
+            return tab;
+        }
+
+        /// <summary>A scroll view of the prefab with its content.</summary>
+        private static ScrollRect Scroller(string name, Component prefab)
+        {
+            var scroller = Part<ScrollRect>(name, prefab);
+            scroller.content = (RectTransform)Scenes.Child("Content", scroller.transform);
+            return scroller;
+        }
+
+        /// <summary>The bank's bundle cards (plain and orange), each with three hidden item slots for a bundle's boosters and lives, and its hidden badges.</summary>
+        public static void BankPopup(BasePopup popup)
+        {
+            foreach (var field in new[] { "SpecialPackagePrefab", "SpecialPackageOrangePrefab" })
+            {
+                var card = EngineLoop.CreatePrefab(field, typeof(RectTransform), typeof(BankSpecialPackage)).GetComponent<BankSpecialPackage>();
+                var slots = Enumerable.Range(1, 3).Select(i => Part<BankPackageItem>("Item" + i, card)).ToList();
+                slots.ForEach(slot => slot.gameObject.SetActive(false));
+                Project.Set(card, "PackageItems", slots);
+                Project.Set(popup, field, card);
+            }
+
+            foreach (var badge in new[] { "BadgeSale", "BadgeMostPopular", "BadgeBestPrice" })
+            {
+                var hidden = Part<RectTransform>(badge, popup).gameObject;
+                hidden.SetActive(false);
+                Project.Set(popup, badge, hidden);
+            }
+        }
+
+        /// <summary>The level entry's three booster items, each with the sound its count plays as it ticks up after a buy.</summary>
+        public static void LevelEnterPopup(BasePopup popup)
+        {
+            var enter = (LevelEnterPopup)popup;
+            enter.rainbowBoosterItem = BoosterItem("rainbowBoosterItem", popup);
+            enter.bombFireworkBoosterItem = BoosterItem("bombFireworkBoosterItem", popup);
+            enter.doublePlaneBoosterItem = BoosterItem("doublePlaneBoosterItem", popup);
+        }
+
+        private static LevelEnterBoosterItem BoosterItem(string name, Component popup)
+        {
+            var item = Part<LevelEnterBoosterItem>(name, popup);
+            item.amountIncreaseSound = Part<Match3.Match3SoundComponent>("amountIncreaseSound", item);
+            var source = item.amountIncreaseSound.gameObject.AddComponent<AudioSource>();
+            source.clip = AudioClip.Create("BoosterIncrease", 1, 1, 44100, false);
+            item.amountIncreaseSound.audioSources.Add(source);
+            return item;
+        }
+
+        /// <summary>The jackpot popup's five reward items.</summary>
+        public static void JackpotPopup(BasePopup popup) =>
+            Project.Set(popup, "SpinRewardItems", Enumerable.Range(1, 5).Select(i => Part<SpinRewardItem>("Reward" + i, popup)).ToList());
+
+        /// <summary>The settings popup's version and player id labels, with the keys of their texts.</summary>
+        public static void SettingsPopup(BasePopup popup)
+        {
+            foreach (var (field, key) in new[] { ("Version", "ui.popup.settings.version"), ("PlayerId", "ui.popup.settings.playerid") })
+            {
+                var label = Part<Text>(field, popup);
+                label.text = key;
+                Project.Set(popup, field, label.gameObject.AddComponent<com.calnero.localization.ui.LocalizedLabelUI>());
+            }
+        }
+
+        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab", its "AssetTab" and its "FriendsTab", whose list has rows of its own.</summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
             tab.transform.SetParent(popup.transform, false);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup) });
+            var friends = Part<FriendsTab>("FriendsTab", popup);
+            var list = Part<ScrollRect>("ScrollList", friends);
+            list.content = Part<RectTransform>("Content", list);
+            Project.Set(friends, "ScrollList", list);
+            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup), friends });
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);
@@ -104,6 +263,15 @@ namespace Host
             scroller.content = (RectTransform)content.transform;
             Project.Set(tab, "TaskScroller", scroller);
             Project.Set(tab, "TaskItemPrefab", Project.Prefab("TaskItem", typeof(TaskItem)).GetComponent<TaskItem>());
+        }
+
+        /// <summary>The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.</summary>
+        public static void CheatPopup(BasePopup popup)
+        {
+            var scroller = Part<ScrollRect>("ScrollView", popup);
+            scroller.viewport = (RectTransform)Scenes.Child("Viewport", scroller.transform);
+            Scenes.Child("Content", scroller.viewport);
+            Project.Set(popup, "ScrollView", scroller);
         }
 
         /// <summary>A UI child of the prefab carrying T (prefab content: its own fields get placeholders).</summary>

@@ -116,12 +116,32 @@ namespace Host
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }
 
+            // The debug auto-player (CheatAutoPlay), which presses the HUD's tasks button.
+            var tasksButton = Add<Button>("TasksButton", hud.transform);
+            Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
+            Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
+            Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
+            // The UI's event system, which the map asks whether a touch is over the UI; the red dot of the HUD's tasks,
+            // lit while a quest is new.
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            Add<NewQuestIcon>("NewQuestIcon", hud.transform);
+            Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
-            Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
+            // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
+            var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
+            someTimeLater.mask = Child("Mask", someTimeLater.transform);
+            someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
             Add<MainSceneEventListener>("MainSceneEventListener");
-            Project.Set(Add<AfterCutsceneRewardGiver>("AfterCutsceneRewardGiver"), "HudController", hud);
-            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false) });
+            // The HUD's top right area: it slides back in when shown again ("Visible"), its clip's end saying the HUD is
+            // ready to the reward giver beside it.
+            var topRight = Add<Animator>("TopRightArea", hud.transform);
+            Project.Set(hud.GetComponent<Hud>(), "TopRightAreaAnimator", topRight);
+            topRight.runtimeAnimatorController = EngineLoop.SetStateMachine(EngineLoop.CreateAnimatorController("Shown",
+                new Dictionary<string, string> { { "Visible=True", "Show" }, { "Visible=False", "Hidden" } }, new Dictionary<string, string> { { "Show", "Shown" } },
+                Clip("Show", 0.3f, "OnHudReady")), new Dictionary<string, object> { { "Visible", true } });
+            Project.Set(topRight.gameObject.AddComponent<AfterCutsceneRewardGiver>(), "HudController", hud);
+            Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false), AudioClip.Create("Music2", 44100 * 60, 1, 44100, false) });
         }
 
         private static void BuildLoading()
@@ -141,14 +161,20 @@ namespace Host
         {
             Context(typeof(LevelTestMapSceneInstaller));
             MainCamera();
-            MainCanvas();
+            var canvas = MainCanvas();
             Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
+            // The play button: its click starts the player's level.
+            var play = Add<LevelTestPlayButton>("PlayButton", canvas.transform);
+            play.gameObject.AddComponent<Button>().onClick.AddListener(play.StartLevel);
         }
 
         private static void BuildCutsceneTest()
         {
             Context(typeof(CutsceneTestSceneInstaller));
-            ToolCanvas().gameObject.AddComponent<CutsceneTestCanvasController>();
+            var canvas = ToolCanvas();
+            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            // The panel that shows the data of the item last tapped.
+            Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
         }
 
@@ -163,7 +189,7 @@ namespace Host
 
         /// <summary>
         /// The cutscene tool scenes' camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
-        /// HUD the cutscenes hide and show (its content asleep), the popup canvas and the prompt overlay.
+        /// HUD the cutscenes hide and show (its content asleep), the popup canvas, the prompt overlay and the UI's event system.
         /// </summary>
         private static Canvas ToolCanvas()
         {
@@ -177,6 +203,7 @@ namespace Host
             Project.Set(hud, "Hud", content.gameObject.AddComponent<Hud>());
             MainCanvas();
             Add<PromtOverlay>("PromtOverlay");
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             return canvas;
         }
 

@@ -172,6 +172,11 @@ namespace UnityEngine
         internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
         // The state that follows a state when its clip ends.
         internal readonly Dictionary<string, string> m_nextStates = new Dictionary<string, string>();
+        // The parameters' default values, and the state machine behaviours on its states: by type (a state has the ones named after
+        // it) or as a state's behaviour with its fields set.
+        internal readonly Dictionary<string, object> m_defaults = new Dictionary<string, object>();
+        internal readonly List<Type> m_behaviours = new List<Type>();
+        internal readonly List<KeyValuePair<string, StateMachineBehaviour>> m_stateBehaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
     }
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {

@@ -57,6 +57,18 @@ namespace UnityEngine
             foreach (var pair in nextStates ?? new Dictionary<string, string>()) controller.m_nextStates[pair.Key] = pair.Value;
             return controller;
         }
+        /// <summary>Gives the controller's parameters default values (a parameter not set reads its default) and puts state machine
+        /// behaviours on its states: an animator in a state calls the behaviour named after it ("Walk" has WalkState) on entry, each frame and on exit.</summary>
+        public static RuntimeAnimatorController SetStateMachine(RuntimeAnimatorController controller, IDictionary<string, object> defaults, params Type[] behaviours)
+        {
+            foreach (var pair in defaults ?? new Dictionary<string, object>()) controller.m_defaults[pair.Key] = pair.Value;
+            controller.m_behaviours.AddRange(behaviours);
+            return controller;
+        }
+        /// <summary>Gives a state of the controller a behaviour, its fields set as the controller asset holds them (each animator playing the
+        /// controller gets its own copy).</summary>
+        public static void AddStateBehaviour(RuntimeAnimatorController controller, string state, StateMachineBehaviour behaviour) =>
+            controller.m_stateBehaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(state, behaviour));
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
