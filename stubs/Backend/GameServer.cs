@@ -192,14 +192,6 @@ namespace Backend
             return section.Revision;
         }
 
-        /// <summary>A game setting, or null when the server has none.</summary>
-        public static string GetSetting(string key)
-        {
-            Check();
-            string value;
-            return Read<Dictionary<string, string>>(SettingsFile).TryGetValue(key, out value) ? value : null;
-        }
-
         public static Dictionary<string, string> GetSettings()
         {
             Check();

@@ -1,9 +1,9 @@
 // Stand-in for namespaces that project files only import (no type of theirs is used): one marker class each
-namespace BabyFood.Scripts.ServerSide.Services { internal static class NamespaceMarker { } }
+namespace BabyFood.Scripts.ServerSide.Services { }
 namespace BabyFood.Scripts.ServerSide.Services.SessionInformation { internal static class NamespaceMarker { } }
 namespace BaseProject { internal static class NamespaceMarker { } }
 namespace Calnero.Level { internal static class NamespaceMarker { } }
-namespace Core { internal static class NamespaceMarker { } }
+namespace Core { }
 namespace Core.Constants { internal static class NamespaceMarker { } }
 namespace Core.Signal { internal static class NamespaceMarker { } }
 namespace Engine { internal static class NamespaceMarker { } }
@@ -11,7 +11,7 @@ namespace Flux.UIComponents { internal static class NamespaceMarker { } }
 namespace FluxCore.AbTest { internal static class NamespaceMarker { } }
 namespace FluxCore.Api { internal static class NamespaceMarker { } }
 namespace FluxCore.CommandData { internal static class NamespaceMarker { } }
-namespace FluxCore.Core { internal static class NamespaceMarker { } }
+namespace FluxCore.Core { }
 namespace FluxCore.Core.Managers.ExchangeManager { internal static class NamespaceMarker { } }
 namespace FluxCore.Core.Surrogates { internal static class NamespaceMarker { } }
 namespace FluxCore.Data.timemanager { internal static class NamespaceMarker { } }
@@ -19,7 +19,7 @@ namespace FluxCore.Localization { internal static class NamespaceMarker { } }
 namespace FluxCore.Sounds { internal static class NamespaceMarker { } }
 namespace FluxCore.Utils { internal static class NamespaceMarker { } }
 namespace FluxCore.log { internal static class NamespaceMarker { } }
-namespace FluxFramework { internal static class NamespaceMarker { } }
+namespace FluxFramework { }
 namespace FluxFramework.LeoTween { internal static class NamespaceMarker { } }
 namespace Google2u { internal static class NamespaceMarker { } }
 namespace ManorCafe.Util { internal static class NamespaceMarker { } }
@@ -39,24 +39,24 @@ namespace QuadaTro { internal static class NamespaceMarker { } }
 namespace Rewind { internal static class NamespaceMarker { } }
 namespace SgLib { internal static class NamespaceMarker { } }
 namespace TMPro { internal static class NamespaceMarker { } }
-namespace Tween { internal static class NamespaceMarker { } }
+namespace Tween { }
 namespace Tween.Command { internal static class NamespaceMarker { } }
 namespace Utilities { internal static class NamespaceMarker { } }
 namespace ZalvevoInterface.Monetization { internal static class NamespaceMarker { } }
-namespace ZalvevoMatch { internal static class NamespaceMarker { } }
+namespace ZalvevoMatch { }
 namespace ZalvevoMatch.PowerUps { internal static class NamespaceMarker { } }
 namespace backend { internal static class NamespaceMarker { } }
-namespace com.calnero.UI { internal static class NamespaceMarker { } }
+namespace com.calnero.UI { }
 namespace com.calnero.UI.Popup { internal static class NamespaceMarker { } }
 namespace com.calnero.analytics.api { internal static class NamespaceMarker { } }
-namespace com.calnero.core { internal static class NamespaceMarker { } }
+namespace com.calnero.core { }
 namespace com.calnero.exceptions { internal static class NamespaceMarker { } }
 namespace com.calnero.helpers { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.assetLoaderManager { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.contents.music { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.eventManager.events { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.inventoryManager.dataModels { internal static class NamespaceMarker { } }
-namespace com.calnero.managers.playfabManager { internal static class NamespaceMarker { } }
+namespace com.calnero.managers.playfabManager { }
 namespace com.calnero.managers.playfabManager.dataModels { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.popupManager.concrete { internal static class NamespaceMarker { } }
 namespace com.calnero.managers.puzzleManager { internal static class NamespaceMarker { } }

@@ -5,30 +5,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorUpdateMode { UnscaledTime }
 
     public struct AnimatorStateInfo
     {
         internal string m_name;
         internal float m_time, m_length, m_speed;
-        public int shortNameHash => Animator.StringToHash(m_name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + m_name);
-        public int nameHash => fullPathHash;
-        public int tagHash => 0;
-        public float normalizedTime => m_length > 0f ? m_time / m_length : m_time;
-        public float length => m_length;
-        public float speed => m_speed;
-        public float speedMultiplier => 1f;
-        public bool loop => false;
         public bool IsName(string name) => name != null && (name == m_name || name == "Base Layer." + m_name);
-        public bool IsTag(string tag) => false;
-    }
-    public struct AnimatorTransitionInfo
-    {
-        public float normalizedTime => 0f;
-        public bool IsName(string name) => false;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -36,20 +19,6 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
-    }
-
-    public class AnimatorControllerParameter
-    {
-        public string name { get; set; }
-        public int nameHash => Animator.StringToHash(name);
-        public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
     }
 
     /// <summary>Nothing is drawn: the animator keeps its parameters, pending triggers and the state last played, whose time advances with the frames;
@@ -64,22 +33,11 @@ namespace UnityEngine
         [NonSerialized] float m_stateTime;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public bool fireEvents { get; set; } = true;
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         /// <summary>A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.</summary>
         internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
-        public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
-        public bool hasBoundPlayables => false;
-        public int layerCount => 1;
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
-        public AnimatorControllerParameter[] parameters => m_params.Select(kv => new AnimatorControllerParameter { name = m_names[kv.Key], type = Kind(kv.Value) })
-            .Concat(m_triggers.Select(h => new AnimatorControllerParameter { name = m_names[h], type = AnimatorControllerParameterType.Trigger })).ToArray();
-        public int parameterCount => m_params.Count + m_triggers.Count;
-        static AnimatorControllerParameterType Kind(object v) => v is float ? AnimatorControllerParameterType.Float : v is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Bool;
 
         // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
         public static int StringToHash(string name) { unchecked { uint h = 2166136261; foreach (var c in name ?? "") { h ^= c; h *= 16777619; } return (int)h; } }
@@ -104,30 +62,19 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => m_params[Key(name)] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value) => m_params[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
         public void SetInteger(string name, int value) => m_params[Key(name)] = value;
-        public void SetInteger(int id, int value) => m_params[id] = value;
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
         // A bool set to a new value also fires the transition named after the change ("Visible=true"), as a condition on it leads on.
         public void SetBool(string name, bool value)
         {
             if (GetBool(name) != value) { m_triggers.Remove(StringToHash(name + "=" + !value)); m_triggers.Add(Key(name + "=" + value)); }
             m_params[Key(name)] = value;
         }
-        public void SetBool(int id, bool value) => m_params[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public void SetTrigger(string name) => m_triggers.Add(Key(name));
-        public void SetTrigger(int id) => m_triggers.Add(id);
         public void ResetTrigger(string name) => m_triggers.Remove(StringToHash(name));
-        public void ResetTrigger(int id) => m_triggers.Remove(id);
         /// <summary>Whether SetTrigger was called for it and it was not reset since (no transition consumes triggers here).</summary>
         public bool IsTriggerSet(string name) => m_triggers.Contains(StringToHash(name));
-        public bool IsParameterControlledByCurve(string name) => false;
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
@@ -196,25 +143,13 @@ namespace UnityEngine
         }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, fixedTimeOffset);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state, m_time = m_stateTime, m_length = StateLength, m_speed = speed };
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
-        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
-        public string GetLayerName(int layerIndex) => layerIndex == 0 ? "Base Layer" : null;
-        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
-        public void SetLayerWeight(int layerIndex, float weight) { }
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
         public void Rebind()
         {
             m_params.Clear(); m_triggers.Clear(); m_state = ""; m_entered = false; m_stateTime = 0f; m_clip = null;
             if (m_bound != null) foreach (var d in m_bound.m_defaults) m_params[Key(d.Key)] = d.Value;
         }
-        public void WriteDefaultValues() { }
-        public void StopPlayback() { }
         [NonSerialized] bool m_entered;
         // The controller's state machine: its entry state at the first frame, then the state of a trigger set (which it consumes).
         void Transition()
@@ -251,19 +186,5 @@ namespace UnityEngine
             return n;
         }
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour { Bind(); if (!typeof(T).IsAbstract && !m_behaviours.OfType<T>().Any()) GetBehaviour<T>(); return m_behaviours.OfType<T>().ToArray(); }
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
-        [NonSerialized] string m_playing;
-        [NonSerialized] double m_start;
-        public bool isPlaying => m_playing != null && (clip == null || Time.s_time - m_start < clip.length);
-        public bool Play() { m_playing = clip != null ? clip.name : ""; m_start = Time.s_time; return true; }
-        public bool Play(string animation) { m_playing = animation; m_start = Time.s_time; return true; }
-        public bool IsPlaying(string name) => isPlaying && m_playing == name;
-        public void Stop() => m_playing = null;
     }
 }

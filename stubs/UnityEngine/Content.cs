@@ -256,7 +256,6 @@ namespace UnityEngine
         static readonly List<ScriptableObject> s_scriptables = new List<ScriptableObject>();
         internal static IEnumerable<GameObject> Prefabs() => s_prefabs.Where(p => !p.m_destroyed).ToArray();
         internal static IEnumerable<ScriptableObject> Scriptables() => s_scriptables.ToArray();
-        internal static IEnumerable<Type> SafeTypes(Assembly a) { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } }
 
         internal static GameObject CreatePrefab(string name, bool placeholder, params Type[] components)
         {
@@ -442,7 +441,6 @@ namespace UnityEngine
             if (!s_cache.TryGetValue((f, typeof(GameObject)), out var o) || o == null) s_cache[(f, typeof(GameObject))] = o = build();
             return typeof(Component).IsAssignableFrom(t) ? ((GameObject)o).GetComponent(t) : o;
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -451,14 +449,12 @@ namespace UnityEngine
             return AssetFiles.All(dir).Where(f => AssetFiles.Fits(f, systemTypeInstance))
                 .Select(f => Load(Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/'), systemTypeInstance)).Where(o => o != null).ToArray();
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { m_asset = Load(path, type) }; Scenes.s_nextFrame.Add(r); return r; }
         public static void UnloadAsset(Object assetToUnload) { foreach (var k in s_cache.Where(kv => kv.Value == (object)assetToUnload).Select(kv => kv.Key).ToList()) s_cache.Remove(k); }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); Scenes.s_nextFrame.Add(op); return op; }
         public static Object[] FindObjectsOfTypeAll(Type type) => Scenes.FindObjects(type, true, true).ToArray();
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Scenes.FindObjects(typeof(T), true, true).OfType<T>().ToArray();
-        public static T GetBuiltinResource<T>(string path) where T : Object => (T)Assets.Blank(typeof(T), path);
     }
 
     public class AssetBundle : Object
@@ -477,7 +473,6 @@ namespace UnityEngine
             return Directory.Exists(alt) ? Path.GetFullPath(alt) : null;
         }
         public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0, 0);
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0);
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
         {
             var dir = Resolve(path);
@@ -490,9 +485,7 @@ namespace UnityEngine
         }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => LoadFromFileAsync(path, 0);
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { var r = new AssetBundleCreateRequest { m_bundle = LoadFromFile(path) }; Scenes.s_nextFrame.Add(r); return r; }
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => s_loaded.ToArray();
         public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in s_loaded.ToArray()) b.Unload(unloadAllObjects); }
-        public bool isStreamedSceneAssetBundle => false;
 
         string[] Files => m_files ??= AssetFiles.All(m_dir).ToArray();
         string FindFile(string name)
@@ -502,18 +495,11 @@ namespace UnityEngine
             return Files.FirstOrDefault(f => string.Equals(Path.GetFileName(f), key, StringComparison.OrdinalIgnoreCase))
                 ?? Files.FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), key, StringComparison.OrdinalIgnoreCase));
         }
-        public bool Contains(string name) => FindFile(name) != null;
-        public string[] GetAllAssetNames() => Files.Select(f => Path.GetRelativePath(m_dir, f).Replace('\\', '/').ToLowerInvariant()).ToArray();
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name, Type type) { var f = FindFile(name); return f == null ? null : AssetFiles.Get(f, type, m_cache); }
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).OfType<T>().ToArray();
         public Object[] LoadAllAssets(Type type) => Files.Where(f => AssetFiles.Fits(f, type)).Select(f => AssetFiles.Get(f, type, m_cache)).Where(o => o != null).ToArray();
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
         public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { m_asset = LoadAsset(name, type) }; Scenes.s_nextFrame.Add(r); return r; }
-        public AssetBundleRequest LoadAllAssetsAsync() => LoadAllAssetsAsync(typeof(Object));
         public AssetBundleRequest LoadAllAssetsAsync<T>() => LoadAllAssetsAsync(typeof(T));
         public AssetBundleRequest LoadAllAssetsAsync(Type type) { var all = LoadAllAssets(type); var r = new AssetBundleRequest { m_all = all, m_asset = all.FirstOrDefault() }; Scenes.s_nextFrame.Add(r); return r; }
         public void Unload(bool unloadAllLoadedObjects)

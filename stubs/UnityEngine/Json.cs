@@ -60,14 +60,6 @@ namespace UnityEngine
             ContractResolver = new UnityFields(), ObjectCreationHandling = ObjectCreationHandling.Replace, MissingMemberHandling = MissingMemberHandling.Ignore,
             DateParseHandling = DateParseHandling.None, ReferenceLoopHandling = ReferenceLoopHandling.Ignore, TypeNameHandling = TypeNameHandling.None,
         };
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            if (obj.GetType().IsPrimitive || obj is string) throw new ArgumentException("JSON must represent an object type.");
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
-        }
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
@@ -122,17 +114,13 @@ namespace UnityEngine
         }
         static void Set(string key, object value) { Values[key] = value; Write(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
-        public static void DeleteAll() { Values.Clear(); Write(); }
         public static void Save() { if (s_values != null) Write(); }
     }
 }

@@ -97,23 +97,14 @@ namespace UnityEngine
         static float s_scale = 1f;
         internal static void Reset() { s_time = s_unscaled = s_fixedTime = s_levelLoad = 0; s_delta = s_unscaledDelta = 0f; s_frame = 0; s_scale = 1f; s_inFixed = false; fixedDeltaTime = 0.02f; maximumDeltaTime = 1f / 3f; }
         public static float time => (float)(s_inFixed ? s_fixedTime : s_time);
-        public static double timeAsDouble => s_inFixed ? s_fixedTime : s_time;
         public static float deltaTime => s_inFixed ? fixedDeltaTime : s_delta;
         public static float unscaledTime => (float)s_unscaled;
-        public static double unscaledTimeAsDouble => s_unscaled;
         public static float unscaledDeltaTime => s_unscaledDelta;
-        public static float smoothDeltaTime => s_delta;
         public static float realtimeSinceStartup => (float)s_unscaled;
-        public static double realtimeSinceStartupAsDouble => s_unscaled;
         public static float timeSinceLevelLoad => (float)(s_time - s_levelLoad);
-        public static float fixedTime => (float)s_fixedTime;
-        public static float fixedUnscaledTime => (float)s_fixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static bool inFixedTimeStep => s_inFixed;
         public static int frameCount => s_frame;
-        public static int captureFramerate { get; set; }
         public static float timeScale { get => s_scale; set { if (value < 0f) { Debug.LogError("Time.timeScale must be positive or zero."); return; } s_scale = value; } }
     }
 
@@ -498,7 +489,6 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, name = name, method = m, at = Time.s_time + Math.Max(0f, time), repeat = repeat });
         }
         internal static void CancelInvoke(MonoBehaviour owner, string name) { foreach (var e in invokes) if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true; }
-        internal static bool IsInvoking(MonoBehaviour owner, string name) { foreach (var e in invokes) if (!e.cancelled && e.owner == (object)owner && (name == null || e.name == name)) return true; return false; }
 
         internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
         {

@@ -5,16 +5,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> s_all = new List<Camera>();
         float? m_aspect;
         public static Camera main { get { foreach (var c in s_all) if (!c.m_destroyed && c.ActiveAndEnabled && c.m_go.tag == "MainCamera") return c; return null; } }
-        public static Camera current => main;
-        public static Camera[] allCameras => s_all.Where(c => !c.m_destroyed && c.ActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
         internal static void Reset() => s_all.Clear();
         internal override void OnEngineEnable() { if (!s_all.Contains(this)) s_all.Add(this); }
         internal override void OnEngineDestroy() => s_all.Remove(this);
@@ -23,18 +19,11 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture { get; set; }
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
         public int pixelWidth => Mathf.RoundToInt(pixelRect.width);
         public int pixelHeight => Mathf.RoundToInt(pixelRect.height);
         public float aspect { get => m_aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
-        public void ResetAspect() => m_aspect = null;
         public void Render() { }
 
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -63,77 +52,40 @@ namespace UnityEngine
         }
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
     }
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-    }
 
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
-    public enum SpriteSortPoint { Center, Pivot }
+    public enum SpriteDrawMode { Simple, Sliced}
 
     public class Renderer : Component
     {
         Material m_shared;
         public bool enabled { get => m_enabled; set => Runtime.SetEnabled(this, value); }
-        public bool isVisible => ActiveAndEnabled;
         public Material sharedMaterial { get => m_shared; set => m_shared = value; }
-        public Material material { get { if (m_shared == null) m_shared = new Material((Shader)null) { name = "Default-Material" }; return m_shared; } set => m_shared = value; }
-        public Material[] sharedMaterials { get => m_shared != null ? new[] { m_shared } : new Material[0]; set => m_shared = value != null && value.Length > 0 ? value[0] : null; }
-        public Material[] materials { get => new[] { material }; set => sharedMaterials = value; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get => SortingLayer.IDToName(sortingLayerID); set => sortingLayerID = SortingLayer.NameToID(value); }
         public int sortingOrder { get; set; }
-        public bool receiveShadows { get; set; } = true;
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
         protected virtual Vector3 LocalSize => Vector3.one;
         public virtual Bounds bounds { get { var s = Vector3.Scale(transform.lossyScale, LocalSize); return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z))); } }
     }
     public class MeshRenderer : Renderer { }
-    public sealed class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } public bool updateWhenOffscreen { get; set; } }
-    public sealed class MeshFilter : Component { public Mesh sharedMesh { get; set; } public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; } }
+    public sealed class SkinnedMeshRenderer : Renderer { }
     public sealed class SpriteRenderer : Renderer
     {
         Vector2? m_size;
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
-        public SpriteSortPoint spriteSortPoint { get; set; }
         public Vector2 size { get => m_size ?? (sprite != null ? (Vector2)sprite.bounds.size : Vector2.one); set => m_size = value; }
         protected override Vector3 LocalSize { get { var s = drawMode == SpriteDrawMode.Simple ? (sprite != null ? sprite.bounds.size : Vector3.zero) : (Vector3)size; return new Vector3(s.x, s.y, 0.2f); } }
     }
     public sealed class SpriteMask : Renderer
     {
         public Sprite sprite { get; set; }
-        public bool isCustomRangeActive { get; set; }
-        public int frontSortingOrder { get; set; }
-        public int backSortingOrder { get; set; }
-        public float alphaCutoff { get; set; } = 0.2f;
     }
     public sealed class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
         public int positionCount { get; private set; }
         public void Clear() => positionCount = 0;
-    }
-    public sealed class LineRenderer : Renderer
-    {
-        Vector3[] m_points = new Vector3[0];
-        public int positionCount { get => m_points.Length; set => Array.Resize(ref m_points, value); }
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public void SetPosition(int index, Vector3 position) => m_points[index] = position;
-        public Vector3 GetPosition(int index) => m_points[index];
-        public void SetPositions(Vector3[] positions) => m_points = (Vector3[])positions.Clone();
     }
 
     public struct SortingLayer
@@ -142,33 +94,17 @@ namespace UnityEngine
         public int id { get; private set; }
         public string name => IDToName(id);
         public int value => id;
-        public static SortingLayer[] layers => s_names.Select((n, i) => new SortingLayer { id = i }).ToArray();
         // Layers are known by name: a new name gets the next id.
         public static int NameToID(string name) { if (string.IsNullOrEmpty(name)) return 0; int i = s_names.IndexOf(name); if (i < 0) { s_names.Add(name); i = s_names.Count - 1; } return i; }
         public static string IDToName(int id) => id >= 0 && id < s_names.Count ? s_names[id] : "<unknown layer>";
-        public static int GetLayerValueFromID(int id) => id;
-        public static int GetLayerValueFromName(string name) => NameToID(name);
     }
 
-    public struct LayerMask
-    {
-        static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-        public static int NameToLayer(string layerName) => Array.IndexOf(s_names, layerName) is int i && i >= 0 && layerName != "" ? i : -1;
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
-    }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Collide }
 
     public class Collider : Component
     {
         public bool enabled { get => m_enabled; set => Runtime.SetEnabled(this, value); }
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public PhysicMaterial sharedMaterial { get; set; }
         // Without a shape of its own a collider covers the unit box around its transform.
         protected virtual Vector3 LocalCenter => Vector3.zero;
         protected virtual Vector3 LocalSize => Vector3.one;
@@ -185,8 +121,6 @@ namespace UnityEngine
                 return b;
             }
         }
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
@@ -195,20 +129,12 @@ namespace UnityEngine
             return true;
         }
     }
-    public sealed class PhysicMaterial : Object { public float bounciness { get; set; } public float dynamicFriction { get; set; } = 0.6f; public float staticFriction { get; set; } = 0.6f; }
     public sealed class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         protected override Vector3 LocalCenter => center;
         protected override Vector3 LocalSize => size;
-    }
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        protected override Vector3 LocalCenter => center;
-        protected override Vector3 LocalSize => Vector3.one * radius * 2f;
     }
     public sealed class CapsuleCollider : Collider
     {
@@ -219,51 +145,18 @@ namespace UnityEngine
         protected override Vector3 LocalCenter => center;
         protected override Vector3 LocalSize { get { var s = Vector3.one * radius * 2f; s[direction] = Math.Max(height, radius * 2f); return s; } }
     }
-    public sealed class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-        protected override Vector3 LocalCenter => sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero;
-        protected override Vector3 LocalSize => sharedMesh != null ? sharedMesh.bounds.size : Vector3.one;
-    }
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-        public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(transform.lossyScale, Vector3.one));
-        public bool OverlapPoint(Vector2 point) => bounds.Contains(new Vector3(point.x, point.y, bounds.center.z));
     }
-    public sealed class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
-    public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
-
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public sealed class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
-        public bool detectCollisions { get; set; } = true;
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (mode == ForceMode.VelocityChange) velocity += force; else if (mode == ForceMode.Impulse) velocity += force / mass; }
-        public void Sleep() => velocity = Vector3.zero;
-        public void WakeUp() { }
     }
 
     public struct RaycastHit
     {
         internal Collider m_collider;
         public Collider collider => m_collider;
-        public Transform transform => m_collider != null ? m_collider.transform : null;
-        public Rigidbody rigidbody => m_collider != null ? m_collider.attachedRigidbody : null;
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
@@ -272,7 +165,7 @@ namespace UnityEngine
     /// <summary>Ray and sphere queries against the world bounds of active, enabled colliders (no rigid body simulation).</summary>
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = -5, AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
         static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction q)
@@ -287,19 +180,14 @@ namespace UnityEngine
             foreach (var c in Colliders(layerMask, q)) if (c.Raycast(ray, out var h, maxDistance)) hits.Add(h);
             return hits.OrderBy(h => h.distance).ToArray();
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             var all = RaycastAll(ray, maxDistance, layerMask, q);
             hitInfo = all.Length > 0 ? all[0] : default;
             return all.Length > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Colliders(layerMask, q).Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) => OverlapSphere(position, radius, layerMask).Length > 0;
     }
 
     public class AudioBehaviour : Behaviour { }
@@ -308,7 +196,6 @@ namespace UnityEngine
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
     }
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
     /// <summary>Keeps its clip and settings; "plays" for the clip's length in game time (the clips here are blank).</summary>
     public sealed class AudioSource : AudioBehaviour
@@ -321,32 +208,21 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; }
         public float time { get => m_playing ? (float)(Time.s_unscaled - m_start) * pitch : 0f; set => m_start = Time.s_unscaled - value / (pitch != 0 ? pitch : 1f); }
         public bool isPlaying => m_playing && !m_paused && (loop || Time.s_frame == m_startFrame || clip != null && time < clip.length);
         public void Play() { if (!ActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; } m_playing = true; m_paused = false; m_start = Time.s_unscaled; m_startFrame = Time.s_frame; }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) { Play(); m_start += delay; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null && ActiveAndEnabled) m_oneShots.Add(clip); }
         public void Stop() { m_playing = false; m_paused = false; }
-        public void Pause() => m_paused = true;
-        public void UnPause() => m_paused = false;
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
         internal override void OnEngineEnable() { if (playOnAwake && clip != null && !m_playing) Play(); }
         internal override void OnEngineDisable() => Stop();
     }
 
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
+    public enum ParticleSystemStopBehavior { StopEmitting }
+    public enum ParticleSystemCurveMode { Constant, Curve}
 
     /// <summary>No particles are drawn: a system keeps its settings and is alive while playing (and for the start lifetime after emission ends).</summary>
     public sealed class ParticleSystem : Component, ITicking
@@ -354,13 +230,11 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; this.constant = constant; constantMin = constant; constantMax = constant; curveMultiplier = 1f; }
-            public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constant = max; constantMin = min; constantMax = max; curveMultiplier = 1f; }
             public ParticleSystemCurveMode mode { get; set; }
             public float constant { get; set; }
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public float curveMultiplier { get; set; }
-            public float Evaluate(float time) => mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp(constantMin, constantMax, time) : constant;
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
         public struct MinMaxGradient
@@ -375,29 +249,18 @@ namespace UnityEngine
         {
             readonly ParticleSystem s;
             internal MainModule(ParticleSystem s) { this.s = s; }
-            public float duration { get => s.m_duration; set => s.m_duration = value; }
-            public bool loop { get => s.m_loop; set => s.m_loop = value; }
-            public bool playOnAwake { get => s.m_playOnAwake; set => s.m_playOnAwake = value; }
             public MinMaxCurve startLifetime { get => s.m_lifetime; set => s.m_lifetime = value; }
             public MinMaxCurve startRotation { get => s.m_rotation; set => s.m_rotation = value; }
-            public MinMaxCurve startSize { get => s.m_size; set => s.m_size = value; }
-            public MinMaxCurve startSpeed { get => s.m_speed; set => s.m_speed = value; }
-            public MinMaxCurve startDelay { get => s.m_delay; set => s.m_delay = value; }
-            public MinMaxGradient startColor { get => s.m_color; set => s.m_color = value; }
-            public float simulationSpeed { get => s.m_simSpeed; set => s.m_simSpeed = value; }
-            public int maxParticles { get => s.m_maxParticles; set => s.m_maxParticles = value; }
         }
         public struct EmissionModule
         {
             readonly ParticleSystem s;
             internal EmissionModule(ParticleSystem s) { this.s = s; }
             public bool enabled { get => s.m_emission; set => s.m_emission = value; }
-            public MinMaxCurve rateOverTime { get => s.m_rate; set => s.m_rate = value; }
         }
         float m_duration = 5f, m_simSpeed = 1f;
         bool m_loop = true, m_playOnAwake = true, m_emission = true;
-        int m_maxParticles = 1000;
-        MinMaxCurve m_lifetime = 5f, m_rotation = 0f, m_size = 1f, m_speed = 5f, m_delay = 0f, m_rate = 10f;
+        MinMaxCurve m_lifetime = 5f, m_rotation = 0f;
         MinMaxGradient m_color = Color.white;
         [NonSerialized] bool m_playing, m_paused;
         [NonSerialized] float m_time, m_sinceEmitEnd = -1f;
@@ -405,18 +268,8 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public Color startColor { get => m_color.color; set => m_color = value; }
-        public float startLifetime { get => m_lifetime.constant; set => m_lifetime = value; }
-        public float startSize { get => m_size.constant; set => m_size = value; }
-        public float startSpeed { get => m_speed.constant; set => m_speed = value; }
-        public float duration => m_duration;
-        public bool loop { get => m_loop; set => m_loop = value; }
         public float time { get => m_time; set => m_time = value; }
-        public bool isPlaying => m_playing && !m_paused;
-        public bool isPaused => m_paused;
-        public bool isStopped => !m_playing && m_sinceEmitEnd < 0f;
         bool Emitting => m_playing && m_emission && (m_loop || m_time < m_duration);
-        public bool isEmitting => Emitting && !m_paused;
-        public int particleCount => Emitting || m_sinceEmitEnd >= 0f ? 1 : 0;
 
         IEnumerable<ParticleSystem> Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
@@ -426,10 +279,6 @@ namespace UnityEngine
         {
             foreach (var p in Tree(withChildren)) { if (p.m_playing && stopBehavior == ParticleSystemStopBehavior.StopEmitting) p.m_sinceEmitEnd = 0f; else p.m_sinceEmitEnd = -1f; p.m_playing = false; p.m_paused = false; }
         }
-        public void Pause(bool withChildren = true) { foreach (var p in Tree(withChildren)) p.m_paused = true; }
-        public void Clear(bool withChildren = true) { foreach (var p in Tree(withChildren)) p.m_sinceEmitEnd = -1f; }
-        public void Emit(int count) { if (m_sinceEmitEnd < 0f && !m_playing) m_sinceEmitEnd = 0f; }
-        public void Simulate(float t, bool withChildren = true, bool restart = true) { foreach (var p in Tree(withChildren)) { if (restart) p.m_time = 0f; p.Advance(t); } }
         public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) { foreach (var p in Tree(withChildren)) if (p.Emitting || (p.m_sinceEmitEnd >= 0f && p.m_sinceEmitEnd < p.m_lifetime.constant)) return true; return false; }
         void Advance(float dt)

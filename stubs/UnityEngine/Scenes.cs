@@ -223,11 +223,6 @@ namespace UnityEngine
             if (s_loading != null && s_loading.name == name) return s_loading;
             return null;
         }
-        internal static SceneData CreateScene(string name)
-        {
-            var s = new SceneData { name = name, handle = ++s_handles, buildIndex = -1, loaded = true };
-            s_loaded.Add(s); return s;
-        }
     }
 }
 
@@ -241,14 +236,9 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_data = data; }
         public int handle => m_data?.handle ?? 0;
         public string name => m_data?.name;
-        public string path => m_data == null ? "" : m_data.buildIndex >= 0 ? $"Assets/Scenes/{m_data.name}.unity" : "";
-        public int buildIndex => m_data?.buildIndex ?? -1;
         public bool isLoaded => m_data != null && m_data.loaded;
-        public bool isDirty => false;
-        public int rootCount => m_data?.roots.Count ?? 0;
         public bool IsValid() => m_data != null;
         public GameObject[] GetRootGameObjects() => m_data == null ? new GameObject[0] : m_data.roots.ToArray();
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); if (m_data != null) rootGameObjects.AddRange(m_data.roots); }
         public static bool operator ==(Scene a, Scene b) => a.m_data == b.m_data;
         public static bool operator !=(Scene a, Scene b) => a.m_data != b.m_data;
         public bool Equals(Scene other) => m_data == other.m_data;
@@ -263,13 +253,10 @@ namespace UnityEngine.SceneManagement
         internal static UnityAction<Scene> s_sceneUnloaded;
         internal static UnityAction<Scene, Scene> s_activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded { add => s_sceneLoaded += value; remove => s_sceneLoaded -= value; }
-        public static event UnityAction<Scene> sceneUnloaded { add => s_sceneUnloaded += value; remove => s_sceneUnloaded -= value; }
         public static event UnityAction<Scene, Scene> activeSceneChanged { add => s_activeSceneChanged += value; remove => s_activeSceneChanged -= value; }
         internal static void ResetEvents() { s_sceneLoaded = null; s_sceneUnloaded = null; s_activeSceneChanged = null; }
 
         public static int sceneCount => Scenes.s_loaded.Count;
-        public static int sceneCountInBuildSettings => Scenes.NameAt(0) == null ? 0 : CountRegistered();
-        static int CountRegistered() { int i = 0; while (Scenes.NameAt(i) != null) i++; return i; }
         public static Scene GetActiveScene() => new Scene(Scenes.s_active);
         public static bool SetActiveScene(Scene scene)
         {
@@ -278,20 +265,13 @@ namespace UnityEngine.SceneManagement
         }
         public static Scene GetSceneAt(int index) => new Scene(Scenes.s_loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.ByName(name));
-        public static Scene GetSceneByPath(string scenePath) => new Scene(Scenes.ByName(scenePath));
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(Scenes.ByName(Scenes.NameAt(buildIndex)));
-        public static Scene CreateScene(string sceneName) => new Scene(Scenes.CreateScene(sceneName));
         public static void LoadScene(string sceneName) => Scenes.Load(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Scenes.Load(sceneName, mode);
         public static void LoadScene(int sceneBuildIndex) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Scenes.Load(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Scenes.Load(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), mode);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Scenes.Unload(Scenes.ByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Scenes.Unload(Scenes.ByName(Scenes.NameAt(sceneBuildIndex)));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Scenes.Unload(scene.m_data);
         public static void MoveGameObjectToScene(GameObject go, Scene scene) => Scenes.MoveToScene(go, scene.m_data);
     }
 }

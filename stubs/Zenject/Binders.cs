@@ -173,9 +173,6 @@ namespace Zenject
     public class FactoryToChoiceIdBinder<TContract> : FactoryFromBinder<TContract>
     {
         internal FactoryToChoiceIdBinder(Binding binding) : base(binding) { }
-
-        /// <summary>The factory makes TConcrete instead of TContract.</summary>
-        public FactoryFromBinder<TConcrete> To<TConcrete>() where TConcrete : TContract => Value<TConcrete>();
     }
 
     public class FactoryToChoiceIdBinder<TParam1, TContract> : FactoryFromBinder<TContract>
@@ -188,7 +185,5 @@ namespace Zenject
     public class FactoryToChoiceIdBinder<TParam1, TParam2, TContract> : FactoryFromBinder<TContract>
     {
         internal FactoryToChoiceIdBinder(Binding binding) : base(binding) { }
-
-        public FactoryFromBinder<TConcrete> To<TConcrete>() where TConcrete : TContract => Value<TConcrete>();
     }
 }

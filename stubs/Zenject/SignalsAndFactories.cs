@@ -77,7 +77,6 @@ namespace Zenject
 
     public class Factory<TValue> : FactoryBase<TValue>
     {
-        public virtual TValue Create() => Make();
     }
 
     public class Factory<TParam1, TValue> : FactoryBase<TValue>
@@ -87,6 +86,5 @@ namespace Zenject
 
     public class Factory<TParam1, TParam2, TValue> : FactoryBase<TValue>
     {
-        public virtual TValue Create(TParam1 p1, TParam2 p2) => Make(p1, p2);
     }
 }
