@@ -4,7 +4,6 @@ namespace FluxCore
     public enum DevelopmentPlatform
     {
         MOCK,
-        Dev,
         Prod
     }
 }

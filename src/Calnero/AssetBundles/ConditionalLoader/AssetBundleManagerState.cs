@@ -3,7 +3,6 @@ namespace Calnero.AssetBundles.ConditionalLoader
     public enum AssetBundleManagerState
     {
         Initializing,
-        Downloading,
         Loading,
         Done,
         Error
