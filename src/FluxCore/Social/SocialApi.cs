@@ -17,7 +17,6 @@ namespace FluxCore.Social
         public bool IsReady { get; protected set; }
         public bool IsActive { get; protected set; }
         public bool isReconnectNeeded { get; set; }
-        public SignInAccount Account { get; private set; }
 
         public SocialApi(VendorType vendorType)
         {
@@ -38,7 +37,6 @@ namespace FluxCore.Social
         /// <summary>The account is linked to the player: the session is on.</summary>
         public virtual void Activate(SignInAccount account)
         {
-            Account = account;
             IsActive = true;
             isReconnectNeeded = false;
         }
@@ -46,7 +44,6 @@ namespace FluxCore.Social
         public virtual void LogOut()
         {
             SignInService.LogOut();
-            Account = null;
             IsActive = false;
         }
 
