@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode { UnscaledTime }
 
     public struct AnimatorStateInfo
     {
@@ -36,7 +35,6 @@ namespace UnityEngine
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         /// <summary>A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.</summary>
         internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
-        public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
 
         // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
@@ -163,7 +161,7 @@ namespace UnityEngine
         void ITicking.Tick()
         {
             Transition();
-            Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            Update(Time.deltaTime);
             int play = m_plays;
             if (m_inState) foreach (var b in StateBehaviours()) if (play == m_plays) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
             if (play != m_plays) return;

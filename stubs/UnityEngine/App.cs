@@ -175,8 +175,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27,         Alpha0 = 48, Alpha9,
-        A = 97, B, C, D, E, I, L, N, Q, R, T, W, RightAlt, LeftAlt, AltGr = 313,
+        None = 0, Escape = 27, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, I = 105, L = 108, N = 110, Q = 113, R = 114, T = 116, W = 119, RightAlt = 307, LeftAlt = 308, AltGr = 313,
         Mouse0 = 323,
     }
 
