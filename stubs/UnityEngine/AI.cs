@@ -55,7 +55,6 @@ namespace UnityEngine.AI
             if (!ActiveAndEnabled) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
             m_destination = target; m_hasPath = true; return true;
         }
-        public void Stop() => isStopped = true;
         void ITicking.Tick()
         {
             if (!m_hasPath || isStopped) { m_velocity = Vector3.zero; return; }

@@ -75,7 +75,6 @@ namespace UnityEngine
         public bool IsTriggerSet(string name) => m_triggers.Contains(StringToHash(name));
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         /// <summary>The previous state exits, the new one enters. A state's behaviours are the ones named after it
         /// ("Popup_Enter" has PopupEnterState). A state plays the controller's clip of its name, if it has one: the
         /// clip's events fire as the frames pass their time and the state ends with the clip (a looping clip starts
@@ -140,7 +139,6 @@ namespace UnityEngine
             return m_behaviours.Where(b => m_stateOf.TryGetValue(b, out var s) ? s == m_state : b.GetType().Name == n).ToList();
         }
         void ExitState() { if (!m_inState) return; m_inState = false; foreach (var b in StateBehaviours()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0); }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(m_names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state, m_time = m_stateTime, m_length = StateLength, m_speed = speed };
         public void Update(float deltaTime) => m_stateTime += deltaTime * speed;
         public void Rebind()

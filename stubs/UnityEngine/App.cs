@@ -7,9 +7,9 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
     public enum RuntimePlatform { Android = 11, LinuxPlayer = 13}
-    public enum ApplicationInstallMode { Unknown, Editor }
+    public enum ApplicationInstallMode { Unknown}
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Turkish = 37, Unknown = 42 }
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Turkish = 37}
     public enum ScreenOrientation { Portrait = 1}
 
     public static class Application
@@ -147,19 +147,16 @@ namespace UnityEngine
     public class TouchScreenKeyboard
     {
         public static bool visible => false;
-        public bool active { get; set; }
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        public string error => "WWW is not available here";
         public override bool keepWaiting => false;
         public void Dispose() { }
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TouchType { }
     public struct Touch
     {
         public int fingerId { get; set; }
@@ -169,14 +166,13 @@ namespace UnityEngine
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
         public float radius { get; set; }
     }
 
     public enum KeyCode
     {
         None = 0, Escape = 27, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, I = 105, L = 108, N = 110, Q = 113, R = 114, T = 116, W = 119, RightAlt = 307, LeftAlt = 308, AltGr = 313,
+        A = 97, E = 101, Q = 113, R = 114, T = 116, W = 119, RightAlt = 307, LeftAlt = 308, AltGr = 313,
         Mouse0 = 323,
     }
 

@@ -64,11 +64,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
         Material() { }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public void SetColor(string name, Color value) => m_props[name] = value;
-        public Color GetColor(string name) => m_props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
     }
 
     public sealed class Font : Object

@@ -63,10 +63,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public BaseRaycaster module;
-        public float distance, index;
-        public int depth, sortingLayer, sortingOrder;
-        public Vector3 worldPosition, worldNormal;
         public Vector2 screenPosition;
     }
     public class PointerEventData : BaseEventData
@@ -171,11 +167,9 @@ namespace UnityEngine.EventSystems
     }
     public abstract class BaseInputModule : UIBehaviour
     {
-        public virtual void Process() { }
     }
     public abstract class PointerInputModule : BaseInputModule { }
     public class StandaloneInputModule : PointerInputModule { }
-    public abstract class BaseRaycaster : UIBehaviour { }
 }
 
 namespace UnityEngine

@@ -24,7 +24,6 @@ namespace UnityEngine
         public int pixelWidth => Mathf.RoundToInt(pixelRect.width);
         public int pixelHeight => Mathf.RoundToInt(pixelRect.height);
         public float aspect { get => m_aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
-        public void Render() { }
 
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -83,7 +82,6 @@ namespace UnityEngine
     }
     public sealed class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
         public int positionCount { get; private set; }
         public void Clear() => positionCount = 0;
     }
@@ -91,9 +89,6 @@ namespace UnityEngine
     public struct SortingLayer
     {
         static readonly List<string> s_names = new List<string> { "Default" };
-        public int id { get; private set; }
-        public string name => IDToName(id);
-        public int value => id;
         // Layers are known by name: a new name gets the next id.
         public static int NameToID(string name) { if (string.IsNullOrEmpty(name)) return 0; int i = s_names.IndexOf(name); if (i < 0) { s_names.Add(name); i = s_names.Count - 1; } return i; }
         public static string IDToName(int id) => id >= 0 && id < s_names.Count ? s_names[id] : "<unknown layer>";
@@ -150,7 +145,6 @@ namespace UnityEngine
     }
     public sealed class Rigidbody : Component
     {
-        public float drag { get; set; }
     }
 
     public struct RaycastHit
@@ -209,11 +203,9 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
         public float time { get => m_playing ? (float)(Time.s_unscaled - m_start) * pitch : 0f; set => m_start = Time.s_unscaled - value / (pitch != 0 ? pitch : 1f); }
         public bool isPlaying => m_playing && !m_paused && (loop || Time.s_frame == m_startFrame || clip != null && time < clip.length);
         public void Play() { if (!ActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; } m_playing = true; m_paused = false; m_start = Time.s_unscaled; m_startFrame = Time.s_frame; }
-        public void Play(ulong delay) => Play();
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null && ActiveAndEnabled) m_oneShots.Add(clip); }
         public void Stop() { m_playing = false; m_paused = false; }
@@ -222,7 +214,7 @@ namespace UnityEngine
     }
 
     public enum ParticleSystemStopBehavior { StopEmitting }
-    public enum ParticleSystemCurveMode { Constant, Curve}
+    public enum ParticleSystemCurveMode { Constant}
 
     /// <summary>No particles are drawn: a system keeps its settings and is alive while playing (and for the start lifetime after emission ends).</summary>
     public sealed class ParticleSystem : Component, ITicking
@@ -268,7 +260,6 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public Color startColor { get => m_color.color; set => m_color = value; }
-        public float time { get => m_time; set => m_time = value; }
         bool Emitting => m_playing && m_emission && (m_loop || m_time < m_duration);
 
         IEnumerable<ParticleSystem> Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };

@@ -13,7 +13,6 @@ namespace UnityEngine
         Action<AsyncOperation> m_completed;
         public bool isDone => m_done;
         public float progress => m_progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
@@ -148,7 +147,6 @@ namespace UnityEngine
             s_ops.Add(new PendingOp { name = name, mode = mode, op = op });
             return op;
         }
-        internal static string NameAt(int buildIndex) => buildIndex >= 0 && buildIndex < s_order.Count ? s_order[buildIndex] : null;
         internal static AsyncOperation Unload(SceneData s)
         {
             if (s == null || !s.loaded || s == s_ddol) { Debug.LogError("Scene to unload is invalid"); return null; }
@@ -266,9 +264,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) => new Scene(Scenes.s_loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.ByName(name));
         public static void LoadScene(string sceneName) => Scenes.Load(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Scenes.Load(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Scenes.Load(Scenes.NameAt(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Scenes.Load(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Scenes.Load(sceneName, mode);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Scenes.Unload(Scenes.ByName(sceneName));

@@ -77,7 +77,6 @@ namespace UnityEngine
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
     }
 
     public static class RectTransformUtility
@@ -133,7 +132,7 @@ namespace UnityEngine.UI
     }
     public struct Navigation
     {
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3}
+        public enum Mode { None = 0, Automatic = 3}
         public Mode mode { get; set; }
         public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
     }
@@ -157,12 +156,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic, ILayoutElement
     {
-        public enum Type { }
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetAllDirty(); } }
         public Sprite overrideSprite { get; set; }
         public Sprite activeSprite => overrideSprite != null ? overrideSprite : sprite;
-        public Type type { get; set; }
         public float pixelsPerUnit => activeSprite != null ? activeSprite.pixelsPerUnit / 100f : 1f;
         public override void SetNativeSize() { var s = activeSprite; if (s != null && rectTransform != null) { rectTransform.anchorMax = rectTransform.anchorMin; rectTransform.sizeDelta = s.rect.size / pixelsPerUnit; } }
     }
@@ -219,7 +216,6 @@ namespace UnityEngine.UI
         Graphic ContentGraphic() => m_go is null || !m_go.m_content ? null : m_go.Find(typeof(Graphic)) as Graphic ?? (m_go.m_placeholder && !m_go.m_destroyed ? m_go.AddComponent<Image>() : null);
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
-        public Animator animator => GetComponent<Animator>();
         protected bool isPointerInside { get; private set; }
         protected bool isPointerDown { get; private set; }
         protected bool hasSelection { get; private set; }
@@ -260,11 +256,6 @@ namespace UnityEngine.UI
         [SerializeField] ToggleGroup m_Group;
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set { if (m_Group != null) m_Group.UnregisterToggle(this); m_Group = value; if (value != null && isActiveAndEnabled) { value.RegisterToggle(this); if (m_IsOn) value.NotifyToggleOn(this); } }
-        }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
         void Set(bool value, bool notify)
@@ -290,7 +281,6 @@ namespace UnityEngine.UI
         public bool allowSwitchOff { get; set; }
         public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
         public void UnregisterToggle(Toggle toggle) => m_Toggles.Remove(toggle);
-        public void NotifyToggleOn(Toggle toggle) => NotifyToggleOn(toggle, true);
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
             foreach (var t in m_Toggles.ToArray()) if (t != toggle) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
