@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Map
 {
     /// <summary>
-    /// The cafe map's jobs (M1–M9, M14, M19, M21): the HUD and its popups, the back key, the camera, the items, the
+    /// The cafe map's jobs (M1–M9, M14, M19–M21): the HUD and its popups, the back key, the camera, the items, the
     /// story-made state, the customers and story characters, the music.
     /// </summary>
     public class MapJobTests : MapTest
@@ -143,6 +143,29 @@ namespace Tests.Map
             Assert.True(dot.activeSelf);
             OpenTasks();
             Assert.False(dot.activeSelf);
+        }
+
+        // M20: the legacy task-menu button, as a scene holds it under a "Canvas"; it fades out while a dialog runs.
+        [Fact]
+        public void TheLegacyTaskButtonOpensOneTaskMenuUnderTheCanvas()
+        {
+            StartGame();
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var button = new GameObject("TaskButton", typeof(RectTransform), typeof(Image), typeof(TaskButton)).GetComponent<TaskButton>();
+            button.image = button.GetComponent<Image>();
+            button.transform.SetParent(canvas.transform, false);
+            EngineLoop.Frame();
+            EngineLoop.Click(button.gameObject);
+            EngineLoop.Click(button.gameObject);
+            var menu = canvas.GetComponentsInChildren<TaskMenu>();
+            Assert.Single(menu);
+            menu[0].Close();
+            EngineLoop.Frame();
+            Assert.Empty(canvas.GetComponentsInChildren<TaskMenu>());
+
+            Get<DialogManager>().StartDialog("gamestart_1");
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(button.gameObject.activeSelf);
         }
 
         // M21
