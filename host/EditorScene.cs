@@ -10,7 +10,8 @@ namespace Host
 {
     /// <summary>
     /// "Match3EditorScene": the editor's objects and the references between them, its menu buttons,
-    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1 gnome); the rest is left
+    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1 gnome,
+    /// Y: a cupcake block whose amount Alt+digit sets); the rest is left
     /// to the engine's placeholders.
     /// </summary>
     public static class EditorScene
@@ -31,6 +32,8 @@ namespace Host
             Group(toolParent, KeyCode.E, new ToolData { TargetLayer = Layer.Top, ObstacleType = ObstacleType.Box1 });
             Group(toolParent, KeyCode.R, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.Spawn });
             Group(toolParent, KeyCode.T, new ToolData { TargetLayer = Layer.Gnome, GnomeType = GnomeType.Gnome2x1H });
+            var cupcake = Group(toolParent, KeyCode.Y, new ToolData { TargetLayer = Layer.Drop, BlockType = BlockType.CupcakeBlock, BlockAmount = 8 });
+            Set(Add<CupcakeAmountEdit>("CupcakeAmount", canvas), "ToolButton", cupcake.GetComponent<ToolButton>());
             var toolManager = Add<ToolManager>("ToolManager", canvas);
             Set(toolManager, "DefaultToolButton", baseTool);
 
@@ -41,6 +44,10 @@ namespace Host
             Set(board, "Viewport", viewport);
             // The cell prefab is an asset of its own (its items lie deeper than the scene's placeholders reach).
             Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
+            // The layer sliders fade the items of their layer.
+            Set(Add<LayerSlider>("DropLayerSlider", canvas), "Layer", Layer.Drop);
+            Set(Add<RectTransform>("BoardFrame", canvas).gameObject.AddComponent<AutoSize>(), "Target", viewport);
+            Add<VisibilitySlider>("VisibilitySlider", canvas);
             var background = Add<BoardBackground>("BoardBackground", canvas);
             Set(background, "Board", board);
 
@@ -104,7 +111,7 @@ namespace Host
             var buttons = new List<ToolButton>();
             foreach (var toolData in tools)
             {
-                var name = toolData.DropType != DropType.None ? toolData.DropType.ToString() : toolData.ObstacleType != ObstacleType.None ? toolData.ObstacleType.ToString()
+                var name = toolData.BlockType != BlockType.None ? toolData.BlockType.ToString() : toolData.DropType != DropType.None ? toolData.DropType.ToString() : toolData.ObstacleType != ObstacleType.None ? toolData.ObstacleType.ToString()
                     : toolData.MetaType != EditorMetaType.None ? toolData.MetaType.ToString() : toolData.GnomeType != GnomeType.None ? toolData.GnomeType.ToString() : toolData.SquareType.ToString();
                 var tool = Add<ToolButton>(name, group.transform);
                 tool.Button = tool.gameObject.AddComponent<Button>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,7 +23,7 @@ namespace Host
             "drag NAME       move the (pressed) mouse onto another object (0.1 s)\n" +
             "up              release the mouse\n" +
             "type NAME TEXT  type the text into an input field\n" +
-            "key KEY         press a key for a frame (Escape, W ...)\n" +
+            "key KEY[+KEY]   press keys together for a frame (Escape, W, LeftAlt+Alpha7 ...)\n" +
             "wait N | Ns     let N frames or N seconds pass\n" +
             "wait NAME       run until an object of that name is shown (at most 60 s)\n" +
             "screen [NAME]   print the shown objects (under NAME) with their texts, and the open popups\n" +
@@ -104,9 +105,10 @@ namespace Host
                     EngineLoop.MouseUp();
                     return true;
                 case "key":
-                    if (Enum.TryParse<KeyCode>(argument, true, out var key))
+                    var keys = argument.Split('+');
+                    if (keys.All(k => Enum.TryParse<KeyCode>(k, true, out _)))
                     {
-                        EngineLoop.PressKey(key);
+                        foreach (var k in keys) EngineLoop.PressKey(Enum.Parse<KeyCode>(k, true));
                         EngineLoop.Frame();
                     }
                     else

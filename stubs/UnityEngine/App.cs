@@ -172,7 +172,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Escape = 27, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, E = 101, Q = 113, R = 114, T = 116, W = 119, RightAlt = 307, LeftAlt = 308, AltGr = 313,
+        A = 97, E = 101, Q = 113, R = 114, T = 116, W = 119, Y = 121, RightAlt = 307, LeftAlt = 308, AltGr = 313,
         Mouse0 = 323,
     }
 

@@ -98,6 +98,30 @@ namespace Tests.Editor
             Assert.Equal((2, 1), gnomes.Select(g => (g.x, g.y)).Single());
         }
 
+        // ED1: with the cupcake tool (Y), Alt and a digit write the amount into its field, the cell painted
+        // next keeps that amount; the drop layer's slider fades the items of that layer.
+        [Fact]
+        public void ACupcakeTakesTheAmountSetWithAltAndADigit()
+        {
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("Match3EditorScene");
+            EngineLoop.Frames(2);
+            var locator = ServiceLocator.Instance;
+            locator.BoardBackground.InitBoard(4, 4);
+            locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
+            EngineLoop.Frame();
+
+            Press(KeyCode.Y);
+            EngineLoop.PressKey(KeyCode.LeftAlt);
+            Press(KeyCode.Alpha7);
+            Paint(1, 2, 0);
+
+            Assert.Equal(BlockType.CupcakeBlock, Cell(1, 2).GetBlockData().blockType);
+            Assert.Equal(7, Cell(1, 2).GetBlockData().itemAmount);
+            GameObject.Find("DropLayerSlider").GetComponentInChildren<Slider>().value = 0.5f;
+            Assert.Equal(0.5f, locator.Board.GetLayerImageAlpha(Layer.Drop));
+        }
+
         // ED8: the scene-authoring helpers: "Tile!" lays a grid of named locator copies at their offsets;
         // the curve generator makes a fall curve, the time at which each quarter unit has been fallen.
         [Fact]
