@@ -53,13 +53,19 @@ namespace Host
         /// <summary>
         /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
         /// own, else the idle cutscenes') on its own object, as the prefab's OnValidate wires them, its id, its animator
-        /// controller and its speech balloon (on a canvas of its own).
+        /// controller and its speech balloon (on a canvas of its own). A story character also hides while a skin is chosen
+        /// (a customer leaves then), listening after its AI, which has let go of its seat by then.
         /// </summary>
         private static GameObject Character(string name)
         {
             var customer = name.StartsWith("Customer");
             var control = Project.Prefab(name, typeof(CharacterControl), typeof(Animator), typeof(CharacterItemController), typeof(CharacterAnimateOnDialog),
                 customer ? typeof(CustomerAI) : typeof(CutsceneAI)).GetComponent<CharacterControl>();
+            if (!customer)
+            {
+                control.gameObject.AddComponent<CharacterSaveChairOnSkinSelection>();
+            }
+
             Project.Own(control, "Agent", "Animator", "Rigidbody", "CharacterItemController", "CharacterAnimateOnDialog");
             Project.Set(control, "Customer", customer);
             control.CharacterPanelId = CharacterIds[name];

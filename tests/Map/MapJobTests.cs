@@ -237,6 +237,26 @@ namespace Tests.Map
             Assert.Equal(1, Counter.SkinController.ActiveSkinIndex);
         }
 
+        // M6: while a skin is chosen the story characters are out of sight; a customer leaves (CustomerAI), so only they
+        // carry CharacterSaveChairOnSkinSelection.
+        [Fact]
+        public void AStoryCharacterHidesWhileASkinIsChosen()
+        {
+            StartGame();
+            Claim(29, 30, 31);
+            Restart();
+            var meg = GameObject.Find("Meg").transform.Find("RendererRoot").gameObject;
+            Assert.True(meg.activeSelf);
+
+            Touch(Shown(Counter), 0.5f);
+            var picker = Object.FindObjectOfType<SkinSelectionUIController>();
+            EngineLoop.Frame();
+            Assert.False(meg.activeSelf);
+            EngineLoop.Click(picker.cancelButton.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => picker == null, 2));
+            Assert.True(meg.activeSelf);
+        }
+
         // M8
         [Fact]
         public void CustomersComeSitAtATableEatAndLeave()
