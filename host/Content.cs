@@ -100,7 +100,8 @@ namespace Host
 
         /// <summary>
         /// The dialog window: its speech box plays its enter and exit clips on its own animator; the idle and
-        /// disabled states they lead to call back the box's AnimationControl.
+        /// disabled states they lead to call back the box's AnimationControl. Its speaker on the left (the only side
+        /// the shipped dialogues use) plays its portrait's clips on an animator of its own.
         /// </summary>
         private static GameObject DialogWindow()
         {
@@ -112,8 +113,26 @@ namespace Host
                 new Dictionary<string, string> { { "Enter_DialogBox", "Idle_DialogBox" }, { "Exit_DialogBox", "Disabled_DialogBox" } },
                 new AnimationClip { name = "Enter_DialogBox", length = 0.3f }, new AnimationClip { name = "Exit_DialogBox", length = 0.3f },
                 Scenes.Clip("Idle_DialogBox", 0f, "OnAnimationCompleteWithName", "Enter_DialogBox"), Scenes.Clip("Disabled_DialogBox", 0f, "OnAnimationCompleteWithName", "Exit_DialogBox"));
+            var speaker = Part<SpeakerImage>("SpeakerLeft", window);
+            speaker.side = Side.Left;
+            speaker.animator = Part<AnimationControl>("SpeakerAnimator", speaker);
+            speaker.animator.animator = speaker.animator.gameObject.AddComponent<Animator>();
+            speaker.animator.animator.runtimeAnimatorController = SpeakerAnimator("L1");
+            window.speakers = new List<SpeakerImage> { speaker };
             return window.gameObject;
         }
+
+        /// <summary>
+        /// A speaker's animator controller for its side: the enter clip calls back at its end (where the speaker
+        /// turns to the front or the back, each idling after), and the disabled state the exit leads to calls back
+        /// the exit.
+        /// </summary>
+        private static RuntimeAnimatorController SpeakerAnimator(string side) =>
+            EngineLoop.CreateAnimatorController(null, null,
+                new Dictionary<string, string> { { "Enter_Character" + side, "IdleFront_Character" }, { "GetFront_Character", "IdleFront_Character" }, { "GetBack_Character", "IdleBack_Character" }, { "Exit_Character" + side, "Disabled_Character" + side } },
+                Scenes.Clip("Enter_Character" + side, 0.3f, "OnAnimationCompleteWithName", "Enter_Character" + side), new AnimationClip { name = "GetFront_Character", length = 0.3f },
+                new AnimationClip { name = "GetBack_Character", length = 0.3f }, new AnimationClip { name = "Exit_Character" + side, length = 0.3f },
+                Scenes.Clip("Disabled_Character" + side, 0f, "OnAnimationCompleteWithName", "Exit_Character" + side));
 
         /// <summary>The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).</summary>
         public static void LevelSuccessPopup(BasePopup popup) =>

@@ -14,6 +14,7 @@ namespace Tests.Story
         private static bool Shown(GameObject button) => button.activeInHierarchy;
 
         // C2: each speech types out; Next moves on, Skip ends the dialog (logged); the speaker's balloon shows meanwhile.
+        // The speaker the data puts on the left shows with her name and portrait, facing the front, and exits at the end.
         [Fact]
         public void ADialogTypesOutItsSpeechesAndMovesOnOrIsSkipped()
         {
@@ -29,11 +30,17 @@ namespace Tests.Story
             Assert.True(first.StartsWith(window.Speech.text.text) && window.Speech.text.text != first);
             Assert.True(EngineLoop.RunUntil(() => !window.Speech.isLoading && Shown(window.NextButton.gameObject), 5));
             Assert.Equal(first, window.Speech.text.text);
+            var meg = window.speakerDic[Side.Left];
+            Assert.True(Shown(meg.Name.gameObject));
+            Assert.Equal("Meg", meg.Name.text.GetText());
+            Assert.Equal("Meg_Happy_image", meg.image.sprite.name);
+            Assert.True(meg.animator.animator.GetCurrentAnimatorStateInfo(0).IsName("IdleFront_Character"));
 
             EngineLoop.Click(window.NextButton.gameObject);
             Assert.True(EngineLoop.RunUntil(() => window.Speech.text.text == "I'm Meg. What's your name?" && Shown(window.SkipButton.gameObject), 5));
             Assert.False(ended);
             EngineLoop.Click(window.SkipButton.gameObject);
+            Assert.True(meg.animator.animator.GetCurrentAnimatorStateInfo(0).IsName("Exit_CharacterL1") && !Shown(meg.Name.gameObject));
             Assert.True(EngineLoop.RunUntil(() => ended && !window.gameObject.activeSelf, 5));
             Assert.NotEqual("...", Says(Character("Meg")));
             Assert.True(EngineLoop.RunUntil(() => GameServer.ReadLog("player").Any(l => l.Contains("\"id\":200102,")), 10));
