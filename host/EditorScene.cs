@@ -54,6 +54,14 @@ namespace Host
             var tutorial = Add<TutorialDataEnteryPanel>("TutorialPanel", canvas);
             tutorial.DataScrollRect = Add<ScrollRect>("DataScrollRect", tutorial.transform);
             tutorial.DataScrollRect.content = (RectTransform)tutorial.DataScrollRect.transform;
+            // A step's row: its Panel is the scene's (AddDataItem sets it again; left empty, each row would get a panel of its own).
+            var step = EngineLoop.CreatePrefab("TutorialDataItem", typeof(RectTransform), typeof(TutorialDataItem)).GetComponent<TutorialDataItem>();
+            step.Panel = tutorial;
+            Set(tutorial, "DataItemPrefab", step);
+            // The step's fields; its position rows go into the scroll view's content.
+            tutorial.InputGroup = Add<TutorialDataInputGroup>("InputGroup", tutorial.transform);
+            tutorial.InputGroup.PositionScrollBar = Add<ScrollRect>("PositionScrollBar", tutorial.InputGroup.transform);
+            tutorial.InputGroup.PositionScrollBar.content = (RectTransform)tutorial.InputGroup.PositionScrollBar.transform;
             tutorial.gameObject.SetActive(false);
 
             var targets = Add<TargetArea>("TargetArea", canvas);
@@ -84,7 +92,7 @@ namespace Host
             Set(levelManager, "DropSets", dropSets);
             // The editor's menu buttons.
             foreach (var (name, action) in new (string, UnityEngine.Events.UnityAction)[]
-                { ("NewButton", levelManager.New), ("TestPlayButton", levelManager.StartMatch3), ("ServerButton", levelManager.OpenServerPanel), ("SaveNowButton", levelManager.SaveNow) })
+                { ("NewButton", levelManager.New), ("TestPlayButton", levelManager.StartMatch3), ("ServerButton", levelManager.OpenServerPanel), ("SaveNowButton", levelManager.SaveNow), ("TutorialButton", () => tutorial.gameObject.SetActive(true)) })
             {
                 Add<Button>(name, canvas).onClick.AddListener(action);
             }

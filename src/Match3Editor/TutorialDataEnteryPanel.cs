@@ -65,7 +65,7 @@ namespace Match3Editor
         public List<TutorialData> GetTutorialData()
         {
             var result = new List<TutorialData>();
-            foreach (var item in DataScrollRect.content.GetComponentsInChildren<TutorialDataItem>())
+            foreach (var item in DataScrollRect.content.GetComponentsInChildren<TutorialDataItem>(true))
             {
                 result.Add(item.GetData());
             }

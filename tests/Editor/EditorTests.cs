@@ -79,6 +79,54 @@ namespace Tests.Editor
             Assert.Equal(DropType.Color2, Cell(2, 3).GetSquareData().drop.dropType);
         }
 
+        // ED1, ED3, ED4: a tutorial step added in the tutorial panel, its fields typed, goes into the
+        // test-played level and is back in the panel when the level is reopened; deleting it there
+        // leaves the keys away from the tools while the panel is open.
+        [Fact]
+        public void ATutorialStepIsTestPlayedAndReopened()
+        {
+            var panel = ServiceLocator.Instance.TutorialPanel;
+            EngineLoop.Click(GameObject.Find("TutorialButton"));
+            EngineLoop.Frame();
+            EngineLoop.Click(panel.AddDataButton.gameObject);
+            EngineLoop.Frame();
+            var fields = panel.InputGroup;
+            fields.Key.text = "puzzle.tutorial.hammer";
+            fields.Dropdown.value = fields.Dropdown.options.FindIndex(o => o.text == "Hammer");
+            fields.PrimaryX.text = "1";
+            fields.PrimaryY.text = "2";
+            fields.Angle.text = "180";
+            EngineLoop.Click(fields.AddPositionButton.gameObject);
+            var row = fields.PositionScrollBar.content.GetComponentInChildren<TutorialPositionDataItem>();
+            row.InputX.text = "3";
+            row.InputY.text = "4";
+            EngineLoop.Click(panel.CloseButton.gameObject);
+
+            Object.FindObjectOfType<EditorLevelManager>().StartMatch3();
+            var step = LevelManager.Instance.editorLevelData.tutorials.Single();
+            Assert.Equal(("puzzle.tutorial.hammer", TutorialType.Hammer, 1, 2, 180), (step.bubbleTranslationKey, step.tutorialType, step.primaryPosition.x, step.primaryPosition.y, step.arrowAngle));
+            Assert.Equal((3, 4), (step.positions.Single().x, step.positions.Single().y));
+
+            SceneManager.LoadSceneAsync("Match3EditorScene");
+            EngineLoop.Frames(3);
+            Object.FindObjectOfType<EditorLevelManager>().New();
+            EngineLoop.Frames(3);
+            panel = ServiceLocator.Instance.TutorialPanel;
+            EngineLoop.Click(GameObject.Find("TutorialButton"));
+            EngineLoop.Frame();
+            var item = panel.DataScrollRect.content.GetComponentsInChildren<TutorialDataItem>().Single();
+            Assert.Equal("puzzle.tutorial.hammer", item.Name.text);
+            EngineLoop.Click(item.SelectButton.gameObject);
+            fields = panel.InputGroup;
+            Assert.Equal(("puzzle.tutorial.hammer", (int)TutorialType.Hammer, "2", "180"), (fields.Key.text, fields.Dropdown.value, fields.PrimaryY.text, fields.Angle.text));
+            Assert.Equal("4", fields.PositionScrollBar.content.GetComponentInChildren<TutorialPositionDataItem>().InputY.text);
+
+            // Deleting the step leaves the keys away from the tools while the panel stays open.
+            EngineLoop.Click(item.DestoryButton.gameObject);
+            EngineLoop.Frame();
+            Assert.False(ServiceLocator.Instance.ShortcutManager.enabled);
+        }
+
         // ED5: the board is saved to the content server through the server panel (LevelApiRequester),
         // listed there, reopened from the list, and saved again over the same level.
         [Fact]
