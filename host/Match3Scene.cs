@@ -10,11 +10,12 @@ namespace Host
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
     /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer
-    /// and the HUD's two hammer buttons, one object per board manager the code reaches through Instance
-    /// (with the testers' panel, hidden), plus the prefab content the board cannot do without (the
-    /// container, drop, obstacle, block and wall prefabs with their animation clips, the hammers' blows,
-    /// the shuffle's banners, the jam's spread, the coins of a win, the pool bins PoolManager sizes by
-    /// name, a match sound). Every other serialized field keeps the engine's placeholder.
+    /// and the HUD's two hammer buttons, the level's background (a tap on it puts a picked hammer back),
+    /// one object per board manager the code reaches through Instance (with the testers' panel, hidden),
+    /// plus the prefab content the board cannot do without (the container, drop, obstacle, block and
+    /// wall prefabs with their animation clips, the hammers' blows, the shuffle's banners, the jam's
+    /// spread, the coins of a win, the pool bins PoolManager sizes by name, a match sound). Every other
+    /// serialized field keeps the engine's placeholder.
     /// </summary>
     public static class Match3Scene
     {
@@ -42,6 +43,10 @@ namespace Host
             var boosters = UnityEngine.Object.FindObjectOfType<BoosterManager>();
             boosters.hammerUIitem = BoosterButton<HammerUIComponent>("HammerButton", left);
             boosters.rainbowHammerUIitem = BoosterButton<RainbowHammerUIComponent>("RainbowHammerButton", left);
+            // The level's background behind the board: a sprite whose collider takes the taps that miss the board.
+            var background = Scenes.Add<Match3BackgroundComponent>("Background");
+            background.gameObject.AddComponent<SpriteRenderer>();
+            background.gameObject.AddComponent<BoxCollider>();
         }
 
         /// <summary>A booster button of the HUD: its item, the component that gives it its type, the button that clicks it.</summary>

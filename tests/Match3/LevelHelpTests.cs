@@ -64,6 +64,29 @@ namespace Tests.Match3
             Assert.False(BoosterManager.Instance.IsHammerSelected());
             Assert.True(StateManager.Instance.IsUserActionsLocked());
         }
+
+        // P9: a tap on the level's background puts a picked hammer back: its button is no longer
+        // picked, a tap on the box then hits nothing and no hammer is spent.
+        [Theory]
+        [InlineData(BoosterType.Hammer, "HammerButton")]
+        [InlineData(BoosterType.RainbowHammer, "RainbowHammerButton")]
+        public void ATapOnTheBackgroundPutsAPickedHammerBack(BoosterType hammer, string button)
+        {
+            OwnHammers(1);
+            PlayBoard(Board("23423", "34234", "1X324", "23143", "34234"));
+
+            Program.Run("press " + button);
+            Program.Run("down Background");
+            EngineLoop.MouseUp();
+            Tap(1, 2);
+            Settle();
+
+            var item = hammer == BoosterType.Hammer ? BoosterManager.Instance.hammerUIitem : BoosterManager.Instance.rainbowHammerUIitem;
+            Assert.False(item.IsSelected());
+            Assert.False(BoosterManager.Instance.IsHammerSelected() || BoosterManager.Instance.IsRainbowHammerSelected());
+            Assert.Equal(1, Owned(hammer));
+            Assert.Equal(ObstacleType.Box1, ObstacleAt(1, 2));
+        }
     
 
         // P10: a board without a move says so, reshuffles (no match, the same colours), then, left idle,
@@ -109,6 +132,48 @@ namespace Tests.Match3
             Assert.Equal(0, Owned(BoosterType.Hammer));
             Assert.False(Match3TutorialManager.Instance.HasTutorial());
             Assert.True(Get<TutorialManager>().IsTutorialComplete(TutorialDataType.HammerTutorial));
+        }
+
+        // P11: a level's steps run one after another, each letting only its own action through: a
+        // message that waits for a tap on its bubble, a double tap on the firework the hand shows, and
+        // the rainbow hammer on the cell it points at. The rainbow hammer step is saved as done.
+        [Fact]
+        public void TheTutorialStepsLetOnlyTheirActionThrough()
+        {
+            OwnHammers(1);
+            var level = Board("2342V", "34234", "1H324", "23143", "34234");
+            level.dropSet = new DropSet { dropTypes = { DropType.Color1, DropType.Color3, DropType.Color4 }, dropProbabilities = { 100, 100, 100 } };
+            level.tutorials.Add(new TutorialData(TutorialType.ClickToContinue));
+            level.tutorials.Add(new TutorialData(TutorialType.DoubleClick) { primaryPosition = new TutorialPositionData(1, 2), arrowPosition = new TutorialPositionData(1, 2) });
+            level.tutorials.Add(new TutorialData(TutorialType.RainbowHammer) { primaryPosition = new TutorialPositionData(2, 0), positions = { new TutorialPositionData(2, 0) } });
+            PlayBoard(level);
+            var tutorial = Match3TutorialManager.Instance;
+
+            // The message: a swap that would match is refused; a tap on the bubble goes on.
+            Assert.True(tutorial.tutorialBubbleController.continueIcon.gameObject.activeSelf);
+            Swap(3, 1, SquarePosition.Right);
+            Assert.Equal(20, Moves);
+            Program.Run("press tutorialBubbleController/button");
+
+            // The double tap: only on the firework the hand shows, not on the other one.
+            Assert.True(tutorial.tutorialDoubleClickHandController.image.gameObject.activeSelf);
+            DoubleTap(4, 4);
+            Assert.Equal(DropType.FireworkVertical, DropAt(4, 4));
+            DoubleTap(1, 2);
+            Assert.Equal(19, Moves);
+            Assert.True(EngineLoop.RunUntil(() => Get<TutorialManager>().IsTutorialComplete(TutorialDataType.RainbowHammerTutorial), 2));
+
+            // The rainbow hammer: a blow on another cell is refused, the one on the cell shown clears its colour (2).
+            Program.Run("press RainbowHammerButton");
+            Tap(0, 1);
+            Settle();
+            Assert.Equal(1, Owned(BoosterType.RainbowHammer));
+            Tap(2, 0);
+            Settle();
+
+            Assert.Equal(0, Owned(BoosterType.RainbowHammer));
+            Assert.DoesNotContain(Enumerable.Range(0, 25), i => DropAt(i % 5, i / 5) == DropType.Color2);
+            Assert.False(tutorial.HasTutorial());
         }
     }
 }
