@@ -9,7 +9,8 @@ namespace Host
     /// The cafe map's Resources prefabs, each as the short list of objects the map code needs: area 1's room as its
     /// editor preprocessing saved it (the counter, item 1, with its plain look (a stool at it) and its two skins; a table with two seats
     /// and a dish spot), the area's locators (the door customers come in and leave by, the cutscenes' named points) and
-    /// the skin picker with a row per skin.
+    /// the skin picker with a row per skin; area 3's room, not yet reached (its floor, art that is no item, drawn from
+    /// the map atlases); the marker a running timed task puts over its item.
     /// </summary>
     public static class Map
     {
@@ -18,6 +19,8 @@ namespace Host
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_1_processed", Room);
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/Area_1_processed_Locators", Locators);
             EngineLoop.RegisterPrefab("Prefabs/MapUI/SkinSelectionUI", SkinSelection);
+            EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_3_processed", LockedRoom);
+            EngineLoop.RegisterPrefab("TimedQuestMapIndicator", () => Project.Prefab("TimedQuestMapIndicator", typeof(RectTransform), typeof(TimedQuestMapIndicator)));
         }
 
         private static GameObject Room()
@@ -70,6 +73,18 @@ namespace Host
                 None(look.LocatorGroup, () => Project.Set(look, "_locatorGroup", null));
             }
 
+            return room;
+        }
+
+        /// <summary>Area 3's room: its floor, a sprite the editor showed, which the game draws from the atlas of its path.</summary>
+        private static GameObject LockedRoom()
+        {
+            var room = Project.Prefab("Area_3_processed", typeof(MapAreaComponent));
+            var floor = Node<NonItemSpriteVisual>("Floor", room.transform);
+            floor.gameObject.AddComponent<SpriteRenderer>().sprite = Scenes.Sprite("Floor");
+            floor.spritePaths.Add("Area_3/Area_3_items/Floor");
+            floor.PreProcess();
+            room.GetComponent<MapAreaComponent>().PreProcess();
             return room;
         }
 

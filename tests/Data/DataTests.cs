@@ -44,7 +44,7 @@ namespace Tests.Data
             StartToPlayButton();
 
             // The area's template and locators are cached, the main scene is loaded behind the loading screen.
-            var area = Get<AreaDataManager>().GetAreaList().Single();
+            var area = Get<AreaDataManager>().GetAreaById(1);
             Assert.NotNull(area.GetTemplate());
             Assert.NotNull(area.GetLocator());
             Assert.True(SceneManager.GetSceneByName(Scenes.Main).isLoaded);

@@ -333,6 +333,34 @@ namespace Tests.Map
             Assert.Equal("Skin0", Shown(counter).transform.parent.name);
             Assert.True(Get<FoodManager>().IsUnlocked("1"));
             Assert.True(Get<CharacterInfoManager>().IsUnlocked("2"));
+
+            // Area 3 is not reached yet: its sprites are dimmed and its floor is drawn from the messy atlases; area 1's
+            // stay white.
+            var floor = GameObject.Find("Area_3").GetComponentInChildren<SpriteRenderer>();
+            Assert.True(EngineLoop.RunUntil(() => floor.sprite.name == "Area_3-Area_3_items-Floor", 2));
+            Assert.Equal(new Color(75f / 255f, 75f / 255f, 75f / 255f), floor.color);
+            Assert.Equal(Color.white, Shown(counter).GetComponent<SpriteRenderer>().color);
+        }
+
+        // M7: a running timed task marks the item it names, when it starts and when the map is built again.
+        [Fact]
+        public void ARunningTimedTasksItemIsMarkedOnTheMap()
+        {
+            StartGame();
+            Claim(29);
+            GiveStars(2);
+            Story.ActivateNextQuest();
+            DoTask(OpenTasks(), 30);
+            Assert.NotNull(Object.FindObjectOfType<TimedQuestMapIndicator>());
+
+            Restart();
+            var marker = Object.FindObjectOfType<TimedQuestMapIndicator>();
+            Assert.Equal("WorldCanvas", marker.transform.parent.name);
+            Assert.Equal(3, Get<com.calnero.core.objective.ActiveTask>(marker, "_activeTask").TaskId);
+            Assert.True(Get<GameObject>(marker, "Countdown").activeSelf);
+            // Over the counter, near the top of what a touch hits.
+            var bounds = Shown(Counter).GetComponent<Collider>().bounds;
+            Assert.Equal(0f, Vector3.Distance(new Vector3(bounds.center.x, bounds.min.y + bounds.size.y * 0.95f, bounds.center.z), marker.transform.position), 3);
         }
     }
 }
