@@ -59,8 +59,8 @@ namespace Tests.Match3
             return Object.FindObjectOfType<LevelOutOfMovesPopup>();
         }
 
-        // P4: the offer (5 moves for 900 coins) is shown; with the coins, playing on takes them and gives the
-        // moves; the level goes on.
+        // P4: the offer (5 moves and a plane for 900 coins) is shown; with the coins, playing on takes them and
+        // gives the moves and the plane on the board; the level goes on.
         [Fact]
         public void PlayingOnAfterTheLastMoveBuysFiveMoves()
         {
@@ -70,9 +70,11 @@ namespace Tests.Match3
             RunOutOfMoves();
             Assert.Equal(new[] { "900", "+5" }, new[] { "priceText", "moreMoveCountText" }.Select(t => Display.Find("LevelOutOfMovesPopup/" + t).GetComponent<UnityEngine.UI.Text>().text));
             Assert.Equal("+5", Object.FindObjectOfType<OutOfMovesOfferMovesItem>().amountText.text);
+            Assert.Equal("x1", Object.FindObjectOfType<OutOfMovesOfferBoosterItem>().amountText.text);
 
             Program.Run("press LevelOutOfMovesPopup/PlayOnButton");
             Assert.True(EngineLoop.RunUntil(() => Moves == 5 && !StateManager.Instance.IsUserActionsLocked(), 5));
+            Assert.Single(Levels.currentLevel.squares.Values, s => s.HasDrop() && s.container.drop.type == DropType.Plane);
 
             Assert.Equal(100, Coins);
             Assert.False(Shown("LevelOutOfMovesPopup"));
