@@ -13,8 +13,10 @@ namespace Host
     /// and the HUD's two hammer buttons, the level's background (a tap on it puts a picked hammer back),
     /// one object per board manager the code reaches through Instance (with the testers' panel, hidden),
     /// plus the prefab content the board cannot do without (the container, drop, obstacle, block and
-    /// wall prefabs with their animation clips, the hammers' blows, the shuffle's banners, the jam's
-    /// spread, the coins of a win, the pool bins PoolManager sizes by name, a match sound). Every other
+    /// wall prefabs with their animation clips, the almond, the generator, the biscuits and gnomes, the
+    /// hammers' blows, the shuffle's banners, the jam's and carpet's spread, the carpet's edge, the
+    /// smoothie glasses and coins that fly to the goals, the pool bins PoolManager sizes by name, a
+    /// match sound). Every other
     /// serialized field keeps the engine's placeholder.
     /// </summary>
     public static class Match3Scene
@@ -93,8 +95,24 @@ namespace Host
             var dropManager = (DropManager)components[typeof(DropManager)];
             dropManager.dropColorPrefab = colorDrop;
             dropManager.cookieAnimalPrefab = cookie;
+            // An almond, held by honey until the honey breaks; then it flies to its goal from OnStartTween.
+            dropManager.almondPrefab = Drop("Almond", typeof(AlmondDropController), typeof(AlmondDropView), typeof(AlmondAnimationComponent));
             dropManager.dropBombPrefab = dropManager.dropFireworkPrefab = dropManager.dropRainbowPrefab = dropManager.dropPlanePrefab = powerUp;
             ((ContainerManager)components[typeof(ContainerManager)]).containerPrefab = container;
+
+            // A generator over a spawn point: a thumbnail of the power-up it makes, which falls in (and
+            // comes back) as the generator makes one.
+            var generator = Prefab("Generator", new[] { typeof(GeneratorController), typeof(GeneratorView) }, Clip("Generator_Action", 0.3f));
+            Project.Own(generator.GetComponent<GeneratorController>(), "generatorView", "animator");
+            var generatorView = generator.GetComponent<GeneratorView>();
+            var slot = new GameObject("Thumbnail").transform;
+            slot.SetParent(generator.transform, false);
+            generatorView.oneItemLayoutPlaceholders = new List<Transform> { slot };
+            generatorView.bomb = Prefab("BombThumbnail", new[] { typeof(GeneratorThumbnailComponent) },
+                Clip("GeneratorDropFall_A1", 0.3f, "OnStartFall", 0.1f), Clip("GeneratorDropBorn_A1", 0.2f));
+            generatorView.actionAudio = Sound("ActionAudio");
+            generatorView.actionAudio.transform.SetParent(generator.transform);
+            ((SpawnManager)components[typeof(SpawnManager)]).generatorPrefab = generator;
 
             // One prefab per obstacle family: a hit plays the clip of the obstacle's type.
             var obstacles = (ObstacleManager)components[typeof(ObstacleManager)];
@@ -112,6 +130,11 @@ namespace Host
             obstacles.iceCreamObstaclePrefab = Obstacle("IceCreamObstacle", typeof(IceCreamObstacleView), "IceCream", 1);
             obstacles.jamObstaclePrefab = Obstacle("JamObstacle", typeof(JamObstacleView), "Jam", 1);
             obstacles.garlandObstaclePrefab = Obstacle("GarlandObstacle", typeof(GarlandObstacleView), "Garland", 4);
+
+            // The biscuits (ice under the drops) and the gnome figures they hide.
+            var gnomes = (GnomeManager)components[typeof(GnomeManager)];
+            gnomes.icePrefab = Obstacle("IceObstacle", typeof(IceObstacleView), "Biscuit", 3);
+            gnomes.gnomePrefab = Gnome();
 
             // The blocks: a cupcake block shows one cupcake per hit it takes (up to four), a smoothie block one glass per colour (five).
             var blocks = (BlockManager)components[typeof(BlockManager)];
@@ -159,6 +182,8 @@ namespace Host
             state.goalsStartPanel.goalPrefab = goal.GetComponent<LevelGoalItem>();
             targets.dropTweenUIPrefab = Prefab("DropTween", new[] { typeof(TargetItemViewUI), typeof(UnityEngine.UI.Image) });
             Project.Own(targets.dropTweenUIPrefab.GetComponent<TargetItemViewUI>(), "dropSpriteRenderer");
+            targets.smoothieTweenUIPrefab = Prefab("SmoothieTween", new[] { typeof(SmoothieTweenItem), typeof(CupcakeTweenUIAnimationComponent), typeof(UnityEngine.UI.Image) });
+            Project.Own(targets.smoothieTweenUIPrefab.GetComponent<SmoothieTweenItem>(), "image");
 
             // The hammers' blows: down on the cell, up, gone.
             var boosterManager = (BoosterManager)components[typeof(BoosterManager)];
@@ -177,6 +202,17 @@ namespace Host
             // Jam spreading to a neighbour after a move.
             var jamAction = Prefab("JamAction", new[] { typeof(JamActionController), typeof(JamActionAnimationComponent) }, Clip("JamSpread", 0.4f));
             ((JamManager)components[typeof(JamManager)]).jamActionExpPrefab = jamAction;
+
+            // Carpet: border pieces draw its edge round the carpeted squares; a spread's animation redraws them at OnUpdateBorders.
+            var carpets = (CarpetManager)components[typeof(CarpetManager)];
+            carpets.itemMode = false;
+            carpets.carpetAnimationPrefab = EngineLoop.CreatePrefab("CarpetAnimation", typeof(CarpetAnimationComponent), typeof(Animator));
+            carpets.carpetAnimationPrefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("Spread", null, null, Clip("Spread", 0.4f, "OnUpdateBorders", 0.2f));
+            var carpetBorder = Prefab("CarpetBorder", new[] { typeof(CarpetBorderView), typeof(SpriteRenderer) });
+            Project.Own(carpetBorder.GetComponent<CarpetBorderView>(), "SpriteRef");
+            carpets.carpetBordersController = Child<CarpetBordersController>(carpets, "CarpetBorders");
+            carpets.carpetBordersController.carpetBordersView = carpets.carpetBordersController.gameObject.AddComponent<CarpetBordersView>();
+            carpets.carpetBordersController.carpetBordersView.borderPrefab = carpetBorder;
 
             // The coin a power-up fired after the win flies to the goal panel's coin counter.
             targets.coinTweenUIPrefab = EngineLoop.CreatePrefab("CoinTween", typeof(CoinTweenUIAnimationComponent), typeof(Animator));
@@ -259,6 +295,26 @@ namespace Host
         }
 
         /// <summary>
+        /// A gnome prefab: one sprite per gnome shape, each playing the figure's way to the goal
+        /// (Horizontal or Vertical), whose flight starts at OnStartTween.
+        /// </summary>
+        private static GameObject Gnome()
+        {
+            var gnome = EngineLoop.CreatePrefab("Gnome", typeof(GnomeController), typeof(GnomeView));
+            var view = gnome.GetComponent<GnomeView>();
+            gnome.GetComponent<GnomeController>().gnomeView = view;
+            foreach (var shape in new[] { "gnome2x1H", "gnome2x1V", "gnome3x1H", "gnome3x1V", "gnome5x2H", "gnome5x2V" })
+            {
+                var sprite = Prefab(shape, new[] { typeof(SpriteRenderer), typeof(GnomeAnimationComponent) },
+                    Clip("Horizontal", 0.3f, "OnStartTween", 0.1f), Clip("Vertical", 0.3f, "OnStartTween", 0.1f));
+                sprite.transform.SetParent(gnome.transform, false);
+                Project.Set(view, shape, sprite.GetComponent<SpriteRenderer>());
+            }
+
+            return gnome;
+        }
+
+        /// <summary>
         /// A block prefab: controller, view, animation component and animator (its decrease and destroy
         /// clips), with its items (each an itemType, if one) and their flying copies in the controller's two lists.
         /// </summary>
@@ -282,11 +338,11 @@ namespace Host
         }
 
         /// <summary>
-        /// A drop prefab: controller, view, animation component and animator on one object.
+        /// A drop prefab: controller, view, animation component (and any more components) and animator on one object.
         /// </summary>
-        private static GameObject Drop(string name, Type controllerType, Type viewType)
+        private static GameObject Drop(string name, Type controllerType, Type viewType, params Type[] more)
         {
-            var drop = Prefab(name, new[] { controllerType, viewType, typeof(DropAnimationComponent) },
+            var drop = Prefab(name, new[] { controllerType, viewType, typeof(DropAnimationComponent) }.Concat(more).ToArray(),
                 Clip("Destroy", 0.3f, "OnStartFall", 0.15f),
                 Clip("Primary", 0.35f, "OnStartMove", 0.05f), Clip("SecondaryLinear", 0.35f, "OnStartMove", 0.05f), Clip("SecondaryCross", 0.35f, "OnStartMove", 0.05f),
                 Clip("PowerUp", 0.35f, "OnStartMove", 0.05f, "OnStartFall", 0.25f), Clip("PowerUpFast", 0.2f, "OnStartFall", 0.1f),
@@ -294,7 +350,7 @@ namespace Host
                 Clip("BombFirstStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombSecondStageDestroy", 0.25f, "OnStartFall", 0.1f),
                 Clip("BombThirdStageDestroy", 0.25f, "OnStartFall", 0.1f), Clip("BombThirdStageShake", 0.2f),
                 Clip("FadeOutDefault", 0.3f), Clip("FadeOutSteady", 0.3f), Clip("FadeInSteady", 0.3f), Clip("FadeOutLinear", 0.3f), Clip("FadeInLinear", 0.3f, "OnStartFall", 0.15f),
-                Clip("FadeOutCross", 0.3f), Clip("FadeInCross", 0.3f, "OnStartFall", 0.15f));
+                Clip("FadeOutCross", 0.3f), Clip("FadeInCross", 0.3f, "OnStartFall", 0.15f), Clip("AlmondDestroy", 0.4f, "OnStartTween", 0.2f));
             Project.Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
             return drop;
         }

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using FluxFramework.LeoTween;
 using Match3;
 using System;
@@ -252,8 +253,8 @@ namespace Match3
         }
 
         /// <summary>
-        /// This plays the destroy animation and updates the counter, but leaves both dictionary
-        /// entries in place.
+        /// This plays the destroy animation, updates the counter and drops both dictionary entries,
+        /// then checks the figures.
         /// </summary>
         public void RemoveObstacle(SquarePosition position)
         {
@@ -262,6 +263,10 @@ namespace Match3
             {
                 iceObstacleObjects[position].AnimateDestroy(position);
                 LimitManager.Instance.DeleteFromCounter(obstacle.type);
+                RemoveIceObstacle(position);
+                RemoveIceObstacleObject(position);
+                // A figure freed by this hit is taken once the hit has run (a match clears its drops first).
+                DOTween.Sequence().AppendInterval(0f).OnComplete(CheckGnomes);
             }
         }
 

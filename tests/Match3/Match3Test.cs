@@ -140,6 +140,9 @@ namespace Tests.Match3
 
         protected static int Moves => LimitManager.Instance.GetRemainingMoves();
 
+        /// <summary>How far the level's goal of the type has come.</summary>
+        protected static int Goal(TargetType type) => TargetManager.Instance.currentTargets.Single(t => t.targetType == type).current;
+
         /// <summary>The cell the player sees at the board position (its SquareView takes the mouse).</summary>
         protected static GameObject CellObject(int col, int row)
         {
