@@ -16,8 +16,7 @@ namespace Host
     /// wall prefabs with their animation clips, the almond, the generator, the biscuits and gnomes, the
     /// hammers' blows, the shuffle's banners, the jam's and carpet's spread, the carpet's edge, the
     /// smoothie glasses and coins that fly to the goals, the pool bins PoolManager sizes by name, a
-    /// match sound). Every other
-    /// serialized field keeps the engine's placeholder.
+    /// match sound). Every other serialized field keeps the engine's placeholder.
     /// </summary>
     public static class Match3Scene
     {
