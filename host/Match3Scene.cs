@@ -217,6 +217,36 @@ namespace Host
             targets.coinTweenUIPrefab = EngineLoop.CreatePrefab("CoinTween", typeof(CoinTweenUIAnimationComponent), typeof(Animator));
             targets.coinTweenUIPrefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("Fly", null, null, Clip("Fly", 0.1f, "OnStartMove", 0.05f));
 
+            // The power-up effects: each prefab's component calls the consumers' stages from its clip's keyframes,
+            // spaced as the stages were (0.15 s; a rocket steps a square every 0.05 s, its squares settle 0.3 s later).
+            var effects = ((PowerUpManager)components[typeof(PowerUpManager)]).powerUpAnimationHelper;
+            effects.bombEffectPrefab = Effect("BombEffect", new[] { typeof(BombAnimationComponent) },
+                Clip("Bomb", 0.75f, "OnStartSelfSquareShine", 0f, "OnStartWave", 0.15f, "OnFirstDestroyPhase", 0.15f,
+                    "OnSecondDestroyPhase", 0.3f, "OnThirdPhase", 0.45f, "OnStartFall", 0.6f));
+            effects.bombBombEffectPrefab = Effect("BombBombEffect", new[] { typeof(BombBombAnimationComponent), typeof(BombBombAnimationShakeAwayComponent) },
+                Clip("BombBomb", 1.05f, "OnStartWaveClose", 0f, "OnStartSelfSquareShine", 0.15f, "OnStartWaveAway", 0.3f, "OnFirstDestroyPhase", 0.3f,
+                    "OnSecondDestroyPhase", 0.45f, "OnThirdDestroyPhase", 0.6f, "OnFourthShakePhase", 0.75f, "OnStartFall", 0.9f));
+            effects.bombFireworkEffectPrefab = Effect("BombFireworkEffect", new[] { typeof(BombFireworkAnimationComponent) },
+                Clip("BombFirework", 0.6f, "OnHorizontalFireworkPrimary", 0f, "OnHorizontalFireworkSecondary", 0.15f,
+                    "OnVerticalFireworkPrimary", 0.3f, "OnVerticalFireworkSecondary", 0.45f));
+            effects.fireworkEffectPrefab = Effect("FireworkEffect", new[] { typeof(FireworkAnimationComponent) },
+                Clip("Firework", 1f, Indexed("OnDestroyPhase", 0f, 0), Indexed("OnDestroyPhase", 0.05f, 1), Indexed("OnDestroyPhase", 0.1f, 2),
+                    "OnStartAutoDestroy", 0.15f, Indexed("OnGravityCheckPhase", 0.3f, 0), Indexed("OnGravityCheckPhase", 0.35f, 1),
+                    Indexed("OnGravityCheckPhase", 0.4f, 2), "OnStartAutoGravityCheck", 0.45f));
+            effects.fireworkFireworkEffectPrefab = Effect("FireworkFireworkEffect", new[] { typeof(FireworkFireworkAnimationComponent) },
+                Clip("FireworkFirework", 0.3f, "OnStartFireworks", 0.15f));
+            effects.planeEffectPrefab = Effect("PlaneEffect", new[] { typeof(PlaneAnimationComponent) },
+                Clip("TakeOff", 0.6f, "OnStartSelfSquareShine", 0f, "OnStartWave", 0.15f, "OnStartDestroy", 0.15f, "OnStartFall", 0.3f, "OnTakeOff", 0.45f),
+                Clip("Fly", 0.2f, "OnStartSelfSquareShine", 0f, "OnStartWave", 0f, "OnStartDestroy", 0f, "OnStartFall", 0f, "OnTakeOff", 0f),
+                Clip("PlanePlane", 0.6f, "OnStartSelfSquareShine", 0f, "OnStartWave", 0.15f, "OnStartDestroy", 0.15f, "OnStartFall", 0.3f, "OnTakeOff", 0.45f));
+            effects.rainbowEffectPrefab = Effect("RainbowEffect", new[] { typeof(RainbowRainbowAnimationComponent) },
+                Clip("Rainbow", 0.65f, "OnDestroyPhase", 0.5f), Clip("RainbowRainbow", 0.65f, "OnDestroyPhase", 0.5f));
+            effects.rainbowTrailPrefab = EngineLoop.CreatePrefab("RainbowTrail", typeof(RainbowTrailAnimationComponent));
+            // The bursts where a firework goes off and a plane lands put themselves away once their particles are done.
+            effects.explosionEffectPrefab = EngineLoop.CreatePrefab("ExplosionEffect", typeof(ParticleSystemDespawner), typeof(ParticleSystem));
+            var despawner = effects.explosionEffectPrefab.GetComponent<ParticleSystemDespawner>();
+            despawner.minDuration = despawner.maxDuration = 0.3f;
+
             var highlight = EngineLoop.CreatePrefab("SquareHighlightAnimation", typeof(Animator));
             ((HintManager)components[typeof(HintManager)]).squareHintAnimationPrefab = highlight;
 
@@ -374,18 +404,41 @@ namespace Host
         }
 
         /// <summary>
-        /// A clip of the given length whose events are function, time pairs; every clip ends with
-        /// OnAnimationComplete.
+        /// A prefab whose animator starts with the first clip.
+        /// </summary>
+        private static GameObject Effect(string name, Type[] components, params AnimationClip[] clips)
+        {
+            var prefab = EngineLoop.CreatePrefab(name, new List<Type>(components) { typeof(Animator) }.ToArray());
+            prefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController(clips[0].name, null, null, clips);
+            return prefab;
+        }
+
+        /// <summary>
+        /// A clip of the given length whose events are function, time pairs (or events made by
+        /// Indexed); every clip ends with OnAnimationComplete.
         /// </summary>
         private static AnimationClip Clip(string name, float length, params object[] events)
         {
             var clip = new AnimationClip { name = name, length = length };
             for (int i = 0; i < events.Length; i += 2)
             {
+                if (events[i] is AnimationEvent indexed)
+                {
+                    clip.AddEvent(indexed);
+                    i--;
+                    continue;
+                }
+
                 clip.AddEvent(new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] });
             }
             clip.AddEvent(new AnimationEvent { functionName = "OnAnimationComplete", time = length });
             return clip;
         }
+
+        /// <summary>
+        /// An event calling function(index) at time.
+        /// </summary>
+        private static AnimationEvent Indexed(string function, float time, int index) =>
+            new AnimationEvent { functionName = function, time = time, intParameter = index };
     }
 }

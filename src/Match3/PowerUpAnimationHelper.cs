@@ -6,74 +6,83 @@ using UnityEngine;
 namespace Match3
 {
     /// <summary>
-    /// Plays the power-up effects and calls the consumers' stage callbacks at their moments, in
-    /// the order given, one stepTime apart unless said otherwise. The callbacks carry the game
-    /// logic (hits, locks, gravity); the effect objects are only what the player sees. Each
-    /// animation keeps the AnimationTracker busy until its last callback ran.
+    /// Spawns the power-up effect prefabs and registers the consumers' stage callbacks on their
+    /// components' events; the prefab's animator clip fires them by keyframe events, in the clip's
+    /// order and at its times. The callbacks carry the game logic (hits, locks, gravity); the
+    /// effects are only what the player sees. Each animation keeps the AnimationTracker busy until
+    /// its last callback ran.
     /// </summary>
     [Serializable]
     public class PowerUpAnimationHelper
     {
         public GameObject bombEffectPrefab;
+        public GameObject bombBombEffectPrefab;
+        public GameObject bombFireworkEffectPrefab;
         public GameObject fireworkEffectPrefab;
+        public GameObject fireworkFireworkEffectPrefab;
+        /// <summary>
+        /// Plays "TakeOff" (a plane fired on its square), "Fly" (a plane launched by a combo: the
+        /// stages before the take-off run at once) or "PlanePlane".
+        /// </summary>
         public GameObject planeEffectPrefab;
+        /// <summary>
+        /// Plays "Rainbow" or "RainbowRainbow".
+        /// </summary>
         public GameObject rainbowEffectPrefab;
         public GameObject rainbowTrailPrefab;
         public GameObject explosionEffectPrefab;
-
-        public float stepTime = 0.15f;
-        /// <summary>
-        /// Seconds a firework takes from one square to the next.
-        /// </summary>
-        public float fireworkStepTime = 0.04f;
-        /// <summary>
-        /// Seconds between a firework hitting a square and the square settling.
-        /// </summary>
-        public float fireworkSettleTime = 0.3f;
-        public float planeFlightTime = 0.8f;
-        public float rainbowChargeTime = 0.5f;
-        /// <summary>
-        /// Squares per second of a rainbow trail; the fast trail (rainbow hammer) is twice as fast.
-        /// </summary>
-        public float rainbowTrailSpeed = 12f;
-        /// <summary>
-        /// Delays between the planes a double plane launches, without and with the plane booster.
-        /// </summary>
-        public float planeLaunchDelay = 0.1f;
-        public float boosterPlaneLaunchDelay = 0.06f;
 
         [NonSerialized]
         private int animationCount;
 
         /// <summary>
-        /// Bomb: the square shines, the wave (onShake) goes out with the first ring, then the
-        /// second ring, the third ring's shake, the fall and the end.
+        /// Bomb: the square shines (step1), the wave (onShake) goes out with the first ring
+        /// (step2), then the second ring (step3), the third ring's shake (step4), the fall (step5)
+        /// and the end.
         /// </summary>
         public void AnimateBomb(SquarePosition position, Action<ContainerShakeAwayParameters> onShake, Action step1, Action step2, Action step3, Action step4, Action step5, Action onComplete)
         {
-            var effect = Spawn(bombEffectPrefab, position);
-            Steps("Bomb", effect, step1, () => { onShake(new ContainerShakeAwayParameters()); step2(); }, step3, step4, step5, onComplete);
+            var bomb = Spawn<BombAnimationComponent>(bombEffectPrefab, position);
+            bomb.RegisterStartSelfSquareShineEvent(step1);
+            bomb.RegisterStartWaveEvent(onShake);
+            bomb.RegisterFirstDestroyPhaseEvent(step2);
+            bomb.RegisterSecondDestroyPhaseEvent(step3);
+            bomb.RegisterThirdPhaseEvent(step4);
+            bomb.RegisterStartFallEvent(step5);
+            Complete(bomb, "Bomb", onComplete);
         }
 
         /// <summary>
-        /// Two bombs: they pull together (onShakeClose), the square shines, the wave (onShakeAway)
-        /// goes out with the first ring, then three more stages, the fall and the end.
+        /// Two bombs: they pull together (onShakeClose), the square shines (step1), the wave
+        /// (onShakeAway) goes out with the first ring (step2), then the second and third rings,
+        /// the fourth ring's shake, the fall (step6) and the end.
         /// </summary>
         public void AnimateBombBomb(SquarePosition position, SquarePosition direction, Action<ContainerShakeAwayParameters> onShakeClose, Action<ContainerShakeAwayParameters> onShakeAway, Action step1, Action step2, Action step3, Action step4, Action step5, Action step6, Action onComplete)
         {
-            var effect = Spawn(bombEffectPrefab, position);
-            effect.transform.localScale = Vector3.one * 2f;
-            Steps("BombBomb", effect, () => onShakeClose(new ContainerShakeAwayParameters()), step1,
-                () => { onShakeAway(new ContainerShakeAwayParameters()); step2(); }, step3, step4, step5, step6, onComplete);
+            var bombs = Spawn<BombBombAnimationComponent>(bombBombEffectPrefab, position);
+            bombs.RegisterStartWaveCloseEvent(onShakeClose);
+            bombs.RegisterStartSelfSquareShineEvent(step1);
+            bombs.GetComponent<BombBombAnimationShakeAwayComponent>().RegisterStartWaveAwayEvent(onShakeAway);
+            bombs.RegisterFirstDestroyPhaseEvent(step2);
+            bombs.RegisterSecondDestroyPhaseEvent(step3);
+            bombs.RegisterThirdDestroyPhaseEvent(step4);
+            bombs.RegisterFourthShakePhaseEvent(step5);
+            bombs.RegisterStartFallEvent(step6);
+            Complete(bombs, "BombBomb", onComplete);
         }
 
         /// <summary>
-        /// Bomb with firework: the four line stages one after another, then the end.
+        /// Bomb with firework: the centre row (step1), the rows above and below (step2), the
+        /// centre column (step3), the columns beside it (step4), then the end.
         /// </summary>
         public void AnimateComboBombFirework(SquarePosition position, SquarePosition direction, Action step1, Action step2, Action step3, Action step4, Action onComplete)
         {
-            var effect = Spawn(bombEffectPrefab, position);
-            Steps("BombFirework", effect, step1, step2, step3, step4, onComplete);
+            var combo = Spawn<BombFireworkAnimationComponent>(bombFireworkEffectPrefab, position);
+            combo.RegisterHorizontalFireworkPrimaryEvent(step1);
+            combo.RegisterHorizontalFireworkSecondaryEvent(step2);
+            combo.RegisterVerticalFireworkPrimaryEvent(step3);
+            combo.RegisterVerticalFireworkSecondaryEvent(step4);
+            Complete(combo, "BombFirework", onComplete);
         }
 
         /// <summary>
@@ -81,233 +90,214 @@ namespace Match3
         /// </summary>
         public void AnimateFireworkFirework(SquarePosition primary, SquarePosition secondary, Action onComplete, Action onAnimationEnd = null)
         {
-            var effect = Spawn(fireworkEffectPrefab, primary);
-            effect.transform.DOMove(BoardManager.Instance.SquarePositionToRealGlobalPosition(secondary), stepTime).SetTarget(effect.transform);
-            Steps("FireworkFirework", effect, () => { }, onComplete, () => onAnimationEnd?.Invoke());
+            var fireworks = Spawn<FireworkFireworkAnimationComponent>(fireworkFireworkEffectPrefab, secondary);
+            fireworks.RotateParticles(primary.col == secondary.col ? 90 : 0);
+            fireworks.RegisterStartFireworksEvent(onComplete);
+            Complete(fireworks, "FireworkFirework", onAnimationEnd);
         }
 
         /// <summary>
-        /// A flash where a firework power-up goes off, turned along its line.
+        /// A flash where a firework power-up goes off, turned along its line; it puts itself away.
         /// </summary>
         public void AnimateFireworkPowerUpEffect(DropType fireworkType, SquarePosition position)
         {
-            var effect = Spawn(explosionEffectPrefab, position);
-            effect.transform.rotation = LineRotation(fireworkType, 1);
-            Steps("FireworkEffect", effect, () => { }, () => { });
+            Spawn<ParticleSystemDespawner>(explosionEffectPrefab, position).transform.rotation = LineRotation(fireworkType, 1);
         }
 
         /// <summary>
         /// Two rockets leave position in opposite directions along the line; the first returned
-        /// rocket flies to the negative side (left or down), the second to the positive side. As
-        /// they reach the square index steps away, onStep(index, direction) runs (index 0 first,
-        /// with direction 1), and onEnd(index, direction) fireworkSettleTime later. The steps go
-        /// as far as the board is wide (or high), so every square of the line is reached.
+        /// rocket flies to the negative side (left or down, its indexes reverted), the second to
+        /// the positive side. Each rocket's clip calls onStep(index, direction) as it reaches the
+        /// square index steps away and onEnd(index, direction) as the square settles, from index 0
+        /// on, then its own coroutines go on to index 30 at the pace of the clip's last steps. The
+        /// centre square (index 0) is the positive rocket's only. A rocket put away at the end of
+        /// its clip runs the steps left at once.
         /// </summary>
         public List<GameObject> AnimateFirework(DropType fireworkType, SquarePosition position, Action<int, int> onStep, Action<int, int> onEnd, Action onComplete = null)
         {
-            var level = LevelManager.Instance.currentLevel;
-            int span = fireworkType == DropType.FireworkVertical ? level.height : level.width;
-            var axis = fireworkType == DropType.FireworkVertical ? Vector3.up : Vector3.right;
-            Vector3 start = BoardManager.Instance.SquarePositionToRealGlobalPosition(position);
-
+            var key = Track("Firework");
             var rockets = new List<GameObject>();
+            int running = 2;
             foreach (int side in new[] { -1, 1 })
             {
-                var rocket = Spawn(fireworkEffectPrefab, position);
+                var rocket = Spawn<FireworkAnimationComponent>(fireworkEffectPrefab, position);
+                rocket.Reset();
                 rocket.transform.rotation = LineRotation(fireworkType, side);
-                rocket.transform.DOMove(start + axis * side * span, span * fireworkStepTime).SetEase(Ease.Linear).SetTarget(rocket.transform);
-                rockets.Add(rocket);
-            }
-
-            // The hits run one fireworkStepTime apart; each square settles fireworkSettleTime after
-            // its hit.
-            var hits = DOTween.Sequence().AppendCallback(() => onStep(0, 1));
-            var settles = DOTween.Sequence().AppendInterval(fireworkSettleTime).AppendCallback(() => onEnd(0, 1));
-            for (int index = 1; index <= span; index++)
-            {
-                int step = index;
-                hits.AppendInterval(fireworkStepTime).AppendCallback(() => { onStep(-step, -1); onStep(step, 1); });
-                settles.AppendInterval(fireworkStepTime).AppendCallback(() => { onEnd(-step, -1); onEnd(step, 1); });
-            }
-
-            var key = Track("Firework");
-            settles.OnComplete(() =>
-            {
-                foreach (var rocket in rockets)
+                if (side < 0)
                 {
-                    Despawn(rocket);
+                    rocket.RevertIndexes();
                 }
 
-                AnimationTracker.Instance.UnregisterAnimation(key);
-                onComplete?.Invoke();
-            });
+                rocket.RegisterDestroyPhaseEvent((index, direction) => { if (index != 0 || side > 0) onStep(index, direction); });
+                rocket.RegisterGravityCheckPhaseEvent((index, direction) => { if (index != 0 || side > 0) onEnd(index, direction); });
+                rocket.RegisterAnimationCompleteEvent(() =>
+                {
+                    Despawn(rocket.gameObject);
+                    if (--running == 0)
+                    {
+                        AnimationTracker.Instance.UnregisterAnimation(key);
+                        onComplete?.Invoke();
+                    }
+                });
+                rockets.Add(rocket.gameObject);
+            }
 
             return rockets;
         }
 
         /// <summary>
-        /// A rocket stopped by an obstacle stays at that square.
+        /// A rocket stopped by an obstacle hides; its clip goes on calling the steps.
         /// </summary>
         public void FailFirework(GameObject firework, SquarePosition position, DropType fireworkType, bool first)
         {
-            firework.transform.DOKill();
-            firework.transform.position = BoardManager.Instance.SquarePositionToRealGlobalPosition(position);
+            firework.GetComponent<FireworkAnimationComponent>().FailFirework();
         }
 
         /// <summary>
-        /// A plane: with takeOff the square shines, the wave (onShake) goes out with the blast
-        /// around the start, then the start area and the start square fall; without it those run
-        /// at once. Then the plane flies to target (twice as fast when fast), carrying the bomb or
-        /// firework it was combined with, and onComplete runs on landing.
+        /// A plane: with takeOff the square shines (step1), the wave (onShake) goes out with the
+        /// blast around the start (step2), the start area falls (step3) and the plane takes off
+        /// (step4: the start square falls); without it those run at once. The plane then flies to
+        /// target at its speed (twice as fast when fast), showing the bomb or firework it carries,
+        /// and onComplete runs on landing.
         /// </summary>
         public void AnimatePlane(SquarePosition position, SquarePosition target, bool takeOff, bool carriesBomb, bool carriesFirework, Action<ContainerShakeAwayParameters> onShake, Action step1, Action step2, Action step3, Action step4, Action onComplete, bool fast)
         {
-            var plane = Spawn(planeEffectPrefab, position);
-            GameObject cargo = null;
-            if (carriesBomb || carriesFirework)
+            var plane = Spawn<PlaneAnimationComponent>(planeEffectPrefab, position);
+            if (carriesBomb)
             {
-                cargo = Spawn(carriesBomb ? bombEffectPrefab : fireworkEffectPrefab, position);
-                cargo.transform.SetParent(plane.transform);
+                plane.SetBombSprite();
+            }
+            else if (carriesFirework)
+            {
+                plane.SetFireworkSprite();
+            }
+            else
+            {
+                plane.SetDefaultSprite();
             }
 
-            float interval = takeOff ? stepTime : 0f;
-            float flightTime = fast ? planeFlightTime / 2f : planeFlightTime;
             var key = Track("Plane");
-            DOTween.Sequence()
-                .AppendCallback(() => step1())
-                .AppendInterval(interval)
-                .AppendCallback(() => { onShake(new ContainerShakeAwayParameters()); step2(); })
-                .AppendInterval(interval)
-                .AppendCallback(() => step3())
-                .AppendInterval(interval)
-                .AppendCallback(() => step4())
-                .Append(plane.transform.DOMove(BoardManager.Instance.SquarePositionToRealGlobalPosition(target), flightTime).SetEase(Ease.InSine))
-                .OnComplete(() =>
+            plane.RegisterStartSelfSquareShineEvent(step1);
+            plane.RegisterStartWaveEvent(onShake);
+            plane.RegisterStartDestroyEvent(step2);
+            plane.RegisterStartFallEvent(step3);
+            plane.RegisterTakeOffEvent(() =>
+            {
+                step4();
+                Vector3 landing = BoardManager.Instance.SquarePositionToRealGlobalPosition(target);
+                float speed = fast ? plane.speed * 2f : plane.speed;
+                plane.transform.DOMove(landing, Vector3.Distance(plane.transform.position, landing) / speed).SetEase(plane.curveEaseType).OnComplete(() =>
                 {
-                    if (cargo != null)
-                    {
-                        Despawn(cargo);
-                    }
-
-                    Despawn(plane);
+                    Despawn(plane.gameObject);
                     AnimationTracker.Instance.UnregisterAnimation(key);
                     onComplete();
                 });
+            });
+            plane.GetComponent<Animator>().Play(takeOff ? "TakeOff" : "Fly");
         }
 
         /// <summary>
-        /// Two planes: the square shines, the wave goes out with the blast around position, the
-        /// area falls, then onLaunch gets the delays between the planes to send (without and with
-        /// the plane booster), and the end.
+        /// Two planes: the square shines (step1), the wave goes out with the blast around position
+        /// (step2), the area falls (step3), then at the take-off onLaunch gets the delays between
+        /// the planes to send (without and with the plane booster), and the end.
         /// </summary>
         public void AnimatePlanePlane(SquarePosition position, Action<ContainerShakeAwayParameters> onShake, Action step1, Action step2, Action step3, Action<float, float> onLaunch, Action onComplete)
         {
-            var effect = Spawn(planeEffectPrefab, position);
-            Steps("PlanePlane", effect, step1, () => { onShake(new ContainerShakeAwayParameters()); step2(); }, step3,
-                () => onLaunch(planeLaunchDelay, boosterPlaneLaunchDelay), onComplete);
+            var planes = Spawn<PlaneAnimationComponent>(planeEffectPrefab, position);
+            planes.RegisterStartSelfSquareShineEvent(step1);
+            planes.RegisterStartWaveEvent(onShake);
+            planes.RegisterStartDestroyEvent(step2);
+            planes.RegisterStartFallEvent(step3);
+            planes.RegisterTakeOffEvent(() => onLaunch(planes.ComboNormalDelayBetween, planes.ComboBoosterDelayBetween));
+            Complete(planes, "PlanePlane", onComplete);
+            planes.GetComponent<Animator>().Play("PlanePlane");
         }
 
         /// <summary>
-        /// The burst where a plane lands.
+        /// The burst where a plane lands; it puts itself away.
         /// </summary>
         public void AnimatePlaneTargetDestroy(SquarePosition target)
         {
-            var effect = Spawn(explosionEffectPrefab, target);
-            Steps("PlaneTarget", effect, () => { }, () => { });
+            Spawn<ParticleSystemDespawner>(explosionEffectPrefab, target);
         }
 
         /// <summary>
-        /// A rainbow charges for rainbowChargeTime, then onHit sends its trails; onComplete and
-        /// onAnimationEnd follow.
+        /// A rainbow charges, then at its destroy phase onHit sends its trails; onComplete and
+        /// onAnimationEnd follow at the end of its clip.
         /// </summary>
         public void AnimateRainbow(SquarePosition position, Action onHit, Action onComplete, Action onAnimationEnd = null)
         {
-            var effect = Spawn(rainbowEffectPrefab, position);
-            var key = Track("Rainbow");
-            DOTween.Sequence()
-                .AppendInterval(rainbowChargeTime)
-                .AppendCallback(() => onHit())
-                .AppendInterval(stepTime)
-                .AppendCallback(() => onComplete())
-                .AppendInterval(stepTime)
-                .OnComplete(() =>
-                {
-                    Despawn(effect);
-                    AnimationTracker.Instance.UnregisterAnimation(key);
-                    onAnimationEnd?.Invoke();
-                });
+            var rainbow = Spawn<RainbowRainbowAnimationComponent>(rainbowEffectPrefab, position);
+            rainbow.RegisterDestroyPhaseEvent(onHit);
+            Complete(rainbow, "Rainbow", () =>
+            {
+                onComplete();
+                onAnimationEnd?.Invoke();
+            });
+            rainbow.GetComponent<Animator>().Play("Rainbow");
         }
 
         /// <summary>
-        /// Two rainbows merge into secondary and charge; onComplete sweeps the board,
-        /// onAnimationEnd follows.
+        /// Two rainbows merge at secondary, turned along the swap, and charge; at the destroy phase
+        /// onComplete sweeps the board, onAnimationEnd follows at the end of the clip.
         /// </summary>
         public void AnimateRainbowRainbow(SquarePosition primary, SquarePosition secondary, Action onComplete, Action onAnimationEnd = null)
         {
-            var effect = Spawn(rainbowEffectPrefab, primary);
-            effect.transform.DOMove(BoardManager.Instance.SquarePositionToRealGlobalPosition(secondary), rainbowChargeTime).SetTarget(effect.transform);
-            var key = Track("RainbowRainbow");
-            DOTween.Sequence()
-                .AppendInterval(rainbowChargeTime)
-                .AppendCallback(() => onComplete())
-                .AppendInterval(stepTime)
-                .OnComplete(() =>
-                {
-                    Despawn(effect);
-                    AnimationTracker.Instance.UnregisterAnimation(key);
-                    onAnimationEnd?.Invoke();
-                });
+            var rainbows = Spawn<RainbowRainbowAnimationComponent>(rainbowEffectPrefab, secondary);
+            rainbows.RotateSprites(primary.col == secondary.col ? 90 : 0);
+            rainbows.RegisterDestroyPhaseEvent(onComplete);
+            Complete(rainbows, "RainbowRainbow", onAnimationEnd);
+            rainbows.GetComponent<Animator>().Play("RainbowRainbow");
         }
 
         /// <summary>
-        /// A trail flies from the rainbow to target at rainbowTrailSpeed; onComplete runs when it
-        /// arrives.
+        /// A trail leaves the rainbow after its random delay and flies to target at its velocity;
+        /// onComplete runs when it arrives, and the trail is put away its destroy delay later.
         /// </summary>
         public void AnimateRainbowTrail(SquarePosition position, SquarePosition target, Action onComplete)
         {
-            Trail(position, target, rainbowTrailSpeed, onComplete);
-        }
-
-        public void AnimateRainbowTrailFast(SquarePosition position, SquarePosition target, Action onComplete)
-        {
-            Trail(position, target, rainbowTrailSpeed * 2f, onComplete);
-        }
-
-        private void Trail(SquarePosition position, SquarePosition target, float speed, Action onComplete)
-        {
-            var trail = Spawn(rainbowTrailPrefab, position);
-            var key = Track("RainbowTrail");
-            float duration = Mathf.Max(position.EuclideanDistanceTo(target), 1f) / speed;
-            trail.transform.DOMove(BoardManager.Instance.SquarePositionToRealGlobalPosition(target), duration).SetEase(Ease.InSine).OnComplete(() =>
-            {
-                Despawn(trail);
-                AnimationTracker.Instance.UnregisterAnimation(key);
-                onComplete();
-            });
+            Trail(position, target, 1f, onComplete);
         }
 
         /// <summary>
-        /// Runs the steps stepTime apart, the first on the next frame, then puts the effect away.
+        /// The same at twice the velocity (the rainbow hammer).
         /// </summary>
-        private void Steps(string label, GameObject effect, params Action[] steps)
+        public void AnimateRainbowTrailFast(SquarePosition position, SquarePosition target, Action onComplete)
+        {
+            Trail(position, target, 2f, onComplete);
+        }
+
+        private void Trail(SquarePosition position, SquarePosition target, float speedUp, Action onComplete)
+        {
+            var trail = Spawn<RainbowTrailAnimationComponent>(rainbowTrailPrefab, position);
+            var key = Track("RainbowTrail");
+            Vector3 end = BoardManager.Instance.SquarePositionToRealGlobalPosition(target);
+            float duration = Vector3.Distance(trail.transform.position, end) / (trail.trailVelocity * speedUp);
+            DOTween.Sequence()
+                .AppendInterval(UnityEngine.Random.Range(trail.randomDelayMin, trail.randomDelayMax))
+                .Append(trail.transform.DOMove(end, duration).SetEase(Ease.InSine))
+                .AppendCallback(() =>
+                {
+                    AnimationTracker.Instance.UnregisterAnimation(key);
+                    onComplete();
+                })
+                .AppendInterval(trail.destroyDelay)
+                .OnComplete(() => Despawn(trail.gameObject))
+                .SetTarget(trail.transform);
+        }
+
+        /// <summary>
+        /// Keeps the tracker busy until the effect's clip ends; then the effect is put away and
+        /// onComplete runs.
+        /// </summary>
+        private void Complete(AnimationCompleteComponent effect, string label, Action onComplete)
         {
             var key = Track(label);
-            var sequence = DOTween.Sequence();
-            for (int i = 0; i < steps.Length; i++)
+            effect.RegisterAnimationCompleteEvent(() =>
             {
-                var step = steps[i];
-                if (i > 0)
-                {
-                    sequence.AppendInterval(stepTime);
-                }
-
-                sequence.AppendCallback(() => step());
-            }
-
-            sequence.OnComplete(() =>
-            {
-                Despawn(effect);
+                Despawn(effect.gameObject);
                 AnimationTracker.Instance.UnregisterAnimation(key);
+                onComplete?.Invoke();
             });
         }
 
@@ -317,17 +307,16 @@ namespace Match3
             return AnimationTracker.Instance.RegisterAnimation("PowerUpAnimation " + animationCount + " " + label);
         }
 
-        private GameObject Spawn(GameObject prefab, SquarePosition position)
+        private static T Spawn<T>(GameObject prefab, SquarePosition position) where T : Component
         {
             var effect = TrashMan.spawn(prefab, BoardManager.Instance.SquarePositionToRealGlobalPosition(position), Quaternion.identity);
             effect.transform.SetParent(BoardManager.Instance.animationsRoot);
-            return effect;
+            return effect.GetComponent<T>();
         }
 
         private void Despawn(GameObject effect)
         {
             effect.transform.DOKill();
-            effect.transform.localScale = Vector3.one;
             TrashMan.despawn(effect);
         }
 
