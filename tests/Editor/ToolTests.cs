@@ -20,20 +20,26 @@ namespace Tests.Editor
 
         static GameObject Child(Component parent, string path) => parent.transform.Find(path).gameObject;
 
-        // ED1: tools picked by their shortcuts paint and erase cell layers, the board counts what
-        // it holds, and the limit, spawn pattern and board area panels edit their parts of the level.
-        [Fact]
-        public void ToolsPaintEraseAndEditTheLevelParts()
+        /// <summary>The editor scene with the board of a new 4x4 level, as the level manager draws it.</summary>
+        static ServiceLocator OpenOnANewBoard()
         {
             Scenes.RegisterAll();
             SceneManager.LoadScene("Match3EditorScene");
             EngineLoop.Frames(2);
             var locator = ServiceLocator.Instance;
-            var tools = locator.ToolManager;
-            // The board of a new 4x4 level, as the level manager draws it.
             locator.BoardBackground.InitBoard(4, 4);
             locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
             EngineLoop.Frame();
+            return locator;
+        }
+
+        // ED1: tools picked by their shortcuts paint and erase cell layers, the board counts what
+        // it holds, and the limit, spawn pattern and board area panels edit their parts of the level.
+        [Fact]
+        public void ToolsPaintEraseAndEditTheLevelParts()
+        {
+            var locator = OpenOnANewBoard();
+            var tools = locator.ToolManager;
 
             // W picks the red drop, W again the green one; the left button paints with it.
             Press(KeyCode.W);
@@ -79,13 +85,7 @@ namespace Tests.Editor
         [Fact]
         public void AGnomeIsPlacedOnlyWhereItFits()
         {
-            Scenes.RegisterAll();
-            SceneManager.LoadScene("Match3EditorScene");
-            EngineLoop.Frames(2);
-            var locator = ServiceLocator.Instance;
-            locator.BoardBackground.InitBoard(4, 4);
-            locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
-            EngineLoop.Frame();
+            var locator = OpenOnANewBoard();
 
             Press(KeyCode.T);
             Paint(0, 2, 0);
@@ -103,13 +103,7 @@ namespace Tests.Editor
         [Fact]
         public void ACupcakeTakesTheAmountSetWithAltAndADigit()
         {
-            Scenes.RegisterAll();
-            SceneManager.LoadScene("Match3EditorScene");
-            EngineLoop.Frames(2);
-            var locator = ServiceLocator.Instance;
-            locator.BoardBackground.InitBoard(4, 4);
-            locator.Board.SetSquares(Enumerable.Range(0, 16).Select(i => new SquareData(i % 4, i / 4, SquareType.Base) { drop = new DropData(DropType.None) }).ToList());
-            EngineLoop.Frame();
+            var locator = OpenOnANewBoard();
 
             Press(KeyCode.Y);
             EngineLoop.PressKey(KeyCode.LeftAlt);
