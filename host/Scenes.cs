@@ -101,8 +101,10 @@ namespace Host
             var camera = MainCamera();
             Bind(camera);
             Add<MainSceneLoader>("MainObject").isometricCameraController = camera.gameObject.AddComponent<IsometricCameraController>();
-            // The drop art the level-enter popup's goal icons read: the DebugManager's art set, as in the match-3 scene.
+            // The drop art the level-enter popup's goal icons read: the DebugManager's art set and the DropManager's
+            // other drops, as in the match-3 scene.
             Match3Scene.ArtSets(Add<Match3.DebugManager>("DebugManager"));
+            Add<Match3.DropManager>("DropManager");
             var canvas = MainCanvas();
             Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
