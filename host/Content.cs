@@ -156,6 +156,25 @@ namespace Host
                 Project.Set(layouts, name, layout);
             }
             ((LevelOutOfMovesPopup)popup).offerLayoutsController = layouts;
+            ((LevelOutOfMovesPopup)popup).boosterShopHudPrefab = BoosterShopHud();
+        }
+
+        /// <summary>The booster shop's coin strip, above the shop.</summary>
+        public static void BoosterShopPopup(BasePopup popup) => ((BoosterShopPopup)popup).boosterShopHudPrefab = BoosterShopHud();
+
+        /// <summary>
+        /// The coin strip the booster shop and the out-of-moves popup put above themselves: the popup hands it the
+        /// inventory and popup managers, so the prefab holds none of its own.
+        /// </summary>
+        private static GameObject BoosterShopHud()
+        {
+            var strip = EngineLoop.CreatePrefab("BoosterShopHud", typeof(RectTransform), typeof(BoosterShopHud)).GetComponent<BoosterShopHud>();
+            EngineLoop.FillPlaceholders(strip.gameObject);
+            UnityEngine.Object.DestroyImmediate(strip.inventoryManager.gameObject);
+            UnityEngine.Object.DestroyImmediate(strip.popupManager.gameObject);
+            strip.inventoryManager = null;
+            strip.popupManager = null;
+            return strip.gameObject;
         }
 
         /// <summary>

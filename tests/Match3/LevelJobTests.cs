@@ -80,6 +80,7 @@ namespace Tests.Match3
             Assert.False(Shown("LevelOutOfMovesPopup"));
             Assert.Equal(4, Lives);
             Assert.Empty(Results.GetAllResults());
+            Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
         }
 
         // P4: without the coins, playing on opens the bank.
