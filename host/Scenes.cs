@@ -113,7 +113,7 @@ namespace Host
             Project.Set(hud, "Hud", hud.gameObject.AddComponent<Hud>());
             Project.Set(hud.GetComponent<Hud>(), "HudController", hud);
             Project.Set(hud.GetComponent<Hud>(), "CanvasGroup", hud.gameObject.AddComponent<CanvasGroup>());
-            foreach (var type in new[] { DropFloatTerminalType.Star, DropFloatTerminalType.Coin, DropFloatTerminalType.Life })
+            foreach (var type in new[] { DropFloatTerminalType.Star, DropFloatTerminalType.Coin, DropFloatTerminalType.Level, DropFloatTerminalType.Life })
             {
                 Add<DropFloatTerminal>(type + "Terminal", hud.transform).Type = type;
             }

@@ -65,6 +65,7 @@ namespace Tests.Economy
             Assert.Equal(new[] { "x1000", "x1", "x1", "x1", "x3600" }, Object.FindObjectsOfType<SpinRewardItem>().Select(i => i.GetComponentInChildren<Text>(true).text));
             Press("JackpotPopup");
             EngineLoop.RunSeconds(1);
+            Assert.Empty(Object.FindObjectsOfType<SpinRewardItem>());
             Assert.Equal(1000, Coins);
             Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, BoosterType.Rainbow));
             Assert.True(Lives.IsLimitless);
