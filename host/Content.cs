@@ -170,10 +170,8 @@ namespace Host
         {
             var strip = EngineLoop.CreatePrefab("BoosterShopHud", typeof(RectTransform), typeof(BoosterShopHud)).GetComponent<BoosterShopHud>();
             EngineLoop.FillPlaceholders(strip.gameObject);
-            UnityEngine.Object.DestroyImmediate(strip.inventoryManager.gameObject);
-            UnityEngine.Object.DestroyImmediate(strip.popupManager.gameObject);
-            strip.inventoryManager = null;
-            strip.popupManager = null;
+            Project.None(strip.inventoryManager, () => strip.inventoryManager = null);
+            Project.None(strip.popupManager, () => strip.popupManager = null);
             return strip.gameObject;
         }
 

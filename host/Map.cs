@@ -65,12 +65,12 @@ namespace Host
             EngineLoop.FillPlaceholders(room);
             foreach (var item in room.GetComponentsInChildren<MapItemVisualController>(true))
             {
-                None(item.RepairController, () => item.RepairController = null);
+                Project.None(item.RepairController, () => item.RepairController = null);
             }
 
             foreach (var look in room.GetComponentsInChildren<ItemVisualBase>(true).Where(l => l.LocatorGroup != stool))
             {
-                None(look.LocatorGroup, () => Project.Set(look, "_locatorGroup", null));
+                Project.None(look.LocatorGroup, () => Project.Set(look, "_locatorGroup", null));
             }
 
             return room;
@@ -86,17 +86,6 @@ namespace Host
             floor.PreProcess();
             room.GetComponent<MapAreaComponent>().PreProcess();
             return room;
-        }
-
-        /// <summary>Takes out a placeholder the room has nothing for.</summary>
-        private static void None(Component placeholder, System.Action clear)
-        {
-            if (placeholder != null)
-            {
-                Object.DestroyImmediate(placeholder.gameObject);
-            }
-
-            clear();
         }
 
         /// <summary>An item look: a sprite with its collider, what a tap hits.</summary>

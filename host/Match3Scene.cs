@@ -420,17 +420,11 @@ namespace Host
         private static AnimationClip Clip(string name, float length, params object[] events)
         {
             var clip = new AnimationClip { name = name, length = length };
-            for (int i = 0; i < events.Length; i += 2)
+            for (int i = 0; i < events.Length; i++)
             {
-                if (events[i] is AnimationEvent indexed)
-                {
-                    clip.AddEvent(indexed);
-                    i--;
-                    continue;
-                }
-
-                clip.AddEvent(new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] });
+                clip.AddEvent(events[i] as AnimationEvent ?? new AnimationEvent { functionName = (string)events[i], time = (float)events[++i] });
             }
+
             clip.AddEvent(new AnimationEvent { functionName = "OnAnimationComplete", time = length });
             return clip;
         }
