@@ -1,4 +1,3 @@
-using System.Linq;
 using Match3;
 using UnityEngine;
 using Xunit;
@@ -63,7 +62,7 @@ namespace Tests.Match3
             Swap(2, 1, SquarePosition.Down);
 
             Assert.Equal(1, Goal(TargetType.CookieAnimal1));
-            Assert.DoesNotContain(Enumerable.Range(0, 25), i => DropAt(i % 5, i / 5) == DropType.CookieAnimal1);
+            Assert.DoesNotContain(DropType.CookieAnimal1, Drops());
         }
 
         // A teacup (of the first kind) the player taps wobbles as when it lands (and plays its sound).

@@ -46,7 +46,7 @@ namespace Tests.Match3
             Assert.Equal(0, Owned(hammer));
             Assert.Equal(20, Moves);
             if (hammer == BoosterType.Hammer) Assert.Equal(ObstacleType.None, ObstacleAt(1, 2));
-            else Assert.DoesNotContain(Enumerable.Range(0, 25), i => DropAt(i % 5, i / 5) == DropType.Color2);
+            else Assert.DoesNotContain(DropType.Color2, Drops());
             Assert.False(StateManager.Instance.IsUserActionsLocked());
         }
 
@@ -95,14 +95,14 @@ namespace Tests.Match3
         public void ABoardWithoutAMoveIsReshuffledThenAMoveIsHinted()
         {
             PlayBoard(Board("34324", "22313", "44112", "12243", "31342"));
-            var before = Enumerable.Range(0, 25).Select(i => DropAt(i % 5, i / 5)).ToList();
+            var before = Drops();
 
             Assert.True(EngineLoop.RunUntil(() => Shown("NoMovesBanner") && StateManager.Instance.IsUserActionsLocked(), 3));
             Assert.True(EngineLoop.RunUntil(() => Shown("ShuffleBanner"), 3));
             Assert.True(EngineLoop.RunUntil(() => !StateManager.Instance.IsUserActionsLocked(), 5));
             Assert.False(Shown("NoMovesBanner") || Shown("ShuffleBanner"));
 
-            Assert.NotEqual(before, Enumerable.Range(0, 25).Select(i => DropAt(i % 5, i / 5)));
+            Assert.NotEqual(before, Drops());
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Animator>().Any(a => a.name.StartsWith("SquareHighlightAnimation")), 6));
             Assert.Equal(20, Moves);
         }
@@ -172,7 +172,7 @@ namespace Tests.Match3
             Settle();
 
             Assert.Equal(0, Owned(BoosterType.RainbowHammer));
-            Assert.DoesNotContain(Enumerable.Range(0, 25), i => DropAt(i % 5, i / 5) == DropType.Color2);
+            Assert.DoesNotContain(DropType.Color2, Drops());
             Assert.False(tutorial.HasTutorial());
         }
     }

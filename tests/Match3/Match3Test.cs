@@ -135,6 +135,9 @@ namespace Tests.Match3
             return square.HasDrop() ? square.container.drop.type : DropType.None;
         }
 
+        /// <summary>The drops of a 5x5 board, bottom row first.</summary>
+        protected static List<DropType> Drops() => Enumerable.Range(0, 25).Select(i => DropAt(i % 5, i / 5)).ToList();
+
         protected static ObstacleType ObstacleAt(int col, int row) =>
             ObstacleManager.Instance.GetPriorObstacle(SquarePosition.New(col, row))?.type ?? ObstacleType.None;
 

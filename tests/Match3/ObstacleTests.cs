@@ -194,7 +194,7 @@ namespace Tests.Match3
             Swap(2, 1, SquarePosition.Up);
 
             Assert.Equal(1, Goal(TargetType.Almond));
-            Assert.DoesNotContain(Enumerable.Range(0, 25), i => DropAt(i % 5, i / 5) == DropType.Almond);
+            Assert.DoesNotContain(DropType.Almond, Drops());
         }
 
         // Carpet spreads over a match one of whose cells has carpet: the carpet on (0,2) covers the
