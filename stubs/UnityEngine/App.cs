@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum RuntimePlatform { Android = 11, LinuxPlayer = 13}
     public enum ApplicationInstallMode { Unknown}
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Turkish = 37}
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Swedish = 35, Turkish = 37, Unknown = 42}
     public enum ScreenOrientation { Portrait = 1}
 
     public static class Application
@@ -59,8 +59,21 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        /// <summary>
+        /// No network while the game server stand-in is switched offline (its "offline" file), else the local network.
+        /// </summary>
+        public static NetworkReachability internetReachability => Backend.GameServer.Reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        /// <summary>
+        /// The language of the process's culture (LANG, e.g. de_DE.UTF-8 is German); Unknown when it names none of the enum.
+        /// </summary>
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                var name = System.Globalization.CultureInfo.GetCultureInfo(System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName).EnglishName;
+                return Enum.TryParse(name, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+            }
+        }
         /// <summary>The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest version the game ships a save patch for).</summary>
         public static string version => Environment.GetEnvironmentVariable("GAME_VERSION") is string v && v.Length > 0 ? v : "1.2.0";
         public static string identifier => "com.example.cafegame";
@@ -127,7 +140,18 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => "Desktop";
-        public static string deviceUniqueIdentifier => "local-device";
+        /// <summary>
+        /// The device's id: made once for a data folder (Application.persistentDataPath) and kept in its file "device_id".
+        /// </summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var file = Path.Combine(Application.persistentDataPath, "device_id");
+                if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return File.ReadAllText(file);
+            }
+        }
         public static string operatingSystem => Environment.OSVersion.ToString();
     }
 

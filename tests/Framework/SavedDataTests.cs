@@ -23,9 +23,9 @@ namespace Tests.Framework
             Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
             Assert.Equal(7, dataManager.GetFluxData<FluxCommonData>("Common").Level);
 
-            // A reinstall leaves only the server: the device finds its player and data there.
+            // A reinstall leaves only the server and the device's id: the device finds its player and data there.
             EngineLoop.Reset(DataPath);
-            foreach (var file in Directory.GetFiles(DataPath)) File.Delete(file);
+            foreach (var file in Directory.GetFiles(DataPath)) if (Path.GetFileName(file) != "device_id") File.Delete(file);
             dataManager = Get<DataManager>(Restart());
             Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
             Assert.Equal(userId, FluxManager.Instance.GetFluxAppUID());
