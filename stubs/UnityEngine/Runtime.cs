@@ -465,7 +465,8 @@ namespace UnityEngine
                 if (co.m_done) return;
                 if (!moved) { co.m_stack.RemoveAt(co.m_stack.Count - 1); if (co.m_stack.Count == 0) { Finish(co); return; } continue; }
                 var y = top.Current;
-                if (y is CustomYieldInstruction cy) { if (!KeepWaiting(co, cy)) continue; co.m_wait = cy; break; }
+                // As in Unity, a yielded WaitUntil, WaitWhile … is first asked on the next frame, even when it need not wait.
+                if (y is CustomYieldInstruction cy) { co.m_wait = cy; break; }
                 if (y is IEnumerator inner) { co.m_stack.Add(inner); continue; }
                 if (y is Coroutine c && c.m_done) continue;
                 if (y is WaitForEndOfFrame) co.m_endOfFrame = true;

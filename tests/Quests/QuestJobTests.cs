@@ -96,12 +96,12 @@ namespace Tests.Quests
             Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TimedTaskPopup>(), 5));
             Assert.Contains("task3_timestart", Played);
 
-            // Duration is one minute; the popup closes when it has counted down.
+            // Duration is one minute; the popup closes when it has counted down (each of its one-second waits is
+            // first asked a frame later, so a little later at these long frames).
             EngineLoop.FrameTime = 0.5f;
-            EngineLoop.RunSeconds(61);
+            Assert.True(EngineLoop.RunUntil(() => !Popups.IsOpen<TimedTaskPopup>(), 95));
             EngineLoop.FrameTime = 1 / 60f;
             // The time-up cutscene waits in the popup queue (C10), then plays.
-            Assert.False(Popups.IsOpen<TimedTaskPopup>());
             Assert.True(EngineLoop.RunUntil(() => Played.Contains("task3_timeup"), 3));
 
             DoTask(OpenTasks(), 30);
