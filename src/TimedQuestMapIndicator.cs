@@ -40,6 +40,8 @@ public class TimedQuestMapIndicator : MonoBehaviour
     private void Refresh()
     {
         // SetTask must be called before any refresh. A null task throws here.
+        // A countdown that ran out moves the task on to Finished first, as TaskItem.Fill does.
+        _extendedQuestManager.RefreshTimedTaskStatus(_activeTask);
         switch (_activeTask.State)
         {
             case TaskState.Completable:

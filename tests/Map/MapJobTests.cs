@@ -361,6 +361,11 @@ namespace Tests.Map
             // Over the counter, near the top of what a touch hits.
             var bounds = Shown(Counter).GetComponent<Collider>().bounds;
             Assert.Equal(0f, Vector3.Distance(new Vector3(bounds.center.x, bounds.min.y + bounds.size.y * 0.95f, bounds.center.z), marker.transform.position), 3);
+
+            // Once its minute is up (on the server's clock, read anew at the restart) the marker shows the task done.
+            EngineLoop.FrameTime = 0.5f;
+            Assert.True(EngineLoop.RunUntil(() => Get<GameObject>(marker, "Completed").activeSelf, 120));
+            Assert.False(Get<GameObject>(marker, "Countdown").activeSelf);
         }
     }
 }
