@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Backend;
 using FluxCore;
 using FluxCore.DataGenerator;
@@ -59,6 +60,8 @@ namespace Tests.Framework
             dataManager.SyncFluxData("Inventory", new FluxInventoryData { Score = coins }, true);
             dataManager.enableSendData = false;
             dataManager.SyncFluxData("Common", new FluxCommonData { Level = 5 });
+            // Coins won meanwhile, which the server never got: not in conflict, yet not the server's data.
+            dataManager.SyncFluxData("Inventory", new FluxInventoryData { Score = new Dictionary<string, int> { { coins.Keys.Single(), 300 } } });
             // Meanwhile another device saves level 9.
             GameServer.PutSection(userId, GameServer.StartSession(userId), "Common", "{\"Level\":9}", 1);
 
@@ -77,6 +80,7 @@ namespace Tests.Framework
             dataManager = Get<DataManager>(Container);
             Assert.True(EngineLoop.RunUntil(dataManager.IsReady, 10));
             Assert.Equal(9, dataManager.GetFluxData<FluxCommonData>("Common").Level);
+            Assert.Equal(coins, dataManager.GetFluxData<FluxInventoryData>("Inventory").Score);
             Assert.Equal(2, GameServer.GetSections(userId)["Common"].Revision);
         }
 

@@ -48,7 +48,7 @@ namespace FluxCore.DataGenerator
         /// <summary>The local data is read (before the server's).</summary>
         public static Action OnLocalReady;
         public static Action<DataErrorType> OnDataError;
-        /// <summary>Asked with (local sections, server sections, choose) when both changed; choose(true) keeps the local data.</summary>
+        /// <summary>Asked with (local sections, server sections, choose) when both changed; choose(true) keeps the local data, choose(false) takes the server's.</summary>
         public static Action<Dictionary<string, SerializableData>, Dictionary<string, SerializableData>, Action<bool>> DataSelectionFunction;
 
         [Inject] private FluxManager _fluxManager;
@@ -269,9 +269,27 @@ namespace FluxCore.DataGenerator
                 {
                     _store.Revisions[key] = remote[key].Revision;
                 }
-                else
+            }
+
+            if (!keepLocal)
+            {
+                // The server's data: every section takes the server's copy (one that passes validation), and a
+                // section the server never got is dropped, not only the conflicting ones.
+                foreach (var key in _store.Unsent.Where(k => !remote.ContainsKey(k)).ToList())
                 {
-                    Adopt(key, remote[key]);
+                    _store.Sections.Remove(key);
+                    _store.Revisions.Remove(key);
+                    _store.Unsent.Remove(key);
+                    _cache.Remove(key);
+                }
+
+                foreach (var pair in remote)
+                {
+                    var data = Read(pair.Key, pair.Value.Json);
+                    if (data == null || IsValid(pair.Key, data))
+                    {
+                        Adopt(pair.Key, pair.Value);
+                    }
                 }
             }
 
