@@ -164,6 +164,8 @@ namespace Host
 
         private static void Wait(string argument)
         {
+            var machineStart = DateTime.UtcNow;
+            var engineStart = Time.realtimeSinceStartup;
             if (argument.Length == 0)
             {
                 EngineLoop.Frame();
@@ -179,6 +181,14 @@ namespace Host
             else if (!EngineLoop.RunUntil(() => EngineLoop.QuitRequested || Display.Find(argument) != null, 60))
             {
                 System.Console.WriteLine("Still nothing shown called " + argument);
+            }
+
+            // The time let pass runs faster than the machine's clock, which the game server keeps: the server's clock
+            // moves on as far, else a timer the game starts now reads longer than its length at the next start.
+            var ahead = Time.realtimeSinceStartup - engineStart - (DateTime.UtcNow - machineStart).TotalSeconds;
+            if (ahead > 0)
+            {
+                Backend.GameServer.SetTimeOffset(Backend.GameServer.Now.AddSeconds(ahead) - DateTime.UtcNow);
             }
         }
     }
