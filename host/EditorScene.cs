@@ -19,8 +19,15 @@ namespace Host
         public static void Build()
         {
             var locator = Add<ServiceLocator>("ServiceLocator", null);
+            // The board's counts, on the locator's object: their Start comes before the level manager's, which fills the board.
+            Set(locator, "DropCountService", locator.gameObject.AddComponent<DropCountService>());
+            Set(locator, "ObstacleCountService", locator.gameObject.AddComponent<ObstacleCountService>());
+            // The camera frames the canvas one to one: a screen point is the same world point (the cells' edges are found so).
             var camera = Add<Camera>("Main Camera", null);
             camera.tag = "MainCamera";
+            camera.orthographic = true;
+            camera.orthographicSize = Screen.height / 2f;
+            camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
             var canvas = Add<Canvas>("Canvas", null).transform;
 
             var tools = Add<AllTools>("AllTools", canvas);
@@ -37,10 +44,12 @@ namespace Host
             var toolManager = Add<ToolManager>("ToolManager", canvas);
             Set(toolManager, "DefaultToolButton", baseTool);
 
-            var board = Add<Board>("Board", canvas);
-            // The board's viewport covers the screen: the cells inside it take the mouse.
-            var viewport = Add<RectTransform>("Viewport", board.transform);
+            // The board's viewport covers the screen: the cells inside it take the mouse. The board in it has its cell 0,0
+            // at the lower left, so a board of up to 10x10 cells is all on screen.
+            var viewport = Add<RectTransform>("Viewport", canvas);
             viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
+            var board = Add<Board>("Board", viewport);
+            board.transform.localPosition = new Vector3(-450, -450, 0);
             Set(board, "Viewport", viewport);
             // The cell prefab is an asset of its own (its items lie deeper than the scene's placeholders reach).
             Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
@@ -48,7 +57,8 @@ namespace Host
             Set(Add<LayerSlider>("DropLayerSlider", canvas), "Layer", Layer.Drop);
             Set(Add<RectTransform>("BoardFrame", canvas).gameObject.AddComponent<AutoSize>(), "Target", viewport);
             Add<VisibilitySlider>("VisibilitySlider", canvas);
-            var background = Add<BoardBackground>("BoardBackground", canvas);
+            var background = Add<BoardBackground>("BoardBackground", viewport);
+            background.transform.localPosition = board.transform.localPosition;
             Set(background, "Board", board);
 
             var tutorial = Add<TutorialDataEnteryPanel>("TutorialPanel", canvas);
@@ -90,9 +100,11 @@ namespace Host
             Set(levelManager, "Board", board);
             Set(levelManager, "Targets", targets);
             Set(levelManager, "DropSets", dropSets);
-            // The editor's menu buttons.
+            // The new level's size, which NewButton makes; the editor's menu buttons.
+            var width = Add<InputField>("WidthInput", canvas);
+            var height = Add<InputField>("HeightInput", canvas);
             foreach (var (name, action) in new (string, UnityEngine.Events.UnityAction)[]
-                { ("NewButton", levelManager.New), ("TestPlayButton", levelManager.StartMatch3), ("ServerButton", levelManager.OpenServerPanel), ("SaveNowButton", levelManager.SaveNow), ("TutorialButton", () => tutorial.gameObject.SetActive(true)) })
+                { ("NewButton", () => levelManager.New(int.Parse(width.text), int.Parse(height.text))), ("TestPlayButton", levelManager.StartMatch3), ("ServerButton", levelManager.OpenServerPanel), ("SaveNowButton", levelManager.SaveNow), ("TutorialButton", () => tutorial.gameObject.SetActive(true)) })
             {
                 Add<Button>(name, canvas).onClick.AddListener(action);
             }

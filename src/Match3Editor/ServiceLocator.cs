@@ -1,4 +1,3 @@
-using Match3;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -48,7 +47,7 @@ namespace Match3Editor
         /// How many items on the board carry each drop and obstacle type; the items keep them up to
         /// date, the tool tooltips show them.
         /// </summary>
-        public readonly CountService<DropType> DropCountService = new CountService<DropType>();
-        public readonly CountService<ObstacleType> ObstacleCountService = new CountService<ObstacleType>();
+        public DropCountService DropCountService;
+        public ObstacleCountService ObstacleCountService;
     }
 }
