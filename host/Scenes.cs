@@ -173,8 +173,11 @@ namespace Host
         private static void BuildCutsceneTest()
         {
             Context(typeof(CutsceneTestSceneInstaller));
-            var canvas = ToolCanvas();
-            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            var canvas = ToolCanvas(out _);
+            var controller = canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            // The cutscene's and the quest's ids are typed: each is the text of an input field.
+            controller.cutsceneId = InputText("CutsceneIdInput", canvas.transform);
+            controller.questId = InputText("QuestIdInput", canvas.transform);
             // The panel that shows the data of the item last tapped.
             Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
@@ -184,18 +187,38 @@ namespace Host
         {
             Context(typeof(CutsceneEditorSceneInstaller));
             var holder = Add<SceneResourceHolder>("SceneResourceHolder");
-            holder.Hud = ToolCanvas().GetComponentInChildren<HudController>();
+            var canvas = ToolCanvas(out var camera).transform;
+            holder.Hud = canvas.GetComponentInChildren<HudController>();
             Bind(holder);
             Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+            // The area, locator type and locator dropdowns, each showing its choice.
+            var locators = Add<CSELocatorSelectionController>("LocatorSelection", canvas);
+            locators.areaDropdown = Choice("AreaDropdown", locators.transform);
+            locators.locatorTypeDropdown = Choice("LocatorTypeDropdown", locators.transform);
+            locators.locatorDropdown = Choice("LocatorDropdown", locators.transform);
+            // The map's camera, held still while the pointer is over the editor's UI.
+            Project.Set(Add<CutsceneEditorRaycastBlocker>("RaycastBlocker"), "IsometricCamera", camera.GetComponent<IsometricCamera>());
+            // The command stepper: its index, the index to jump to (typed) and its buttons.
+            var progress = Add<com.calnero.puzzlecafe.TaskProgressCanvasController>("TaskProgressCanvas", canvas);
+            progress.CurrentCommandIndex = Add<Text>("CurrentCommandIndex", progress.transform);
+            progress.JumpCommandIndex = InputText("JumpCommandInput", progress.transform);
+            progress.NextCommand = Add<Button>("NextCommand", progress.transform);
+            progress.NextCommand.onClick.AddListener(progress.OnClickNextCommand);
+            progress.ResetButton = Add<Button>("ResetButton", progress.transform);
+            progress.ResetButton.onClick.AddListener(progress.OnClickReset);
+            Add<Button>("JumpButton", progress.transform).onClick.AddListener(progress.OnClickJumpToCommand);
         }
 
         /// <summary>
-        /// The cutscene tool scenes' camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
+        /// The cutscene tool scenes' map camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
         /// HUD the cutscenes hide and show (its content asleep), the popup canvas, the prompt overlay and the UI's event system.
         /// </summary>
-        private static Canvas ToolCanvas()
+        private static Canvas ToolCanvas(out Camera camera)
         {
-            Bind(MainCamera());
+            camera = MainCamera();
+            Bind(camera);
+            // The map's camera, which the cutscenes' camera commands move and zoom.
+            camera.gameObject.AddComponent<IsometricCameraController>();
             var canvas = Add<Canvas>("Canvas");
             Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
@@ -207,6 +230,26 @@ namespace Host
             Add<PromtOverlay>("PromtOverlay");
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             return canvas;
+        }
+
+        /// <summary>
+        /// An input field and its text, which shows what is typed.
+        /// </summary>
+        private static Text InputText(string name, Transform parent)
+        {
+            var field = Add<InputField>(name, parent);
+            field.textComponent = Add<Text>("Text", field.transform);
+            return field.textComponent;
+        }
+
+        /// <summary>
+        /// A dropdown and its caption, which shows the option chosen.
+        /// </summary>
+        private static Dropdown Choice(string name, Transform parent)
+        {
+            var dropdown = Add<Dropdown>(name, parent);
+            dropdown.captionText = Add<Text>("Label", dropdown.transform);
+            return dropdown;
         }
 
         /// <summary>A blank sprite with a name (the art is not in the repo).</summary>

@@ -31,7 +31,7 @@ namespace Tests.Editor
             // Its name typed in and the server button pressed: it is fetched and played, the play
             // buttons locked until it ends.
             var canvas = Object.FindObjectOfType<CutsceneTestCanvasController>();
-            canvas.cutsceneId.text = "c12-wait";
+            Program.Run("type CutsceneIdInput c12-wait");
             EngineLoop.Click(canvas.playServerCutsceneButton.gameObject);
             Assert.False(canvas.playLocalCutsceneButton.interactable);
             Assert.True(WaitFor(() => cutscenes.currentCutscene?.CutsceneName == "c12-wait"));

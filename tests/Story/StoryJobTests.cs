@@ -99,7 +99,7 @@ namespace Tests.Story
             SceneManager.LoadScene(Scenes.CutsceneTest);
             Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Area_1") != null && ExtendedQuestManager.IsManagerActiveAndReady(), 10));
             var canvas = Object.FindObjectOfType<CutsceneTestCanvasController>();
-            canvas.questId.text = "30";
+            Program.Run("type QuestIdInput 30");
             EngineLoop.Click(canvas.progressToQuestButton.gameObject);
             EngineLoop.Frame();
 
@@ -115,8 +115,8 @@ namespace Tests.Story
             Assert.Equal(300, ((RectTransform)hint.transform).anchoredPosition.y);
         }
 
-        // C14: in the cutscene editor scene, the characters and their animations (the looped ones marked) are listed, an
-        // option is found in a dropdown, and the map camera holds still while the pointer is over the editor's UI.
+        // C14: in the cutscene editor scene, the characters and their animations (the looped ones marked) are listed from
+        // their prefabs.
         [Fact]
         public void TheCutsceneEditorListsCharactersAndTheirAnimations()
         {
@@ -125,20 +125,33 @@ namespace Tests.Story
             SceneManager.LoadScene(Scenes.CutsceneEditor);
             Assert.True(EngineLoop.RunUntil(() => ItemDataManager.IsManagerActiveAndReady(), 10));
 
-            var characters = CSECharacterHelper.GetCharacterList().OrderBy(n => n).ToList();
-            Assert.Equal(new[] { "Bruno", "Customer1", "Janet", "Meg" }, characters);
+            Assert.Equal(new[] { "Bruno", "Customer1", "Janet", "Meg" }, CSECharacterHelper.GetCharacterList().OrderBy(n => n));
             Assert.Equal(new[] { ("Wave", false), ("Clap", true), ("SitEat", false) },
                 CSECharacterHelper.GetAnimationListOfCharacter("Meg").Select(a => (a.name, a.isLoopable)));
-            var dropdown = new GameObject("CharacterDropdown", typeof(RectTransform)).AddComponent<Dropdown>();
-            dropdown.AddOptions(characters);
-            Assert.Equal(2, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Janet"));
-            Assert.Equal(4, CutsceneEditorUIHelper.GetDropdownIndex(dropdown, "Nobody"));
+        }
 
-            var camera = Camera.main.gameObject.AddComponent<IsometricCamera>();
-            Project.Set(new GameObject("RaycastBlocker").AddComponent<CutsceneEditorRaycastBlocker>(), "IsometricCamera", camera);
+        // C14: the cutscene editor scene's dropdowns list the areas, the locator types and the chosen area's locators (area 3
+        // has none); an area is found in its dropdown, and the map camera holds still while the pointer is over the UI.
+        [Fact]
+        public void TheCutsceneEditorsDropdownsListTheAreasAndTheirLocators()
+        {
+            Scenes.RegisterAll();
+            Project.Start();
+            SceneManager.LoadScene(Scenes.CutsceneEditor);
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Area_1_Locators") != null, 10));
             EngineLoop.Frame();
+
+            var locators = Object.FindObjectOfType<CSELocatorSelectionController>();
+            Assert.Equal(new[] { "Area 1", "Area 3" }, locators.areaDropdown.options.Select(o => o.text));
+            Assert.Equal(1, CutsceneEditorUIHelper.GetDropdownIndex(locators.areaDropdown, "Area 3"));
+            Assert.Equal(2, CutsceneEditorUIHelper.GetDropdownIndex(locators.areaDropdown, "Area 9"));
+            Assert.Equal(new[] { "Counter", "Door", "Window" }, locators.locatorDropdown.options.Select(o => o.text).OrderBy(n => n));
+            locators.areaDropdown.value = 1;
+            Assert.Empty(locators.locatorDropdown.options);
+
+            var camera = Camera.main.GetComponent<IsometricCamera>();
             Assert.True(camera.enabled);
-            EngineLoop.Click(dropdown.gameObject);
+            EngineLoop.Click(locators.areaDropdown.gameObject);
             EngineLoop.Frame();
             Assert.False(camera.enabled);
             EngineLoop.Frames(2);
