@@ -46,6 +46,11 @@ namespace Host
             return found.LastOrDefault(go => go.GetComponentsInParent<BasePopup>(true).Length > 0) ?? found.LastOrDefault();
         }
 
+        /// <summary>
+        /// What a dropdown's option shows: its text, else the name of its picture.
+        /// </summary>
+        public static string Option(Dropdown.OptionData option) => string.IsNullOrEmpty(option.text) && option.image != null ? option.image.name : option.text;
+
         public static string PathOf(GameObject go) =>
             go.transform.parent == null ? Label(go) : PathOf(go.transform.parent.gameObject) + "/" + Label(go);
 
@@ -94,6 +99,8 @@ namespace Host
             if (shown != null && shown.enabled) text.Append(" \"").Append(shown.text).Append('"');
             var input = Get<InputField>(go);
             if (input != null) text.Append(" [").Append(input.text).Append(']');
+            var list = Get<Dropdown>(go);
+            if (list != null && list.options.Count > 0) text.Append(" [").Append(list.IsExpanded ? string.Join(" | ", list.options.Select(Option)) : Option(list.options[Mathf.Clamp(list.value, 0, list.options.Count - 1)])).Append(']');
             var slider = Get<Slider>(go);
             if (slider != null) text.Append(" [").Append(slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             var button = Get<Button>(go);

@@ -65,7 +65,7 @@ namespace Host
             tutorial.gameObject.SetActive(false);
 
             var targets = Add<TargetArea>("TargetArea", canvas);
-            targets.Sprites = System.Enum.GetValues(typeof(TargetType)).Cast<TargetType>().Select(t => new TargetSpriteData { Type = t }).ToList();
+            targets.Sprites = System.Enum.GetValues(typeof(TargetType)).Cast<TargetType>().Select(t => new TargetSpriteData { Type = t, image = Scenes.Sprite(t.ToString()) }).ToList();
             var dropdowns = new List<TargetDropdown>();
             for (var i = 0; i < 3; i++)
             {

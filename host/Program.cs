@@ -22,10 +22,12 @@ namespace Host
             "rdown NAME      the same with the right button (the editor's rubber)\n" +
             "drag NAME       move the (pressed) mouse onto another object (0.1 s)\n" +
             "up              release the mouse\n" +
-            "type NAME TEXT  type the text into an input field\n" +
+            "tap X,Y [X,Y]   tap the screen at those points in turn (pixels from the bottom left)\n" +
+            "type NAME TEXT  type the text into an input field (no text empties it)\n" +
+            "pick NAME TEXT  open a dropdown and tap its option with that text\n" +
             "key KEY[+KEY]   press keys together for a frame (Escape, W, LeftAlt+Alpha7 ...)\n" +
             "wait N | Ns     let N frames or N seconds pass\n" +
-            "wait NAME       run until an object of that name is shown (at most 60 s)\n" +
+            "wait NAME       run until an object of that name is shown and started (at most 60 s)\n" +
             "screen [NAME]   print the shown objects (under NAME) with their texts, and the open popups\n" +
             "quit            end the program\n" +
             "NAME is an object's name or the end of its path (Parent/Child); Name#2 is the second of that name.";
@@ -121,15 +123,37 @@ namespace Host
                     Wait(argument);
                     return !EngineLoop.QuitRequested;
                 case "type":
-                    var field = argument.IndexOf(' ') is var cut && cut > 0 ? Display.Find(argument.Substring(0, cut))?.GetComponents<UnityEngine.UI.InputField>() : null;
+                    var cut = argument.IndexOf(' ') is var at && at > 0 ? at : argument.Length;
+                    var field = Display.Find(argument.Substring(0, cut))?.GetComponents<UnityEngine.UI.InputField>();
                     if (field == null || field.Length == 0)
                     {
-                        System.Console.WriteLine("No input field shown is called " + argument.Split(' ')[0]);
+                        System.Console.WriteLine("No input field shown is called " + argument.Substring(0, cut));
                         return true;
                     }
 
-                    field[0].text = argument.Substring(cut + 1);
+                    field[0].text = argument.Substring(Math.Min(cut + 1, argument.Length));
                     field[0].onEndEdit.Invoke(field[0].text);
+                    return true;
+                case "pick":
+                    Pick(argument);
+                    return true;
+                case "tap":
+                    var points = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).ToList();
+                    if (points.Count == 0 || points.Any(p => p.Length != 2 || !p.All(c => float.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out _))))
+                    {
+                        System.Console.WriteLine("tap takes screen points X,Y (the screen is " + Screen.width + "x" + Screen.height + ")");
+                        return true;
+                    }
+
+                    foreach (var p in points)
+                    {
+                        EngineLoop.MouseMove(new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)));
+                        EngineLoop.MouseDown(null);
+                        EngineLoop.Frame();
+                        EngineLoop.MouseUp();
+                        EngineLoop.Frame();
+                    }
+
                     return true;
             }
 
@@ -162,6 +186,32 @@ namespace Host
             return true;
         }
 
+        /// <summary>
+        /// Taps a dropdown, which opens its list, then the option of that text, as a finger does.
+        /// </summary>
+        private static void Pick(string argument)
+        {
+            var cut = argument.IndexOf(' ');
+            var list = cut > 0 ? Display.Find(argument.Substring(0, cut))?.GetComponents<UnityEngine.UI.Dropdown>().FirstOrDefault() : null;
+            var option = list == null ? -1 : list.options.FindIndex(o => Display.Option(o) == argument.Substring(cut + 1));
+            if (option < 0)
+            {
+                System.Console.WriteLine(list == null ? "No dropdown shown is called " + argument.Split(' ')[0] : "The dropdown has no option " + argument.Substring(cut + 1) + " (" + string.Join(", ", list.options.Select(Display.Option)) + ")");
+                return;
+            }
+
+            list.Show();
+            if (!list.IsExpanded)
+            {
+                System.Console.WriteLine("The dropdown does not open");
+                return;
+            }
+
+            list.value = option;
+            list.Hide();
+            System.Console.WriteLine("pick " + Display.PathOf(list.gameObject) + " " + Display.Option(list.options[option]));
+        }
+
         private static void Wait(string argument)
         {
             if (argument.Length == 0)
@@ -176,7 +226,7 @@ namespace Host
             {
                 EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
             }
-            else if (!EngineLoop.RunUntil(() => EngineLoop.QuitRequested || Display.Find(argument) != null, 60))
+            else if (!EngineLoop.RunUntil(() => EngineLoop.QuitRequested || Display.Find(argument) is GameObject shown && EngineLoop.Started(shown), 60))
             {
                 System.Console.WriteLine("Still nothing shown called " + argument);
             }

@@ -24,6 +24,11 @@ namespace Host
         /// <summary>The QA level-test map (its name is not in the code).</summary>
         public const string LevelTestMap = "LevelTestMapScene";
 
+        /// <summary>
+        /// The SoftMask library's sample scenes; their sample chooser's options are these names.
+        /// </summary>
+        public static readonly string[] Samples = { "Minimap", "Inventory" };
+
         public static void RegisterAll()
         {
             Content.RegisterResources();
@@ -35,6 +40,10 @@ namespace Host
             EngineLoop.RegisterScene(CutsceneTest, BuildCutsceneTest);
             EngineLoop.RegisterScene(CutsceneEditor, BuildCutsceneEditor);
             EngineLoop.RegisterScene(LevelTestMap, BuildLevelTestMap);
+            foreach (var sample in Samples)
+            {
+                EngineLoop.RegisterScene(sample, BuildSample);
+            }
         }
 
         /// <summary>The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.</summary>
@@ -207,6 +216,16 @@ namespace Host
             Add<PromtOverlay>("PromtOverlay");
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             return canvas;
+        }
+
+        /// <summary>
+        /// A SoftMask sample scene: its chooser, a dropdown of the samples that loads the one picked.
+        /// </summary>
+        private static void BuildSample()
+        {
+            var chooser = Add<SoftMasking.Samples.SoftMaskSampleChooser>("SampleChooser", Add<Canvas>("Canvas").transform);
+            chooser.dropdown = Add<Dropdown>("Dropdown", chooser.transform);
+            chooser.dropdown.AddOptions(new List<string>(Samples));
         }
 
         /// <summary>A blank sprite with a name (the art is not in the repo).</summary>

@@ -78,6 +78,12 @@ namespace UnityEngine
         /// <summary>The pointer moves onto another object (pressed or not): OnMouseOver goes to it each frame; OnMouseDrag stays with the pressed one.</summary>
         public static void MouseOver(GameObject target) => Input.MouseOver(target);
         public static void MouseUp() => Input.MouseUp();
+        /// <summary>Whether the object's behaviours and those of its parents that run have had their Start (a shown object may not have yet).</summary>
+        public static bool Started(GameObject go)
+        {
+            foreach (var b in go.GetComponentsInParent<MonoBehaviour>()) if (b.ActiveAndEnabled && !b.m_started) return false;
+            return true;
+        }
         /// <summary>Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one after).</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
         /// <summary>Sends OnApplicationFocus(!paused) and OnApplicationPause(paused) to every behaviour, as a phone does when the app goes to the background.</summary>

@@ -388,6 +388,7 @@ namespace UnityEngine.UI
         public void AddOptions(List<string> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
         public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
+        public void Hide() => IsExpanded = false;
         public virtual void OnPointerClick(PointerEventData eventData) => Show();
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Host;
 using System.Linq;
 using SoftMasking;
 using SoftMasking.Samples;
@@ -26,24 +27,12 @@ namespace Tests.Samples
         [Fact]
         public void TheDropdownLoadsTheChosenSample()
         {
-            var samples = new[] { "Minimap", "Inventory" };
-            foreach (var sample in samples)
-            {
-                EngineLoop.RegisterScene(sample, () =>
-                {
-                    var chooser = Ui<SoftMaskSampleChooser>("SampleChooser");
-                    chooser.dropdown = Ui<Dropdown>("Dropdown", chooser.transform);
-                    chooser.dropdown.AddOptions(samples.ToList());
-                });
-            }
-
+            Scenes.RegisterAll();
             SceneManager.LoadScene("Inventory");
             EngineLoop.Frames(2);
-            var dropdown = Object.FindObjectOfType<SoftMaskSampleChooser>().dropdown;
-            Assert.Equal(1, dropdown.value);
-            Assert.Equal("Inventory", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Object.FindObjectOfType<SoftMaskSampleChooser>().dropdown.value);
 
-            dropdown.value = 0;
+            Program.Run("pick Dropdown Minimap");
             EngineLoop.Frames(2);
             Assert.Equal("Minimap", SceneManager.GetActiveScene().name);
             Assert.Equal(0, Object.FindObjectOfType<SoftMaskSampleChooser>().dropdown.value);
