@@ -236,7 +236,7 @@ namespace Match3Editor
             }
         }
 
-        [ContextMenu("PrintLastStartedData")]
+        [ContextMenu("PrintLastStartedData"), ExecuteInEditMode]
         public void PrintLastStartedData()
         {
             if (PlayerPrefs.HasKey("LastStartedLevel"))
