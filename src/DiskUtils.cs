@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class DiskUtils
 {
-    public const int BlockCount = 32;
+    private const int BlockCount = 32;
     private const int BlockSize = 16 * 1024;
     private const string BufferFileName = "disk_buffer";
 

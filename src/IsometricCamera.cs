@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 [RequireComponent(typeof(Camera))]
 public class IsometricCamera : MonoBehaviour
 {
-    public static readonly Quaternion ViewRotation = Quaternion.Euler(30f, -45f, 0f);
+    private static readonly Quaternion ViewRotation = Quaternion.Euler(30f, -45f, 0f);
 
     /// <summary>
     /// Share of the way back within the soft bounds covered per second.
