@@ -23,7 +23,8 @@ namespace Billing
 
     /// <summary>
     /// The store. A purchase is answered Unpaid (a failed payment, not a user cancel) unless the
-    /// test marked that product's next purchase paid with MarkNextPurchasePaid.
+    /// test marked that product's next purchase paid with MarkNextPurchasePaid (EngineLoop.Reset
+    /// clears the marks).
     /// </summary>
     public static class BillingStore
     {
@@ -60,6 +61,11 @@ namespace Billing
         public static void MarkNextPurchasePaid(string productId)
         {
             PaidProducts.Add(productId);
+        }
+
+        internal static void Reset()
+        {
+            PaidProducts.Clear();
         }
     }
 }

@@ -518,6 +518,7 @@ namespace UnityEngine
             EngineLoop.QuitRequested = false;
             EngineLoop.FrameTime = 1f / 60f;
             Scenes.Reset();
+            Billing.BillingStore.Reset();
         }
     }
 
