@@ -10,7 +10,10 @@ namespace Fabric.Crashlytics
         // the game forwards every app log to Crashlytics.Log.
         internal const int MaxLogLines = 500;
         internal static readonly List<string> LogLines = new List<string>();
-        internal static readonly Dictionary<string, string> Keys = new Dictionary<string, string>();
+        /// <summary>
+        /// The keys set, as the crash report would carry them (read by the tests).
+        /// </summary>
+        public static readonly Dictionary<string, string> Keys = new Dictionary<string, string>();
         internal static string UserIdentifier;
 
         public static void Log(string message)
@@ -38,7 +41,10 @@ namespace Fabric.Answers
 {
     public class Answers
     {
-        internal static readonly List<KeyValuePair<string, Dictionary<string, object>>> Events =
+        /// <summary>
+        /// The events logged, oldest first (read by the tests).
+        /// </summary>
+        public static readonly List<KeyValuePair<string, Dictionary<string, object>>> Events =
             new List<KeyValuePair<string, Dictionary<string, object>>>();
 
         private static void Record(string name, Dictionary<string, object> attributes)

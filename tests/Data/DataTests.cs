@@ -59,6 +59,8 @@ namespace Tests.Data
             Assert.All(managers, Assert.True);
         }
 
+        // S5 on level 1, and C3 (PlayerNameEnter): the first-time name entry is logged as it opens, as its field is
+        // chosen and with the name, which is saved and then spoken.
         [Fact]
         public void ANewPlayerIsWelcomedNamedAndCalledByName()
         {
@@ -71,11 +73,16 @@ namespace Tests.Data
 
             var namePopup = popups.GetActivePopup<NameEnterPopup>();
             EngineLoop.Frame();
-            namePopup.GetComponentInChildren<InputField>(true).text = "Ada";
+            var field = namePopup.GetComponentInChildren<InputField>(true);
+            EngineLoop.Click(field.gameObject);
+            field.text = "Ada";
             EngineLoop.Click(namePopup.GetComponentsInChildren<Button>(true).First(b => b.name == "OKButton").gameObject);
             Assert.True(StoryPlayer.RunUntil(() => DialogWindow.instance.Speech.text.text.StartsWith("Nice to meet you, Ada!"), 10));
             Assert.True(StoryPlayer.RunUntil(() => !cutscenes.IsAnyCutsceneRunning(), 10));
             Assert.Equal("Ada", Get<DataManager>().GetFluxData<FluxCommonData>("Common").Name);
+            var user = FluxManager.Instance.GetFluxAppUID();
+            Assert.True(EngineLoop.RunUntil(() => new[] { "\"id\":200010,", "\"id\":200011,", "\"id\":200012," }
+                .All(id => Backend.GameServer.ReadLog(user).Any(l => l.Contains(id) && (id != "\"id\":200012," || l.Contains("Ada")))), 10));
         }
 
         [Fact]

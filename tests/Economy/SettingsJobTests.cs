@@ -124,10 +124,12 @@ namespace Tests.Economy
             Press("NameEnterPopup/OKButton");
             Assert.Equal("Bea", common.Name);
             Assert.Contains(Actions, a => a.Id == 200406);
-            // An empty name is the default one.
+            // The field shows the saved name; an empty name is the default one.
             Press("SettingsPopup/NameButton");
             Opened<NameEnterPopup>();
-            Display.Find("NameEnterPopup/NameField").GetComponent<InputField>().text = "";
+            var field = Display.Find("NameEnterPopup/NameField").GetComponent<InputField>();
+            Assert.Equal("Bea", field.text);
+            field.text = "";
             Press("NameEnterPopup/OKButton");
             Assert.Equal("default.name", common.Name);
 

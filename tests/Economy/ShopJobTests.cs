@@ -3,6 +3,7 @@ using System.Linq;
 using Billing;
 using Core.Model;
 using FluxCore;
+using FluxCore.DataGenerator;
 using Host;
 using Match3;
 using UnityEngine;
@@ -145,12 +146,15 @@ namespace Tests.Economy
             Assert.Equal("starter_pack", Opened<PaymentSuccessPopup>().GetComponentsInChildren<Image>().Single(i => i.name == "PackageImage").sprite.name);
             Assert.True(buy.enabled);
             Assert.Null(Display.Find("LoadingPanel(Clone)"));
+            Assert.Equal(199, Get<FluxPaymentManager>().GetTotalPayment());
+            Assert.Equal(1, Get<DataManager>().GetFluxData<FluxPaymentData>("Payment").PackageBuyCounts["starter"]);
 
             // An unpaid purchase tells the player so, and gives nothing.
             Press("PaymentSuccessPopup/OkButton");
             Press("BankPackagePrefab(Clone)#2/BuyButton");
             Assert.NotNull(Opened<PaymentFailPopup>());
             Assert.Equal(2000, Coins);
+            Assert.Equal(199, Get<FluxPaymentManager>().GetTotalPayment());
 
             // Closed, the HUD shows all again.
             Popups.Hide<PaymentFailPopup>();

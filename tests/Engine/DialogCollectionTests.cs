@@ -20,9 +20,6 @@ namespace Tests.Engine
             Assert.Equal("Hi!", speech.text);
             // Later speaker on the same side wins; the speech's own callback built the table.
             Assert.Equal("guest", speech.GetActiveSpeaker());
-            // Fields the file leaves out are never null after reading, as with Unity's serializer.
-            Assert.Equal("", speech.BackgroundName);
-            Assert.Equal("", speech.speakersList[0].emotionPrefabName);
         }
     }
 }

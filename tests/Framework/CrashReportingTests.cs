@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Backend;
 using FluxCore;
 using UnityEngine;
@@ -26,7 +25,7 @@ namespace Tests.Framework
 
             logManager.logAction(100001, 5, new Dictionary<string, object> { { "level", 5 } });
 
-            var (name, attributes) = AnswersEvents().Last();
+            var (name, attributes) = Fabric.Answers.Answers.Events.Last();
             Assert.Equal("LEVEL_COMPLETE", name);
             Assert.Equal(5, attributes["level"]);
             Assert.Equal(12, attributes["levelVersionCode"]);
@@ -34,20 +33,11 @@ namespace Tests.Framework
 
             GameServer.Reachable = false;
             EngineLoop.RunSeconds(6);
-            Assert.Equal("ConnectionLoss", CrashlyticsKeys()["FluxNetwork"]);
+            Assert.Equal("ConnectionLoss", Fabric.Crashlytics.Crashlytics.Keys["FluxNetwork"]);
             GameServer.Reachable = true;
             EngineLoop.RunSeconds(6);
-            Assert.Equal("ConnectionRestored", CrashlyticsKeys()["FluxNetwork"]);
+            Assert.Equal("ConnectionRestored", Fabric.Crashlytics.Crashlytics.Keys["FluxNetwork"]);
             Assert.Contains(GameServer.ReadLog(fluxManager.GetFluxAppUID()), line => line.Contains("LEVEL_COMPLETE"));
         }
-
-        private static List<(string, Dictionary<string, object>)> AnswersEvents() =>
-            ((List<KeyValuePair<string, Dictionary<string, object>>>)typeof(Fabric.Answers.Answers)
-                .GetField("Events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
-            .Select(e => (e.Key, e.Value)).ToList();
-
-        private static Dictionary<string, string> CrashlyticsKeys() =>
-            (Dictionary<string, string>)typeof(Fabric.Crashlytics.Crashlytics)
-                .GetField("Keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
     }
 }

@@ -57,6 +57,8 @@ namespace Tests.Host
             Assert.Equal(3, TargetManager.Instance.currentTargets[0].current);
             Swipe(3, 2, 4, 2);
             Assert.True(EngineLoop.RunUntil(() => Display.Find("LevelSuccessPopup") != null, 10));
+            Assert.Equal(6, TargetManager.Instance.currentTargets[0].current);
+            Assert.Equal(BoardState.Complete, StateManager.Instance.state);
 
             // Two taps: the count stops, then the rewards fly and the map comes back one level on.
             Program.Run("press LevelSuccessPopup");

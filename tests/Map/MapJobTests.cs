@@ -94,6 +94,12 @@ namespace Tests.Map
             Get<Button>(popup, "ResetMin").onClick.Invoke();
             Assert.Equal(Vector3.one * -100, camera.WorldSoftLowerBound);
             Assert.Equal(Vector3.one * -100, camera.WorldLowerBound);
+
+            // A zoom slider's label follows its value, which becomes the camera's limit.
+            var zoom = Get<LabeledSlider>(popup, "SZoomMin");
+            zoom.Slider.value = 0.25f;
+            Assert.Equal("0.25", zoom.Value.text);
+            Assert.Equal(0.25f, camera.ZoomSoftLimit.x);
         }
 
         // M14; M1: the HUD steps aside while a popup holds its lock.

@@ -112,18 +112,6 @@ namespace Tests.Match3
         }
 
         [Fact]
-        public void ReachingTheTargetsWinsTheLevel()
-        {
-            PlayLevel(1);
-
-            Swap(2, 3, SquarePosition.Up);
-            Swap(3, 2, SquarePosition.Right);
-
-            Assert.Equal(6, TargetManager.Instance.currentTargets[0].current);
-            Assert.Equal(BoardState.Complete, StateManager.Instance.state);
-        }
-
-        [Fact]
         public void RunningOutOfMovesFailsTheLevel()
         {
             PlayLevel(2);

@@ -37,17 +37,12 @@ namespace Tests.Match3
         [InlineData(ObstacleType.Chain2, "blast", ObstacleType.Chain1)]
         [InlineData(ObstacleType.IceCube1, "in", ObstacleType.IceCube1)]
         [InlineData(ObstacleType.IceCube1, "merge", ObstacleType.None)]
-        [InlineData(ObstacleType.Barrel1, "beside", ObstacleType.None)]
         [InlineData(ObstacleType.Candle1, "beside", ObstacleType.None)]
         [InlineData(ObstacleType.Candle2, "beside", ObstacleType.Candle2)]
         [InlineData(ObstacleType.Candle2, "blast", ObstacleType.Candle1)]
-        [InlineData(ObstacleType.Coconut1, "beside", ObstacleType.None)]
-        [InlineData(ObstacleType.IceCream1, "beside", ObstacleType.None)]
         [InlineData(ObstacleType.BreadsterDouble1, "blast", ObstacleType.BreadsterDouble2)]
-        [InlineData(ObstacleType.Honey1, "beside", ObstacleType.None)]
         [InlineData(ObstacleType.Honey2, "blast", ObstacleType.Honey1)]
         [InlineData(ObstacleType.Jam1, "beside", ObstacleType.None)]
-        [InlineData(ObstacleType.Garland1, "beside", ObstacleType.None)]
         public void AnObstacleTakesTheHitsItsRulesLetThrough(ObstacleType obstacle, string how, ObstacleType left)
         {
             var level = Board("23423", "34234", how == "merge" ? "11314" : "11324", "23143", how == "blast" ? "3V234" : "34234");

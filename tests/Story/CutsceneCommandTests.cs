@@ -199,27 +199,6 @@ namespace Tests.Story
             Assert.True(guest != null);
         }
 
-        // PlayerNameEnter (C3), with CharacterRotate and StartDialog (gamestart, played again): the first-time name entry is
-        // logged as it opens, as its field is chosen and with the name, which is saved and then spoken.
-        [Fact]
-        public void TheWelcomeAsksTheNameAgainAndSavesIt()
-        {
-            Start();
-            Cutscenes.PlayCutsceneByName("gamestart");
-            Until(Popups.IsOpen<NameEnterPopup>);
-            var popup = Popups.GetActivePopup<NameEnterPopup>();
-            EngineLoop.Frame();
-            var field = popup.GetComponentInChildren<InputField>(true);
-            Assert.Equal("Ada", field.text);
-            EngineLoop.Click(field.gameObject);
-            Enter(popup, "Bea");
-            Until(() => DialogWindow.instance.Speech.text.text.StartsWith("Nice to meet you, Bea!"));
-            Until(() => !Cutscenes.IsAnyCutsceneRunning());
-            Assert.Equal("Bea", Get<DataManager>().GetFluxData<FluxCommonData>("Common").Name);
-            Assert.True(EngineLoop.RunUntil(() => new[] { "\"id\":200010,", "\"id\":200011,", "\"id\":200012," }
-                .All(id => Backend.GameServer.ReadLog("player").Any(l => l.Contains(id) && (id != "\"id\":200012," || l.Contains("Bea")))), 10));
-        }
-
         // MakeMatch3Conclusion (meg_spawn): Meg comments on this session's last match only.
         [Fact]
         public void MegCommentsOnThisSessionsLastMatchOnly()
