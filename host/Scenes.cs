@@ -200,11 +200,11 @@ namespace Host
             holder.Hud = canvas.GetComponentInChildren<HudController>();
             Bind(holder);
             Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
-            // The area, locator type and locator dropdowns, each showing its choice.
+            // The area, locator type and locator dropdowns.
             var locators = Add<CSELocatorSelectionController>("LocatorSelection", canvas);
-            locators.areaDropdown = Choice("AreaDropdown", locators.transform);
-            locators.locatorTypeDropdown = Choice("LocatorTypeDropdown", locators.transform);
-            locators.locatorDropdown = Choice("LocatorDropdown", locators.transform);
+            locators.areaDropdown = Add<Dropdown>("AreaDropdown", locators.transform);
+            locators.locatorTypeDropdown = Add<Dropdown>("LocatorTypeDropdown", locators.transform);
+            locators.locatorDropdown = Add<Dropdown>("LocatorDropdown", locators.transform);
             // The map's camera, held still while the pointer is over the editor's UI.
             Project.Set(Add<CutsceneEditorRaycastBlocker>("RaycastBlocker"), "IsometricCamera", camera.GetComponent<IsometricCamera>());
             // The command stepper: its index, the index to jump to (typed) and its buttons.
@@ -249,16 +249,6 @@ namespace Host
             var field = Add<InputField>(name, parent);
             field.textComponent = Add<Text>("Text", field.transform);
             return field.textComponent;
-        }
-
-        /// <summary>
-        /// A dropdown and its caption, which shows the option chosen.
-        /// </summary>
-        private static Dropdown Choice(string name, Transform parent)
-        {
-            var dropdown = Add<Dropdown>(name, parent);
-            dropdown.captionText = Add<Text>("Label", dropdown.transform);
-            return dropdown;
         }
 
         /// <summary>
