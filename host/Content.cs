@@ -144,6 +144,78 @@ namespace Host
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
 
+        /// <summary>
+        /// A button of the prefab wired in it to the action (its copies call their own popup).
+        /// </summary>
+        public static Button Button(string name, Component prefab, UnityEngine.Events.UnityAction action)
+        {
+            var button = Part<Button>(name, prefab);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, action);
+            return button;
+        }
+
+        /// <summary>
+        /// The level-quit popup's close, continue and quit buttons and the goal item it lists each goal's progress with.
+        /// </summary>
+        public static void LevelQuitPopup(BasePopup popup)
+        {
+            var quit = (LevelQuitPopup)popup;
+            Button("CloseButton", popup, quit.CloseButtonClick);
+            Button("ContinueButton", popup, quit.ContinueButtonClick);
+            Button("QuitButton", popup, quit.QuitButtonClick);
+            quit.QuitPopupTargetItem = EngineLoop.CreatePrefab("GoalItem", typeof(RectTransform), typeof(LevelQuitPopupTargetItem)).GetComponent<LevelQuitPopupTargetItem>();
+        }
+
+        /// <summary>
+        /// The booster recommendation's Use and Close buttons, the three boosters' pictures and its text.
+        /// </summary>
+        public static void BoosterRecommendationPopup(BasePopup popup)
+        {
+            var recommendation = (BoosterRecommendationPopup)popup;
+            Button("UseButton", popup, recommendation.UseButtonClicked);
+            Button("CloseButton", popup, recommendation.CloseButtonClicked);
+            recommendation.bombFireworkObj = Part<Image>("BombAndFirework", popup).gameObject;
+            recommendation.doublePlaneObj = Part<Image>("DoublePlanes", popup).gameObject;
+            recommendation.rainbowObj = Part<Image>("Rainbow", popup).gameObject;
+            recommendation.popupInfo = Part<Text>("Info", popup);
+        }
+
+        /// <summary>
+        /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its close button.
+        /// </summary>
+        public static void ActionSelectionPopup(BasePopup popup)
+        {
+            foreach (var method in typeof(ActionSelectionPopup).GetMethods().Where(m => m.Name.EndsWith("ButtonClick")))
+            {
+                Button(method.Name.Substring(0, method.Name.Length - 5), popup, (UnityEngine.Events.UnityAction)method.CreateDelegate(typeof(UnityEngine.Events.UnityAction), popup));
+            }
+        }
+
+        /// <summary>
+        /// The testers' level list: its type button (with the type shown), the level number field and its button, the close
+        /// button, and the list's rows, each a button with its number, test group, difficulty and MaxLevel marks, or a gap mark.
+        /// </summary>
+        public static void LevelSelectionPopup(BasePopup popup)
+        {
+            var list = (LevelSelectionPopup)popup;
+            list.typeText = Part<Text>("Type", Button("TypeButton", popup, list.TypeButtonClicked));
+            list.levelNoInput = Part<InputField>("LevelNoInput", popup);
+            Button("LevelNoButton", popup, list.LevelNoButtonClicked);
+            Button("CloseButton", popup, list.CloseButtonClicked);
+            list.itemRoot = Part<RectTransform>("Items", popup);
+            var item = EngineLoop.CreatePrefab("LevelItem", typeof(RectTransform), typeof(LevelSelectionItem), typeof(Button)).GetComponent<LevelSelectionItem>();
+            item.button = item.GetComponent<Button>();
+            item.normalRoot = Part<RectTransform>("Level", item).gameObject;
+            item.text = Part<Text>("Number", item.normalRoot.transform);
+            item.testGroupText = Part<Text>("Group", item.normalRoot.transform);
+            item.difficultyText = Part<Text>("Difficulty", item.normalRoot.transform);
+            item.maxLevelText = Part<Text>("MaxLevel", item.normalRoot.transform);
+            item.maxLevelText.text = "Max";
+            item.missingLevelRoot = Part<Text>("Gap", item).gameObject;
+            item.missingLevelRoot.GetComponent<Text>().text = "...";
+            list.LevelSelectionItemPrefab = item;
+        }
+
         /// <summary>The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with its moves item and three booster slots.</summary>
         public static void LevelOutOfMovesPopup(BasePopup popup)
         {

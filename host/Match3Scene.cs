@@ -9,9 +9,10 @@ namespace Host
 {
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
-    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer
-    /// and the HUD's two hammer buttons, the level's background (a tap on it puts a picked hammer back),
-    /// one object per board manager the code reaches through Instance (with the testers' panel, hidden),
+    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer,
+    /// the settings panel and the HUD's two hammer buttons, the level's background (a tap on it puts a
+    /// picked hammer back), one object per board manager the code reaches through Instance (with the
+    /// testers' panel and its bots' buttons, hidden),
     /// plus the prefab content the board cannot do without (the container, drop, obstacle, block and
     /// wall prefabs with their animation clips, the almond, the generator, the biscuits and gnomes, the
     /// hammers' blows, the shuffle's banners, the jam's and carpet's spread, the carpet's edge, the
@@ -39,7 +40,7 @@ namespace Host
             var canvas = Scenes.MainCanvas().transform;
             // The panels of the level's HUD that the level's popups hide; the left one holds the two hammers.
             var left = Scenes.Child("LeftPanel", canvas);
-            Scenes.Add<SettingsPanel>("SettingsPanel", canvas);
+            SettingsPanel(canvas);
             BuildBoard().boardCamera = camera;
             var boosters = UnityEngine.Object.FindObjectOfType<BoosterManager>();
             boosters.hammerUIitem = BoosterButton<HammerUIComponent>("HammerButton", left);
@@ -50,13 +51,60 @@ namespace Host
             background.gameObject.AddComponent<BoxCollider>();
         }
 
-        /// <summary>A booster button of the HUD: its item, the component that gives it its type, the button that clicks it.</summary>
+        /// <summary>
+        /// The level's settings: a button opens the panel (another closes it) with the music and sound switches and the
+        /// way out of the level.
+        /// </summary>
+        private static void SettingsPanel(Transform canvas)
+        {
+            var settings = Scenes.Add<SettingsPanel>("SettingsPanel", canvas);
+            settings.SettingsButtonPassive = Button("SettingsButtonPassive", settings.transform, settings.OpenSettingsPanel);
+            settings.SettingsButtonActive = Button("SettingsButtonActive", settings.transform, settings.CloseSettingsPanel);
+            settings.SettingsButtonActive.gameObject.SetActive(false);
+            var panel = Scenes.Child("ActivePanel", settings.transform);
+            settings.ActivePanel = panel.gameObject;
+            settings.EnableMusicButton = Button("EnableMusicButton", panel, settings.EnableMusic);
+            settings.DisableMusicButton = Button("DisableMusicButton", panel, settings.DisableMusic);
+            settings.EnableSoundButton = Button("EnableSoundButton", panel, settings.EnableSound);
+            settings.DisableSoundButton = Button("DisableSoundButton", panel, settings.DisableSound);
+            settings.ExitButton = Button("ExitButton", panel, settings.Exit);
+            settings.ActivePanel.SetActive(false);
+        }
+
+        /// <summary>
+        /// A button of the scene whose click calls the action.
+        /// </summary>
+        private static UnityEngine.UI.Button Button(string name, Transform parent, UnityEngine.Events.UnityAction action)
+        {
+            var button = Scenes.Add<UnityEngine.UI.Button>(name, parent);
+            button.onClick.AddListener(action);
+            return button;
+        }
+
+        /// <summary>
+        /// A booster button of the HUD: its item, the component that gives it its type, the button that clicks it, and its
+        /// amount: the count, a plus (none left: buy) or a check (picked), of which the amount animator's state shows one.
+        /// </summary>
         private static Match3BoosterItem BoosterButton<T>(string name, Transform parent) where T : MonoBehaviour
         {
             var item = Scenes.Add<Match3BoosterItem>(name, parent);
             item.button = item.gameObject.AddComponent<UnityEngine.UI.Button>();
             item.button.onClick.AddListener(item.OnButtonClick);
             Project.Set(item.gameObject.AddComponent<T>(), "boosterItem", item);
+            item.amountAnimator = Scenes.Add<Animator>("Amount", item.transform);
+            item.boosterCountText = Scenes.Add<UnityEngine.UI.Text>("Count", item.amountAnimator.transform);
+            Scenes.Child("Plus", item.amountAnimator.transform);
+            Scenes.Child("Check", item.amountAnimator.transform);
+            AnimationClip Show(string state, string part)
+            {
+                var clip = new AnimationClip { name = state };
+                foreach (var child in new[] { "Count", "Plus", "Check" })
+                {
+                    clip.SetCurve(child, typeof(GameObject), "m_IsActive", new AnimationCurve(new Keyframe(0, child == part ? 1 : 0)));
+                }
+                return clip;
+            }
+            item.amountAnimator.runtimeAnimatorController = EngineLoop.CreateAnimatorController(Show("ShowAmount", "Count"), Show("ShowPlus", "Plus"), Show("ShowCheck", "Check"), Show("HideAll", null));
             return item;
         }
 
@@ -260,13 +308,8 @@ namespace Host
             }
 
             var debug = (DebugManager)components[typeof(DebugManager)];
-            // The testers' panel, hidden until shown: its board buttons and the two ways out of a test scene.
-            debug.DebugUI = Child<DebugUIComponent>(debug, "DebugUI").gameObject;
-            var back = Child<ReturnButton>(debug.DebugUI.GetComponent<DebugUIComponent>(), "ReturnButton");
-            back.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(back.ReturnToMainScene);
-            Child<UnityEngine.UI.Button>(back, "ReturnToEditorButton").onClick.AddListener(back.ReturnToEditor);
-            debug.DebugUI.SetActive(false);
             ArtSets(debug);
+            DebugPanel(debug, (AutoPlayManager)components[typeof(AutoPlayManager)]);
 
             var sounds = (Match3SoundManager)components[typeof(Match3SoundManager)];
             sounds.audioSourcePrefab = Prefab("AudioSource", new[] { typeof(AudioSource), typeof(Match3SoundDestroyer) });
@@ -276,17 +319,78 @@ namespace Host
         }
 
         /// <summary>
-        /// One art set for the board and the drops (blank sprites named after their colour), which the
-        /// DebugManager hands out (the goal icons read it too).
+        /// Two art sets for the board and the drops (blank sprites named after their colour, the second's
+        /// with "B"), which the DebugManager hands out (the goal icons read it too).
         /// </summary>
         public static void ArtSets(DebugManager debug)
         {
-            debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
-            debug.dropViewSets.Add(new DropViewSet
+            foreach (var set in new[] { "", "B" })
             {
-                sprites = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i)).ToList(),
-                glows = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + "Glow")).ToList(),
-            });
+                debug.boardSets.Add(new BoardSet { sprites = new List<Sprite>(new Sprite[7]) });
+                debug.dropViewSets.Add(new DropViewSet
+                {
+                    sprites = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + set)).ToList(),
+                    glows = Enumerable.Range(1, 5).Select(i => Scenes.Sprite("Color" + i + "Glow" + set)).ToList(),
+                });
+            }
+        }
+
+        /// <summary>
+        /// The testers' panel, hidden until shown: the level's number, a button per tool of the DebugManager
+        /// (NextLevelButton for NextLevel …) and of the panel (NewBoardButton, ResetButton, ResetWith…Button),
+        /// the art set and probability dropdowns, the locks text, the bots' start buttons and stop button, and
+        /// the two ways out of a test scene.
+        /// </summary>
+        private static void DebugPanel(DebugManager debug, AutoPlayManager bots)
+        {
+            var panel = Child<DebugUIComponent>(debug, "DebugUI");
+            debug.DebugUI = panel.gameObject;
+            debug.levelName = Child<LevelNameView>(panel, "LevelName");
+            debug.levelName.levelNameText = Child<UnityEngine.UI.Text>(debug.levelName, "Text");
+            foreach (var tool in new UnityEngine.Events.UnityAction[] { debug.NextLevel, debug.PreviousLevel, debug.OpenLevelSelectionPopup, debug.ChangeActionMode,
+                debug.ToggleSquareDebug, debug.TogglePlaneTargetDebug, debug.PrintLocks, debug.PrintAnimations, debug.StartTutorials, debug.RandomPowerUps,
+                debug.UnlockBoosters, debug.LoadTestLevel })
+            {
+                Button(tool.Method.Name + "Button", panel.transform, tool);
+            }
+
+            foreach (var tool in new UnityEngine.Events.UnityAction[] { panel.NewBoardButton, panel.ResetButton, panel.ResetWithBombFireworkButton,
+                panel.ResetWithDoublePlaneButton, panel.ResetWithRainbowButton })
+            {
+                Button(tool.Method.Name, panel.transform, tool);
+            }
+
+            debug.dropSetDropdown = Dropdown("DropSetDropdown", panel, debug.dropViewSets.Select((s, i) => "Set " + (i + 1)), debug.ChangeSelectedDropSet);
+            debug.boardSetDropdown = Dropdown("BoardSetDropdown", panel, debug.boardSets.Select((s, i) => "Set " + (i + 1)), debug.ChangeSelectedBoardSet);
+            var percents = Enumerable.Range(0, 11).Select(i => i * 10 + "%").ToList();
+            debug.emptyProbabilityDropdown = Dropdown("EmptyProbabilityDropdown", panel, percents, debug.ChangeEmptyProbability, debug.emptySquareProbability / 10);
+            debug.obstacleProbabilityDropdown = Dropdown("ObstacleProbabilityDropdown", panel, percents, debug.ChangeObstacleProbability, debug.obstacleSquareProbability / 10);
+            debug.locksText = Child<UnityEngine.UI.Text>(panel, "LocksText");
+
+            bots.startButtons = Scenes.Child("BotButtons", panel.transform).gameObject;
+            Button("AggressiveBotButton", bots.startButtons.transform, bots.StartAggressive);
+            Button("WhaleBotButton", bots.startButtons.transform, bots.StartWhale);
+            Button("ProfessionalBotButton", bots.startButtons.transform, bots.StartProfessional);
+            bots.terminateButton = Button("StopBotButton", panel.transform, bots.Terminate).gameObject;
+            bots.terminateButton.SetActive(false);
+
+            var back = Child<ReturnButton>(panel, "ReturnButton");
+            back.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(back.ReturnToMainScene);
+            Child<UnityEngine.UI.Button>(back, "ReturnToEditorButton").onClick.AddListener(back.ReturnToEditor);
+            debug.DebugUI.SetActive(false);
+        }
+
+        /// <summary>
+        /// A dropdown of the panel with its options (the value given chosen) that calls the action when another is picked.
+        /// </summary>
+        private static UnityEngine.UI.Dropdown Dropdown(string name, Component panel, IEnumerable<string> options, UnityEngine.Events.UnityAction action, int value = 0)
+        {
+            var dropdown = Child<UnityEngine.UI.Dropdown>(panel, name);
+            dropdown.captionText = Child<UnityEngine.UI.Text>(dropdown, "Label");
+            dropdown.AddOptions(options.ToList());
+            dropdown.value = value;
+            dropdown.onValueChanged.AddListener(_ => action());
+            return dropdown;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips and their objects' active curves; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -164,6 +164,8 @@ namespace UnityEngine
             if (m_inState) foreach (var b in StateBehaviours()) if (play == m_plays) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
             if (play != m_plays) return;
             if (m_clip == null || !m_inState) { ExitState(); return; }
+            foreach (var c in m_clip.m_curves)
+                if (c.Type == typeof(GameObject) && c.Property == "m_IsActive") (c.Path == "" ? transform : transform.Find(c.Path))?.gameObject.SetActive(c.Curve.Evaluate(m_stateTime) >= 0.5f);
             FireEvents();
             if (play != m_plays || m_stateTime < m_clip.length) return;
             if (m_clip.isLooping && m_clip.length > 0f) { m_stateTime %= m_clip.length; m_eventsUpTo = -1f; }

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: UnityEvent/UnityAction and the EventSystems pointer interfaces, event data and ExecuteEvents
+// Stand-in for the Unity engine: UnityEvent/UnityAction (with the editor's persistent listeners) and the EventSystems pointer interfaces, event data and ExecuteEvents
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -13,9 +14,19 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_calls = new List<Delegate>();
+        // The listeners set in the editor (a prefab's or scene's): called first, kept by RemoveAllListeners, copied by Instantiate.
+        [NonSerialized] internal List<Delegate> m_persistent = new List<Delegate>();
         internal void Add(Delegate d) { if (d != null) (m_calls ??= new List<Delegate>()).Add(d); }
-        internal Delegate[] Calls => m_calls == null ? new Delegate[0] : m_calls.ToArray();
+        internal Delegate[] Calls => (m_persistent ?? new List<Delegate>()).Concat(m_calls ?? new List<Delegate>()).ToArray();
         public void RemoveAllListeners() => m_calls?.Clear();
+        /// <summary>A copy for an Instantiate: the editor's listeners, each on the clone's copy of its target object.</summary>
+        internal UnityEventBase Clone(Func<Object, Object> remap)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (var d in m_persistent ?? new List<Delegate>())
+                copy.m_persistent.Add(d.Target is Object o ? Delegate.CreateDelegate(d.GetType(), remap(o), d.Method) : d);
+            return copy;
+        }
         public override string ToString() => base.ToString() + " " + GetType().FullName;
     }
 
@@ -30,6 +41,17 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Calls) d(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    /// <summary>The editor's way to wire an event in a prefab or scene (the host builds them): a listener that stays with copies.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.m_persistent.Add(call);
     }
 }
 

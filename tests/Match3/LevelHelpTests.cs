@@ -26,7 +26,7 @@ namespace Tests.Match3
         }
 
         // P9: the hammer breaks what is on the cell (a box); the rainbow hammer clears the cell's colour
-        // (2) from the board. Either is used up, and the level goes on.
+        // (2) from the board. Either is used up (its button shows a plus, no count), and the level goes on.
         [Theory]
         [InlineData(BoosterType.Hammer, "HammerButton")]
         [InlineData(BoosterType.RainbowHammer, "RainbowHammerButton")]
@@ -44,6 +44,7 @@ namespace Tests.Match3
             Settle();
 
             Assert.Equal(0, Owned(hammer));
+            Assert.True(Shown(button + "/Amount/Plus") && !Shown(button + "/Amount/Count"));
             Assert.Equal(20, Moves);
             if (hammer == BoosterType.Hammer) Assert.Equal(ObstacleType.None, ObstacleAt(1, 2));
             else Assert.DoesNotContain(DropType.Color2, Drops());
