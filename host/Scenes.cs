@@ -24,6 +24,11 @@ namespace Host
         /// <summary>The QA level-test map (its name is not in the code).</summary>
         public const string LevelTestMap = "LevelTestMapScene";
 
+        /// <summary>
+        /// The SoftMask library's sample scenes; their sample chooser's options are these names.
+        /// </summary>
+        public static readonly string[] Samples = { "Minimap", "Inventory" };
+
         public static void RegisterAll()
         {
             Content.RegisterResources();
@@ -35,6 +40,10 @@ namespace Host
             EngineLoop.RegisterScene(CutsceneTest, BuildCutsceneTest);
             EngineLoop.RegisterScene(CutsceneEditor, BuildCutsceneEditor);
             EngineLoop.RegisterScene(LevelTestMap, BuildLevelTestMap);
+            foreach (var sample in Samples)
+            {
+                EngineLoop.RegisterScene(sample, BuildSample);
+            }
         }
 
         /// <summary>The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.</summary>
@@ -173,8 +182,11 @@ namespace Host
         private static void BuildCutsceneTest()
         {
             Context(typeof(CutsceneTestSceneInstaller));
-            var canvas = ToolCanvas();
-            canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            var canvas = ToolCanvas(out _);
+            var controller = canvas.gameObject.AddComponent<CutsceneTestCanvasController>();
+            // The cutscene's and the quest's ids are typed: each is the text of an input field.
+            controller.cutsceneId = InputText("CutsceneIdInput", canvas.transform);
+            controller.questId = InputText("QuestIdInput", canvas.transform);
             // The panel that shows the data of the item last tapped.
             Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
@@ -184,18 +196,38 @@ namespace Host
         {
             Context(typeof(CutsceneEditorSceneInstaller));
             var holder = Add<SceneResourceHolder>("SceneResourceHolder");
-            holder.Hud = ToolCanvas().GetComponentInChildren<HudController>();
+            var canvas = ToolCanvas(out var camera).transform;
+            holder.Hud = canvas.GetComponentInChildren<HudController>();
             Bind(holder);
             Add<CutsceneEditorSceneLoader>("CutsceneEditorSceneLoader");
+            // The area, locator type and locator dropdowns.
+            var locators = Add<CSELocatorSelectionController>("LocatorSelection", canvas);
+            locators.areaDropdown = Add<Dropdown>("AreaDropdown", locators.transform);
+            locators.locatorTypeDropdown = Add<Dropdown>("LocatorTypeDropdown", locators.transform);
+            locators.locatorDropdown = Add<Dropdown>("LocatorDropdown", locators.transform);
+            // The map's camera, held still while the pointer is over the editor's UI.
+            Project.Set(Add<CutsceneEditorRaycastBlocker>("RaycastBlocker"), "IsometricCamera", camera.GetComponent<IsometricCamera>());
+            // The command stepper: its index, the index to jump to (typed) and its buttons.
+            var progress = Add<com.calnero.puzzlecafe.TaskProgressCanvasController>("TaskProgressCanvas", canvas);
+            progress.CurrentCommandIndex = Add<Text>("CurrentCommandIndex", progress.transform);
+            progress.JumpCommandIndex = InputText("JumpCommandInput", progress.transform);
+            progress.NextCommand = Add<Button>("NextCommand", progress.transform);
+            progress.NextCommand.onClick.AddListener(progress.OnClickNextCommand);
+            progress.ResetButton = Add<Button>("ResetButton", progress.transform);
+            progress.ResetButton.onClick.AddListener(progress.OnClickReset);
+            Add<Button>("JumpButton", progress.transform).onClick.AddListener(progress.OnClickJumpToCommand);
         }
 
         /// <summary>
-        /// The cutscene tool scenes' camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
+        /// The cutscene tool scenes' map camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
         /// HUD the cutscenes hide and show (its content asleep), the popup canvas, the prompt overlay and the UI's event system.
         /// </summary>
-        private static Canvas ToolCanvas()
+        private static Canvas ToolCanvas(out Camera camera)
         {
-            Bind(MainCamera());
+            camera = MainCamera();
+            Bind(camera);
+            // The map's camera, which the cutscenes' camera commands move and zoom.
+            camera.gameObject.AddComponent<IsometricCameraController>();
             var canvas = Add<Canvas>("Canvas");
             Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
@@ -207,6 +239,26 @@ namespace Host
             Add<PromtOverlay>("PromtOverlay");
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             return canvas;
+        }
+
+        /// <summary>
+        /// An input field and its text, which shows what is typed.
+        /// </summary>
+        private static Text InputText(string name, Transform parent)
+        {
+            var field = Add<InputField>(name, parent);
+            field.textComponent = Add<Text>("Text", field.transform);
+            return field.textComponent;
+        }
+
+        /// <summary>
+        /// A SoftMask sample scene: its chooser, a dropdown of the samples that loads the one picked.
+        /// </summary>
+        private static void BuildSample()
+        {
+            var chooser = Add<SoftMasking.Samples.SoftMaskSampleChooser>("SampleChooser", Add<Canvas>("Canvas").transform);
+            chooser.dropdown = Add<Dropdown>("Dropdown", chooser.transform);
+            chooser.dropdown.AddOptions(new List<string>(Samples));
         }
 
         /// <summary>A blank sprite with a name (the art is not in the repo).</summary>
