@@ -107,7 +107,7 @@ namespace Host
         /// <summary>
         /// The dialog window: its speech box plays its enter and exit clips on its own animator; the idle and
         /// disabled states they lead to call back the box's AnimationControl. Its speaker on the left (the only side
-        /// the shipped dialogues use) plays its portrait's clips on an animator of its own.
+        /// the shipped dialogues use) plays its portrait's clips on an animator of its own. Its debug title is hidden.
         /// </summary>
         private static GameObject DialogWindow()
         {
@@ -125,6 +125,9 @@ namespace Host
             speaker.animator.animator = speaker.animator.gameObject.AddComponent<Animator>();
             speaker.animator.animator.runtimeAnimatorController = SpeakerAnimator("L1");
             window.speakers = new List<SpeakerImage> { speaker };
+            // The debug title starts hidden: a dialog shows it only where cheats are allowed.
+            window.DebugTitle = Part<DialogDebugTitle>("DebugTitle", window);
+            window.DebugTitle.gameObject.SetActive(false);
             return window.gameObject;
         }
 
@@ -223,6 +226,8 @@ namespace Host
             Project.Set(cookbook, "CookbookItemPrefab", row);
             Project.Set(tab, "ContactsArea", contacts);
             Project.Set(tab, "CookbookArea", cookbook);
+            // The contacts show first (the tab's OnValidate state).
+            cookbook.gameObject.SetActive(false);
             return tab;
         }
 
@@ -254,7 +259,10 @@ namespace Host
             }
         }
 
-        /// <summary>The level entry's three booster items, each with the sound its count plays as it ticks up after a buy.</summary>
+        /// <summary>
+        /// The level entry's three booster items, each a button that calls its item's OnButtonClick and with the sound its count
+        /// plays as it ticks up after a buy.
+        /// </summary>
         public static void LevelEnterPopup(BasePopup popup)
         {
             var enter = (LevelEnterPopup)popup;
@@ -266,6 +274,8 @@ namespace Host
         private static LevelEnterBoosterItem BoosterItem(string name, Component popup)
         {
             var item = Part<LevelEnterBoosterItem>(name, popup);
+            item.button = item.gameObject.AddComponent<Button>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(item.button.onClick, item.OnButtonClick);
             item.amountIncreaseSound = Part<Match3.Match3SoundComponent>("amountIncreaseSound", item);
             var source = item.amountIncreaseSound.gameObject.AddComponent<AudioSource>();
             source.clip = AudioClip.Create("BoosterIncrease", 1, 1, 44100, false);
@@ -288,7 +298,10 @@ namespace Host
             }
         }
 
-        /// <summary>The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab", its "AssetTab" and its "FriendsTab", whose list has rows of its own.</summary>
+        /// <summary>
+        /// The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab", its "AssetTab" and its "FriendsTab",
+        /// whose list has rows of its own, and a toggle per tab ("TasksToggle" …) in its tab button group.
+        /// </summary>
         public static void TasksPopup(BasePopup popup)
         {
             var tab = EngineLoop.CreatePrefab("TasksTab", typeof(TasksTab)).GetComponent<TasksTab>();
@@ -297,14 +310,69 @@ namespace Host
             var list = Part<ScrollRect>("ScrollList", friends);
             list.content = Part<RectTransform>("Content", list);
             Project.Set(friends, "ScrollList", list);
-            Project.Set(popup, "Tabs", new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup), friends });
+            Project.Set(friends, "TaskFriendItemPrefab", FriendRow<TaskFriendItem>("TaskFriendItemPrefab"));
+            var tabs = new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup), friends };
+            Project.Set(popup, "Tabs", tabs);
+            // The tab buttons: one toggle per tab in the popup's toggle group, outside the tabs it switches on and off.
+            var group = Part<ToggleGroup>("TabButtonGroup", popup);
+            Project.Set(popup, "TabButtonGroup", group);
+            foreach (var page in tabs)
+            {
+                page.Toggle = Part<Toggle>(page.name.Replace("Tab", "Toggle"), group);
+                Project.Set(page.Toggle, "m_Group", group);
+            }
+
             Project.Set(tab, "TasksPopup", popup);
             var content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(tab.transform, false);
             var scroller = tab.gameObject.AddComponent<ScrollRect>();
             scroller.content = (RectTransform)content.transform;
             Project.Set(tab, "TaskScroller", scroller);
+            // The episode share, in percent.
+            var share = Part<Slider>("DayProgressSlider", tab);
+            share.maxValue = 100;
+            Project.Set(tab, "DayProgressSlider", share);
             Project.Set(tab, "TaskItemPrefab", Project.Prefab("TaskItem", typeof(TaskItem)).GetComponent<TaskItem>());
+        }
+
+        /// <summary>
+        /// The life request popup's friend row.
+        /// </summary>
+        public static void LifeRequestPopup(BasePopup popup) => Project.Set(popup, "FriendItemPrefab", FriendRow<LifeRequestFriendItem>("FriendItemPrefab"));
+
+        /// <summary>
+        /// A friend row: its name label and its level label, whose texts are the marks the row fills.
+        /// </summary>
+        private static T FriendRow<T>(string name) where T : Component
+        {
+            var row = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(T)).GetComponent<T>();
+            var friendName = Part<SocialFriendNameLabel>("FriendName", row);
+            Project.Set(friendName, "Label", Label("Label", friendName, "[[FriendName]]"));
+            Project.Set(row, "FriendNameLabel", friendName);
+            Project.Set(row, "FriendLevel", Label("FriendLevel", row, "[[Level]]"));
+            return row;
+        }
+
+        /// <summary>
+        /// A localized label of the prefab; its text is its key.
+        /// </summary>
+        private static com.calnero.localization.ui.LocalizedLabelUI Label(string name, Component prefab, string key)
+        {
+            var text = Part<Text>(name, prefab);
+            text.text = key;
+            return text.gameObject.AddComponent<com.calnero.localization.ui.LocalizedLabelUI>();
+        }
+
+        /// <summary>
+        /// The episode-complete popup's animator, on the popup: its opening clip ends telling the popup it may be tapped,
+        /// and "Close" plays its closing.
+        /// </summary>
+        public static void EpisodeCompletePopup(BasePopup popup)
+        {
+            var animator = popup.gameObject.AddComponent<Animator>();
+            animator.runtimeAnimatorController = EngineLoop.CreateAnimatorController("Open", new Dictionary<string, string> { { "Close", "Close" } }, null,
+                Scenes.Clip("Open", 0.5f, "OnAnimationIdle"), new AnimationClip { name = "Close", length = 0.5f });
+            Project.Set(popup, "Animator", animator);
         }
 
         /// <summary>The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.</summary>

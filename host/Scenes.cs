@@ -101,10 +101,7 @@ namespace Host
             var camera = MainCamera();
             Bind(camera);
             Add<MainSceneLoader>("MainObject").isometricCameraController = camera.gameObject.AddComponent<IsometricCameraController>();
-            // The drop art the level-enter popup's goal icons read: the DebugManager's art set and the DropManager's
-            // other drops, as in the match-3 scene.
-            Match3Scene.ArtSets(Add<Match3.DebugManager>("DebugManager"));
-            Add<Match3.DropManager>("DropManager");
+            DropArt();
             var canvas = MainCanvas();
             Bind(canvas, "MainUI");
             var hud = Add<HudController>("Hud", canvas.transform);
@@ -146,6 +143,16 @@ namespace Host
             Project.Set(Add<MainSceneSounds>("MainSceneSounds"), "Clips", new List<AudioClip> { AudioClip.Create("Music", 44100 * 60, 1, 44100, false), AudioClip.Create("Music2", 44100 * 60, 1, 44100, false) });
         }
 
+        /// <summary>
+        /// The drop art the level-enter popup's goal icons read: the DebugManager's art set and the DropManager's other
+        /// drops, as in the match-3 scene.
+        /// </summary>
+        private static void DropArt()
+        {
+            Match3Scene.ArtSets(Add<Match3.DebugManager>("DebugManager"));
+            Add<Match3.DropManager>("DropManager");
+        }
+
         private static void BuildLoading()
         {
             Context();
@@ -163,6 +170,7 @@ namespace Host
         {
             Context(typeof(LevelTestMapSceneInstaller));
             MainCamera();
+            DropArt();
             var canvas = MainCanvas();
             Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
             // The play button: its click starts the player's level.

@@ -63,6 +63,9 @@ namespace DG.Tweening
             EnsureStarted();
             float full = duration <= 0f ? 0f : FullDuration;
             e = Mathf.Clamp(e, 0f, full);
+            // The frames' float sum falls short by rounding (75 frames of 1/60 s make 1.2499995 s): that close counts as
+            // the end, as it does for the engine clock (an Invoke of the same time runs in that frame).
+            if (full - e < 1e-4f) e = full;
             int loop; float pos;
             if (duration <= 0f) { loop = 0; pos = 0f; }
             else

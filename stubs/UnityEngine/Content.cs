@@ -165,7 +165,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(ft)) { result = v != null && map.TryGetValue(v, out var m) ? m : v; return true; }
             if (ft.IsValueType || ft == typeof(string)) { result = v; return true; }
             if (typeof(Delegate).IsAssignableFrom(ft)) return false;
-            if (typeof(UnityEventBase).IsAssignableFrom(ft)) { result = v == null ? null : New(v.GetType()); return true; }
+            if (typeof(UnityEventBase).IsAssignableFrom(ft)) { result = ((UnityEventBase)v)?.Copy(map); return true; }
             if (depth > 10) return false;
             if (ft.IsArray && ft.GetArrayRank() == 1)
             {

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: UnityEvent/UnityAction and the EventSystems pointer interfaces, event data and ExecuteEvents
+// Stand-in for the Unity engine: UnityEvent/UnityAction with the inspector's persistent calls (UnityEditor.Events.UnityEventTools), the EventSystems pointer interfaces, event data and ExecuteEvents
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -13,8 +14,17 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_calls = new List<Delegate>();
+        // The calls set in the inspector: saved with the event, so a copy (Instantiate) calls them on the copy's objects; they come first.
+        [NonSerialized] internal List<Delegate> m_persistent;
         internal void Add(Delegate d) { if (d != null) (m_calls ??= new List<Delegate>()).Add(d); }
-        internal Delegate[] Calls => m_calls == null ? new Delegate[0] : m_calls.ToArray();
+        internal Delegate[] Calls => (m_persistent ?? new List<Delegate>()).Concat(m_calls ?? new List<Delegate>()).ToArray();
+        internal UnityEventBase Copy(Dictionary<object, object> map)
+        {
+            var copy = (UnityEventBase)Placeholders.New(GetType());
+            foreach (var d in m_persistent ?? new List<Delegate>())
+                (copy.m_persistent ??= new List<Delegate>()).Add(Delegate.CreateDelegate(d.GetType(), map.TryGetValue(d.Target, out var t) ? t : d.Target, d.Method));
+            return copy;
+        }
         public void RemoveAllListeners() => m_calls?.Clear();
         public override string ToString() => base.ToString() + " " + GetType().FullName;
     }
@@ -30,6 +40,17 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Calls) d(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    /// <summary>
+    /// The inspector's wiring of an event: a persistent call, which the prefab or scene saves with it.
+    /// </summary>
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => (unityEvent.m_persistent ??= new List<Delegate>()).Add(call);
     }
 }
 

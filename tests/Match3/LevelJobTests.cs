@@ -174,7 +174,7 @@ namespace Tests.Match3
             Own(BoosterType.BombAndFirework, 1);
             var popup = OpenLevelEnter();
             Assert.Equal("3", popup.GetComponentInChildren<LevelTargetItem>().transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
-            popup.bombFireworkBoosterItem.OnButtonClick();
+            Program.Run("press LevelEnterPopup/bombFireworkBoosterItem");
             Assert.True(popup.bombFireworkBoosterItem.IsSelected());
 
             Reseed();

@@ -148,9 +148,8 @@ namespace Tests.Quests
             Assert.Equal(1, Saved("Booster", (int)global::Match3.BoosterType.Hammer));
             Assert.Equal(0, Coins);
             Assert.DoesNotContain(shown, e => e.Type != ExchangeType.Score || e.SubType != (int)ScoreType.Star);
-            popup.OnAnimationIdle();
-            // The coin's jump and the popup's close both take 1.25 s: frames that meet that time exactly.
-            EngineLoop.FrameTime = 0.25f;
+            // A tap counts once the popup has opened.
+            EngineLoop.RunSeconds(0.5f);
             EngineLoop.Click(popup.gameObject);
             Assert.True(EngineLoop.RunUntil(() => popup == null, 3));
             Assert.Contains(shown, e => e.SubType == (int)ScoreType.Coin && e.Value == 100);

@@ -16,13 +16,13 @@ namespace Tests.Social
         {
             Players(("bob", 7), ("carol", 3), ("alice", 5));
             global::Host.Program.Run("press Hud/TasksButton");
-            EngineLoop.Frame();
+            EngineLoop.RunSeconds(2);
             // The player taps the friends tab.
-            var tab = Popup.GetActivePopup<TasksPopup>().GetComponentInChildren<FriendsTab>(true);
-            tab.Toggle.isOn = true;
+            global::Host.Program.Run("press FriendsToggle");
             EngineLoop.Frames(2);
+            var tab = Popup.GetActivePopup<TasksPopup>().GetComponentInChildren<FriendsTab>();
             var rows = Field<ScrollRect>(tab, "ScrollList").content.GetComponentsInChildren<TaskFriendItem>();
-            Assert.Equal(new[] { "bob", "alice", "carol" }, rows.Select(r => Field<FriendInfo>(r, "_friendInfo").Id));
+            Assert.Equal(new[] { "bob 7", "alice 5", "carol 3" }, rows.Select(r => string.Join(" ", r.GetComponentsInChildren<Text>().Where(t => t.name is "Label" or "FriendLevel").Select(t => t.text))));
             Assert.Equal(new[] { false, true, false }, rows.Select(r => Field<bool>(r, "_self")));
         }
 
