@@ -28,6 +28,9 @@ namespace Tests.Economy
             Restart();
             Assert.Equal(4, Lives.GetLife());
             Assert.InRange(Lives.GetNextUpdateRemainingTime(), 1090, 1100);
+            // The HUD counts down to it.
+            EngineLoop.RunSeconds(1);
+            Assert.Matches("^18:[0-2][0-9]$", global::Host.Display.Find("Hud/Time").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ namespace com.calnero.localization.ui
         private string[] _replacements;
         private Font _defaultFont;
         private bool _subscribed;
+        private bool _shown;
 
         public bool isInitialized { get; protected set; }
 
@@ -60,10 +61,17 @@ namespace com.calnero.localization.ui
             Refresh();
         }
 
+        /// <summary>
+        /// Shows the key's text unless a setter did already: a writer that followed it on the same Text (the HUD's
+        /// life countdown) keeps the Text.
+        /// </summary>
         protected virtual void Start()
         {
-            EnsureInit();
-            Refresh();
+            if (!_shown)
+            {
+                EnsureInit();
+                Refresh();
+            }
         }
 
         protected virtual void OnDestroy()
@@ -110,6 +118,7 @@ namespace com.calnero.localization.ui
             var font = manager.GetActiveFont();
             SetFont(font != null ? font : _defaultFont);
             SetText(manager.GetLocalizedString(localizationKey, _replacements));
+            _shown = true;
         }
     }
 }
