@@ -255,6 +255,8 @@ namespace Tests.Services
         {
             Start();
             Open("Quest");
+            // Each episode's button goes by the episode's name.
+            Assert.NotNull(Row("End Of Day 2"));
             Type("QuestIdSet", "31");
             Apply();
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(global::Host.Scenes.Main).isLoaded && SceneManager.sceneCount == 1
