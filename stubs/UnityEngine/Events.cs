@@ -51,7 +51,7 @@ namespace UnityEditor.Events
     /// <summary>The editor's way to wire an event in a prefab or scene (the host builds them): a listener that stays with copies.</summary>
     public static class UnityEventTools
     {
-        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.m_persistent.Add(call);
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => (unityEvent.m_persistent ??= new List<Delegate>()).Add(call);
     }
 }
 
