@@ -191,9 +191,6 @@ public class AutoPlayer : MonoBehaviour, IDialogSubscriber
                 var skinSelectionController = FindObjectOfType<SkinSelectionUIController>();
 
                 skinSelectionController.skinItemControllerList.GetRandomElement().baseButton.onClick.Invoke();
-                // Waits until the skin selection signal reports false.
-                yield return new WaitWhile(() => _skinSelection);
-
                 skinSelectionController.confirmButton.onClick.Invoke();
                 yield return new WaitWhile(() => _skinSelection);
 

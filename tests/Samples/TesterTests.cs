@@ -138,7 +138,7 @@ namespace Tests.Samples
 
         // T12: set to run after the main scene loads (as CheatQuest's AutoPlay does), the auto-player starts for staff at the
         // top level with stars to spare, and its stop button ends it; run again (as CheatAutoPlay does), it opens the
-        // tasks list through the tasks button after 2 s and plays the first quest through.
+        // tasks list through the tasks button after 2 s and plays the episode through.
         [Fact]
         public void TheAutoPlayerRunsAfterTheSceneLoadsUntilStopped()
         {
@@ -158,10 +158,13 @@ namespace Tests.Samples
             EngineLoop.RunSeconds(1.5f);
             Assert.False(Popups.IsOpen<TasksPopup>());
             Assert.True(EngineLoop.RunUntil(() => Popups.IsOpen<TasksPopup>(), 1));
-            // It goes through the first quest's opening dialog, then pays both its tasks (1 and 2 stars).
+            // It goes through the quests' dialogs, cutscenes and skin choice, paying every task of the episode (1+2+2+3+3
+            // stars), and ends by itself when none is left.
             var inventory = Get<com.calnero.managers.inventoryManager.InventoryManager>();
             var stars = inventory.GetValue(ExchangeType.Score, (int)ScoreType.Star);
-            Assert.True(EngineLoop.RunUntil(() => inventory.GetValue(ExchangeType.Score, (int)ScoreType.Star) == stars - 3, 60));
+            EngineLoop.FrameTime = 0.1f;
+            Assert.True(EngineLoop.RunUntil(() => !stop.activeSelf, 300));
+            Assert.Equal(stars - 11, inventory.GetValue(ExchangeType.Score, (int)ScoreType.Star));
         }
 
         // T13: the editor's context-menu hooks run the real behaviour.
