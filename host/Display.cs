@@ -13,7 +13,9 @@ namespace Host
     /// </summary>
     public static class Display
     {
-        /// <summary>The shown objects under the scenes (or under the object named), one a line, indented by depth, and the open popups.</summary>
+        /// <summary>
+        /// The shown objects under the scenes (or under the object named), one a line, indented by depth, and the open popups.
+        /// </summary>
         public static string Print(string under = "")
         {
             var text = new StringBuilder();
@@ -39,7 +41,9 @@ namespace Host
             return text.ToString();
         }
 
-        /// <summary>The shown object the name or path end points to; one inside the newest popup first, else the last one.</summary>
+        /// <summary>
+        /// The shown object the name or path end points to; one inside the newest popup first, else the last one.
+        /// </summary>
         public static GameObject Find(string name)
         {
             var found = Shown().Where(p => p.Path == name || p.Path.EndsWith("/" + name)).Select(p => p.Object).ToList();
@@ -54,7 +58,9 @@ namespace Host
         public static string PathOf(GameObject go) =>
             go.transform.parent == null ? Label(go) : PathOf(go.transform.parent.gameObject) + "/" + Label(go);
 
-        /// <summary>Where the object is on the screen: objects on a canvas sit in screen space, others are seen through the main camera.</summary>
+        /// <summary>
+        /// Where the object is on the screen: objects on a canvas sit in screen space, others are seen through the main camera.
+        /// </summary>
         public static Vector3 PointOf(GameObject go) =>
             go.GetComponentsInParent<Canvas>(true).Length > 0 || Camera.main == null ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
 
@@ -80,7 +86,9 @@ namespace Host
             }
         }
 
-        /// <summary>The object's name, with #n when its parent holds more than one of that name.</summary>
+        /// <summary>
+        /// The object's name, with #n when its parent holds more than one of that name.
+        /// </summary>
         private static string Label(GameObject go)
         {
             var parent = go.transform.parent;
@@ -89,7 +97,9 @@ namespace Host
             return same.Count > 1 ? go.name + "#" + (same.IndexOf(go) + 1) : go.name;
         }
 
-        /// <summary>The component the object has (GetComponent would give a placeholder object a new one).</summary>
+        /// <summary>
+        /// The component the object has (GetComponent would give a placeholder object a new one).
+        /// </summary>
         private static T Get<T>(GameObject go) => go.GetComponents<T>().FirstOrDefault();
 
         private static void Write(StringBuilder text, GameObject go, string label, int depth)

@@ -123,7 +123,9 @@ namespace Host
             Set(locator, "SquarePatternArea", patterns);
         }
 
-        /// <summary>A tool group with one button per tool; returns the first button.</summary>
+        /// <summary>
+        /// A tool group with one button per tool; returns the first button.
+        /// </summary>
         static Button Group(Transform parent, KeyCode key, params ToolData[] tools)
         {
             var group = Add<ToolButtonGroup>("Group" + key, parent);
@@ -150,7 +152,9 @@ namespace Host
             return go.AddComponent<T>();
         }
 
-        /// <summary>Sets a serialized field, as the scene file does (the rest get placeholders once the scene is built).</summary>
+        /// <summary>
+        /// Sets a serialized field, as the scene file does (the rest get placeholders once the scene is built).
+        /// </summary>
         static void Set(Component target, string field, object value) =>
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }

@@ -76,7 +76,9 @@ namespace Host
             return room;
         }
 
-        /// <summary>Area 3's room: its floor, a sprite the editor showed, which the game draws from the atlas of its path.</summary>
+        /// <summary>
+        /// Area 3's room: its floor, a sprite the editor showed, which the game draws from the atlas of its path.
+        /// </summary>
         private static GameObject LockedRoom()
         {
             var room = Project.Prefab("Area_3_processed", typeof(MapAreaComponent));
@@ -88,7 +90,9 @@ namespace Host
             return room;
         }
 
-        /// <summary>An item look: a sprite with its collider, what a tap hits.</summary>
+        /// <summary>
+        /// An item look: a sprite with its collider, what a tap hits.
+        /// </summary>
         private static void Look(Transform parent)
         {
             var look = Node<SpriteItemVisual>("Sprite", parent);
@@ -96,7 +100,9 @@ namespace Host
             look.gameObject.AddComponent<BoxCollider>();
         }
 
-        /// <summary>A seat at the table: the spot a customer walks to, then the one it sits on.</summary>
+        /// <summary>
+        /// A seat at the table: the spot a customer walks to, then the one it sits on.
+        /// </summary>
         private static MapLocatorGroupComponent Seat(Table table, float x)
         {
             var seat = Node<MapLocatorGroupComponent>("Seat", table.transform, table.transform.position + new Vector3(x, 0, -1));
@@ -105,7 +111,9 @@ namespace Host
             return seat;
         }
 
-        /// <summary>The named points the cutscenes set characters at and walk them to.</summary>
+        /// <summary>
+        /// The named points the cutscenes set characters at and walk them to.
+        /// </summary>
         private static readonly Dictionary<string, Vector3> CutscenePoints = new Dictionary<string, Vector3>
         {
             { "Door", new Vector3(-4f, 0f, 0f) }, { "Counter", new Vector3(2f, 0f, 1f) }, { "Window", new Vector3(0f, 0f, 4f) },
@@ -125,7 +133,9 @@ namespace Host
             return locators;
         }
 
-        /// <summary>The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.</summary>
+        /// <summary>
+        /// The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.
+        /// </summary>
         private static GameObject SkinSelection()
         {
             var picker = Project.Prefab("SkinSelectionUI", typeof(RectTransform), typeof(SkinSelectionUIController)).GetComponent<SkinSelectionUIController>();

@@ -83,7 +83,9 @@ namespace Host
             return 0;
         }
 
-        /// <summary>Does one typed action; false when it ends the program.</summary>
+        /// <summary>
+        /// Does one typed action; false when it ends the program.
+        /// </summary>
         public static bool Run(string line)
         {
             var space = line.IndexOf(' ');

@@ -21,7 +21,9 @@ namespace Host
         public const string Editor = "Match3EditorScene";
         public const string CutsceneTest = "CutsceneTestScene";
         public const string CutsceneEditor = "CutsceneEditorSceneFixed";
-        /// <summary>The QA level-test map (its name is not in the code).</summary>
+        /// <summary>
+        /// The QA level-test map (its name is not in the code).
+        /// </summary>
         public const string LevelTestMap = "LevelTestMapScene";
 
         /// <summary>
@@ -46,7 +48,9 @@ namespace Host
             }
         }
 
-        /// <summary>The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.</summary>
+        /// <summary>
+        /// The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.
+        /// </summary>
         public static SceneContext Context(params Type[] installers)
         {
             var context = new GameObject("SceneContext").AddComponent<SceneContext>();
@@ -65,7 +69,9 @@ namespace Host
             return camera;
         }
 
-        /// <summary>"MainCanvas" with its "PopupContainer", where popups open.</summary>
+        /// <summary>
+        /// "MainCanvas" with its "PopupContainer", where popups open.
+        /// </summary>
         public static Canvas MainCanvas()
         {
             var canvas = new GameObject(PopupManager.DefaultCanvasName, typeof(RectTransform)).AddComponent<Canvas>();
@@ -73,7 +79,9 @@ namespace Host
             return canvas;
         }
 
-        /// <summary>Binds the component in the scene's container (under the id, if one), as the scene's ZenjectBinding does.</summary>
+        /// <summary>
+        /// Binds the component in the scene's container (under the id, if one), as the scene's ZenjectBinding does.
+        /// </summary>
         public static void Bind(Component component, string id = "")
         {
             var binding = component.gameObject.AddComponent<ZenjectBinding>();
@@ -269,7 +277,9 @@ namespace Host
             chooser.dropdown.AddOptions(new List<string>(Samples));
         }
 
-        /// <summary>A blank sprite with a name (the art is not in the repo).</summary>
+        /// <summary>
+        /// A blank sprite with a name (the art is not in the repo).
+        /// </summary>
         public static Sprite Sprite(string name)
         {
             var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
@@ -277,7 +287,9 @@ namespace Host
             return sprite;
         }
 
-        /// <summary>A clip of the given length that ends with the named animation event (with a string parameter, if one).</summary>
+        /// <summary>
+        /// A clip of the given length that ends with the named animation event (with a string parameter, if one).
+        /// </summary>
         public static AnimationClip Clip(string name, float length, string endEvent, string parameter = null)
         {
             var clip = new AnimationClip { name = name, length = length };

@@ -19,7 +19,9 @@ public static class CommonExtensions
         behaviour.StartCoroutine(WaitUntilRoutine(predicate, callback));
     }
 
-    /// <summary>Runs the routine on the behaviour and calls back when it has finished.</summary>
+    /// <summary>
+    /// Runs the routine on the behaviour and calls back when it has finished.
+    /// </summary>
     public static void WaitWithCallback(this MonoBehaviour behaviour, IEnumerator routine, Action callback)
     {
         behaviour.StartCoroutine(ThenRoutine(routine, callback));
@@ -43,13 +45,17 @@ public static class CommonExtensions
         }
     }
 
-    /// <summary>A uniformly drawn element; default when the list is empty.</summary>
+    /// <summary>
+    /// A uniformly drawn element; default when the list is empty.
+    /// </summary>
     public static T GetRandomElement<T>(this IList<T> list)
     {
         return list.Count == 0 ? default(T) : list[Random.Range(0, list.Count)];
     }
 
-    /// <summary>An element drawn in proportion to its weight (zero and negative weights never); default when none can be drawn.</summary>
+    /// <summary>
+    /// An element drawn in proportion to its weight (zero and negative weights never); default when none can be drawn.
+    /// </summary>
     public static T GetWeightedRandom<T>(this IList<T> list) where T : IWeighted
     {
         var total = list.Sum(item => Math.Max(0, item.GetWeight()));
@@ -73,7 +79,9 @@ public static class CommonExtensions
         return default(T);
     }
 
-    /// <summary>The elements that share the highest priority, in list order.</summary>
+    /// <summary>
+    /// The elements that share the highest priority, in list order.
+    /// </summary>
     public static List<T> GetMostPrioritised<T>(this IList<T> list) where T : IPrioritised
     {
         if (list.Count == 0)
@@ -98,7 +106,9 @@ public static class CommonExtensions
         return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
     }
 
-    /// <summary>Rounds up to the given number of decimal digits: 1.231 with 2 gives 1.24.</summary>
+    /// <summary>
+    /// Rounds up to the given number of decimal digits: 1.231 with 2 gives 1.24.
+    /// </summary>
     public static float RoundUp(this float value, int digits)
     {
         var scale = Math.Pow(10, digits);
@@ -133,14 +143,18 @@ public static class CommonExtensions
         return transform as RectTransform;
     }
 
-    /// <summary>The rect of a RectTransform; an empty rect for a plain transform.</summary>
+    /// <summary>
+    /// The rect of a RectTransform; an empty rect for a plain transform.
+    /// </summary>
     public static Rect GetRect(this Transform transform)
     {
         var rectTransform = transform as RectTransform;
         return rectTransform != null ? rectTransform.rect : new Rect();
     }
 
-    /// <summary>"Root/Child/Leaf" from the scene root down to the transform.</summary>
+    /// <summary>
+    /// "Root/Child/Leaf" from the scene root down to the transform.
+    /// </summary>
     public static string GetHierarchyPath(this Transform transform)
     {
         var path = new StringBuilder(transform.name);

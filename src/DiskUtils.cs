@@ -16,7 +16,9 @@ public static class DiskUtils
 
     private static string BufferFile => Path.Combine(Application.persistentDataPath, BufferFileName);
 
-    /// <summary>Makes (or fills up again) the buffer to 32 blocks; false when the disk cannot hold it.</summary>
+    /// <summary>
+    /// Makes (or fills up again) the buffer to 32 blocks; false when the disk cannot hold it.
+    /// </summary>
     public static bool AllocateBufferFile()
     {
         var before = AllocatedBlockCount();
@@ -51,14 +53,18 @@ public static class DiskUtils
         return true;
     }
 
-    /// <summary>Whole blocks the buffer file holds now.</summary>
+    /// <summary>
+    /// Whole blocks the buffer file holds now.
+    /// </summary>
     public static int AllocatedBlockCount()
     {
         var file = new FileInfo(BufferFile);
         return file.Exists ? (int)Math.Min(BlockCount, file.Length / BlockSize) : 0;
     }
 
-    /// <summary>Gives one block back to the disk.</summary>
+    /// <summary>
+    /// Gives one block back to the disk.
+    /// </summary>
     public static void FreeBlock()
     {
         var count = AllocatedBlockCount();
@@ -75,7 +81,9 @@ public static class DiskUtils
         OnNumberOfBlockChanged?.Invoke(count - 1);
     }
 
-    /// <summary>Whether a failed write means the disk is full.</summary>
+    /// <summary>
+    /// Whether a failed write means the disk is full.
+    /// </summary>
     public static bool IsDiskFull(IOException e)
     {
         const int diskFullWindows = unchecked((int)0x80070070);

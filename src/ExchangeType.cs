@@ -4,11 +4,17 @@
 /// </summary>
 public enum ExchangeType
 {
-    /// <summary>Scores of the inventory (coins, stars, lives), subtype is a ScoreType.</summary>
+    /// <summary>
+    /// Scores of the inventory (coins, stars, lives), subtype is a ScoreType.
+    /// </summary>
     Score = 1,
-    /// <summary>Boosters of the inventory, subtype is a BoosterType.</summary>
+    /// <summary>
+    /// Boosters of the inventory, subtype is a BoosterType.
+    /// </summary>
     Booster = 2,
-    /// <summary>Limitless lives, value is the duration in seconds.</summary>
+    /// <summary>
+    /// Limitless lives, value is the duration in seconds.
+    /// </summary>
     UnlimitedLife = 3,
 
     Coin = Score,

@@ -1,4 +1,6 @@
-/// <summary>The server's client channels; FluxCoreClient counts requests and response times per channel.</summary>
+/// <summary>
+/// The server's client channels; FluxCoreClient counts requests and response times per channel.
+/// </summary>
 public enum FluxCoreClients
 {
     FluxUserClient,

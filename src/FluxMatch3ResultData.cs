@@ -1,4 +1,6 @@
-/// <summary>One match-3 result as saved in section "Match3Results".</summary>
+/// <summary>
+/// One match-3 result as saved in section "Match3Results".
+/// </summary>
 public class FluxMatch3ResultData
 {
     public int isWin;

@@ -20,14 +20,18 @@ public class FluxSessionManager
         _replaced = false;
     }
 
-    /// <summary>Forgets the session (the player goes on without the server, or the app ends).</summary>
+    /// <summary>
+    /// Forgets the session (the player goes on without the server, or the app ends).
+    /// </summary>
     public static void EndSession()
     {
         SessionId = null;
         _replaced = false;
     }
 
-    /// <summary>Asks the server whether our session is still the user's current one.</summary>
+    /// <summary>
+    /// Asks the server whether our session is still the user's current one.
+    /// </summary>
     public static void CheckSession(FluxCoreClient client, string userId)
     {
         if (SessionId != null && !client.Send(FluxCoreClients.FluxUserClient, () => GameServer.IsCurrentSession(userId, SessionId)))

@@ -1,4 +1,6 @@
-/// <summary>An entry that competes by priority: the highest value wins.</summary>
+/// <summary>
+/// An entry that competes by priority: the highest value wins.
+/// </summary>
 public interface IPrioritised
 {
     int GetPriority();

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using FluxCore;
 
-/// <summary>Names of the log action and reason ids, for readable logs: the framework's and the game's.</summary>
+/// <summary>
+/// Names of the log action and reason ids, for readable logs: the framework's and the game's.
+/// </summary>
 public static class LogCommonCodes
 {
     public static Dictionary<string, int> FluxReasonCodes = new Dictionary<string, int>

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
-/// <summary>Adds the details every logged action carries (the version of the level data) to its extras.</summary>
+/// <summary>
+/// Adds the details every logged action carries (the version of the level data) to its extras.
+/// </summary>
 public class LogExtraHandler
 {
     public class LogExtraDetailedData
@@ -11,7 +13,9 @@ public class LogExtraHandler
 
     public static LogExtraDetailedData LogExtraDetailed { get; set; } = new LogExtraDetailedData();
 
-    /// <summary>Puts the details into extras, keeping what the caller already set.</summary>
+    /// <summary>
+    /// Puts the details into extras, keeping what the caller already set.
+    /// </summary>
     public virtual void AddExtras(Dictionary<string, object> extras)
     {
         if (LogExtraDetailed.LevelVersionCode != 0 && !extras.ContainsKey("levelVersionCode"))

@@ -52,7 +52,9 @@ public class LogManager : BaseManager<LogManager>
         _extraHandler = handler;
     }
 
-    /// <summary>Registers the framework's action and reason names.</summary>
+    /// <summary>
+    /// Registers the framework's action and reason names.
+    /// </summary>
     public static void SetFluxLogReasonCodes(Dictionary<string, int> codes)
     {
         AddReasonCodes(codes);
@@ -66,7 +68,9 @@ public class LogManager : BaseManager<LogManager>
         }
     }
 
-    /// <summary>The registered name of an action or reason id, else the number.</summary>
+    /// <summary>
+    /// The registered name of an action or reason id, else the number.
+    /// </summary>
     public static string GetReasonName(int id)
     {
         string name;
@@ -186,7 +190,9 @@ public class LogManager : BaseManager<LogManager>
         }
     }
 
-    /// <summary>Sends the waiting entries to the player's server log; they wait for the next try while it is not reached.</summary>
+    /// <summary>
+    /// Sends the waiting entries to the player's server log; they wait for the next try while it is not reached.
+    /// </summary>
     private void Send()
     {
         var userId = _fluxManager != null ? _fluxManager.GetFluxAppUID() : null;
@@ -213,7 +219,9 @@ public class LogManager : BaseManager<LogManager>
         }
     }
 
-    /// <summary>A snapshot of a logged value made of plain values only (numbers, text, lists, dictionaries); anything else as its text.</summary>
+    /// <summary>
+    /// A snapshot of a logged value made of plain values only (numbers, text, lists, dictionaries); anything else as its text.
+    /// </summary>
     private static object Plain(object value)
     {
         if (value == null || value is string || value.GetType().IsPrimitive || value is Enum || value is decimal)

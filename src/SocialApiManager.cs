@@ -31,7 +31,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
 
     private readonly Dictionary<VendorType, SocialApi> _apis = new Dictionary<VendorType, SocialApi>();
 
-    /// <summary>Whether an account that is new to the server may start a new player when this one is linked to another account.</summary>
+    /// <summary>
+    /// Whether an account that is new to the server may start a new player when this one is linked to another account.
+    /// </summary>
     public bool AllowCreate { get; set; } = true;
 
     public VendorController Controller { get; private set; }
@@ -47,14 +49,18 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         }
     }
 
-    /// <summary>The vendor's api, or null when the vendor is disabled. Facebook and FacebookGame share Facebook's game login.</summary>
+    /// <summary>
+    /// The vendor's api, or null when the vendor is disabled. Facebook and FacebookGame share Facebook's game login.
+    /// </summary>
     public SocialApi getSocialApi(VendorType vendor)
     {
         SocialApi api;
         return _apis.TryGetValue(vendor, out api) ? api : null;
     }
 
-    /// <summary>Every api once (aliases left out).</summary>
+    /// <summary>
+    /// Every api once (aliases left out).
+    /// </summary>
     public IEnumerable<SocialApi> Apis => _apis.Values.Distinct();
 
     protected override bool CanInitialize()
@@ -126,7 +132,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         }
     }
 
-    /// <summary>Signs in to the vendor (force: even while connected) and links the account; handler shows each step.</summary>
+    /// <summary>
+    /// Signs in to the vendor (force: even while connected) and links the account; handler shows each step.
+    /// </summary>
     public void Login(VendorType vendor, bool force, IVendorHandler handler)
     {
         StartCoroutine(LoginRoutine(vendor, force, handler));
@@ -161,7 +169,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         Run(api, handler, () => Link(api, account, handler));
     }
 
-    /// <summary>Links account to the player, or asks the player what to do when it belongs to another one.</summary>
+    /// <summary>
+    /// Links account to the player, or asks the player what to do when it belongs to another one.
+    /// </summary>
     private void Link(SocialApi api, SignInAccount account, IVendorHandler handler)
     {
         var vendor = api.VendorType;
@@ -228,7 +238,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         }
     }
 
-    /// <summary>Runs a step that talks to the server; a failed call ends the login.</summary>
+    /// <summary>
+    /// Runs a step that talks to the server; a failed call ends the login.
+    /// </summary>
     private void Run(SocialApi api, IVendorHandler handler, Action step)
     {
         try
@@ -249,7 +261,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         handler.ShowInfo(result, () => api.OnLoginSuccess?.Invoke());
     }
 
-    /// <summary>The game goes on as another player (after a restart).</summary>
+    /// <summary>
+    /// The game goes on as another player (after a restart).
+    /// </summary>
     private void Switch(IVendorHandler handler, string userId)
     {
         handler.endLoading();
@@ -257,7 +271,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         handler.reload(userId);
     }
 
-    /// <summary>The players linked to an account of vendor, with their account ids.</summary>
+    /// <summary>
+    /// The players linked to an account of vendor, with their account ids.
+    /// </summary>
     public Dictionary<string, string> GetLinkedUsers(VendorType vendor)
     {
         var links = new Dictionary<string, string>();
@@ -278,7 +294,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         return GetLinkedUsers(vendor).Where(l => l.Value == accountId).Select(l => l.Key).FirstOrDefault();
     }
 
-    /// <summary>The player's account of vendor: null if never linked, "" if the account moved away.</summary>
+    /// <summary>
+    /// The player's account of vendor: null if never linked, "" if the account moved away.
+    /// </summary>
     private string GetLink(string userId, VendorType vendor)
     {
         return Send(() => GameServer.GetTmpData(userId, "vendor." + vendor));
@@ -305,7 +323,9 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         return Summary(ReadSection<FluxCommonData>(sections, "Common"), ReadSection<FluxInventoryData>(sections, "Inventory"));
     }
 
-    /// <summary>What the choice shows of a player's progress: "Common" and the coins of "Inventory" (0 when none are saved).</summary>
+    /// <summary>
+    /// What the choice shows of a player's progress: "Common" and the coins of "Inventory" (0 when none are saved).
+    /// </summary>
     private static Dictionary<string, SerializableData> Summary(FluxCommonData common, FluxInventoryData inventory)
     {
         var coins = new FluxInventoryData();

@@ -6,7 +6,9 @@ using UnityEngine;
 /// </summary>
 public class TaskTypeService : MonoBehaviour
 {
-    /// <summary>Null (and an error in the log) when the task's Type has no registered class.</summary>
+    /// <summary>
+    /// Null (and an error in the log) when the task's Type has no registered class.
+    /// </summary>
     public TaskBase CreateTask(Task task)
     {
         var taskObject = TaskFactory.CreateTask(((TaskTypes)task.Type).ToString(), task);

@@ -97,14 +97,18 @@ public class TimeManager : BaseManager<TimeManager>
         Save();
     }
 
-    /// <summary>The owner's timer under key while it runs (or is frozen); null once it ran out.</summary>
+    /// <summary>
+    /// The owner's timer under key while it runs (or is frozen); null once it ran out.
+    /// </summary>
     public ActiveTimeEntry getActiveEntry(GameObject owner, string key)
     {
         var entry = Find(owner, key);
         return entry != null && (entry.isFrozen || entry.GetEndDate() > Timestamp.GetServerDateTime()) ? entry : null;
     }
 
-    /// <summary>The owner's saved timer under key, also one that ran out and has not fired yet.</summary>
+    /// <summary>
+    /// The owner's saved timer under key, also one that ran out and has not fired yet.
+    /// </summary>
     public ActiveTimeEntry getActiveEntryLog(GameObject owner, string key)
     {
         return Find(owner, key);
@@ -146,7 +150,9 @@ public class TimeManager : BaseManager<TimeManager>
         }
     }
 
-    /// <summary>Binds the owner's timers that no live object holds (saved by an earlier run, started unbound or frozen).</summary>
+    /// <summary>
+    /// Binds the owner's timers that no live object holds (saved by an earlier run, started unbound or frozen).
+    /// </summary>
     public void reboundAllUnboundedTimeEntries(GameObject owner)
     {
         foreach (var entry in _entries.Where(e => e.owner == owner.name && !IsBound(e)).ToList())
@@ -164,7 +170,9 @@ public class TimeManager : BaseManager<TimeManager>
         }
     }
 
-    /// <summary>Stops the timer with the time it has left until its owner binds it again.</summary>
+    /// <summary>
+    /// Stops the timer with the time it has left until its owner binds it again.
+    /// </summary>
     public void unboundAndFreezeTimeEntry(ActiveTimeEntry entry)
     {
         if (!entry.isFrozen)
@@ -177,7 +185,9 @@ public class TimeManager : BaseManager<TimeManager>
         Save();
     }
 
-    /// <summary>Sets the owner's timer under key (made if missing) to run from beginDate to endDate and binds it.</summary>
+    /// <summary>
+    /// Sets the owner's timer under key (made if missing) to run from beginDate to endDate and binds it.
+    /// </summary>
     public void updateAndReboundTimeEntry(GameObject owner, string key, DateTime endDate, DateTime beginDate)
     {
         var entry = FindOrAdd(owner, key);
@@ -187,7 +197,9 @@ public class TimeManager : BaseManager<TimeManager>
         Bind(entry, owner);
     }
 
-    /// <summary>Sets the owner's timer under key (made if missing) to durationSeconds from now, frozen or running, and binds it.</summary>
+    /// <summary>
+    /// Sets the owner's timer under key (made if missing) to durationSeconds from now, frozen or running, and binds it.
+    /// </summary>
     public void updateAndReboundTimeEntry(GameObject owner, string key, int durationSeconds, bool isFrozen)
     {
         var entry = FindOrAdd(owner, key);
@@ -198,7 +210,9 @@ public class TimeManager : BaseManager<TimeManager>
         Save();
     }
 
-    /// <summary>An ITimeRegister delegate is told about the timers of the owner its object is named as, bound or not.</summary>
+    /// <summary>
+    /// An ITimeRegister delegate is told about the timers of the owner its object is named as, bound or not.
+    /// </summary>
     public override void AddDelegate(ISubscriber subscriber)
     {
         var register = subscriber as ITimeRegister;
@@ -236,7 +250,9 @@ public class TimeManager : BaseManager<TimeManager>
         return _boundOwners.TryGetValue(entry, out owner) && owner != null;
     }
 
-    /// <summary>A frozen timer runs on from now with the time it had left.</summary>
+    /// <summary>
+    /// A frozen timer runs on from now with the time it had left.
+    /// </summary>
     private void Bind(ActiveTimeEntry entry, GameObject owner)
     {
         if (entry.isFrozen)

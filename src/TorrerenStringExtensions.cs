@@ -2,7 +2,9 @@ using System;
 
 public static class TorrerenStringExtensions
 {
-    /// <summary>The enum member named by value (case ignored), or defaultValue when none is.</summary>
+    /// <summary>
+    /// The enum member named by value (case ignored), or defaultValue when none is.
+    /// </summary>
     public static T ToEnum<T>(string value, T defaultValue) where T : struct
     {
         T result;

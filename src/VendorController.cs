@@ -16,7 +16,9 @@ public class VendorController
         AutoConnect = autoConnect;
     }
 
-    /// <summary>Connects vendor through the controller added to SocialApiManager; onComplete runs after the result is shown.</summary>
+    /// <summary>
+    /// Connects vendor through the controller added to SocialApiManager; onComplete runs after the result is shown.
+    /// </summary>
     public static void StartVendorConnection(VendorType vendor, bool force, Action onComplete)
     {
         var manager = SocialApiManager.Instance;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Yield instruction that waits the given number of frames.</summary>
+/// <summary>
+/// Yield instruction that waits the given number of frames.
+/// </summary>
 public class WaitForFrame : CustomYieldInstruction
 {
     private readonly int _targetFrame;

@@ -23,7 +23,9 @@ namespace FluxCore
 
         [Inject] private FluxManager _fluxManager;
 
-        /// <summary>Seconds between two checks.</summary>
+        /// <summary>
+        /// Seconds between two checks.
+        /// </summary>
         public int ConnectionCheckPeriod { get; set; } = 5;
 
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
@@ -129,7 +131,9 @@ namespace FluxCore
             }
         }
 
-        /// <summary>The first activation of the player could not reach the server.</summary>
+        /// <summary>
+        /// The first activation of the player could not reach the server.
+        /// </summary>
         public void NotifyInitConnectionFail()
         {
             Notify(s => s.OnFluxInitConnectionFail());

@@ -5,14 +5,20 @@ namespace FluxCore
     /// </summary>
     public enum ConnectionResult
     {
-        /// <summary>The vendor account was linked to this player.</summary>
+        /// <summary>
+        /// The vendor account was linked to this player.
+        /// </summary>
         Success,
-        /// <summary>The vendor account was already this player's.</summary>
+        /// <summary>
+        /// The vendor account was already this player's.
+        /// </summary>
         LoginSuccess,
         LogOut,
         Fail,
         Banned,
-        /// <summary>The account would need a new player, which is not allowed.</summary>
+        /// <summary>
+        /// The account would need a new player, which is not allowed.
+        /// </summary>
         CannotCreate
     }
 }

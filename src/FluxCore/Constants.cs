@@ -2,7 +2,9 @@ namespace FluxCore
 {
     public static class Constants
     {
-        /// <summary>Monetization currencies; their numbers are the keys of the inventory's Score dictionary.</summary>
+        /// <summary>
+        /// Monetization currencies; their numbers are the keys of the inventory's Score dictionary.
+        /// </summary>
         public enum FluxMonetize
         {
             Gold = 1

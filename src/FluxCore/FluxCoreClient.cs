@@ -22,7 +22,9 @@ namespace FluxCore
             return _counts.TryGetValue(client, out count) ? count : 0;
         }
 
-        /// <summary>Average response time in milliseconds; 0 before the first request.</summary>
+        /// <summary>
+        /// Average response time in milliseconds; 0 before the first request.
+        /// </summary>
         public double averageResponseTime(FluxCoreClients client)
         {
             var count = requestCount(client);

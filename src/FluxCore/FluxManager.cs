@@ -20,10 +20,14 @@ namespace FluxCore
 
         [Inject] private ConnectionManager _connectionManager;
 
-        /// <summary>Called with the server's id for this device when it differs from the local one.</summary>
+        /// <summary>
+        /// Called with the server's id for this device when it differs from the local one.
+        /// </summary>
         public Action<string> OnFluxAppuidConflict;
 
-        /// <summary>The server this client talks to; the local stand-in is MOCK.</summary>
+        /// <summary>
+        /// The server this client talks to; the local stand-in is MOCK.
+        /// </summary>
         public DevelopmentPlatform developmentPlatform = DevelopmentPlatform.MOCK;
 
         public FluxCoreClient client { get; } = new FluxCoreClient();
@@ -36,7 +40,9 @@ namespace FluxCore
 
         protected override bool IsUseAssetLoader => false;
 
-        /// <summary>Makes id the player's id: stored locally and bound to this device on the server (applies from the next start).</summary>
+        /// <summary>
+        /// Makes id the player's id: stored locally and bound to this device on the server (applies from the next start).
+        /// </summary>
         public static void ChangeFluxUniqueIdentifier(string id)
         {
             PlayerPrefs.SetString(AppUidKey, id);
@@ -163,14 +169,18 @@ namespace FluxCore
             return PlayerPrefs.GetString(AppUidKey);
         }
 
-        /// <summary>The server's value of a game setting, read at activation; defaultValue when the server has none.</summary>
+        /// <summary>
+        /// The server's value of a game setting, read at activation; defaultValue when the server has none.
+        /// </summary>
         public string getSettings(string key, string defaultValue)
         {
             string value;
             return _settings.TryGetValue(key, out value) && value != null ? value : defaultValue;
         }
 
-        /// <summary>The player's A/B test group ("A".."D"); "A" until the server has told it.</summary>
+        /// <summary>
+        /// The player's A/B test group ("A".."D"); "A" until the server has told it.
+        /// </summary>
         public string getTestGroup()
         {
             return _user != null && !string.IsNullOrEmpty(_user.TestGroup) ? _user.TestGroup : "A";

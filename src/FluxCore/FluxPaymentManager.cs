@@ -47,7 +47,9 @@ namespace FluxCore
             yield break;
         }
 
-        /// <summary>The catalogue; asked from the server again while it could not be read.</summary>
+        /// <summary>
+        /// The catalogue; asked from the server again while it could not be read.
+        /// </summary>
         public List<Package> GetPackages()
         {
             if (_packages.Count == 0)
@@ -128,13 +130,17 @@ namespace FluxCore
             }
         }
 
-        /// <summary>What the player paid in the store so far, in cents.</summary>
+        /// <summary>
+        /// What the player paid in the store so far, in cents.
+        /// </summary>
         public int GetTotalPayment()
         {
             return _dataManager.GetFluxData<FluxPaymentData>(DataKey).TotalPayment;
         }
 
-        /// <summary>Server time (seconds) of the last store payment; null before the first.</summary>
+        /// <summary>
+        /// Server time (seconds) of the last store payment; null before the first.
+        /// </summary>
         public int? GetLastPaymentTime()
         {
             var time = _dataManager.GetFluxData<FluxPaymentData>(DataKey).LastPaymentTime;

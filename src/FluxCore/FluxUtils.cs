@@ -4,7 +4,9 @@ namespace FluxCore
 {
     public static class FluxUtils
     {
-        /// <summary>The parts joined into one string (nulls left out).</summary>
+        /// <summary>
+        /// The parts joined into one string (nulls left out).
+        /// </summary>
         public static string stringArrayToString(params object[] parts)
         {
             var builder = new StringBuilder();

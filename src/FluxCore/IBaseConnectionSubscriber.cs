@@ -1,6 +1,8 @@
 namespace FluxCore
 {
-    /// <summary>Told about the state of the game server connection (ConnectionManager).</summary>
+    /// <summary>
+    /// Told about the state of the game server connection (ConnectionManager).
+    /// </summary>
     public interface IBaseConnectionSubscriber
     {
         void OnFluxConnectionLoss();

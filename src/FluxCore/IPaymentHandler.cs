@@ -11,18 +11,26 @@ namespace FluxCore
     {
         bool IsReady();
 
-        /// <summary>Grants the package's items; false when they could not be granted.</summary>
+        /// <summary>
+        /// Grants the package's items; false when they could not be granted.
+        /// </summary>
         bool settlePayment(Package package);
 
-        /// <summary>Charges an in-game price; false when the player cannot pay it.</summary>
+        /// <summary>
+        /// Charges an in-game price; false when the player cannot pay it.
+        /// </summary>
         bool makeInGamePayment(Package package, PackagePrice price);
 
-        /// <summary>Gives back a charged in-game price after the purchase failed.</summary>
+        /// <summary>
+        /// Gives back a charged in-game price after the purchase failed.
+        /// </summary>
         void failPayment(Package package = null, PackagePrice price = null);
 
         PackageInfo fillInGamePackageInfo(Package package);
 
-        /// <summary>Extra details logged with the purchase (null for none).</summary>
+        /// <summary>
+        /// Extra details logged with the purchase (null for none).
+        /// </summary>
         Dictionary<string, object> createExtra(Package package);
     }
 }

@@ -1,6 +1,8 @@
 namespace FluxCore
 {
-    /// <summary>Ids of the entries the framework itself logs (user, session and save-data events).</summary>
+    /// <summary>
+    /// Ids of the entries the framework itself logs (user, session and save-data events).
+    /// </summary>
     public class LogConstants
     {
         public const int USER_CREATED = 10001;

@@ -1,6 +1,8 @@
 namespace FluxCore
 {
-    /// <summary>Action and state ids the framework defines for the game's logs.</summary>
+    /// <summary>
+    /// Action and state ids the framework defines for the game's logs.
+    /// </summary>
     public class LogDataInstance
     {
         public static class LogAction

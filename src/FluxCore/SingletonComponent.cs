@@ -34,7 +34,9 @@ namespace FluxCore
             }
         }
 
-        /// <summary>The live instance if there is one, without making it.</summary>
+        /// <summary>
+        /// The live instance if there is one, without making it.
+        /// </summary>
         protected static T ExistingInstance
         {
             get

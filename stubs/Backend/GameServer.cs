@@ -8,7 +8,9 @@ using UnityEngine;
 
 namespace Backend
 {
-    /// <summary>A failed server call. Code 0: the server was not reached; 404 unknown user; 409 revision conflict; 401 session replaced.</summary>
+    /// <summary>
+    /// A failed server call. Code 0: the server was not reached; 404 unknown user; 409 revision conflict; 401 session replaced.
+    /// </summary>
     public class ServerException : Exception
     {
         public readonly int Code;
@@ -68,7 +70,9 @@ namespace Backend
             }
         }
 
-        /// <summary>False makes every call fail as if the network were down (kept in the folder).</summary>
+        /// <summary>
+        /// False makes every call fail as if the network were down (kept in the folder).
+        /// </summary>
         public static bool Reachable
         {
             get => !File.Exists(Path.Combine(Folder, "offline"));
@@ -80,12 +84,16 @@ namespace Backend
             }
         }
 
-        /// <summary>Server time (UTC): the system clock plus the offset set with SetTimeOffset.</summary>
+        /// <summary>
+        /// Server time (UTC): the system clock plus the offset set with SetTimeOffset.
+        /// </summary>
         public static DateTime Now => DateTime.UtcNow.AddSeconds(Read<double>(Path.Combine(Folder, "clock.json")));
 
         public static void SetTimeOffset(TimeSpan offset) => Write(Path.Combine(Folder, "clock.json"), offset.TotalSeconds);
 
-        /// <summary>Answers the server time; fails like every call when the server is not reachable.</summary>
+        /// <summary>
+        /// Answers the server time; fails like every call when the server is not reachable.
+        /// </summary>
         public static DateTime Ping()
         {
             Check();
@@ -107,7 +115,9 @@ namespace Backend
             Write(DevicesFile, devices);
         }
 
-        /// <summary>A new user (with the given id, else a new one) with the starting sections of Backend/new_user.json; test groups are handed out in turn.</summary>
+        /// <summary>
+        /// A new user (with the given id, else a new one) with the starting sections of Backend/new_user.json; test groups are handed out in turn.
+        /// </summary>
         public static ServerUser CreateUser(string userId = null)
         {
             Check();
@@ -148,7 +158,9 @@ namespace Backend
             return Directory.Exists(users) ? Directory.GetDirectories(users).Select(Path.GetFileName).OrderBy(id => id).ToList() : new List<string>();
         }
 
-        /// <summary>Starts a new session of the user; the user's previous session may no longer save.</summary>
+        /// <summary>
+        /// Starts a new session of the user; the user's previous session may no longer save.
+        /// </summary>
         public static string StartSession(string userId)
         {
             var user = RequireUser(userId);
@@ -165,7 +177,9 @@ namespace Backend
             return Read<Dictionary<string, ServerSection>>(UserPath(userId, "data.json"));
         }
 
-        /// <summary>Saves a section if the caller saw its latest revision and its session is the current one; returns the new revision.</summary>
+        /// <summary>
+        /// Saves a section if the caller saw its latest revision and its session is the current one; returns the new revision.
+        /// </summary>
         public static int PutSection(string userId, string sessionId, string key, string json, int baseRevision)
         {
             var user = RequireUser(userId);
@@ -219,7 +233,9 @@ namespace Backend
             return File.Exists(file) ? File.ReadAllLines(file).ToList() : new List<string>();
         }
 
-        /// <summary>Puts a message into the receiver's inbox.</summary>
+        /// <summary>
+        /// Puts a message into the receiver's inbox.
+        /// </summary>
         public static ServerMessage PostMessage(string senderId, string receiverId, string body)
         {
             RequireUser(senderId);
@@ -244,7 +260,9 @@ namespace Backend
             return Read<List<ServerMessage>>(UserPath(userId, "inbox.json"));
         }
 
-        /// <summary>Removes a message from the user's own inbox; false when it is not there.</summary>
+        /// <summary>
+        /// Removes a message from the user's own inbox; false when it is not there.
+        /// </summary>
         public static bool DeleteMessage(string userId, string messageId)
         {
             var inbox = GetInbox(userId);
@@ -253,7 +271,9 @@ namespace Backend
             return removed;
         }
 
-        /// <summary>The user's temporary value under key, or null.</summary>
+        /// <summary>
+        /// The user's temporary value under key, or null.
+        /// </summary>
         public static string GetTmpData(string userId, string key)
         {
             RequireUser(userId);

@@ -5,7 +5,9 @@ using Newtonsoft.Json;
 
 namespace Billing
 {
-    /// <summary>A store product as the store lists it.</summary>
+    /// <summary>
+    /// A store product as the store lists it.
+    /// </summary>
     public class StoreProduct
     {
         public string productId;
@@ -57,7 +59,9 @@ namespace Billing
             return PaidProducts.Remove(productId) ? PurchaseResult.Paid : PurchaseResult.Unpaid;
         }
 
-        /// <summary>For tests only: the next purchase of this product is paid.</summary>
+        /// <summary>
+        /// For tests only: the next purchase of this product is paid.
+        /// </summary>
         public static void MarkNextPurchasePaid(string productId)
         {
             PaidProducts.Add(productId);

@@ -28,10 +28,14 @@ namespace StandIns
         private readonly string _folder;
         private readonly object _lock = new object();
 
-        /// <summary>Base address, e.g. "http://127.0.0.1:40123".</summary>
+        /// <summary>
+        /// Base address, e.g. "http://127.0.0.1:40123".
+        /// </summary>
         public string Url { get; }
 
-        /// <summary>Starts on the given port, or on a free loopback port when port is 0.</summary>
+        /// <summary>
+        /// Starts on the given port, or on a free loopback port when port is 0.
+        /// </summary>
         public ContentServer(string folder, int port = 0)
         {
             _folder = folder;

@@ -7,12 +7,16 @@ namespace DG.Tweening.Core
 {
     public abstract class ABSAnimationComponent : MonoBehaviour
     {
-        /// <summary>The tween the component built from its editor settings (none without them).</summary>
+        /// <summary>
+        /// The tween the component built from its editor settings (none without them).
+        /// </summary>
         [NonSerialized] public Tween tween;
 
         public abstract void DOPlayBackwards();
 
-        /// <summary>Plays the tween back towards its start, where it stops.</summary>
+        /// <summary>
+        /// Plays the tween back towards its start, where it stops.
+        /// </summary>
         internal void PlayTweenBackwards()
         {
             if (tween == null || !tween.active) return;
@@ -29,7 +33,9 @@ namespace DG.Tweening
         public override void DOPlayBackwards() => PlayTweenBackwards();
     }
 
-    /// <summary>A path drawn in the editor: its waypoints (wps).</summary>
+    /// <summary>
+    /// A path drawn in the editor: its waypoints (wps).
+    /// </summary>
     public class DOTweenPath : Core.ABSAnimationComponent
     {
         public List<Vector3> wps = new List<Vector3>();

@@ -64,7 +64,9 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 
-        /// <summary>-1 loops forever; 0 counts as 1.</summary>
+        /// <summary>
+        /// -1 loops forever; 0 counts as 1.
+        /// </summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t.started) return t;
@@ -73,14 +75,18 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>The end value is an offset from the start value (tweeners only).</summary>
+        /// <summary>
+        /// The end value is an offset from the start value (tweeners only).
+        /// </summary>
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
         {
             if (t is Tweener && !t.started) t.isRelative = isRelative;
             return t;
         }
 
-        /// <summary>The duration is a speed (units per second) (tweeners only).</summary>
+        /// <summary>
+        /// The duration is a speed (units per second) (tweeners only).
+        /// </summary>
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween
         {
             if (t is Tweener && !t.started) t.isSpeedBased = isSpeedBased;
@@ -124,7 +130,9 @@ namespace DG.Tweening
             DOTween.Despawn(t);
         }
 
-        /// <summary>Stops the tween where it is; OnComplete runs only with complete = true.</summary>
+        /// <summary>
+        /// Stops the tween where it is; OnComplete runs only with complete = true.
+        /// </summary>
         public static void Kill(this Tween t, bool complete = false)
         {
             if (!t.active || t.isSequenced) return;
@@ -185,7 +193,9 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        /// <summary>Kills the tweens whose target is this component; returns how many.</summary>
+        /// <summary>
+        /// Kills the tweens whose target is this component; returns how many.
+        /// </summary>
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -212,7 +222,9 @@ namespace DG.Tweening
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
             => TweenerCore<Quaternion, Vector3, QuaternionOptions>.Create(() => target.rotation, x => target.rotation = x, endValue, duration, QuaternionPlugin.Instance, target);
 
-        /// <summary>Turns to face towards (read when the tween starts); an axis constraint turns only around that axis.</summary>
+        /// <summary>
+        /// Turns to face towards (read when the tween starts); an axis constraint turns only around that axis.
+        /// </summary>
         public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint = AxisConstraint.None, Vector3? up = null)
         {
             var t = TweenerCore<Quaternion, Vector3, QuaternionOptions>.Create(() => target.rotation, x => target.rotation = x, Vector3.zero, duration, QuaternionPlugin.Instance, target);
@@ -229,7 +241,9 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Moves to endValue while hopping numJumps times; the sequence's ease defaults to DOTween.defaultEaseType.</summary>
+        /// <summary>
+        /// Moves to endValue while hopping numJumps times; the sequence's ease defaults to DOTween.defaultEaseType.
+        /// </summary>
         public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
             var jump = Shortcut.V3(target, () => target.position, x => target.position = x, endValue, duration, AxisConstraint.None, snapping,
@@ -244,7 +258,9 @@ namespace DG.Tweening
                 new ShakePlugin(vibrato, fadeOut)).SetEase(Ease.Linear);
         }
 
-        /// <summary>Moves through the waypoints from the current position; pathMode and gizmoColor do not matter here.</summary>
+        /// <summary>
+        /// Moves through the waypoints from the current position; pathMode and gizmoColor do not matter here.
+        /// </summary>
         public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear,
             PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
             => TweenerCore<Vector3, Path, PathOptions>.Create(() => target.position, x => target.position = x, new Path(pathType, path, resolution), duration, PathPlugin.Instance, target);

@@ -17,7 +17,9 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    /// <summary>Something placed on a sequence's timeline: a tween or a callback.</summary>
+    /// <summary>
+    /// Something placed on a sequence's timeline: a tween or a callback.
+    /// </summary>
     public abstract class ABSSequentiable
     {
         internal float sequencedPosition, sequencedEnd;
@@ -43,9 +45,13 @@ namespace DG.Tweening
 
         internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
 
-        /// <summary>Reads the start values (first time the tween is reached).</summary>
+        /// <summary>
+        /// Reads the start values (first time the tween is reached).
+        /// </summary>
         internal virtual void Startup() { }
-        /// <summary>Applies the tween at time t (0..duration) of one loop.</summary>
+        /// <summary>
+        /// Applies the tween at time t (0..duration) of one loop.
+        /// </summary>
         internal abstract void Render(float t, bool callbacks);
         internal virtual void OnLoopRestart() { }
 
@@ -99,7 +105,9 @@ namespace DG.Tweening
             Render(backwards ? duration - pos : pos, callbacks);
         }
 
-        /// <summary>Back to the start of the first loop, values included, without callbacks.</summary>
+        /// <summary>
+        /// Back to the start of the first loop, values included, without callbacks.
+        /// </summary>
         internal void Rewind()
         {
             if (!started) return;
@@ -110,7 +118,9 @@ namespace DG.Tweening
             isComplete = false;
         }
 
-        /// <summary>Position in the current loop as 0..1, counting backwards on a Yoyo's return.</summary>
+        /// <summary>
+        /// Position in the current loop as 0..1, counting backwards on a Yoyo's return.
+        /// </summary>
         internal float DirectionalPercentage()
         {
             if (duration <= 0f) return isComplete ? 1f : 0f;
@@ -177,7 +187,9 @@ namespace DG.Tweening
             child.Goto(t >= child.sequencedEnd ? float.MaxValue : t - child.sequencedPosition, callbacks);
         }
 
-        /// <summary>A Restart loop begins again: children go back to their start, last first.</summary>
+        /// <summary>
+        /// A Restart loop begins again: children go back to their start, last first.
+        /// </summary>
         internal override void OnLoopRestart()
         {
             for (int i = items.Count - 1; i >= 0; i--)
@@ -192,7 +204,9 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>The eases with their usual formulas; t and the result run 0..1 (Back overshoots).</summary>
+    /// <summary>
+    /// The eases with their usual formulas; t and the result run 0..1 (Back overshoots).
+    /// </summary>
     internal static class EaseManager
     {
         private const float BackOvershoot = 1.70158f;
@@ -219,7 +233,9 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>Hidden object whose Update advances the tweens each frame by the scaled frame time.</summary>
+    /// <summary>
+    /// Hidden object whose Update advances the tweens each frame by the scaled frame time.
+    /// </summary>
     internal sealed class DOTweenComponent : MonoBehaviour
     {
         private void Update() => DOTween.Update(Time.deltaTime);
@@ -249,7 +265,9 @@ namespace DG.Tweening
             tweens.Add(t);
         }
 
-        /// <summary>Tween callbacks run inside try/catch: an exception is logged and the tweens go on.</summary>
+        /// <summary>
+        /// Tween callbacks run inside try/catch: an exception is logged and the tweens go on.
+        /// </summary>
         internal static void Invoke(TweenCallback callback)
         {
             if (callback == null) return;
@@ -307,7 +325,9 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
             => TweenerCore<Vector3, Vector3, VectorOptions>.Create(getter, setter, endValue, duration, Plugins.Vector3Plugin.Instance);
 
-        /// <summary>Kills the running tweens whose target is targetOrId; returns how many.</summary>
+        /// <summary>
+        /// Kills the running tweens whose target is targetOrId; returns how many.
+        /// </summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null) return 0;
@@ -324,7 +344,9 @@ namespace DG.Tweening
             return count;
         }
 
-        /// <summary>Kills every tween without callbacks.</summary>
+        /// <summary>
+        /// Kills every tween without callbacks.
+        /// </summary>
         public static void Clear(bool destroy = false)
         {
             foreach (var t in tweens.ToArray()) Despawn(t);
@@ -332,7 +354,9 @@ namespace DG.Tweening
             if (destroy) defaultEaseType = Ease.OutQuad;
         }
 
-        /// <summary>Only a memory hint in DOTween; here it sizes the tween list.</summary>
+        /// <summary>
+        /// Only a memory hint in DOTween; here it sizes the tween list.
+        /// </summary>
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity)
         {
             tweens.Capacity = Math.Max(tweens.Count, tweenersCapacity + sequencesCapacity);

@@ -30,7 +30,9 @@ namespace DG.Tweening.Core
             return t;
         }
 
-        /// <summary>Reads the start value; a relative end is added to it; a speed-based duration is a speed.</summary>
+        /// <summary>
+        /// Reads the start value; a relative end is added to it; a speed-based duration is a speed.
+        /// </summary>
         internal override void Startup()
         {
             if (endValueAtStartup != null) endValue = endValueAtStartup();
@@ -105,7 +107,9 @@ namespace DG.Tweening.Plugins.Core.PathCore
             return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t2 + (3f * p1 - p0 - 3f * p2 + p3) * t3);
         }
 
-        /// <summary>The point at fraction f (0..1) of the path's length.</summary>
+        /// <summary>
+        /// The point at fraction f (0..1) of the path's length.
+        /// </summary>
         internal Vector3 PointAt(float f)
         {
             if (points.Count == 1 || length <= 0f) return points[points.Count - 1];
@@ -122,7 +126,9 @@ namespace DG.Tweening.Plugins
 {
     using DG.Tweening.Core;
 
-    /// <summary>How one kind of value starts, how far it goes and where it is at eased fraction f.</summary>
+    /// <summary>
+    /// How one kind of value starts, how far it goes and where it is at eased fraction f.
+    /// </summary>
     internal abstract class TweenPlugin<T1, T2, TO> where TO : struct, IPlugOptions
     {
         internal abstract void Setup(TweenerCore<T1, T2, TO> t);
@@ -180,7 +186,9 @@ namespace DG.Tweening.Plugins
                 default: return c.magnitude;
             }
         }
-        /// <summary>With an axis constraint only that axis moves; the others keep their current value.</summary>
+        /// <summary>
+        /// With an axis constraint only that axis moves; the others keep their current value.
+        /// </summary>
         internal override Vector3 Evaluate(TweenerCore<Vector3, Vector3, VectorOptions> t, float f)
         {
             var o = t.plugOptions;
@@ -234,7 +242,9 @@ namespace DG.Tweening.Plugins
             var c = t.changeValue;
             return t.plugOptions.alphaOnly ? Math.Abs(c.a) : (float)Math.Sqrt(c.r * c.r + c.g * c.g + c.b * c.b + c.a * c.a);
         }
-        /// <summary>A fade (alphaOnly) moves only the alpha; the other channels keep their current value.</summary>
+        /// <summary>
+        /// A fade (alphaOnly) moves only the alpha; the other channels keep their current value.
+        /// </summary>
         internal override Color Evaluate(TweenerCore<Color, Color, ColorOptions> t, float f)
         {
             if (!t.plugOptions.alphaOnly) return t.startValue + t.changeValue * f;
@@ -244,7 +254,9 @@ namespace DG.Tweening.Plugins
         }
     }
 
-    /// <summary>Rotation by euler angles, each axis the short way round (RotateMode.Fast).</summary>
+    /// <summary>
+    /// Rotation by euler angles, each axis the short way round (RotateMode.Fast).
+    /// </summary>
     internal sealed class QuaternionPlugin : TweenPlugin<Quaternion, Vector3, QuaternionOptions>
     {
         internal static readonly QuaternionPlugin Instance = new QuaternionPlugin();
@@ -269,7 +281,9 @@ namespace DG.Tweening.Plugins
             t.startValue = t.changeValue = t.endValue;
         }
         internal override float Distance(TweenerCore<Vector3, Path, PathOptions> t) => t.endValue.length;
-        /// <summary>Locked position axes keep their current value.</summary>
+        /// <summary>
+        /// Locked position axes keep their current value.
+        /// </summary>
         internal override Vector3 Evaluate(TweenerCore<Vector3, Path, PathOptions> t, float f)
         {
             var p = t.endValue.PointAt(f);
@@ -285,7 +299,9 @@ namespace DG.Tweening.Plugins
         }
     }
 
-    /// <summary>Moves straight from the start to the end while hopping numJumps times jumpPower high.</summary>
+    /// <summary>
+    /// Moves straight from the start to the end while hopping numJumps times jumpPower high.
+    /// </summary>
     internal sealed class JumpPlugin : Vector3Plugin
     {
         private readonly float jumpPower;
@@ -301,7 +317,9 @@ namespace DG.Tweening.Plugins
         }
     }
 
-    /// <summary>Random offsets within strength, vibrato per second, fading out to the start position.</summary>
+    /// <summary>
+    /// Random offsets within strength, vibrato per second, fading out to the start position.
+    /// </summary>
     internal sealed class ShakePlugin : Vector3Plugin
     {
         private static readonly System.Random random = new System.Random();

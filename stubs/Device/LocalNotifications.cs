@@ -15,7 +15,9 @@ namespace Device
         public DateTime FireTime;
     }
 
-    /// <summary>The device shows nothing: it keeps what was scheduled until it is cancelled.</summary>
+    /// <summary>
+    /// The device shows nothing: it keeps what was scheduled until it is cancelled.
+    /// </summary>
     public static class LocalNotifications
     {
         static string FilePath => Path.Combine(Application.persistentDataPath, "LocalNotifications.json");

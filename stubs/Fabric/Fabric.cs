@@ -29,7 +29,9 @@ namespace Fabric.Crashlytics
 
         public static void SetUserIdentifier(string identifier) { UserIdentifier = identifier; }
 
-        /// <summary>Forces a crash: throws, as the native crash would end the running code.</summary>
+        /// <summary>
+        /// Forces a crash: throws, as the native crash would end the running code.
+        /// </summary>
         public static void Crash()
         {
             throw new InvalidOperationException("Crashlytics.Crash(): forced crash");

@@ -15,7 +15,9 @@ namespace RSG
         void Done(Action onResolved);
     }
 
-    /// <summary>Handlers run synchronously when the promise settles, or at once if it already has.</summary>
+    /// <summary>
+    /// Handlers run synchronously when the promise settles, or at once if it already has.
+    /// </summary>
     public class Promise : IPromise
     {
         private readonly List<Action> _resolveHandlers = new List<Action>();
@@ -92,7 +94,9 @@ namespace RSG
             return result;
         }
 
-        /// <summary>Ends a chain: a rejection nobody caught is logged as an unhandled exception.</summary>
+        /// <summary>
+        /// Ends a chain: a rejection nobody caught is logged as an unhandled exception.
+        /// </summary>
         public void Done(Action onResolved)
         {
             Then(onResolved).Catch(ex => UnityEngine.Debug.LogException(ex));
@@ -112,7 +116,9 @@ namespace RSG
             return p;
         }
 
-        /// <summary>Resolves when every promise has resolved (at once for none); rejects with the first rejection.</summary>
+        /// <summary>
+        /// Resolves when every promise has resolved (at once for none); rejects with the first rejection.
+        /// </summary>
         public static IPromise All(IEnumerable<IPromise> promises)
         {
             var list = promises.ToList();

@@ -15,7 +15,9 @@ public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IS
         values = new List<TValue>(Values);
     }
 
-    /// <summary>Rebuilds the dictionary from the lists; a null or repeated key is skipped.</summary>
+    /// <summary>
+    /// Rebuilds the dictionary from the lists; a null or repeated key is skipped.
+    /// </summary>
     public void OnAfterDeserialize()
     {
         Clear();

@@ -19,7 +19,9 @@ namespace SignIn
         public const string UserVariable = "GAME_SIGNIN_USER";
         private const string SessionKey = "SignInAccount";
 
-        /// <summary>The sign-in dialog: the named account, now signed in on this device; null when nobody signs in.</summary>
+        /// <summary>
+        /// The sign-in dialog: the named account, now signed in on this device; null when nobody signs in.
+        /// </summary>
         public static SignInAccount LogIn()
         {
             var name = Environment.GetEnvironmentVariable(UserVariable);
@@ -33,7 +35,9 @@ namespace SignIn
             return GetAccount(name);
         }
 
-        /// <summary>The account still signed in on this device (no dialog), or null.</summary>
+        /// <summary>
+        /// The account still signed in on this device (no dialog), or null.
+        /// </summary>
         public static SignInAccount CurrentAccount
         {
             get
@@ -49,13 +53,17 @@ namespace SignIn
             PlayerPrefs.Save();
         }
 
-        /// <summary>The public profile of an account (a local user's account is named after the user).</summary>
+        /// <summary>
+        /// The public profile of an account (a local user's account is named after the user).
+        /// </summary>
         public static SignInAccount GetAccount(string id)
         {
             return new SignInAccount { Id = id, Name = id };
         }
 
-        /// <summary>The account's profile picture: a plain picture in a colour of its own.</summary>
+        /// <summary>
+        /// The account's profile picture: a plain picture in a colour of its own.
+        /// </summary>
         public static Texture2D GetPicture(string id, int width, int height, TextureFormat format)
         {
             uint hash = 17;

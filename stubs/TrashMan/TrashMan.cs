@@ -2,7 +2,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Pooled instances of one prefab: despawned ones wait inactive under the TrashMan object.</summary>
+/// <summary>
+/// Pooled instances of one prefab: despawned ones wait inactive under the TrashMan object.
+/// </summary>
 public class TrashManRecycleBin
 {
     public GameObject prefab;
@@ -10,13 +12,17 @@ public class TrashManRecycleBin
 
     internal readonly Stack<GameObject> pooled = new Stack<GameObject>();
 
-    /// <summary>Creates instancesToPreallocate pooled instances.</summary>
+    /// <summary>
+    /// Creates instancesToPreallocate pooled instances.
+    /// </summary>
     public void initialize()
     {
         for (int i = 0; i < instancesToPreallocate; i++) pooled.Push(TrashMan.CreateInstance(this));
     }
 
-    /// <summary>Forgets the pooled instances, destroying them if asked; instances in use stay managed.</summary>
+    /// <summary>
+    /// Forgets the pooled instances, destroying them if asked; instances in use stay managed.
+    /// </summary>
     public void clearBin(bool shouldDestroyAllManagedObjects)
     {
         while (pooled.Count > 0)
@@ -62,7 +68,9 @@ public class TrashMan : MonoBehaviour
         return go;
     }
 
-    /// <summary>Adds a bin for its prefab and preallocates its instances.</summary>
+    /// <summary>
+    /// Adds a bin for its prefab and preallocates its instances.
+    /// </summary>
     public static void manageRecycleBin(TrashManRecycleBin recycleBin)
     {
         if (recycleBin.prefab == null || recycleBinForGameObject(recycleBin.prefab) != null) return;
@@ -70,7 +78,9 @@ public class TrashMan : MonoBehaviour
         recycleBin.initialize();
     }
 
-    /// <summary>A pooled instance of go (a new one when none waits), active at position/rotation.</summary>
+    /// <summary>
+    /// A pooled instance of go (a new one when none waits), active at position/rotation.
+    /// </summary>
     public static GameObject spawn(GameObject go, Vector3? position = null, Quaternion? rotation = null)
     {
         var bin = recycleBinForGameObject(go);
@@ -87,7 +97,9 @@ public class TrashMan : MonoBehaviour
         return instance;
     }
 
-    /// <summary>Deactivates a spawned instance and keeps it for the next spawn; other objects are destroyed.</summary>
+    /// <summary>
+    /// Deactivates a spawned instance and keeps it for the next spawn; other objects are destroyed.
+    /// </summary>
     public static void despawn(GameObject go)
     {
         if (go == null) return;

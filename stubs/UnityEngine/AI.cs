@@ -16,7 +16,9 @@ namespace UnityEngine.AI
         public NavMeshData navMeshData { get; set; }
     }
 
-    /// <summary>Walks its transform in a straight line toward the destination at its speed, every frame, until within the stopping distance.</summary>
+    /// <summary>
+    /// Walks its transform in a straight line toward the destination at its speed, every frame, until within the stopping distance.
+    /// </summary>
     public sealed class NavMeshAgent : Behaviour, ITicking
     {
         [NonSerialized] Vector3 m_destination;
@@ -31,7 +33,9 @@ namespace UnityEngine.AI
         public bool pathPending => false;
         public bool hasPath => m_hasPath;
         public NavMeshPathStatus pathStatus => m_hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
-        /// <summary>Arrived (within float error of its stopping point), it reports no more than the stopping distance, as an agent brakes inside it.</summary>
+        /// <summary>
+        /// Arrived (within float error of its stopping point), it reports no more than the stopping distance, as an agent brakes inside it.
+        /// </summary>
         public float remainingDistance
         {
             get

@@ -33,7 +33,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool keepAnimatorControllerStateOnDisable { get; set; }
-        /// <summary>A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.</summary>
+        /// <summary>
+        /// A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.
+        /// </summary>
         internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
 
@@ -71,7 +73,9 @@ namespace UnityEngine
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
         public void SetTrigger(string name) => m_triggers.Add(Key(name));
         public void ResetTrigger(string name) => m_triggers.Remove(StringToHash(name));
-        /// <summary>Whether SetTrigger was called for it and it was not reset since (no transition consumes triggers here).</summary>
+        /// <summary>
+        /// Whether SetTrigger was called for it and it was not reset since (no transition consumes triggers here).
+        /// </summary>
         public bool IsTriggerSet(string name) => m_triggers.Contains(StringToHash(name));
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);

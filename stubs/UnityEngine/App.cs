@@ -74,10 +74,14 @@ namespace UnityEngine
                 return Enum.TryParse(name, out SystemLanguage language) ? language : SystemLanguage.Unknown;
             }
         }
-        /// <summary>The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest version the game ships a save patch for).</summary>
+        /// <summary>
+        /// The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest version the game ships a save patch for).
+        /// </summary>
         public static string version => Environment.GetEnvironmentVariable("GAME_VERSION") is string v && v.Length > 0 ? v : "1.2.0";
         public static string identifier => "com.example.cafegame";
-        /// <summary>Records the address (no browser here) and logs it.</summary>
+        /// <summary>
+        /// Records the address (no browser here) and logs it.
+        /// </summary>
         public static void OpenURL(string url) { s_openedUrls.Add(url); Debug.Log("Application.OpenURL: " + url); }
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
@@ -200,7 +204,9 @@ namespace UnityEngine
         Mouse0 = 323,
     }
 
-    /// <summary>Input as the host feeds it: one mouse (button 0) pressed on named objects, keys pressed for a frame. No touches.</summary>
+    /// <summary>
+    /// Input as the host feeds it: one mouse (button 0) pressed on named objects, keys pressed for a frame. No touches.
+    /// </summary>
     public static class Input
     {
         static bool s_held, s_downPending, s_upPending, s_down, s_up;

@@ -19,7 +19,9 @@ namespace UnityEngine.Events
         internal void Add(Delegate d) { if (d != null) (m_calls ??= new List<Delegate>()).Add(d); }
         internal Delegate[] Calls => (m_persistent ?? new List<Delegate>()).Concat(m_calls ?? new List<Delegate>()).ToArray();
         public void RemoveAllListeners() => m_calls?.Clear();
-        /// <summary>A copy for an Instantiate: the editor's listeners, each on the clone's copy of its target object.</summary>
+        /// <summary>
+        /// A copy for an Instantiate: the editor's listeners, each on the clone's copy of its target object.
+        /// </summary>
         internal UnityEventBase Clone(Func<Object, Object> remap)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -48,7 +50,9 @@ namespace UnityEditor.Events
 {
     using UnityEngine.Events;
 
-    /// <summary>The editor's way to wire an event in a prefab or scene (the host builds them): a listener that stays with copies.</summary>
+    /// <summary>
+    /// The editor's way to wire an event in a prefab or scene (the host builds them): a listener that stays with copies.
+    /// </summary>
     public static class UnityEventTools
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => (unityEvent.m_persistent ??= new List<Delegate>()).Add(call);
@@ -182,7 +186,9 @@ namespace UnityEngine.EventSystems
             }
             finally { alreadySelecting = false; }
         }
-        /// <summary>True while a UI click by the host is in progress and during the frame after it.</summary>
+        /// <summary>
+        /// True while a UI click by the host is in progress and during the frame after it.
+        /// </summary>
         public bool IsPointerOverGameObject() => Pointer.OverUI;
         public bool IsPointerOverGameObject(int pointerId) => Pointer.OverUI;
         internal static void Reset() => s_current = null;

@@ -81,7 +81,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>PlayerPrefs in PlayerPrefs.json under Application.persistentDataPath, written on each change.</summary>
+    /// <summary>
+    /// PlayerPrefs in PlayerPrefs.json under Application.persistentDataPath, written on each change.
+    /// </summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, object> s_values;

@@ -36,11 +36,17 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
         public static GameObject CreatePrefab(string name, params Type[] components) => Assets.CreatePrefab(name, false, components);
-        /// <summary>Fills a prefab asset's placeholders now (otherwise its first Instantiate does).</summary>
+        /// <summary>
+        /// Fills a prefab asset's placeholders now (otherwise its first Instantiate does).
+        /// </summary>
         public static void FillPlaceholders(GameObject prefab) { if (prefab.IsPrefabAsset) Placeholders.FillTree(prefab); }
-        /// <summary>The content of the prefab file at a Resources path (without extension): Resources.Load gives what build makes (once per Reset) instead of a blank placeholder.</summary>
+        /// <summary>
+        /// The content of the prefab file at a Resources path (without extension): Resources.Load gives what build makes (once per Reset) instead of a blank placeholder.
+        /// </summary>
         public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.s_content[resourcesPath] = build;
-        /// <summary>An animator controller asset holding these clips; an Animator's state plays the clip of its name.</summary>
+        /// <summary>
+        /// An animator controller asset holding these clips; an Animator's state plays the clip of its name.
+        /// </summary>
         public static RuntimeAnimatorController CreateAnimatorController(params AnimationClip[] clips)
         {
             var controller = new RuntimeAnimatorController();
@@ -72,21 +78,31 @@ namespace UnityEngine
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
-        /// <summary>Mouse button pressed (0 left, 1 right) over a scene object: OnMouseDown now, OnMouseOver and (while held) OnMouseDrag each frame.</summary>
+        /// <summary>
+        /// Mouse button pressed (0 left, 1 right) over a scene object: OnMouseDown now, OnMouseOver and (while held) OnMouseDrag each frame.
+        /// </summary>
         public static void MouseDown(GameObject target, int button = 0) => Input.MouseDown(target, button);
         public static void MouseMove(Vector3 screenPosition) => Input.MouseMove(screenPosition);
-        /// <summary>The pointer moves onto another object (pressed or not): OnMouseOver goes to it each frame; OnMouseDrag stays with the pressed one.</summary>
+        /// <summary>
+        /// The pointer moves onto another object (pressed or not): OnMouseOver goes to it each frame; OnMouseDrag stays with the pressed one.
+        /// </summary>
         public static void MouseOver(GameObject target) => Input.MouseOver(target);
         public static void MouseUp() => Input.MouseUp();
-        /// <summary>Whether the object's behaviours and those of its parents that run have had their Start (a shown object may not have yet).</summary>
+        /// <summary>
+        /// Whether the object's behaviours and those of its parents that run have had their Start (a shown object may not have yet).
+        /// </summary>
         public static bool Started(GameObject go)
         {
             foreach (var b in go.GetComponentsInParent<MonoBehaviour>()) if (b.ActiveAndEnabled && !b.m_started) return false;
             return true;
         }
-        /// <summary>Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one after).</summary>
+        /// <summary>
+        /// Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one after).
+        /// </summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
-        /// <summary>Sends OnApplicationFocus(!paused) and OnApplicationPause(paused) to every behaviour, as a phone does when the app goes to the background.</summary>
+        /// <summary>
+        /// Sends OnApplicationFocus(!paused) and OnApplicationPause(paused) to every behaviour, as a phone does when the app goes to the background.
+        /// </summary>
         public static void Pause(bool paused)
         {
             Runtime.Broadcast(m => m.OnApplicationFocus, !paused); Application.RaiseFocus(!paused);

@@ -156,7 +156,9 @@ namespace UnityEngine
         public float distance { get; set; }
     }
 
-    /// <summary>Ray and sphere queries against the world bounds of active, enabled colliders (no rigid body simulation).</summary>
+    /// <summary>
+    /// Ray and sphere queries against the world bounds of active, enabled colliders (no rigid body simulation).
+    /// </summary>
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5, AllLayers = -1;
@@ -191,7 +193,9 @@ namespace UnityEngine
         public static bool pause { get; set; }
     }
 
-    /// <summary>Keeps its clip and settings; "plays" for the clip's length in game time (the clips here are blank).</summary>
+    /// <summary>
+    /// Keeps its clip and settings; "plays" for the clip's length in game time (the clips here are blank).
+    /// </summary>
     public sealed class AudioSource : AudioBehaviour
     {
         [NonSerialized] bool m_playing, m_paused;
@@ -216,7 +220,9 @@ namespace UnityEngine
     public enum ParticleSystemStopBehavior { StopEmitting }
     public enum ParticleSystemCurveMode { Constant}
 
-    /// <summary>No particles are drawn: a system keeps its settings and is alive while playing (and for the start lifetime after emission ends).</summary>
+    /// <summary>
+    /// No particles are drawn: a system keeps its settings and is alive while playing (and for the start lifetime after emission ends).
+    /// </summary>
     public sealed class ParticleSystem : Component, ITicking
     {
         public struct MinMaxCurve

@@ -60,7 +60,9 @@ namespace UnityEngine
         public bool generateOutOfBounds;
     }
 
-    /// <summary>Text measuring without glyphs: each character is half the font size wide, a line is the font size high.</summary>
+    /// <summary>
+    /// Text measuring without glyphs: each character is half the font size wide, a line is the font size high.
+    /// </summary>
     public sealed class TextGenerator : IDisposable
     {
         public TextGenerator() { }
@@ -342,7 +344,9 @@ namespace UnityEngine.UI
             if (notify) m_OnValueChanged.Invoke(value);
         }
         public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
-        /// <summary>Ends editing: fires onEndEdit with the text, as Unity does when the field loses focus.</summary>
+        /// <summary>
+        /// Ends editing: fires onEndEdit with the text, as Unity does when the field loses focus.
+        /// </summary>
         public void DeactivateInputField() { if (!isFocused) return; isFocused = false; m_OnEndEdit.Invoke(m_Text); }
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }

@@ -11,7 +11,9 @@ namespace Zenject
         internal readonly Binding Binding;
         internal NonLazyBinder(Binding binding) { Binding = binding; }
 
-        /// <summary>The binding is resolved when its context starts, after all installers ran.</summary>
+        /// <summary>
+        /// The binding is resolved when its context starts, after all installers ran.
+        /// </summary>
         public void NonLazy() => Binding.NonLazy = true;
     }
 
@@ -24,7 +26,9 @@ namespace Zenject
     {
         internal ConditionCopyNonLazyBinder(Binding binding) : base(binding) { }
 
-        /// <summary>The binding only serves objects of type T (or derived from it).</summary>
+        /// <summary>
+        /// The binding only serves objects of type T (or derived from it).
+        /// </summary>
         public CopyNonLazyBinder WhenInjectedInto<T>()
         {
             Binding.Condition = context => context.ObjectType != null && typeof(T).IsAssignableFrom(context.ObjectType);
@@ -36,7 +40,9 @@ namespace Zenject
     {
         internal ArgConditionCopyNonLazyBinder(Binding binding) : base(binding) { }
 
-        /// <summary>Values handed, matched by type and each used once, to constructor parameters and injected members.</summary>
+        /// <summary>
+        /// Values handed, matched by type and each used once, to constructor parameters and injected members.
+        /// </summary>
         public ConditionCopyNonLazyBinder WithArguments(params object[] args)
         {
             Binding.Args = args;
@@ -48,14 +54,18 @@ namespace Zenject
     {
         internal ScopeArgConditionCopyNonLazyBinder(Binding binding) : base(binding) { }
 
-        /// <summary>One instance for the binding, shared by all its contracts.</summary>
+        /// <summary>
+        /// One instance for the binding, shared by all its contracts.
+        /// </summary>
         public ArgConditionCopyNonLazyBinder AsSingle()
         {
             Binding.Single = true;
             return this;
         }
 
-        /// <summary>A new instance for every request (also the default when no scope is given).</summary>
+        /// <summary>
+        /// A new instance for every request (also the default when no scope is given).
+        /// </summary>
         public ArgConditionCopyNonLazyBinder AsTransient()
         {
             Binding.Single = false;
@@ -72,7 +82,9 @@ namespace Zenject
     {
         internal FromBinder(Binding binding) : base(binding) { }
 
-        /// <summary>Constructed by the container (the default).</summary>
+        /// <summary>
+        /// Constructed by the container (the default).
+        /// </summary>
         public ScopeArgConditionCopyNonLazyBinder FromNew() => Use(From.New);
 
         public ScopeArgConditionCopyNonLazyBinder FromNewComponentOnNewGameObject() => Use(From.NewComponent);
@@ -105,7 +117,9 @@ namespace Zenject
             return Use(From.Method);
         }
 
-        /// <summary>The first component of the type (passing the predicate) in the context's scene, looked up on each resolve unless AsSingle.</summary>
+        /// <summary>
+        /// The first component of the type (passing the predicate) in the context's scene, looked up on each resolve unless AsSingle.
+        /// </summary>
         public ScopeArgConditionCopyNonLazyBinder FromComponentInHierarchy(Func<TContract, bool> predicate = null, bool includeInactive = false)
         {
             Binding.Filter = predicate == null ? null : component => predicate((TContract)component);
@@ -141,7 +155,9 @@ namespace Zenject
     {
         readonly List<Func<Type, bool>> _filters = new List<Func<Type, bool>>();
 
-        /// <summary>Every non-abstract class deriving from T (T itself excluded).</summary>
+        /// <summary>
+        /// Every non-abstract class deriving from T (T itself excluded).
+        /// </summary>
         public ConventionFilterTypesBinder DerivingFrom<T>()
         {
             _filters.Add(t => t != typeof(T) && typeof(T).IsAssignableFrom(t));

@@ -39,7 +39,9 @@ namespace Zenject
 
     public abstract class ScriptableObjectInstaller<TDerived> : ScriptableObjectInstaller { }
 
-    /// <summary>Scene content: binds each listed component by its own type in the scene's container, with Identifier (if not empty) as id.</summary>
+    /// <summary>
+    /// Scene content: binds each listed component by its own type in the scene's container, with Identifier (if not empty) as id.
+    /// </summary>
     public class ZenjectBinding : MonoBehaviour
     {
         public Component[] Components = new Component[0];

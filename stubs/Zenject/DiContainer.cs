@@ -12,7 +12,9 @@ namespace Zenject
                     AttributeTargets.Constructor | AttributeTargets.Parameter)]
     public class InjectAttribute : Attribute
     {
-        /// <summary>Matched against the id a binding was given (bindings without id match only requests without id).</summary>
+        /// <summary>
+        /// Matched against the id a binding was given (bindings without id match only requests without id).
+        /// </summary>
         public object Id { get; set; }
     }
 
@@ -21,16 +23,24 @@ namespace Zenject
         public ZenjectException(string message) : base(message) { }
     }
 
-    /// <summary>Handed to FromMethod methods and binding conditions.</summary>
+    /// <summary>
+    /// Handed to FromMethod methods and binding conditions.
+    /// </summary>
     public class InjectContext
     {
-        /// <summary>The container that holds the binding being resolved.</summary>
+        /// <summary>
+        /// The container that holds the binding being resolved.
+        /// </summary>
         public DiContainer Container { get; internal set; }
-        /// <summary>The type being injected into; null for Resolve, NonLazy and Initialize.</summary>
+        /// <summary>
+        /// The type being injected into; null for Resolve, NonLazy and Initialize.
+        /// </summary>
         public Type ObjectType { get; internal set; }
     }
 
-    /// <summary>What the container injects into a type: constructor, [Inject] fields/properties and methods (base class first, private too).</summary>
+    /// <summary>
+    /// What the container injects into a type: constructor, [Inject] fields/properties and methods (base class first, private too).
+    /// </summary>
     public class InjectTypeInfo
     {
         public readonly Type Type;
@@ -78,10 +88,14 @@ namespace Zenject
 
     internal enum From { New, Instance, Method, NewComponent, Hierarchy }
 
-    /// <summary>One Bind… statement: its contracts, how the value is made, scope, id, condition and arguments.</summary>
+    /// <summary>
+    /// One Bind… statement: its contracts, how the value is made, scope, id, condition and arguments.
+    /// </summary>
     internal class Binding
     {
-        /// <summary>FromMethod singles being made right now; DiContainer.Inject publishes their instance early (cycles).</summary>
+        /// <summary>
+        /// FromMethod singles being made right now; DiContainer.Inject publishes their instance early (cycles).
+        /// </summary>
         internal static readonly List<(Binding Binding, Type Concrete)> MethodsRunning = new List<(Binding, Type)>();
 
         internal readonly DiContainer Owner;
@@ -142,7 +156,9 @@ namespace Zenject
             }
         }
 
-        /// <summary>Called right after New/NewComponent made the object, before its members are injected, so cycles through fields work.</summary>
+        /// <summary>
+        /// Called right after New/NewComponent made the object, before its members are injected, so cycles through fields work.
+        /// </summary>
         internal void Made(Type concrete, object value)
         {
             if (Single) Singles[concrete] = value;
@@ -178,7 +194,9 @@ namespace Zenject
         public ConcreteIdBinderGeneric<TContract> Bind<TContract>() =>
             new ConcreteIdBinderGeneric<TContract>(Add(new Binding(this, new[] { typeof(TContract) }, typeof(TContract))));
 
-        /// <summary>Convention binding: every selected type is bound to itself.</summary>
+        /// <summary>
+        /// Convention binding: every selected type is bound to itself.
+        /// </summary>
         public FromBinderNonGeneric Bind(Action<ConventionSelectTypesBinder> generator)
         {
             var select = new ConventionSelectTypesBinder();
@@ -186,14 +204,18 @@ namespace Zenject
             return new FromBinderNonGeneric(Add(new Binding(this, select.Filter.Types(), null)));
         }
 
-        /// <summary>Binds T and every interface it implements; all of them share the binding's one instance.</summary>
+        /// <summary>
+        /// Binds T and every interface it implements; all of them share the binding's one instance.
+        /// </summary>
         public FromBinderNonGeneric BindInterfacesAndSelfTo<T>() =>
             new FromBinderNonGeneric(Add(new Binding(this, new[] { typeof(T) }.Concat(typeof(T).GetInterfaces()), typeof(T))));
 
         public IdScopeConditionCopyNonLazyBinder BindInstance<TContract>(TContract instance) =>
             new IdScopeConditionCopyNonLazyBinder(Add(new Binding(this, new[] { typeof(TContract) }, typeof(TContract)) { Kind = From.Instance, Instance = instance }));
 
-        /// <summary>A signal is one instance per container that declares it, made (and injected) when first asked for.</summary>
+        /// <summary>
+        /// A signal is one instance per container that declares it, made (and injected) when first asked for.
+        /// </summary>
         public ConditionCopyNonLazyBinder DeclareSignal<TSignal>() =>
             new ConditionCopyNonLazyBinder(Add(new Binding(this, new[] { typeof(TSignal) }, typeof(TSignal)) { Single = true }));
 
@@ -208,7 +230,9 @@ namespace Zenject
 
         Binding AddFactory(Type factory, Type value) => Add(new Binding(this, new[] { factory }, factory) { Single = true, FactoryValue = value });
 
-        /// <summary>Makes the installer (injected), hands it this container and runs its InstallBindings.</summary>
+        /// <summary>
+        /// Makes the installer (injected), hands it this container and runs its InstallBindings.
+        /// </summary>
         public void Install<TInstaller>() where TInstaller : InstallerBase
         {
             var installer = (TInstaller)Instantiate(typeof(TInstaller), Array.Empty<object>(), null);
@@ -218,7 +242,9 @@ namespace Zenject
 
         public object Resolve(Type contractType) => Resolve(contractType, null, null);
 
-        /// <summary>Injects the [Inject] fields, properties and methods of an existing object.</summary>
+        /// <summary>
+        /// Injects the [Inject] fields, properties and methods of an existing object.
+        /// </summary>
         public void Inject(object injectable)
         {
             foreach (var (binding, concrete) in Binding.MethodsRunning.ToArray())
@@ -226,7 +252,9 @@ namespace Zenject
             InjectMembers(injectable, new List<object>());
         }
 
-        /// <summary>Injects every MonoBehaviour on the object and its children, inactive ones too.</summary>
+        /// <summary>
+        /// Injects every MonoBehaviour on the object and its children, inactive ones too.
+        /// </summary>
         public void InjectGameObject(GameObject gameObject)
         {
             foreach (var behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true)) Inject(behaviour);
@@ -276,7 +304,9 @@ namespace Zenject
         static string IdText(object id) => id == null ? "" : $" with id '{id}'";
         static string IntoText(Type objectType) => objectType == null ? "" : $" while injecting into '{objectType}'";
 
-        /// <summary>Resolves one value: a WithArguments value of a matching type first (each used once), else a binding.</summary>
+        /// <summary>
+        /// Resolves one value: a WithArguments value of a matching type first (each used once), else a binding.
+        /// </summary>
         object Value(Type type, object id, Type objectType, List<object> args)
         {
             var index = id == null ? args.FindIndex(a => a != null && type.IsInstanceOfType(a)) : -1;
@@ -303,7 +333,9 @@ namespace Zenject
         object[] Parameters(MethodBase method, Type type, List<object> args) =>
             method.GetParameters().Select(p => Value(p.ParameterType, p.GetCustomAttribute<InjectAttribute>()?.Id, type, args)).ToArray();
 
-        /// <summary>FromNew: constructor injection (the [Inject] constructor, else the public one with fewest parameters), then members.</summary>
+        /// <summary>
+        /// FromNew: constructor injection (the [Inject] constructor, else the public one with fewest parameters), then members.
+        /// </summary>
         internal object Instantiate(Type concrete, object[] args, Binding binding)
         {
             if (typeof(Component).IsAssignableFrom(concrete))
@@ -322,7 +354,9 @@ namespace Zenject
             return value;
         }
 
-        /// <summary>A new GameObject named after the type, created inactive, the component added and injected, then activated.</summary>
+        /// <summary>
+        /// A new GameObject named after the type, created inactive, the component added and injected, then activated.
+        /// </summary>
         internal object NewComponent(Type concrete, object[] args, Binding binding)
         {
             if (!typeof(Component).IsAssignableFrom(concrete) || concrete.IsAbstract)
@@ -337,7 +371,9 @@ namespace Zenject
             return component;
         }
 
-        /// <summary>FromComponentInHierarchy: the first matching component under the roots of the context's scene (else the active scene).</summary>
+        /// <summary>
+        /// FromComponentInHierarchy: the first matching component under the roots of the context's scene (else the active scene).
+        /// </summary>
         internal object FindInHierarchy(Type concrete, Func<object, bool> filter, bool includeInactive)
         {
             var scene = Context != null ? Context.gameObject.scene : UnityEngine.SceneManagement.SceneManager.GetActiveScene();

@@ -5,7 +5,9 @@ using UnityEngine;
 
 namespace Zenject
 {
-    /// <summary>Listeners of a signal; Fire calls a snapshot, so Listen/Unlisten inside a handler is safe.</summary>
+    /// <summary>
+    /// Listeners of a signal; Fire calls a snapshot, so Listen/Unlisten inside a handler is safe.
+    /// </summary>
     public abstract class SignalBase<TDerived, TListener> where TDerived : SignalBase<TDerived, TListener> where TListener : Delegate
     {
         readonly List<TListener> _listeners = new List<TListener>();

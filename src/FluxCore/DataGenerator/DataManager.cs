@@ -31,7 +31,9 @@ namespace FluxCore.DataGenerator
         private const string LocalFile = "flux_data.json";
         private const float SendPeriod = 5f;
 
-        /// <summary>The sections the game saves and their data classes.</summary>
+        /// <summary>
+        /// The sections the game saves and their data classes.
+        /// </summary>
         private static readonly Dictionary<string, Type> SectionTypes = new Dictionary<string, Type>
         {
             { "Common", typeof(FluxCommonData) },
@@ -45,20 +47,30 @@ namespace FluxCore.DataGenerator
             { "Match3Results", typeof(FluxMatch3ResultsData) },
         };
 
-        /// <summary>The local data is read (before the server's).</summary>
+        /// <summary>
+        /// The local data is read (before the server's).
+        /// </summary>
         public static Action OnLocalReady;
         public static Action<DataErrorType> OnDataError;
-        /// <summary>Asked with (local sections, server sections, choose) when both changed; choose(true) keeps the local data, choose(false) takes the server's.</summary>
+        /// <summary>
+        /// Asked with (local sections, server sections, choose) when both changed; choose(true) keeps the local data, choose(false) takes the server's.
+        /// </summary>
         public static Action<Dictionary<string, SerializableData>, Dictionary<string, SerializableData>, Action<bool>> DataSelectionFunction;
 
         [Inject] private FluxManager _fluxManager;
         [Inject] private LogManager _logManager;
 
-        /// <summary>Whether the server's data is read at start.</summary>
+        /// <summary>
+        /// Whether the server's data is read at start.
+        /// </summary>
         public bool enableLoadData { get; set; } = true;
-        /// <summary>Whether changed sections are sent to the server.</summary>
+        /// <summary>
+        /// Whether changed sections are sent to the server.
+        /// </summary>
         public bool enableSendData { get; set; } = true;
-        /// <summary>Whether the local copy is written to disk.</summary>
+        /// <summary>
+        /// Whether the local copy is written to disk.
+        /// </summary>
         public bool enableBackUp { get; set; } = true;
 
         private LocalStore _store;
@@ -71,7 +83,9 @@ namespace FluxCore.DataGenerator
 
         protected override bool IsUseAssetLoader => false;
 
-        /// <summary>The section under key; a new one when nothing is saved there yet. Changes are kept by SyncFluxData.</summary>
+        /// <summary>
+        /// The section under key; a new one when nothing is saved there yet. Changes are kept by SyncFluxData.
+        /// </summary>
         public T GetFluxData<T>(string key) where T : SerializableData
         {
             SerializableData cached;
@@ -93,7 +107,9 @@ namespace FluxCore.DataGenerator
             return data;
         }
 
-        /// <summary>Keeps data as the section under key: written locally now, sent to the server in the background or, with isImmediate, now.</summary>
+        /// <summary>
+        /// Keeps data as the section under key: written locally now, sent to the server in the background or, with isImmediate, now.
+        /// </summary>
         public void SyncFluxData(string key, SerializableData data, bool isImmediate = false)
         {
             if (_store == null)
@@ -123,13 +139,17 @@ namespace FluxCore.DataGenerator
             }
         }
 
-        /// <summary>validator(data) decides whether a section under key may be taken from or sent to the server.</summary>
+        /// <summary>
+        /// validator(data) decides whether a section under key may be taken from or sent to the server.
+        /// </summary>
         public void AddValidationFunction(string key, Func<SerializableData, bool> validator)
         {
             _validators[key] = validator;
         }
 
-        /// <summary>generator(local, server) gives the details logged when the two sections under key disagree.</summary>
+        /// <summary>
+        /// generator(local, server) gives the details logged when the two sections under key disagree.
+        /// </summary>
         public void AddLogExtraFunction(string key, Func<SerializableData, SerializableData, Dictionary<string, object>> generator)
         {
             _logExtras[key] = generator;
@@ -308,7 +328,9 @@ namespace FluxCore.DataGenerator
             _cache.Remove(key);
         }
 
-        /// <summary>Sends the changed sections (not those waiting for the player's choice or failing validation).</summary>
+        /// <summary>
+        /// Sends the changed sections (not those waiting for the player's choice or failing validation).
+        /// </summary>
         private void SendUnsent()
         {
             var userId = _fluxManager.GetFluxAppUID();
@@ -363,7 +385,9 @@ namespace FluxCore.DataGenerator
             WriteLocal();
         }
 
-        /// <summary>Another device saved meanwhile: compare with the server's sections again.</summary>
+        /// <summary>
+        /// Another device saved meanwhile: compare with the server's sections again.
+        /// </summary>
         private void CompareWithServer(string userId)
         {
             try
@@ -382,7 +406,9 @@ namespace FluxCore.DataGenerator
             return !_validators.TryGetValue(key, out validator) || validator(data);
         }
 
-        /// <summary>The section under key read as its data class (a new one for no JSON); null for a section the game does not know.</summary>
+        /// <summary>
+        /// The section under key read as its data class (a new one for no JSON); null for a section the game does not know.
+        /// </summary>
         private static SerializableData Read(string key, string json)
         {
             Type type;

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 
 namespace FluxCore.DataGenerator
 {
-    /// <summary>Saved section "Payment": total paid, time of the last payment, orders still waiting and how often each package was bought.</summary>
+    /// <summary>
+    /// Saved section "Payment": total paid, time of the last payment, orders still waiting and how often each package was bought.
+    /// </summary>
     public class FluxPaymentData : SerializableData
     {
         public int TotalPayment;
@@ -11,7 +13,9 @@ namespace FluxCore.DataGenerator
         public Dictionary<string, int> PackageBuyCounts = new Dictionary<string, int>();
     }
 
-    /// <summary>A store order not settled yet.</summary>
+    /// <summary>
+    /// A store order not settled yet.
+    /// </summary>
     public class FluxPaymentWaitingOrderData
     {
         public int OrderId;

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 
 namespace FluxCore.DataGenerator
 {
-    /// <summary>Saved section "Quests": the running quests by id and the completed ones.</summary>
+    /// <summary>
+    /// Saved section "Quests": the running quests by id and the completed ones.
+    /// </summary>
     public class FluxQuestsData : SerializableData
     {
         public Dictionary<int, object> Quests = new Dictionary<int, object>();

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 
 namespace FluxCore.DataGenerator
 {
-    /// <summary>Saved section "Unlock": one list of unlocked sub types per UnlockType, named after it (UnlockManager reads the fields by name).</summary>
+    /// <summary>
+    /// Saved section "Unlock": one list of unlocked sub types per UnlockType, named after it (UnlockManager reads the fields by name).
+    /// </summary>
     public class FluxUnlockData : SerializableData
     {
         public List<int> Food = new List<int>();

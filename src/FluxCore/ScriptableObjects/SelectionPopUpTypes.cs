@@ -5,9 +5,13 @@ namespace FluxCore.ScriptableObjects
     /// </summary>
     public enum SelectionPopUpTypes
     {
-        /// <summary>The vendor account already holds another player's progress.</summary>
+        /// <summary>
+        /// The vendor account already holds another player's progress.
+        /// </summary>
         VendorConnect,
-        /// <summary>As VendorConnect, while this player is linked to another vendor account.</summary>
+        /// <summary>
+        /// As VendorConnect, while this player is linked to another vendor account.
+        /// </summary>
         MultipleVendorConnectOrSwitch,
         NoVendorNoInternet
     }

@@ -16,7 +16,9 @@ namespace FluxCore.Social
 
         public string Id { get; set; }
         public FluxCommonData CommonData { get; set; }
-        /// <summary>The profile picture, once LoadFriendPicture got it.</summary>
+        /// <summary>
+        /// The profile picture, once LoadFriendPicture got it.
+        /// </summary>
         public Texture2D Picture { get; set; }
 
         public FriendInfo(string id, FluxCommonData commonData, FriendSocialData socialData)
@@ -29,14 +31,18 @@ namespace FluxCore.Social
             }
         }
 
-        /// <summary>What vendor tells about this friend, or null.</summary>
+        /// <summary>
+        /// What vendor tells about this friend, or null.
+        /// </summary>
         public FriendSocialData GetFriendSocialData(VendorType vendor)
         {
             FriendSocialData data;
             return _socialData.TryGetValue(vendor, out data) ? data : null;
         }
 
-        /// <summary>Keeps a vendor's data; true when the vendor is new for this friend.</summary>
+        /// <summary>
+        /// Keeps a vendor's data; true when the vendor is new for this friend.
+        /// </summary>
         public bool SetFriendSocialData(FriendSocialData data)
         {
             var added = !_socialData.ContainsKey(data.Vendor);
@@ -44,7 +50,9 @@ namespace FluxCore.Social
             return added;
         }
 
-        /// <summary>Gets the picture of a vendor account (arrives on a later frame), then calls onLoaded; no picture without vendor data.</summary>
+        /// <summary>
+        /// Gets the picture of a vendor account (arrives on a later frame), then calls onLoaded; no picture without vendor data.
+        /// </summary>
         public IEnumerator LoadFriendPicture(Action onLoaded, int width, int height, TextureFormat format)
         {
             yield return null;

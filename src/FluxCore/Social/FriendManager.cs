@@ -44,7 +44,9 @@ namespace FluxCore.Social
             yield break;
         }
 
-        /// <summary>Reads the friends of the connected vendors again and returns them all.</summary>
+        /// <summary>
+        /// Reads the friends of the connected vendors again and returns them all.
+        /// </summary>
         public List<FriendInfo> LoadAllFriends()
         {
             foreach (var api in _socialApiManager.Apis.Where(a => a.IsActive))

@@ -22,7 +22,9 @@ namespace FluxCore.Social
     {
         private const float SyncPeriod = 10f;
 
-        /// <summary>A message as the server carries it.</summary>
+        /// <summary>
+        /// A message as the server carries it.
+        /// </summary>
         private class Envelope
         {
             public FluxMessageType Type;
@@ -32,14 +34,18 @@ namespace FluxCore.Social
         [Inject] private FluxManager _fluxManager;
 
         private readonly List<FluxMessageInfo> _messages = new List<FluxMessageInfo>();
-        /// <summary>Ids of messages used up here: not listed again; deleted on the server when asked.</summary>
+        /// <summary>
+        /// Ids of messages used up here: not listed again; deleted on the server when asked.
+        /// </summary>
         private readonly HashSet<string> _removed = new HashSet<string>();
         private readonly List<string> _pendingDeletes = new List<string>();
         private Coroutine _sync;
 
         protected override bool IsUseAssetLoader => false;
 
-        /// <summary>Ready once StartMessageSync has read the inbox.</summary>
+        /// <summary>
+        /// Ready once StartMessageSync has read the inbox.
+        /// </summary>
         protected override IEnumerator InitializeManager()
         {
             yield break;
@@ -120,13 +126,17 @@ namespace FluxCore.Social
             }
         }
 
-        /// <summary>The valid messages of type, oldest first.</summary>
+        /// <summary>
+        /// The valid messages of type, oldest first.
+        /// </summary>
         public List<FluxMessageInfo> GetMessages(FluxMessageType type)
         {
             return _messages.Where(m => m.MessageType == type && m.State == MessageState.VALID).ToList();
         }
 
-        /// <summary>Posts message into receiverId's inbox; callback gets the server's message id, or the ApiException.</summary>
+        /// <summary>
+        /// Posts message into receiverId's inbox; callback gets the server's message id, or the ApiException.
+        /// </summary>
         public void SendMessage(FluxMessageBase message, string receiverId, FluxMessageType type, Action<object> callback)
         {
             var body = JsonConvert.SerializeObject(new Envelope { Type = type, Message = JObject.FromObject(message) });
@@ -148,7 +158,9 @@ namespace FluxCore.Social
             callback?.Invoke(result);
         }
 
-        /// <summary>Drops the message here; with sync also from the server's inbox (now, or at the next read).</summary>
+        /// <summary>
+        /// Drops the message here; with sync also from the server's inbox (now, or at the next read).
+        /// </summary>
         public void RemoveMessage(FluxMessageInfo message, bool sync)
         {
             _messages.Remove(message);

@@ -10,7 +10,9 @@ namespace FluxCore.Social
     /// </summary>
     public class SocialApi
     {
-        /// <summary>Fired each time a login succeeds (SocialApiManager).</summary>
+        /// <summary>
+        /// Fired each time a login succeeds (SocialApiManager).
+        /// </summary>
         public Action OnLoginSuccess;
 
         public VendorType VendorType { get; protected set; }
@@ -28,13 +30,17 @@ namespace FluxCore.Social
             IsReady = true;
         }
 
-        /// <summary>The vendor's account: with the sign-in dialog when interactive, else the device's session; null when nobody signs in.</summary>
+        /// <summary>
+        /// The vendor's account: with the sign-in dialog when interactive, else the device's session; null when nobody signs in.
+        /// </summary>
         public SignInAccount SignIn(bool interactive)
         {
             return interactive ? SignInService.LogIn() : SignInService.CurrentAccount;
         }
 
-        /// <summary>The account is linked to the player: the session is on.</summary>
+        /// <summary>
+        /// The account is linked to the player: the session is on.
+        /// </summary>
         public virtual void Activate(SignInAccount account)
         {
             IsActive = true;
@@ -47,7 +53,9 @@ namespace FluxCore.Social
             IsActive = false;
         }
 
-        /// <summary>What the vendor tells about one of its accounts.</summary>
+        /// <summary>
+        /// What the vendor tells about one of its accounts.
+        /// </summary>
         public FriendSocialData GetSocialData(string accountId)
         {
             var account = SignInService.GetAccount(accountId);

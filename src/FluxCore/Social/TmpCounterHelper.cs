@@ -65,7 +65,9 @@ namespace FluxCore.Social
             onLoaded?.Invoke(data);
         }
 
-        /// <summary>Saves data as this period's; onComplete gets the data once the server has it.</summary>
+        /// <summary>
+        /// Saves data as this period's; onComplete gets the data once the server has it.
+        /// </summary>
         public void SetData(object data, Action<object> onComplete)
         {
             _data = data;

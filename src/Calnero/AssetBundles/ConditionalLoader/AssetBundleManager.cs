@@ -28,7 +28,9 @@ namespace Calnero.AssetBundles.ConditionalLoader
             public int BundleCount { get; set; }
             public int LoadedBundleCount { get; set; }
 
-            /// <summary>Share of the start done, 0..1.</summary>
+            /// <summary>
+            /// Share of the start done, 0..1.
+            /// </summary>
             public float GetTotalProgress()
             {
                 if (State == AssetBundleManagerState.Done)
@@ -140,7 +142,9 @@ namespace Calnero.AssetBundles.ConditionalLoader
             SetState(AssetBundleManagerState.Done);
         }
 
-        /// <summary>Opens the bundle (once) and hands it to onLoaded; null when there is no such bundle.</summary>
+        /// <summary>
+        /// Opens the bundle (once) and hands it to onLoaded; null when there is no such bundle.
+        /// </summary>
         public void GetAssetBundle(string bundleName, Action<AssetBundle> onLoaded, string lockOwner = null)
         {
             OpenBundle open;
@@ -169,7 +173,9 @@ namespace Calnero.AssetBundles.ConditionalLoader
             }
         }
 
-        /// <summary>Loads one asset of the bundle; onLoaded gets null when the bundle or asset is missing.</summary>
+        /// <summary>
+        /// Loads one asset of the bundle; onLoaded gets null when the bundle or asset is missing.
+        /// </summary>
         public void LoadAsset<T>(string bundleName, string assetName, Action<T> onLoaded) where T : Object
         {
             GetAssetBundle(bundleName, bundle =>
@@ -184,7 +190,9 @@ namespace Calnero.AssetBundles.ConditionalLoader
             });
         }
 
-        /// <summary>The owner no longer needs the bundle.</summary>
+        /// <summary>
+        /// The owner no longer needs the bundle.
+        /// </summary>
         public void ReleaseBundle(string bundleName, string lockOwner)
         {
             OpenBundle open;

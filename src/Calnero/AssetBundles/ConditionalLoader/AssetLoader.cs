@@ -50,7 +50,9 @@ namespace Calnero.AssetBundles.ConditionalLoader
             });
         }
 
-        /// <summary>Runs ISerializationCallbackReceiver.OnAfterDeserialize on each object once its fields are read, as Unity does.</summary>
+        /// <summary>
+        /// Runs ISerializationCallbackReceiver.OnAfterDeserialize on each object once its fields are read, as Unity does.
+        /// </summary>
         private class CallbackContractResolver : DefaultContractResolver
         {
             protected override JsonObjectContract CreateObjectContract(Type objectType)

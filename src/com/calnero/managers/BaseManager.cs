@@ -18,7 +18,9 @@ namespace com.calnero.managers
     /// </summary>
     public abstract class BaseManager<T> : SingletonComponent<T> where T : MonoBehaviour
     {
-        /// <summary>Subscribers added through the base AddDelegate.</summary>
+        /// <summary>
+        /// Subscribers added through the base AddDelegate.
+        /// </summary>
         protected readonly List<ISubscriber> Subscribers = new List<ISubscriber>();
 
         private DiContainer _container;
@@ -28,13 +30,19 @@ namespace com.calnero.managers
         private bool _isReady;
         private int _waitingAssetCount;
 
-        /// <summary>False: the manager belongs to the scene it is made in and goes with it; true: it is kept across scene loads.</summary>
+        /// <summary>
+        /// False: the manager belongs to the scene it is made in and goes with it; true: it is kept across scene loads.
+        /// </summary>
         protected virtual bool IsPersistent => true;
 
-        /// <summary>Whether the manager reads collections, so initialization waits for the collection loader.</summary>
+        /// <summary>
+        /// Whether the manager reads collections, so initialization waits for the collection loader.
+        /// </summary>
         protected virtual bool IsUseAssetLoader => true;
 
-        /// <summary>Set once the application is quitting: teardown order is undefined from then on.</summary>
+        /// <summary>
+        /// Set once the application is quitting: teardown order is undefined from then on.
+        /// </summary>
         protected bool IsQuitting { get; private set; }
 
         public static bool IsManagerActiveAndReady()
@@ -43,7 +51,9 @@ namespace com.calnero.managers
             return manager != null && manager.isActiveAndEnabled && manager.IsReady();
         }
 
-        /// <summary>Waits until the manager exists and is ready, then calls onReady.</summary>
+        /// <summary>
+        /// Waits until the manager exists and is ready, then calls onReady.
+        /// </summary>
         public static IEnumerator WaitForActivation(Action onReady = null)
         {
             while (!IsManagerActiveAndReady())
@@ -92,7 +102,9 @@ namespace com.calnero.managers
             return !IsUseAssetLoader || (AssetLoader != null && AssetLoader.IsReady());
         }
 
-        /// <summary>Loads what the manager needs and calls SetManagerReady(); a manager with nothing to load is ready at once.</summary>
+        /// <summary>
+        /// Loads what the manager needs and calls SetManagerReady(); a manager with nothing to load is ready at once.
+        /// </summary>
         protected virtual IEnumerator InitializeManager()
         {
             SetManagerReady();
@@ -109,7 +121,9 @@ namespace com.calnero.managers
             return _isReady;
         }
 
-        /// <summary>Base subscriber list; managers with their own events override both methods.</summary>
+        /// <summary>
+        /// Base subscriber list; managers with their own events override both methods.
+        /// </summary>
         public virtual void AddDelegate(ISubscriber subscriber)
         {
             if (subscriber != null && !Subscribers.Contains(subscriber))
@@ -144,7 +158,9 @@ namespace com.calnero.managers
             return new WaitUntil(() => done);
         }
 
-        /// <summary>Opens a bundle held for lockOwner until this manager is destroyed.</summary>
+        /// <summary>
+        /// Opens a bundle held for lockOwner until this manager is destroyed.
+        /// </summary>
         protected void GetAssetBundleLocked(string bundleName, string lockOwner, Action<AssetBundle> onLoaded)
         {
             _waitingAssetCount++;
@@ -188,13 +204,17 @@ namespace com.calnero.managers
             return new WaitWhile(IsWaitingAnyAsset);
         }
 
-        /// <summary>Reads the manager's saved data from DataManager.</summary>
+        /// <summary>
+        /// Reads the manager's saved data from DataManager.
+        /// </summary>
         protected virtual void LoadFluxData()
         {
             LogManager.sendLogWarningEvent(typeof(T).Name + " keeps no saved data to load", LogPriority.Standard, typeof(T).Name, nameof(LoadFluxData));
         }
 
-        /// <summary>Hands the manager's data to DataManager; isImmediate sends it to the server at once.</summary>
+        /// <summary>
+        /// Hands the manager's data to DataManager; isImmediate sends it to the server at once.
+        /// </summary>
         protected virtual void SaveFluxData(bool isImmediate)
         {
             LogManager.sendLogWarningEvent(typeof(T).Name + " keeps no saved data to save", LogPriority.Standard, typeof(T).Name, nameof(SaveFluxData));

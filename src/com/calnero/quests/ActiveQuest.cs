@@ -17,31 +17,41 @@ namespace com.calnero.quests
         [JsonIgnore]
         public Quest questInfo { get; set; }
 
-        /// <summary>Available or being done (NEW, ACTIVE).</summary>
+        /// <summary>
+        /// Available or being done (NEW, ACTIVE).
+        /// </summary>
         public bool IsRunning()
         {
             return QuestState == QuestStateType.NEW || QuestState == QuestStateType.ACTIVE;
         }
 
-        /// <summary>Every task is done, the quest is not yet claimed (FINISHED).</summary>
+        /// <summary>
+        /// Every task is done, the quest is not yet claimed (FINISHED).
+        /// </summary>
         public bool IsCompleted()
         {
             return QuestState == QuestStateType.FINISHED;
         }
 
-        /// <summary>Claimed or passed by (ACCEPTED, REJECTED).</summary>
+        /// <summary>
+        /// Claimed or passed by (ACCEPTED, REJECTED).
+        /// </summary>
         public bool IsEndedCompletely()
         {
             return QuestState == QuestStateType.ACCEPTED || QuestState == QuestStateType.REJECTED;
         }
 
-        /// <summary>Shown in the tasks list: running or waiting to be claimed.</summary>
+        /// <summary>
+        /// Shown in the tasks list: running or waiting to be claimed.
+        /// </summary>
         public bool IsVisible()
         {
             return IsRunning() || IsCompleted();
         }
 
-        /// <summary>Sets the state and tells QuestManager's subscribers; saving is left to the caller.</summary>
+        /// <summary>
+        /// Sets the state and tells QuestManager's subscribers; saving is left to the caller.
+        /// </summary>
         public void ChangeState(QuestStateType state)
         {
             QuestState = state;

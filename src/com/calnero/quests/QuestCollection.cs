@@ -10,7 +10,9 @@ namespace com.calnero.quests
     {
         public List<Quest> Quests = new List<Quest>();
 
-        /// <summary>Null for an unknown id.</summary>
+        /// <summary>
+        /// Null for an unknown id.
+        /// </summary>
         public Quest FindQuestById(int id)
         {
             return Quests.Find(quest => quest.Id == id);

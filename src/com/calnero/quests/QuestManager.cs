@@ -46,7 +46,9 @@ namespace com.calnero.quests
             SetManagerReady();
         }
 
-        /// <summary>Makes the quest available (NEW) unless the player already has it.</summary>
+        /// <summary>
+        /// Makes the quest available (NEW) unless the player already has it.
+        /// </summary>
         public void ActivateQuest(Quest quest)
         {
             if (quest == null)
@@ -89,7 +91,9 @@ namespace com.calnero.quests
             return activeQuestCollection.GetActiveQuests(quest => quest.QuestState == QuestStateType.NEW).Select(quest => quest.Id).ToList();
         }
 
-        /// <summary>The task is done; with it the last one, its quest is FINISHED.</summary>
+        /// <summary>
+        /// The task is done; with it the last one, its quest is FINISHED.
+        /// </summary>
         public void FinishTask(ActiveTask task)
         {
             task.State = TaskState.COMPLETED;
@@ -110,7 +114,9 @@ namespace com.calnero.quests
             OnTaskStateChanged(task);
         }
 
-        /// <summary>Marks every task done and the quest FINISHED, without the tasks' events.</summary>
+        /// <summary>
+        /// Marks every task done and the quest FINISHED, without the tasks' events.
+        /// </summary>
         public void CompleteQuest(ActiveQuest quest)
         {
             foreach (var task in quest.ActiveTaskList)
@@ -128,7 +134,9 @@ namespace com.calnero.quests
             Save();
         }
 
-        /// <summary>Takes the quest from the player, as if it had never been activated.</summary>
+        /// <summary>
+        /// Takes the quest from the player, as if it had never been activated.
+        /// </summary>
         public void DeactivateQuest(int questId)
         {
             var quest = activeQuestCollection.FindQuestById(questId);
@@ -147,7 +155,9 @@ namespace com.calnero.quests
             Save();
         }
 
-        /// <summary>Called by ActiveQuest.ChangeState: links a quest made elsewhere, updates its definition's flags and tells the subscribers.</summary>
+        /// <summary>
+        /// Called by ActiveQuest.ChangeState: links a quest made elsewhere, updates its definition's flags and tells the subscribers.
+        /// </summary>
         internal void OnQuestStateChanged(ActiveQuest quest)
         {
             if (quest.questInfo == null)
@@ -163,7 +173,9 @@ namespace com.calnero.quests
             }
         }
 
-        /// <summary>The definition's flags follow the quest: completed once FINISHED, accepted once ACCEPTED.</summary>
+        /// <summary>
+        /// The definition's flags follow the quest: completed once FINISHED, accepted once ACCEPTED.
+        /// </summary>
         private static void UpdateQuestInfo(ActiveQuest quest)
         {
             if (quest.questInfo != null)

@@ -2,7 +2,9 @@ using Zenject;
 
 namespace Calnero.AssetBundles.ConditionalLoader.Installer
 {
-    /// <summary>Binds the bundle manager (made at once) and its status signal.</summary>
+    /// <summary>
+    /// Binds the bundle manager (made at once) and its status signal.
+    /// </summary>
     public class AssetBundleManagerInstaller : Installer<AssetBundleManagerInstaller>
     {
         public override void InstallBindings()

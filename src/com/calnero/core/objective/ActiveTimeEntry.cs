@@ -21,7 +21,9 @@ namespace com.calnero.core.objective
             return beginDate.AddSeconds(durationSeconds);
         }
 
-        /// <summary>Whole seconds left, rounded up; 0 once it ran out.</summary>
+        /// <summary>
+        /// Whole seconds left, rounded up; 0 once it ran out.
+        /// </summary>
         public int GetSecondsToFinish()
         {
             var seconds = isFrozen ? durationSeconds : (GetEndDate() - Timestamp.GetServerDateTime()).TotalSeconds;

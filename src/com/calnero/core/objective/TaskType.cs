@@ -6,7 +6,9 @@ namespace com.calnero.core.objective
     /// </summary>
     public static class TaskType
     {
-        /// <summary>The timed task (2), whose "ItemId" parameter names the map item marked while it runs.</summary>
+        /// <summary>
+        /// The timed task (2), whose "ItemId" parameter names the map item marked while it runs.
+        /// </summary>
         public const int Find = 2;
     }
 }

@@ -22,14 +22,18 @@ namespace com.calnero.managers.inventoryManager
         [Inject] private DataManager _dataManager;
         [Inject] private LogManager _logManager;
 
-        /// <summary>Called after an exchange changed the inventory (for a committed exchange: when it is submitted).</summary>
+        /// <summary>
+        /// Called after an exchange changed the inventory (for a committed exchange: when it is submitted).
+        /// </summary>
         public Action<ExchangeData> OnInventoryProcess;
 
         public ILevelGetter levelGetter { get; set; }
 
         private readonly Dictionary<ExchangeType, IInventoryHandler> _handlers = new Dictionary<ExchangeType, IInventoryHandler>();
         private readonly HashSet<ExchangeData> _held = new HashSet<ExchangeData>();
-        /// <summary>Committed exchanges not shown yet, with the change they made to the stored amount.</summary>
+        /// <summary>
+        /// Committed exchanges not shown yet, with the change they made to the stored amount.
+        /// </summary>
         private readonly Dictionary<ExchangeData, int> _unshown = new Dictionary<ExchangeData, int>();
         private FluxInventoryData _data;
 
@@ -58,7 +62,9 @@ namespace com.calnero.managers.inventoryManager
             return _handlers.TryGetValue(type, out handler) ? handler : null;
         }
 
-        /// <summary>The amount the player is shown: the stored one less what committed exchanges not yet submitted added.</summary>
+        /// <summary>
+        /// The amount the player is shown: the stored one less what committed exchanges not yet submitted added.
+        /// </summary>
         public int GetValue(ExchangeType type, int subType)
         {
             var value = GetStoredValue(type, subType);
