@@ -181,6 +181,16 @@ namespace Host
         }
 
         /// <summary>
+        /// The booster claim popup's Claim and Close buttons (both take the boosters).
+        /// </summary>
+        public static void BoosterClaimPopup(BasePopup popup)
+        {
+            var claim = (BoosterClaimPopup)popup;
+            Button("ClaimButton", popup, claim.ClaimButtonClick);
+            Button("CloseButton", popup, claim.CloseButtonClicked);
+        }
+
+        /// <summary>
         /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its close button.
         /// </summary>
         public static void ActionSelectionPopup(BasePopup popup)
@@ -326,7 +336,7 @@ namespace Host
             }
         }
 
-        /// <summary>The level entry's three booster items, each with the sound its count plays as it ticks up after a buy.</summary>
+        /// <summary>The level entry's three booster items, each with the button that picks it and the sound its count plays as it ticks up after a buy.</summary>
         public static void LevelEnterPopup(BasePopup popup)
         {
             var enter = (LevelEnterPopup)popup;
@@ -338,6 +348,7 @@ namespace Host
         private static LevelEnterBoosterItem BoosterItem(string name, Component popup)
         {
             var item = Part<LevelEnterBoosterItem>(name, popup);
+            item.button = Button("button", item, item.OnButtonClick);
             item.amountIncreaseSound = Part<Match3.Match3SoundComponent>("amountIncreaseSound", item);
             var source = item.amountIncreaseSound.gameObject.AddComponent<AudioSource>();
             source.clip = AudioClip.Create("BoosterIncrease", 1, 1, 44100, false);

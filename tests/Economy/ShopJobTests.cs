@@ -66,10 +66,10 @@ namespace Tests.Economy
         public void ABoosterUnlocksAtItsLevelWithOneFreeAndItsClaimPopupGivesAPackOnce()
         {
             // The start that activates the level's quest checks no boosters; the next one does.
-            StartAt(10);
+            StartAt(6);
             Restart();
-            Assert.True(Get<UnlockManager>().IsUnlocked(UnlockType.Booster, (int)BoosterType.Hammer));
-            Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, BoosterType.Hammer));
+            Assert.True(Get<UnlockManager>().IsUnlocked(UnlockType.Booster, (int)BoosterType.Rainbow));
+            Assert.Equal(1, Inventory.GetValue(ExchangeType.Booster, BoosterType.Rainbow));
             Assert.False(Popups.IsOpen<BoosterClaimPopup>());
 
             Get<MockScoreManager>().IncreaseAndCommitLevel();
@@ -78,10 +78,10 @@ namespace Tests.Economy
             Assert.Equal("x3", claim.amountText.text);
             claim.ClaimButtonClick();
             EngineLoop.Frame();
-            Assert.Equal(4, Inventory.GetValue(ExchangeType.Booster, BoosterType.Hammer));
+            Assert.Equal(4, Inventory.GetValue(ExchangeType.Booster, BoosterType.Rainbow));
             Assert.Contains(Actions, a => a.Id == 100017);
             Assert.NotNull(GameObject.Find("UIBoosterTween(Clone)"));
-            Assert.True(Get<com.calnero.puzzlecafe.TutorialManager>().IsTutorialComplete(TutorialDataType.BoosterHammerClaim));
+            Assert.True(Get<com.calnero.puzzlecafe.TutorialManager>().IsTutorialComplete(TutorialDataType.BoosterRainbowClaim));
             Restart();
             Assert.False(Popups.IsOpen<BoosterClaimPopup>());
         }

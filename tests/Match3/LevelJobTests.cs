@@ -204,7 +204,7 @@ namespace Tests.Match3
             Assert.True(Shown("BoosterShopPopup"));
             Assert.False(popup.rainbowBoosterItem.IsSelected());
             popup.doublePlaneBoosterItem.OnButtonClick();
-            Assert.Equal("Unlocks at level 25", popup.doublePlaneBoosterItem.notUnlockedText.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Unlocks at level 8", popup.doublePlaneBoosterItem.notUnlockedText.GetComponent<UnityEngine.UI.Text>().text);
 
             Get<MockScoreManager>().SetLevelCheat(101);
             Get<PopupManager>().Hide<BoosterShopPopup>();
@@ -214,12 +214,12 @@ namespace Tests.Match3
             Assert.True(Shown("NoLevelPopup"));
         }
 
-        // P1: on its unlock level (13) the rainbow booster is taught: the popup dims round it until it is
+        // P1: on its unlock level (6) the rainbow booster is taught: the popup dims round it until it is
         // picked, and the lesson is saved.
         [Fact]
         public void OnItsUnlockLevelTheLevelEnterPopupTeachesTheBooster()
         {
-            StartOn(13);
+            StartOn(6);
             Get<UnlockManager>().Unlock(UnlockType.Booster, (int)BoosterType.Rainbow);
             Own(BoosterType.Rainbow, 1);
             var popup = OpenLevelEnter();
