@@ -132,10 +132,9 @@ namespace Host
             containerController.fallCurve = new AnimationCurve(keys);
 
             var colorDrop = Drop("ColorDrop", typeof(ColorDropController), typeof(ColorDropView));
-            var powerUp = Drop("PowerUpDrop", typeof(PowerUpDropController), typeof(PowerUpDropView));
 
             // A cookie plays its landing sound from its FallAudio child.
-            var cookie = Drop("Cookie", typeof(TeacupDropController), typeof(TeacupDropView));
+            var cookie = Shown(Drop("Cookie", typeof(TeacupDropController), typeof(TeacupDropView)), "Teacup");
             Sound("FallAudio").transform.SetParent(cookie.transform);
             ((GravityManager)components[typeof(GravityManager)]).teaCupExitAudio = Sound("TeaCupExitAudio");
 
@@ -144,7 +143,10 @@ namespace Host
             dropManager.cookieAnimalPrefab = cookie;
             // An almond, held by honey until the honey breaks; then it flies to its goal from OnStartTween.
             dropManager.almondPrefab = Drop("Almond", typeof(AlmondDropController), typeof(AlmondDropView), typeof(AlmondAnimationComponent));
-            dropManager.dropBombPrefab = dropManager.dropFireworkPrefab = dropManager.dropRainbowPrefab = dropManager.dropPlanePrefab = powerUp;
+            dropManager.dropBombPrefab = PowerUp("Bomb");
+            dropManager.dropFireworkPrefab = PowerUp("Firework");
+            dropManager.dropRainbowPrefab = PowerUp("Rainbow");
+            dropManager.dropPlanePrefab = PowerUp("Plane");
             ((ContainerManager)components[typeof(ContainerManager)]).containerPrefab = container;
 
             // A generator over a spawn point: a thumbnail of the power-up it makes, which falls in (and
@@ -485,6 +487,23 @@ namespace Host
                 Clip("FadeOutDefault", 0.3f), Clip("FadeOutSteady", 0.3f), Clip("FadeInSteady", 0.3f), Clip("FadeOutLinear", 0.3f), Clip("FadeInLinear", 0.3f, "OnStartFall", 0.15f),
                 Clip("FadeOutCross", 0.3f), Clip("FadeInCross", 0.3f, "OnStartFall", 0.15f), Clip("AlmondDestroy", 0.4f, "OnStartTween", 0.2f));
             Project.Own(drop.GetComponent(controllerType), "view", "animationComponent", "animator");
+            return drop;
+        }
+
+        /// <summary>
+        /// A power-up prefab of one kind (a vertical firework is the horizontal one turned by its view).
+        /// </summary>
+        private static GameObject PowerUp(string kind) =>
+            Shown(Drop(kind + "Drop", typeof(PowerUpDropController), typeof(PowerUpDropView)), kind);
+
+        /// <summary>
+        /// Gives a power-up or teacup prefab its look: the view's rotation root holds a sprite named after the kind.
+        /// </summary>
+        private static GameObject Shown(GameObject drop, string kind)
+        {
+            var root = Child<SpriteRenderer>(drop.transform, "rotationRoot");
+            root.sprite = Scenes.Sprite(kind);
+            Project.Set(drop.GetComponent<DropView>(), "rotationRoot", root.transform);
             return drop;
         }
 

@@ -172,8 +172,7 @@ namespace Match3
         /// <summary>
         /// removedGuid is filled only after AnimateDestroy is started, and is read only when the
         /// end callback runs, so it must not fire at once. When the square has an obstacle the
-        /// container stays on the square and removedGuid stays empty, so that DestroyContainerOf
-        /// call does nothing.
+        /// container stays on the square; otherwise it is despawned when the animation ends.
         /// </summary>
         public void RemoveDrop(SquarePosition position, Action nearEnd, Action onComplete, bool triggerAround = true)
         {
@@ -190,7 +189,7 @@ namespace Match3
                 }, () =>
                 {
                     onComplete();
-                    if (square.HasObstacle())
+                    if (!square.HasObstacle())
                     {
                         ContainerManager.Instance.DestroyContainerOf(removedGuid);
                     }
