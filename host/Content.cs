@@ -184,6 +184,16 @@ namespace Host
         }
 
         /// <summary>
+        /// The booster claim popup's Claim and Close buttons (both take the boosters).
+        /// </summary>
+        public static void BoosterClaimPopup(BasePopup popup)
+        {
+            var claim = (BoosterClaimPopup)popup;
+            Button("ClaimButton", popup, claim.ClaimButtonClick);
+            Button("CloseButton", popup, claim.CloseButtonClicked);
+        }
+
+        /// <summary>
         /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its close button.
         /// </summary>
         public static void ActionSelectionPopup(BasePopup popup)
