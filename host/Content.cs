@@ -7,10 +7,14 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    /// <summary>Prefab content the popups cannot do without (the rest of each popup prefab is the engine's placeholders).</summary>
+    /// <summary>
+    /// Prefab content the popups cannot do without (the rest of each popup prefab is the engine's placeholders).
+    /// </summary>
     public static class Content
     {
-        /// <summary>The Resources prefabs whose content the game cannot do without.</summary>
+        /// <summary>
+        /// The Resources prefabs whose content the game cannot do without.
+        /// </summary>
         public static void RegisterResources()
         {
             EngineLoop.RegisterPrefab("Dialog/DialogWindow", DialogWindow);
@@ -25,14 +29,18 @@ namespace Host
             Map.Register();
         }
 
-        /// <summary>The names of the prefab files in a Resources folder.</summary>
+        /// <summary>
+        /// The names of the prefab files in a Resources folder.
+        /// </summary>
         private static IEnumerable<string> Files(string folder)
         {
             var path = Path.Combine(AppContext.BaseDirectory, "Resources", folder);
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.prefab").Select(Path.GetFileNameWithoutExtension) : Enumerable.Empty<string>();
         }
 
-        /// <summary>The characters' ids in the "Characters" collection.</summary>
+        /// <summary>
+        /// The characters' ids in the "Characters" collection.
+        /// </summary>
         private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
 
         /// <summary>
@@ -143,7 +151,9 @@ namespace Host
                 new AnimationClip { name = "GetBack_Character", length = 0.3f }, new AnimationClip { name = "Exit_Character" + side, length = 0.3f },
                 Scenes.Clip("Disabled_Character" + side, 0f, "OnAnimationCompleteWithName", "Exit_Character" + side));
 
-        /// <summary>The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).</summary>
+        /// <summary>
+        /// The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).
+        /// </summary>
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
 
@@ -229,7 +239,9 @@ namespace Host
             list.LevelSelectionItemPrefab = item;
         }
 
-        /// <summary>The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with its moves item and three booster slots.</summary>
+        /// <summary>
+        /// The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with its moves item and three booster slots.
+        /// </summary>
         public static void LevelOutOfMovesPopup(BasePopup popup)
         {
             var layouts = Part<OutOfMovesOfferLayoutsController>("OfferLayouts", popup);
@@ -244,7 +256,9 @@ namespace Host
             ((LevelOutOfMovesPopup)popup).boosterShopHudPrefab = BoosterShopHud();
         }
 
-        /// <summary>The booster shop's coin strip, above the shop.</summary>
+        /// <summary>
+        /// The booster shop's coin strip, above the shop.
+        /// </summary>
         public static void BoosterShopPopup(BasePopup popup) => ((BoosterShopPopup)popup).boosterShopHudPrefab = BoosterShopHud();
 
         /// <summary>
@@ -313,7 +327,9 @@ namespace Host
             return tab;
         }
 
-        /// <summary>A scroll view of the prefab with its content.</summary>
+        /// <summary>
+        /// A scroll view of the prefab with its content.
+        /// </summary>
         private static ScrollRect Scroller(string name, Component prefab)
         {
             var scroller = Part<ScrollRect>(name, prefab);
@@ -321,7 +337,9 @@ namespace Host
             return scroller;
         }
 
-        /// <summary>The bank's bundle cards (plain and orange), each with three hidden item slots for a bundle's boosters and lives, and its hidden badges.</summary>
+        /// <summary>
+        /// The bank's bundle cards (plain and orange), each with three hidden item slots for a bundle's boosters and lives, and its hidden badges.
+        /// </summary>
         public static void BankPopup(BasePopup popup)
         {
             foreach (var field in new[] { "SpecialPackagePrefab", "SpecialPackageOrangePrefab" })
@@ -365,11 +383,15 @@ namespace Host
             return item;
         }
 
-        /// <summary>The jackpot popup's five reward items.</summary>
+        /// <summary>
+        /// The jackpot popup's five reward items.
+        /// </summary>
         public static void JackpotPopup(BasePopup popup) =>
             Project.Set(popup, "SpinRewardItems", Enumerable.Range(1, 5).Select(i => Part<SpinRewardItem>("Reward" + i, popup)).ToList());
 
-        /// <summary>The settings popup's version and player id labels, with the keys of their texts.</summary>
+        /// <summary>
+        /// The settings popup's version and player id labels, with the keys of their texts.
+        /// </summary>
         public static void SettingsPopup(BasePopup popup)
         {
             foreach (var (field, key) in new[] { ("Version", "ui.popup.settings.version"), ("PlayerId", "ui.popup.settings.playerid") })
@@ -457,7 +479,9 @@ namespace Host
             Project.Set(popup, "Animator", animator);
         }
 
-        /// <summary>The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.</summary>
+        /// <summary>
+        /// The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.
+        /// </summary>
         public static void CheatPopup(BasePopup popup)
         {
             var scroller = Part<ScrollRect>("ScrollView", popup);
@@ -466,7 +490,9 @@ namespace Host
             Project.Set(popup, "ScrollView", scroller);
         }
 
-        /// <summary>A UI child of the prefab carrying T (prefab content: its own fields get placeholders).</summary>
+        /// <summary>
+        /// A UI child of the prefab carrying T (prefab content: its own fields get placeholders).
+        /// </summary>
         public static T Part<T>(string name, Component prefab) where T : Component
         {
             var part = EngineLoop.CreatePrefab(name, typeof(RectTransform), typeof(T));
