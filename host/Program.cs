@@ -42,6 +42,11 @@ namespace Host
             }
 
             Scenes.RegisterAll();
+            if (scene == Scenes.LevelTestMap)
+            {
+                scene = Scenes.LevelTestMapAsMain();
+            }
+
             Project.Start();
             SceneManager.LoadScene(scene);
 

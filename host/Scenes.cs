@@ -49,6 +49,16 @@ namespace Host
         }
 
         /// <summary>
+        /// A QA build's start: the level-test map is its "MainScene", which the PreLoader loads
+        /// and a finished level returns to. Gives the scene to load first, the PreLoader.
+        /// </summary>
+        public static string LevelTestMapAsMain()
+        {
+            EngineLoop.RegisterScene(Main, BuildLevelTestMap);
+            return PreLoader;
+        }
+
+        /// <summary>
         /// The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.
         /// </summary>
         public static SceneContext Context(params Type[] installers)
@@ -192,6 +202,7 @@ namespace Host
             Add<LevelTestMapSceneLoader>("LevelTestMapSceneLoader");
             // The play button: its click starts the player's level.
             var play = Add<LevelTestPlayButton>("PlayButton", canvas.transform);
+            play.levelNoText = Add<Text>("LevelNo", play.transform);
             play.gameObject.AddComponent<Button>().onClick.AddListener(play.StartLevel);
         }
 
