@@ -18,7 +18,7 @@ namespace Tests.Framework
             Assert.Contains("\\\"Level\\\":2", File.ReadAllText(savedFile));
 
             // The disk filled up: the game gave half of its buffer back to go on saving.
-            for (var i = 0; i < 16; i++) DiskUtils.FreeBlock();
+            for (var i = DiskUtils.AllocatedBlockCount() / 2; i > 0; i--) DiskUtils.FreeBlock();
             EngineLoop.Frame();
 
             Assert.True(popups.IsOpen<DiskFullPopup>());

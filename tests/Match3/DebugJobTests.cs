@@ -67,17 +67,18 @@ namespace Tests.Match3
             Assert.Equal(4, Moves);
         }
 
-        // P15: the level list shows each shipped level of a type (1 to 10, so no gap mark), the hard level 4;
-        // a level picked from it is played.
+        // P15: the level list shows each level of a type, a gap mark where numbers skip (level 9 taken out),
+        // the hard level 4; a level picked from it is played.
         [Fact]
         public void ALevelPickedFromTheLevelListIsPlayed()
         {
             PlayLevel(1);
+            Levels.levelMap.Get(LevelType.Master).map.Remove(9);
             Debug.OpenLevelSelectionPopup();
             EngineLoop.Frames(2);
             var items = Object.FindObjectOfType<LevelSelectionPopup>().itemRoot.GetComponentsInChildren<LevelSelectionItem>(true);
 
-            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10" }, items.Select(i => i.missingLevelRoot.activeSelf ? "gap" : i.text.text));
+            Assert.Equal("1 2 3 4 5 6 7 8 gap 10".Split(' '), items.Select(i => i.missingLevelRoot.activeSelf ? "gap" : i.text.text));
             Assert.True(items[3].difficultyText.gameObject.activeSelf);
             Assert.False(items[2].difficultyText.gameObject.activeSelf);
             EngineLoop.Click(items[3].button.gameObject);

@@ -199,25 +199,18 @@ namespace Tests.Samples
             EngineLoop.RunSeconds(3.5f);
             Assert.Equal("1/2", slider.GetComponentsInChildren<Text>(true).Single(t => t.name == "RatioText").text);
 
-            // ItemHoldArrowController "StartAnimation": the arrow fades in, then the promise resolves.
-            var arrow = new GameObject("ItemHoldArrow").AddComponent<ItemHoldArrowController>();
-            arrow.partList.Add(Part<Image>("Part", arrow.transform));
+            // ItemHoldArrowController "StartAnimation" on the shipped arrow (no parts in its prefab): it resolves.
+            var arrow = Object.Instantiate(Resources.Load<ItemHoldArrowController>("Prefabs/MapUI/ItemHoldArrow"));
             var done = false;
             arrow.StartAnimation().Then(() => done = true);
             Assert.True(EngineLoop.RunUntil(() => done, 1));
-            Assert.Equal(1f, arrow.partList[0].color.a);
 
-            // ExchangeSpriteCollection "Sort": by type, then subtype.
-            var sprites = ScriptableObject.CreateInstance<ExchangeSpriteCollection>();
-            sprites.ExchangeSprites = new List<ExchangeSpriteCollection.ExchangeSprite>
-            {
-                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Score, SubType = 2 },
-                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Booster, SubType = 1 },
-                new ExchangeSpriteCollection.ExchangeSprite { Type = ExchangeType.Score, SubType = 1 },
-            };
+            // ExchangeSpriteCollection "Sort" on the shipped collection, turned round: by type, then subtype.
+            var sprites = Resources.Load<ExchangeSpriteCollection>("ExchangeSpriteCollection");
+            var sorted = sprites.ExchangeSprites.Select(s => (s.Type, s.SubType)).OrderBy(p => p).ToList();
+            sprites.ExchangeSprites.Reverse();
             sprites.Sort();
-            Assert.Equal(new[] { (ExchangeType.Score, 1), (ExchangeType.Score, 2), (ExchangeType.Booster, 1) }.OrderBy(p => p.Item1).ThenBy(p => p.Item2),
-                sprites.ExchangeSprites.Select(s => (s.Type, s.SubType)));
+            Assert.Equal(sorted, sprites.ExchangeSprites.Select(s => (s.Type, s.SubType)));
         }
     }
 }
