@@ -26,7 +26,7 @@ namespace Host
         private static GameObject Room()
         {
             var room = Project.Prefab("Area_1_processed", typeof(MapAreaComponent), typeof(Area));
-            var counter = Node<MapItemBase>("Counter", room.transform, Vector3.zero);
+            var counter = Node<MapItemBase>("Counter", Node<Transform>("Items", room.transform), Vector3.zero);
             var visual = Node<MapItemVisualController>("Visual", counter.transform);
             // The counter's plain look shows once the story puts it there.
             var plain = Node<MapItemBaseVisualController>("Base", visual.transform);

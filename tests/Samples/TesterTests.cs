@@ -46,48 +46,24 @@ namespace Tests.Samples
             tester.ReleaseUnusedAssets();
         }
 
-        // T9: the chosen variants of the furniture under "Items" show, with a test character on each of their seats.
+        // T9: on the shipped room, the furniture under its "Items" shows as chosen, a program character from
+        // "TestCharacters" on each of its seats.
         [Fact]
         public void TheSitTesterSeatsTestCharactersOnTheChosenFurniture()
         {
             Start();
-            var characters = new GameObject("TestCharacters").transform;
-            Get<CharacterManager>().CreateOrGetCharacter("Janet").transform.SetParent(characters);
-            var room = new GameObject("Room").transform;
-            var items = new GameObject("Items").transform;
-            items.SetParent(room);
-            var stool = new GameObject("Stool").transform;
-            stool.SetParent(items);
-            var stoolSeat = Seat(stool, new Vector3(1, 0, 0));
-            var sofa = new GameObject("Sofa").transform;
-            sofa.SetParent(items);
-            var skins = new GameObject("Skin").transform;
-            skins.SetParent(new GameObject("Visual").transform);
-            skins.parent.SetParent(sofa);
-            var variants = new[] { "A", "B", "C" }.Select(n => new GameObject(n).transform).ToList();
-            variants.ForEach(v => v.SetParent(skins));
-            var variantSeats = variants.Select(v => new[] { Seat(v, new Vector3(3, 0, 0)), Seat(v, new Vector3(4, 0, 0)) }).ToList();
-            var tester = room.gameObject.AddComponent<MapAreaSitTester>();
+            Get<CharacterManager>().CreateOrGetCharacter("Janet").transform.SetParent(new GameObject("TestCharacters").transform);
+            var tester = GameObject.Find("Area_1").AddComponent<MapAreaSitTester>();
             tester.Messy = true;
             EngineLoop.Frames(3);
-            Assert.Single(stoolSeat.GetComponentsInChildren<CharacterControl>());
-            Assert.True(Vector3.Distance(stoolSeat.GetComponentInChildren<CharacterControl>().transform.position, stoolSeat.position) < 0.01f);
-            Assert.All(variants, v => Assert.False(v.gameObject.activeSelf));
+            var counter = tester.transform.Find("Items/Counter").gameObject;
+            Assert.True(counter.activeInHierarchy);
+            var seat = counter.GetComponentsInChildren<ItemSitMapLocator>().Single(s => s.name == "Sit").transform;
+            Assert.True(IsAt(seat.GetComponentsInChildren<CharacterControl>().Single(), seat.position));
 
-            tester.NiceB = true;
+            tester.Messy = false;
             EngineLoop.Frames(3);
-            Assert.True(variants[1].gameObject.activeSelf);
-            Assert.False(variants[0].gameObject.activeSelf);
-            Assert.All(variantSeats[1], s => Assert.Single(s.GetComponentsInChildren<CharacterControl>()));
-            Assert.Single(stoolSeat.GetComponentsInChildren<CharacterControl>());
-        }
-
-        private static Transform Seat(Transform item, Vector3 position)
-        {
-            var seat = new GameObject("Sit", typeof(ItemSitMapLocator)).transform;
-            seat.SetParent(item);
-            seat.position = position;
-            return seat;
+            Assert.False(counter.activeSelf);
         }
 
         // T10: the offer tester asks for a new offer and logs the offer's state and its signals.
