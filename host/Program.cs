@@ -20,9 +20,11 @@ namespace Host
             "press NAME      press a UI object (its button or click handler)\n" +
             "down NAME       press the mouse on a scene object (a match-3 or editor cell)\n" +
             "rdown NAME      the same with the right button (the editor's rubber)\n" +
-            "drag NAME       move the (pressed) mouse onto another object (0.1 s)\n" +
+            "drag NAME       move the (pressed) mouse onto another object (0.1 s; UI objects get enter/exit and drags)\n" +
             "up              release the mouse\n" +
             "tap X,Y [X,Y]   tap the screen at those points in turn (pixels from the bottom left)\n" +
+            "pinch A B A' B' move two fingers from the points A, B to A', B' (X,Y each) over 10 frames\n" +
+            "slide NAME N    drag a slider's handle to the value N\n" +
             "type NAME TEXT  type the text into an input field (no text empties it)\n" +
             "pick NAME TEXT  open a dropdown and tap its option with that text\n" +
             "key KEY[+KEY]   press keys together for a frame (Escape, W, LeftAlt+Alpha7 ...)\n" +
@@ -139,9 +141,29 @@ namespace Host
                 case "pick":
                     Pick(argument);
                     return true;
+                case "slide":
+                    Slide(argument);
+                    return true;
+                case "pinch":
+                    var fingers = Points(argument);
+                    if (fingers == null || fingers.Length != 4)
+                    {
+                        System.Console.WriteLine("pinch takes four screen points X,Y: two fingers from and to (the screen is " + Screen.width + "x" + Screen.height + ")");
+                        return true;
+                    }
+
+                    for (var i = 0; i <= 10; i++)
+                    {
+                        EngineLoop.Touch(fingers[0] + (fingers[2] - fingers[0]) * (i / 10f), fingers[1] + (fingers[3] - fingers[1]) * (i / 10f));
+                        EngineLoop.Frame();
+                    }
+
+                    EngineLoop.Touch();
+                    EngineLoop.Frame();
+                    return true;
                 case "tap":
-                    var points = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).ToList();
-                    if (points.Count == 0 || points.Any(p => p.Length != 2 || !p.All(c => float.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out _))))
+                    var points = Points(argument);
+                    if (points == null)
                     {
                         System.Console.WriteLine("tap takes screen points X,Y (the screen is " + Screen.width + "x" + Screen.height + ")");
                         return true;
@@ -149,7 +171,7 @@ namespace Host
 
                     foreach (var p in points)
                     {
-                        EngineLoop.MouseMove(new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)));
+                        EngineLoop.MouseMove(p);
                         EngineLoop.MouseDown(null);
                         EngineLoop.Frame();
                         EngineLoop.MouseUp();
@@ -186,6 +208,44 @@ namespace Host
 
             System.Console.WriteLine(command + " " + Display.PathOf(target));
             return true;
+        }
+
+        /// <summary>
+        /// The screen points X,Y of the argument; null when there are none or one is not a point.
+        /// </summary>
+        private static Vector2[] Points(string argument)
+        {
+            var points = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).ToList();
+            if (points.Count == 0 || points.Any(p => p.Length != 2 || !p.All(c => float.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out _))))
+            {
+                return null;
+            }
+
+            return points.Select(p => new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture))).ToArray();
+        }
+
+        /// <summary>
+        /// Drags a slider's handle to the value: the slider takes it (within its range) and tells
+        /// its listeners, unless it is not interactable.
+        /// </summary>
+        private static void Slide(string argument)
+        {
+            var cut = argument.LastIndexOf(' ');
+            var slider = cut > 0 ? Display.Find(argument.Substring(0, cut))?.GetComponents<UnityEngine.UI.Slider>().FirstOrDefault() : null;
+            if (slider == null || !float.TryParse(argument.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+            {
+                System.Console.WriteLine(slider == null ? "No slider shown is called " + (cut > 0 ? argument.Substring(0, cut) : argument) : "slide takes a slider and a value");
+                return;
+            }
+
+            if (!slider.IsInteractable())
+            {
+                System.Console.WriteLine("The slider is off");
+                return;
+            }
+
+            slider.value = value;
+            System.Console.WriteLine("slide " + Display.PathOf(slider.gameObject) + " " + slider.value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -205,7 +206,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Input as the host feeds it: one mouse (button 0) pressed on named objects, keys pressed for a frame. No touches.
+    /// Input as the host feeds it: one mouse (button 0) pressed on named objects, keys pressed for
+    /// a frame, fingers put on the screen at points.
     /// </summary>
     public static class Input
     {
@@ -222,8 +224,10 @@ namespace UnityEngine
         public static bool anyKeyDown => s_down || s_keysDown.Count > 0;
         public static bool GetKey(KeyCode key) => s_keysDown.Contains(key) || key == KeyCode.Mouse0 && s_held;
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key) || key == KeyCode.Mouse0 && s_down;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        static Vector2[] s_fingers = new Vector2[0];
+        static Touch[] s_touches = new Touch[0];
+        public static int touchCount => s_touches.Length;
+        public static Touch GetTouch(int index) => index >= 0 && index < s_touches.Length ? s_touches[index] : throw new ArgumentException("Index out of bounds.");
         public static bool simulateMouseWithTouches { get; set; } = true;
 
         internal static void BeginFrame()
@@ -234,11 +238,23 @@ namespace UnityEngine
             s_keysDown.Clear(); s_keysDown.UnionWith(s_keysPending); s_keysPending.Clear();
             s_keysUp.ExceptWith(s_keysDown);
             s_lastPos = s_pos;
+            // Fingers held: Began, then Moved or Stationary; lifted ones are Ended for one frame.
+            s_touches = s_fingers.Length > 0 ? s_fingers.Select(Finger).ToArray()
+                : s_touches.Where(t => t.phase != TouchPhase.Ended).Select(t => { t.phase = TouchPhase.Ended; t.deltaPosition = Vector2.zero; return t; }).ToArray();
         }
+        static Touch Finger(Vector2 p, int i)
+        {
+            var held = i < s_touches.Length && s_touches[i].phase != TouchPhase.Ended;
+            var delta = held ? p - s_touches[i].position : Vector2.zero;
+            return new Touch { fingerId = i, position = p, rawPosition = p, deltaPosition = delta, deltaTime = Time.unscaledDeltaTime, tapCount = 1,
+                phase = !held ? TouchPhase.Began : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved };
+        }
+        internal static void SetFingers(Vector2[] points) => s_fingers = points ?? new Vector2[0];
         internal static void Reset()
         {
             s_held = s_downPending = s_upPending = s_down = s_up = false; s_button = 0; s_pos = s_lastPos = Vector3.zero; s_target = s_over = null;
             s_keysPending.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
+            s_fingers = new Vector2[0]; s_touches = new Touch[0];
         }
         internal static void PressKey(KeyCode key) => s_keysPending.Add(key);
         // The screen point of an object: UI objects sit in screen space, others go through the main camera.
@@ -252,20 +268,22 @@ namespace UnityEngine
         internal static void MouseDown(GameObject target, int button)
         {
             s_held = true; s_downPending = true; s_target = s_over = target; s_button = button;
-            if (target is null || target.m_destroyed) return;
+            if (target is null || target.m_destroyed) { Pointer.Down(null, button); return; }
             s_pos = ScreenPointOf(target);
             Send(target, m => m.OnMouseDown);
+            Pointer.Down(target, button);
         }
         internal static void MouseMove(Vector3 screenPosition) => s_pos = screenPosition;
         internal static void MouseUp()
         {
             var t = s_target; s_held = false; s_upPending = true; s_target = null;
+            Pointer.Up();
             if (t is null || t.m_destroyed) return;
             Send(t, m => m.OnMouseUp);
             Send(t, m => m.OnMouseUpAsButton);
         }
         // The pointer moves onto an object: OnMouseOver goes to it each frame from now on.
-        internal static void MouseOver(GameObject target) { s_over = target; if (!(target is null) && !target.m_destroyed) s_pos = ScreenPointOf(target); }
+        internal static void MouseOver(GameObject target) { s_over = target; if (!(target is null) && !target.m_destroyed) s_pos = ScreenPointOf(target); Pointer.Move(target); }
         internal static void SendDrag()
         {
             if (!(s_over is null) && !s_over.m_destroyed) Send(s_over, m => m.OnMouseOver);

@@ -68,9 +68,9 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IInitializePotentialDragHandler : IEventSystemHandler { }
-    public interface IBeginDragHandler : IEventSystemHandler { }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
@@ -123,7 +123,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(P<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(P<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(P<PointerEventData>(d));
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(P<PointerEventData>(d));
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(P<PointerEventData>(d));
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(P<PointerEventData>(d));
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
@@ -204,17 +206,23 @@ namespace UnityEngine
 {
     using UnityEngine.EventSystems;
 
-    // The host's UI click: pointer down, up and click sent as Unity's input module sends them.
+    // The host's UI click, and its mouse over UI objects: pointer enter/exit, down, up, click and
+    // drag sent as Unity's input module sends them.
     internal static class Pointer
     {
         internal static GameObject s_last;
         static int s_overUntil = -1;
+        // The UI object the mouse is over, the one its left button pressed, the drag handler there.
+        static GameObject s_enter, s_press, s_drag;
+        static bool s_dragging;
+        static PointerEventData s_data;
         internal static bool OverUI => Time.frameCount <= s_overUntil;
-        internal static void Reset() { s_last = null; s_overUntil = -1; EventSystem.Reset(); }
+        internal static void Reset() { s_last = s_enter = s_press = s_drag = null; s_data = null; s_dragging = false; s_overUntil = -1; EventSystem.Reset(); }
         internal static void Click(GameObject target)
         {
             if (target is null || target.m_destroyed || !target.activeInHierarchy) { Debug.LogWarning($"Click: '{target?.name}' is not an active object"); return; }
             s_last = target; s_overUntil = Time.frameCount + 1;
+            Move(null);
             var pos = (Vector2)Input.ScreenPointOf(target);
             Input.MouseMove(pos);
             var hit = new RaycastResult { gameObject = target, screenPosition = pos };
@@ -232,6 +240,73 @@ namespace UnityEngine
             if (clickHandler != null && data.pointerPress == clickHandler && data.eligibleForClick) { data.pointerClick = clickHandler; ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler); }
             data.pointerPress = null;
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
+        }
+
+        // The mouse moves onto an object (a scene object or none counts as no UI object): exit to
+        // the objects it leaves, enter to those it comes into (up to their common parent); while
+        // the left button is held on a UI object, the first move begins its drag handler's drag (a
+        // pressed object that is not that handler gets pointer-up and no click), and each move
+        // sends a drag.
+        internal static void Move(GameObject target)
+        {
+            if (!(target is null) && (target.m_destroyed || !(target.m_transform is RectTransform))) target = null;
+            var data = s_data ??= new PointerEventData(EventSystem.current) { pointerId = -1, button = PointerEventData.InputButton.Left };
+            var pos = (Vector2)Input.mousePosition;
+            data.delta = pos - data.position;
+            data.position = pos;
+            var left = Chain(s_enter);
+            var come = Chain(target);
+            foreach (var go in left.Except(come)) ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
+            s_enter = target;
+            data.pointerEnter = target;
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = pos };
+            foreach (var go in come.Except(left)) ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
+            if (s_drag == null || data.delta == Vector2.zero) return;
+            if (!s_dragging)
+            {
+                s_dragging = true;
+                ExecuteEvents.Execute(s_drag, data, ExecuteEvents.beginDragHandler);
+                if (s_press != s_drag) { ExecuteEvents.Execute(s_press, data, ExecuteEvents.pointerUpHandler); s_press = data.pointerPress = null; }
+            }
+
+            ExecuteEvents.Execute(s_drag, data, ExecuteEvents.dragHandler);
+        }
+
+        static List<GameObject> Chain(GameObject go)
+        {
+            var chain = new List<GameObject>();
+            for (var t = go == null ? null : go.m_transform; t != null; t = t.parent) chain.Add(t.gameObject);
+            return chain;
+        }
+
+        // The mouse button pressed where the mouse is put (on the object): the left one sends
+        // pointer-down and makes the object the pressed one (its down handler, else its click
+        // handler) and its drag handler the dragged one.
+        internal static void Down(GameObject target, int button)
+        {
+            Move(target);
+            if (button != 0 || s_enter == null) return;
+            var data = s_data;
+            data.pressPosition = data.position;
+            var press = ExecuteEvents.ExecuteHierarchy(s_enter, data, ExecuteEvents.pointerDownHandler);
+            s_press = data.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(s_enter);
+            data.rawPointerPress = s_enter;
+            s_drag = ExecuteEvents.GetEventHandler<IDragHandler>(s_enter);
+            s_dragging = false;
+        }
+
+        // The mouse button released: pointer-up to the pressed object, a click when the mouse is
+        // still over its click handler, end-drag to a dragged one.
+        internal static void Up()
+        {
+            var data = s_data;
+            if (data == null) return;
+            ExecuteEvents.Execute(s_press, data, ExecuteEvents.pointerUpHandler);
+            var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(s_enter);
+            if (s_press != null && s_press == click) { data.pointerClick = click; ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler); }
+            if (s_dragging) ExecuteEvents.Execute(s_drag, data, ExecuteEvents.endDragHandler);
+            s_press = s_drag = data.pointerPress = null;
+            s_dragging = false;
         }
     }
 }

@@ -79,15 +79,24 @@ namespace UnityEngine
             => (T)Assets.CreateScriptable(typeof(T), so => setFields?.Invoke((T)so), true);
         public static void Click(GameObject target) => Pointer.Click(target);
         /// <summary>
-        /// Mouse button pressed (0 left, 1 right) over a scene object: OnMouseDown now, OnMouseOver and (while held) OnMouseDrag each frame.
+        /// Mouse button pressed (0 left, 1 right) over a scene object: OnMouseDown now, OnMouseOver
+        /// and (while held) OnMouseDrag each frame; on a UI object, pointer enter and (left)
+        /// pointer-down as well.
         /// </summary>
         public static void MouseDown(GameObject target, int button = 0) => Input.MouseDown(target, button);
         public static void MouseMove(Vector3 screenPosition) => Input.MouseMove(screenPosition);
         /// <summary>
-        /// The pointer moves onto another object (pressed or not): OnMouseOver goes to it each frame; OnMouseDrag stays with the pressed one.
+        /// The pointer moves onto another object (pressed or not): OnMouseOver goes to it each
+        /// frame; OnMouseDrag stays with the pressed one. UI objects get pointer exit and enter,
+        /// and a UI object pressed gets its drag.
         /// </summary>
         public static void MouseOver(GameObject target) => Input.MouseOver(target);
         public static void MouseUp() => Input.MouseUp();
+        /// <summary>
+        /// Fingers on the screen at these points from the next frame on (Began, then Moved or
+        /// Stationary as they are put elsewhere); no points lifts them (Ended for one frame).
+        /// </summary>
+        public static void Touch(params Vector2[] points) => Input.SetFingers(points);
         /// <summary>
         /// Whether the object's behaviours and those of its parents that run have had their Start (a shown object may not have yet).
         /// </summary>
