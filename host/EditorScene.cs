@@ -56,7 +56,12 @@ namespace Host
             // The layer sliders fade the items of their layer.
             Set(Add<LayerSlider>("DropLayerSlider", canvas), "Layer", Layer.Drop);
             Set(Add<RectTransform>("BoardFrame", canvas).gameObject.AddComponent<AutoSize>(), "Target", viewport);
-            Add<VisibilitySlider>("VisibilitySlider", canvas);
+            // The visibility slider picks one of its three modes, all layers at first.
+            var visibility = Add<VisibilitySlider>("VisibilitySlider", canvas);
+            var modes = Add<Slider>("Slider", visibility.transform);
+            modes.maxValue = 2;
+            modes.value = 2;
+            Set(visibility, "Slider", modes);
             var background = Add<BoardBackground>("BoardBackground", viewport);
             background.transform.localPosition = board.transform.localPosition;
             Set(background, "Board", board);

@@ -31,6 +31,22 @@ namespace Match3Editor
 
         public void ValueChanged(float value)
         {
+            InfoText.text = "Visiblity: " + _names[(int)value];
+            var layer = ToolManager.CurrentTool.TargetLayer;
+            switch ((int)value)
+            {
+                case 0:
+                    Board.ShowOnlyOneLayer(layer);
+                    break;
+                case 1:
+                    // ShowOnlyBelowLayers leaves hidden items hidden, so every layer shows first.
+                    Board.ShowAllLayers();
+                    Board.ShowOnlyBelowLayers(layer);
+                    break;
+                default:
+                    Board.ShowAllLayers();
+                    break;
+            }
         }
     }
 }
