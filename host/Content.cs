@@ -26,7 +26,18 @@ namespace Host
             EngineLoop.RegisterPrefab("Prefabs/TransitionEffect/SomeTimeLater", SomeTimeLater);
             EngineLoop.RegisterPrefab("Prefabs/TaskIntroduce/TaskIntroducePopup", () => Project.Prefab("TaskIntroducePopup", typeof(RectTransform), typeof(TaskIntroducePopup)));
             EngineLoop.RegisterPrefab("Prefabs/CheatAnimationUI", () => Project.Prefab("CheatAnimationUI", typeof(RectTransform), typeof(CheatAnimation)));
+            EngineLoop.RegisterPrefab("Task/TaskMenu", TaskMenu);
             Map.Register();
+        }
+
+        /// <summary>
+        /// The legacy task menu, with its close button.
+        /// </summary>
+        private static GameObject TaskMenu()
+        {
+            var menu = EngineLoop.CreatePrefab("TaskMenu", typeof(RectTransform), typeof(TaskMenu)).GetComponent<TaskMenu>();
+            Button("CloseButton", menu, menu.Close);
+            return menu.gameObject;
         }
 
         /// <summary>
@@ -204,6 +215,41 @@ namespace Host
         }
 
         /// <summary>
+        /// The tester invitation's apply and close buttons.
+        /// </summary>
+        public static void BecomeTesterPopup(BasePopup popup)
+        {
+            var invitation = (BecomeTesterPopup)popup;
+            Button("ApplyButton", popup, invitation.ApplyTester);
+            Button("CloseButton", popup, invitation.OnCloseButtonClicked);
+        }
+
+        /// <summary>
+        /// The camera settings' four zoom sliders, whose range holds the camera's zoom limits.
+        /// </summary>
+        public static void CameraSettingsPopup(BasePopup popup)
+        {
+            foreach (var name in new[] { "SZoomMin", "SZoomMax", "HZoomMin", "HZoomMax" })
+            {
+                var zoom = Part<LabeledSlider>(name, popup);
+                zoom.Slider = Part<Slider>("Slider", zoom);
+                zoom.Slider.maxValue = 20;
+                Project.Set(popup, name, zoom);
+            }
+        }
+
+        /// <summary>
+        /// The confirmation's accept button of its one-button mode, under that mode's root, which
+        /// the popup hides in its two-button mode.
+        /// </summary>
+        public static void ConfirmationPopup(BasePopup popup)
+        {
+            var confirmation = (ConfirmationPopup)popup;
+            confirmation.oneButtonModeRoot = Part<RectTransform>("oneButtonModeRoot", popup).gameObject;
+            confirmation.oneButtonModeAccept = Part<Button>("oneButtonModeAccept", confirmation.oneButtonModeRoot.transform);
+        }
+
+        /// <summary>
         /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its close button.
         /// </summary>
         public static void ActionSelectionPopup(BasePopup popup)
@@ -257,17 +303,25 @@ namespace Host
         }
 
         /// <summary>
-        /// The booster shop's coin strip, above the shop.
+        /// The booster shop's buy and close buttons and its coin strip, above the shop.
         /// </summary>
-        public static void BoosterShopPopup(BasePopup popup) => ((BoosterShopPopup)popup).boosterShopHudPrefab = BoosterShopHud();
+        public static void BoosterShopPopup(BasePopup popup)
+        {
+            var shop = (BoosterShopPopup)popup;
+            Button("BuyButton", popup, shop.BuyButtonClicked);
+            Button("CloseButton", popup, shop.CloseButtonClicked);
+            shop.boosterShopHudPrefab = BoosterShopHud();
+        }
 
         /// <summary>
-        /// The coin strip the booster shop and the out-of-moves popup put above themselves: the popup hands it the
-        /// inventory and popup managers, so the prefab holds none of its own.
+        /// The coin strip the booster shop and the out-of-moves popup put above themselves, with
+        /// its coin button: the popup hands it the inventory and popup managers, so the prefab
+        /// holds none of its own.
         /// </summary>
         private static GameObject BoosterShopHud()
         {
             var strip = EngineLoop.CreatePrefab("BoosterShopHud", typeof(RectTransform), typeof(BoosterShopHud)).GetComponent<BoosterShopHud>();
+            Button("CoinButton", strip, strip.CoinButtonClick);
             EngineLoop.FillPlaceholders(strip.gameObject);
             Project.None(strip.inventoryManager, () => strip.inventoryManager = null);
             Project.None(strip.popupManager, () => strip.popupManager = null);
@@ -436,6 +490,10 @@ namespace Host
             var share = Part<Slider>("DayProgressSlider", tab);
             share.maxValue = 100;
             Project.Set(tab, "DayProgressSlider", share);
+            // The new stories mark, which the tab shows when no task is left.
+            var news = Part<RectTransform>("NewStoriesArea", tab).gameObject;
+            news.SetActive(false);
+            Project.Set(tab, "NewStoriesArea", news);
             Project.Set(tab, "TaskItemPrefab", Project.Prefab("TaskItem", typeof(TaskItem)).GetComponent<TaskItem>());
         }
 

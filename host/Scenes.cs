@@ -135,7 +135,12 @@ namespace Host
             // The debug auto-player (CheatAutoPlay), which presses the HUD's tasks button.
             var tasksButton = Add<Button>("TasksButton", hud.transform);
             Project.Set(hud.GetComponent<Hud>(), "TasksButton", tasksButton);
-            Project.Set(Add<AutoPlayer>("AutoPlayer", canvas.transform), "TaskButton", tasksButton);
+            var autoPlayer = Add<AutoPlayer>("AutoPlayer", canvas.transform);
+            Project.Set(autoPlayer, "TaskButton", tasksButton);
+            // Its stop button, saved hidden (the auto-player's OnValidate), shown while it runs.
+            var stop = Add<Button>("StopButton", autoPlayer.transform);
+            stop.gameObject.SetActive(false);
+            Project.Set(autoPlayer, "StopButton", stop);
             Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
             // The UI's event system, which the map asks whether a touch is over the UI; the red dot of the HUD's tasks,
             // lit while a quest is new.
@@ -144,6 +149,9 @@ namespace Host
             Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
             Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
+            // The legacy task menu's button (with the image it fades during dialogs) and the "Canvas" the menu opens under.
+            var taskMenuButton = Add<TaskButton>("TaskMenuButton", Add<Canvas>("Canvas").transform);
+            taskMenuButton.image = taskMenuButton.gameObject.AddComponent<Image>();
             // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
             var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
             someTimeLater.mask = Child("Mask", someTimeLater.transform);

@@ -151,21 +151,18 @@ namespace Tests.Map
             Assert.False(dot.activeSelf);
         }
 
-        // M20: the legacy task-menu button, as a scene holds it under a "Canvas"; it fades out while a dialog runs.
+        // M20: the legacy task-menu button, which the main scene holds under its "Canvas"; it fades out while a dialog runs.
         [Fact]
         public void TheLegacyTaskButtonOpensOneTaskMenuUnderTheCanvas()
         {
             StartGame();
-            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-            var button = new GameObject("TaskButton", typeof(RectTransform), typeof(Image), typeof(TaskButton)).GetComponent<TaskButton>();
-            button.image = button.GetComponent<Image>();
-            button.transform.SetParent(canvas.transform, false);
-            EngineLoop.Frame();
+            var canvas = GameObject.Find("Canvas");
+            var button = canvas.GetComponentInChildren<TaskButton>();
             EngineLoop.Click(button.gameObject);
             EngineLoop.Click(button.gameObject);
             var menu = canvas.GetComponentsInChildren<TaskMenu>();
             Assert.Single(menu);
-            menu[0].Close();
+            EngineLoop.Click(menu[0].transform.Find("CloseButton").gameObject);
             EngineLoop.Frame();
             Assert.Empty(canvas.GetComponentsInChildren<TaskMenu>());
 
