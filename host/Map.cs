@@ -10,7 +10,7 @@ namespace Host
     /// editor preprocessing saved it (the counter, item 1, with its plain look (a stool at it) and its two skins; a table with two seats
     /// and a dish spot), the area's locators (the door customers come in and leave by, the cutscenes' named points) and
     /// the skin picker with a row per skin; area 3's room, not yet reached (its floor, art that is no item, drawn from
-    /// the map atlases); the marker a running timed task puts over its item.
+    /// the map atlases); the marker a running timed task puts over its item; the items' animations.
     /// </summary>
     public static class Map
     {
@@ -21,6 +21,29 @@ namespace Host
             EngineLoop.RegisterPrefab("Prefabs/MapUI/SkinSelectionUI", SkinSelection);
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_3_processed", LockedRoom);
             EngineLoop.RegisterPrefab("TimedQuestMapIndicator", () => Project.Prefab("TimedQuestMapIndicator", typeof(RectTransform), typeof(TimedQuestMapIndicator)));
+            EngineLoop.RegisterAsset("Animations/MapItemAnimations/itemAnimController", ItemAnimations);
+        }
+
+        /// <summary>
+        /// The map items' animations: an item's look appears by fading its sprites in (the colour
+        /// the look's helper copies to them), disappears by fading them out, and tips; each clip
+        /// tells the helper at its end.
+        /// </summary>
+        private static RuntimeAnimatorController ItemAnimations()
+        {
+            AnimationClip Fade(string name, float from, float to)
+            {
+                var clip = Scenes.Clip(name, 0.5f, "AnimationCompleteEvent");
+                foreach (var channel in new[] { "r", "g", "b" })
+                {
+                    clip.SetCurve("", typeof(SpriteItemVisualAnimationComponent), "color." + channel, new AnimationCurve(new Keyframe(0, 1)));
+                }
+
+                clip.SetCurve("", typeof(SpriteItemVisualAnimationComponent), "color.a", new AnimationCurve(new Keyframe(0, from), new Keyframe(0.4f, to)));
+                return clip;
+            }
+
+            return EngineLoop.CreateAnimatorController(Fade("AppearAnimation", 0, 1), Fade("DisappearAnimation", 1, 0), Scenes.Clip("TipAnimation", 0.5f, "AnimationCompleteEvent"));
         }
 
         private static GameObject Room()
@@ -91,13 +114,14 @@ namespace Host
         }
 
         /// <summary>
-        /// An item look: a sprite with its collider, what a tap hits.
+        /// An item look: its sprite with its collider, what a tap hits, on a child of the look,
+        /// which the look's appear animation moves.
         /// </summary>
         private static void Look(Transform parent)
         {
-            var look = Node<SpriteItemVisual>("Sprite", parent);
-            look.gameObject.AddComponent<SpriteRenderer>().sprite = Scenes.Sprite(parent.name);
-            look.gameObject.AddComponent<BoxCollider>();
+            var sprite = Node<SpriteRenderer>("Sprite", Node<SpriteItemVisual>("Look", parent).transform);
+            sprite.sprite = Scenes.Sprite(parent.name);
+            sprite.gameObject.AddComponent<BoxCollider>();
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips and their objects' active curves; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips, their objects' active curves and their scripts' field curves; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -169,12 +169,30 @@ namespace UnityEngine
             if (play != m_plays) return;
             if (m_clip == null || !m_inState) { ExitState(); return; }
             foreach (var c in m_clip.m_curves)
-                if (c.Type == typeof(GameObject) && c.Property == "m_IsActive") (c.Path == "" ? transform : transform.Find(c.Path))?.gameObject.SetActive(c.Curve.Evaluate(m_stateTime) >= 0.5f);
+            {
+                var target = c.Path == "" ? transform : transform.Find(c.Path);
+                if (c.Type == typeof(GameObject) && c.Property == "m_IsActive") target?.gameObject.SetActive(c.Curve.Evaluate(m_stateTime) >= 0.5f);
+                else if (target != null && typeof(MonoBehaviour).IsAssignableFrom(c.Type) && target.GetComponent(c.Type) is Component b) SetField(b, c.Property, c.Curve.Evaluate(m_stateTime));
+            }
             FireEvents();
             if (play != m_plays || m_stateTime < m_clip.length) return;
             if (m_clip.isLooping && m_clip.length > 0f) { m_stateTime %= m_clip.length; m_eventsUpTo = -1f; }
             else if (runtimeAnimatorController.m_nextStates.TryGetValue(m_state, out var next)) Play(next);
             else ExitState();
+        }
+
+        /// <summary>
+        /// A script's field the clip animates, by its path ("color.a": the field a of color).
+        /// </summary>
+        static void SetField(object target, string property, float value)
+        {
+            var dot = property.IndexOf('.');
+            var field = target.GetType().GetField(dot < 0 ? property : property.Substring(0, dot), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (field == null) return;
+            if (dot < 0) { field.SetValue(target, value); return; }
+            var inner = field.GetValue(target);
+            SetField(inner, property.Substring(dot + 1), value);
+            field.SetValue(target, inner);
         }
 
         // One instance per behaviour type and animator, made on first request.

@@ -82,7 +82,8 @@ namespace UnityEngine
         public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
         [NonSerialized] internal List<AnimationEvent> m_events = new List<AnimationEvent>();
         /// <summary>
-        /// A property the clip animates; the animator plays a GameObject's "m_IsActive" (at or above 0.5: active).
+        /// A property the clip animates; the animator plays a GameObject's "m_IsActive" (at or
+        /// above 0.5: active) and a script's float fields ("color.a").
         /// </summary>
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) => m_curves.Add((relativePath, type, propertyName, curve));
         [NonSerialized] internal List<(string Path, Type Type, string Property, AnimationCurve Curve)> m_curves = new List<(string, Type, string, AnimationCurve)>();

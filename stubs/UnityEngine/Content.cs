@@ -431,11 +431,18 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         // Prefab content the host gives a Resources path (EngineLoop.RegisterPrefab); other prefab files load as blank placeholders.
         internal static readonly Dictionary<string, Func<GameObject>> s_content = new Dictionary<string, Func<GameObject>>();
+        // The content the host gives another asset file (EngineLoop.RegisterAsset), e.g. an animator controller.
+        internal static readonly Dictionary<string, Func<Object>> s_assets = new Dictionary<string, Func<Object>>();
         public static Object Load(string path, Type systemTypeInstance)
         {
             var f = AssetFiles.Find(Root, path);
             if (f == null) return null;
             var t = systemTypeInstance;
+            if (s_assets.TryGetValue((path ?? "").Replace('\\', '/').Trim('/'), out var make))
+            {
+                if (!s_cache.TryGetValue((f, typeof(Object)), out var a) || a == null) s_cache[(f, typeof(Object))] = a = make();
+                return t.IsInstanceOfType(a) ? a : null;
+            }
             if (!s_content.TryGetValue((path ?? "").Replace('\\', '/').Trim('/'), out var build) || !(t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
                 return AssetFiles.Get(f, t, s_cache);
             if (!s_cache.TryGetValue((f, typeof(GameObject)), out var o) || o == null) s_cache[(f, typeof(GameObject))] = o = build();

@@ -45,6 +45,11 @@ namespace UnityEngine
         /// </summary>
         public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.s_content[resourcesPath] = build;
         /// <summary>
+        /// The content of another asset file at a Resources path (e.g. an animator controller):
+        /// Resources.Load gives what build makes (once per Reset) instead of a blank asset.
+        /// </summary>
+        public static void RegisterAsset(string resourcesPath, Func<Object> build) => Resources.s_assets[resourcesPath] = build;
+        /// <summary>
         /// An animator controller asset holding these clips; an Animator's state plays the clip of its name.
         /// </summary>
         public static RuntimeAnimatorController CreateAnimatorController(params AnimationClip[] clips)

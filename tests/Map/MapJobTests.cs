@@ -333,7 +333,7 @@ namespace Tests.Map
             // The finished quests' cutscenes replay at once: the counter's skin chosen in the story (none saved: the
             // first), the food and the characters they unlocked.
             Assert.Equal(0, counter.SkinController.ActiveSkinIndex);
-            Assert.Equal("Skin0", Shown(counter).transform.parent.name);
+            Assert.Equal("Skin0", Shown(counter).transform.parent.parent.name);
             Assert.True(Get<FoodManager>().IsUnlocked("1"));
             Assert.True(Get<CharacterInfoManager>().IsUnlocked("2"));
 

@@ -129,8 +129,9 @@ namespace Tests.Story
             Assert.True(Get<BadgeManager>().HasBadge("taskpopup.contacts.character1"));
             Until(() => DialogWindow.instance?.Speech.text.text == "Look at all this dust! Let's start with the floor.");
             Until(() => !Cutscenes.IsAnyCutsceneRunning());
-            // The counter's plain look is put in the cafe.
-            Assert.Equal("Base", counter.GetComponentInChildren<Collider>().transform.parent.name);
+            // The counter's plain look is put in the cafe: it fades in.
+            Assert.Equal("Base", counter.GetComponentInChildren<Collider>().transform.parent.parent.name);
+            Until(() => counter.GetComponentInChildren<SpriteRenderer>().color == Color.white);
 
             Cutscenes.PlayCutsceneByName("task1_post");
             Assert.Equal("Much better!", Says(Character("Meg")));
