@@ -151,21 +151,18 @@ namespace Tests.Map
             Assert.False(dot.activeSelf);
         }
 
-        // M20: the legacy task-menu button, as a scene holds it under a "Canvas"; it fades out while a dialog runs.
+        // M20: the legacy task-menu button, which the main scene holds under its "Canvas"; it fades out while a dialog runs.
         [Fact]
         public void TheLegacyTaskButtonOpensOneTaskMenuUnderTheCanvas()
         {
             StartGame();
-            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-            var button = new GameObject("TaskButton", typeof(RectTransform), typeof(Image), typeof(TaskButton)).GetComponent<TaskButton>();
-            button.image = button.GetComponent<Image>();
-            button.transform.SetParent(canvas.transform, false);
-            EngineLoop.Frame();
+            var canvas = GameObject.Find("Canvas");
+            var button = canvas.GetComponentInChildren<TaskButton>();
             EngineLoop.Click(button.gameObject);
             EngineLoop.Click(button.gameObject);
             var menu = canvas.GetComponentsInChildren<TaskMenu>();
             Assert.Single(menu);
-            menu[0].Close();
+            EngineLoop.Click(menu[0].transform.Find("CloseButton").gameObject);
             EngineLoop.Frame();
             Assert.Empty(canvas.GetComponentsInChildren<TaskMenu>());
 
@@ -336,7 +333,7 @@ namespace Tests.Map
             // The finished quests' cutscenes replay at once: the counter's skin chosen in the story (none saved: the
             // first), the food and the characters they unlocked.
             Assert.Equal(0, counter.SkinController.ActiveSkinIndex);
-            Assert.Equal("Skin0", Shown(counter).transform.parent.name);
+            Assert.Equal("Skin0", Shown(counter).transform.parent.parent.name);
             Assert.True(Get<FoodManager>().IsUnlocked("1"));
             Assert.True(Get<CharacterInfoManager>().IsUnlocked("2"));
 
