@@ -1,4 +1,4 @@
-// Stand-in for the device's local notifications: the scheduled ones (id, title, body, fire time), kept in a file in the app's data folder as a device keeps them across restarts
+// Stand-in for the device's local notifications: the scheduled ones (id, title, body, fire time), kept in a file in the app's data folder as a device keeps them across restarts (in memory while that file cannot be written: a full disk)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,13 @@ namespace Device
     {
         static string FilePath => Path.Combine(Application.persistentDataPath, "LocalNotifications.json");
 
+        /// <summary>
+        /// Per file that could not be written (a full disk): the scheduled ones, kept in memory.
+        /// </summary>
+        static readonly Dictionary<string, List<ScheduledNotification>> Unwritten = new Dictionary<string, List<ScheduledNotification>>();
+
         public static List<ScheduledNotification> Scheduled =>
+            Unwritten.TryGetValue(FilePath, out var kept) ? new List<ScheduledNotification>(kept) :
             File.Exists(FilePath) ? JsonConvert.DeserializeObject<List<ScheduledNotification>>(File.ReadAllText(FilePath)) : new List<ScheduledNotification>();
 
         public static void Schedule(int id, string title, string body, int delaySeconds)
@@ -43,8 +49,17 @@ namespace Device
 
         static void Write(List<ScheduledNotification> list)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(list));
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllText(FilePath, JsonConvert.SerializeObject(list));
+                Unwritten.Remove(FilePath);
+            }
+            catch (IOException)
+            {
+                if (File.Exists(FilePath)) File.Delete(FilePath);
+                Unwritten[FilePath] = list;
+            }
         }
     }
 }

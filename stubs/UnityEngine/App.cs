@@ -144,16 +144,29 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => "Desktop";
+        static readonly Dictionary<string, string> s_unwrittenIds = new Dictionary<string, string>();
         /// <summary>
-        /// The device's id: made once for a data folder (Application.persistentDataPath) and kept in its file "device_id".
+        /// The device's id: made once for a data folder (Application.persistentDataPath) and kept
+        /// in its file "device_id", or in memory while that file cannot be written (a full disk).
         /// </summary>
         public static string deviceUniqueIdentifier
         {
             get
             {
                 var file = Path.Combine(Application.persistentDataPath, "device_id");
-                if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
-                return File.ReadAllText(file);
+                if (File.Exists(file)) return File.ReadAllText(file);
+                if (!s_unwrittenIds.TryGetValue(file, out var id)) id = Guid.NewGuid().ToString("N");
+                try
+                {
+                    File.WriteAllText(file, id);
+                    s_unwrittenIds.Remove(file);
+                }
+                catch (IOException)
+                {
+                    if (File.Exists(file)) File.Delete(file);
+                    s_unwrittenIds[file] = id;
+                }
+                return id;
             }
         }
         public static string operatingSystem => Environment.OSVersion.ToString();
