@@ -157,15 +157,11 @@ namespace Host
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             Add<NewQuestIcon>("NewQuestIcon", hud.transform);
             Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
-            Add<Canvas>("DialogCanvas");
+            StoryCanvases();
             Add<Canvas>("WorldCanvas");
             // The legacy task menu's button (with the image it fades during dialogs) and the "Canvas" the menu opens under.
             var taskMenuButton = Add<TaskButton>("TaskMenuButton", Add<Canvas>("Canvas").transform);
             taskMenuButton.image = taskMenuButton.gameObject.AddComponent<Image>();
-            // The scene's "some time later" wipe, which a cutscene opens once, then removes with its canvas.
-            var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
-            someTimeLater.mask = Child("Mask", someTimeLater.transform);
-            someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
             Add<MainSceneEventListener>("MainSceneEventListener");
             // The HUD's top right area: it slides back in when shown again ("Visible"), its clip's end saying the HUD is
             // ready to the reward giver beside it.
@@ -186,6 +182,18 @@ namespace Host
         {
             Match3Scene.ArtSets(Add<Match3.DebugManager>("DebugManager"));
             Add<Match3.DropManager>("DropManager");
+        }
+
+        /// <summary>
+        /// The canvas the cutscenes' dialog window opens in ("DialogCanvas") and the scene's "some
+        /// time later" wipe, which a cutscene opens once, then removes with its canvas.
+        /// </summary>
+        private static void StoryCanvases()
+        {
+            Add<Canvas>("DialogCanvas");
+            var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
+            someTimeLater.mask = Child("Mask", someTimeLater.transform);
+            someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
         }
 
         private static void BuildLoading()
@@ -225,6 +233,9 @@ namespace Host
             // The panel that shows the data of the item last tapped.
             Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
+            // The idles of the characters the cutscenes create, which the scene's installer does not bind.
+            Bind(Add<IdleManager>("IdleManager"));
+            StoryCanvases();
         }
 
         private static void BuildCutsceneEditor()
