@@ -29,6 +29,8 @@ namespace Host
             camera.orthographicSize = Screen.height / 2f;
             camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
             var canvas = Add<Canvas>("Canvas", null).transform;
+            // The canvas the project's PopupManager looks for while it lives on in this scene (after a test play).
+            Scenes.MainCanvas();
 
             var tools = Add<AllTools>("AllTools", canvas);
             var toolParent = new GameObject("Tools").transform;

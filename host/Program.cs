@@ -9,10 +9,11 @@ using UnityEngine.SceneManagement;
 namespace Host
 {
     /// <summary>
-    /// The start: registers the scenes, creates the project context, loads "PreLoader" (or the scene
-    /// named on the command line) and runs frames, in real time while the user types nothing. Each
-    /// line typed (or piped) is one of the user's actions, done between two frames (see Help).
-    /// Application.Quit, "quit" or the end of the input ends it.
+    /// The start: registers the scenes and the project context (made by the first scene with a
+    /// SceneContext), loads "PreLoader" (or the scene named on the command line) and runs frames,
+    /// in real time while the user types nothing. Each line typed (or piped) is one of the user's
+    /// actions, done between two frames (see Help). Application.Quit, "quit" or the end of the
+    /// input ends it.
     /// </summary>
     public static class Program
     {
@@ -49,7 +50,7 @@ namespace Host
                 scene = Scenes.LevelTestMapAsMain();
             }
 
-            Project.Start();
+            Project.Register();
             SceneManager.LoadScene(scene);
 
             var lines = new BlockingCollection<string>();

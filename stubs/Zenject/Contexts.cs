@@ -121,17 +121,34 @@ namespace Zenject
         }
     }
 
-    /// <summary>The project-wide container. The host creates its GameObject inactive, adds this and the installers, fills the lists,
-    /// then activates it. Objects it creates (FromNewComponentOnNewGameObject) are parented under it and survive scene loads.</summary>
+    /// <summary>
+    /// The project-wide container. The host gives its prefab (Prefab: this and the installers, the
+    /// lists filled); the first ask for Instance, which a waking SceneContext makes, instantiates
+    /// it, so a scene without a SceneContext makes none. Objects it creates
+    /// (FromNewComponentOnNewGameObject) are parented under it and survive scene loads.
+    /// </summary>
     public class ProjectContext : Context
     {
         static ProjectContext _instance;
 
-        public static ProjectContext Instance => _instance != null ? _instance : null;
+        /// <summary>
+        /// The prefab Zenject loads from Resources/ProjectContext when the project context is first
+        /// needed.
+        /// </summary>
+        public static GameObject Prefab { get; set; }
+
+        public static ProjectContext Instance
+        {
+            get
+            {
+                if (_instance == null && Prefab != null) Instantiate(Prefab);
+                return _instance != null ? _instance : null;
+            }
+        }
 
         void Awake()
         {
-            if (Instance != null && Instance != this)
+            if (_instance != null && _instance != this)
                 throw new ZenjectException("A second ProjectContext was created while one is alive.");
             _instance = this;
             DontDestroyOnLoad(gameObject);
