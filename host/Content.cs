@@ -100,7 +100,7 @@ namespace Host
         /// arrival); the actions PlayAction triggers by their enter parameter (a wave that ends, a looped clap); sitting,
         /// and eating at the table. WalkSpeed is 1.
         /// </summary>
-        private static RuntimeAnimatorController CharacterAnimator()
+        public static RuntimeAnimatorController CharacterAnimator()
         {
             AnimationClip Loop(string clip) => new AnimationClip { name = clip, length = 1f, isLooping = true };
             var controller = EngineLoop.CreateAnimatorController("Idle",

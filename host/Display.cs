@@ -115,6 +115,18 @@ namespace Host
             if (slider != null) text.Append(" [").Append(slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             var button = Get<Button>(go);
             if (button != null) text.Append(button.interactable ? " (button)" : " (button, off)");
+            var toggle = Get<Toggle>(go);
+            if (toggle != null) text.Append(toggle.isOn ? " [on]" : " [off]");
+            foreach (var mask in go.GetComponents<UnityEngine.EventSystems.UIBehaviour>().Where(m => (m is Mask || m is SoftMasking.SoftMask) && m.enabled))
+            {
+                text.Append(" (").Append(mask.GetType().Name).Append(')');
+            }
+
+            var camera = Get<Camera>(go);
+            if (camera != null && !camera.orthographic) text.Append(" fov ").Append(camera.fieldOfView.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+            var animator = Get<Animator>(go);
+            var clip = animator?.runtimeAnimatorController?.animationClips.FirstOrDefault(c => animator.GetCurrentAnimatorStateInfo(0).IsName(c.name));
+            if (clip != null) text.Append(" {").Append(clip.name).Append('}');
             var sprite = Get<SpriteRenderer>(go);
             var named = sprite != null && sprite.sprite != null && !string.IsNullOrEmpty(sprite.sprite.name);
             if (named) text.Append(" <").Append(sprite.sprite.name).Append('>');

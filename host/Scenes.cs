@@ -42,10 +42,9 @@ namespace Host
             EngineLoop.RegisterScene(CutsceneTest, BuildCutsceneTest);
             EngineLoop.RegisterScene(CutsceneEditor, BuildCutsceneEditor);
             EngineLoop.RegisterScene(LevelTestMap, BuildLevelTestMap);
-            foreach (var sample in Samples)
-            {
-                EngineLoop.RegisterScene(sample, BuildSample);
-            }
+            EngineLoop.RegisterScene("Minimap", SampleScenes.BuildMinimap);
+            EngineLoop.RegisterScene("Inventory", SampleScenes.BuildInventory);
+            EngineLoop.RegisterScene(SampleScenes.Test, SampleScenes.BuildTest);
         }
 
         /// <summary>
@@ -295,16 +294,6 @@ namespace Host
             var field = Add<InputField>(name, parent);
             field.textComponent = Add<Text>("Text", field.transform);
             return field.textComponent;
-        }
-
-        /// <summary>
-        /// A SoftMask sample scene: its chooser, a dropdown of the samples that loads the one picked.
-        /// </summary>
-        private static void BuildSample()
-        {
-            var chooser = Add<SoftMasking.Samples.SoftMaskSampleChooser>("SampleChooser", Add<Canvas>("Canvas").transform);
-            chooser.dropdown = Add<Dropdown>("Dropdown", chooser.transform);
-            chooser.dropdown.AddOptions(new List<string>(Samples));
         }
 
         /// <summary>

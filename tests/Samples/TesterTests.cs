@@ -5,6 +5,7 @@ using com.calnero.managers.exchangeManager;
 using FluxCore.DataGenerator;
 using Tests.Story;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -93,23 +94,19 @@ namespace Tests.Samples
         [Fact]
         public void TheAnimationTesterJumpsToAnyAnimation()
         {
-            Start();
-            var meg = Character("Meg");
-            var ui = new GameObject("TestSceneUI", typeof(RectTransform)).AddComponent<TestSceneUI>();
-            ui.CharacterControl = meg;
-            ui.JumpInputField = Part<InputField>("JumpInput", ui.transform);
-            ui.TextJumpButton = Part<Button>("JumpButton", ui.transform);
-            ui.DirectJumpButton = Part<Button>("AnimationButton", ui.transform);
-            Part<Text>("Label", ui.DirectJumpButton.transform);
-            EngineLoop.Frame();
-
+            global::Host.Scenes.RegisterAll();
+            global::Host.Project.Register();
+            SceneManager.LoadScene(global::Host.SampleScenes.Test);
+            EngineLoop.Frames(2);
+            var ui = Object.FindObjectOfType<TestSceneUI>();
+            var character = ui.CharacterControl;
             var buttons = ui.GetComponentsInChildren<Button>().Where(b => b.name.StartsWith("AnimationButton")).ToList();
-            Assert.Equal(meg.GetComponent<Animator>().runtimeAnimatorController.animationClips.Select(c => c.name), buttons.Select(b => b.GetComponentInChildren<Text>().text));
+            Assert.Equal(character.GetComponent<Animator>().runtimeAnimatorController.animationClips.Select(c => c.name), buttons.Select(b => b.GetComponentInChildren<Text>().text));
             EngineLoop.Click(buttons.First(b => b.GetComponentInChildren<Text>().text == "Clap").gameObject);
-            Assert.True(Plays(meg, "Clap"));
+            Assert.True(Plays(character, "Clap"));
             ui.JumpInputField.text = "Sit";
             EngineLoop.Click(ui.TextJumpButton.gameObject);
-            Assert.True(Plays(meg, "Sit"));
+            Assert.True(Plays(character, "Sit"));
         }
 
         // T12: set to run after the main scene loads (as CheatQuest's AutoPlay does), the auto-player starts for staff at the
