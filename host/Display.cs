@@ -130,7 +130,8 @@ namespace Host
             var sprite = Get<SpriteRenderer>(go);
             var named = sprite != null && sprite.sprite != null && !string.IsNullOrEmpty(sprite.sprite.name);
             if (named) text.Append(" <").Append(sprite.sprite.name).Append('>');
-            if (named || Get<Collider>(go) != null)
+            // Where world objects and the panels a drag moves are on the screen.
+            if (named || Get<Collider>(go) != null || Get<SoftMasking.Samples.Draggable>(go) != null)
             {
                 var point = PointOf(go);
                 text.Append(" @").Append(Mathf.RoundToInt(point.x)).Append(',').Append(Mathf.RoundToInt(point.y));

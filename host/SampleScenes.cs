@@ -45,6 +45,7 @@ namespace Host
             toggle.isOn = true;
             toggle.onValueChanged.AddListener(toggler.Toggle);
             var info = Ui<Tooltip>("InfoIcon", panel);
+            info.transform.localPosition = new Vector3(300, 300);
             info.tooltip = Ui<RectTransform>("Tooltip", canvas);
             Ui<Text>("Text", info.tooltip).text = "Soft masks fade the list's edges";
             info.tooltip.gameObject.SetActive(false);
@@ -103,6 +104,8 @@ namespace Host
         {
             var chooser = Scenes.Add<SoftMaskSampleChooser>("SampleChooser", Scenes.Add<Canvas>("Canvas").transform);
             chooser.dropdown = Scenes.Add<Dropdown>("Dropdown", chooser.transform);
+            // The chooser sits at the top of the screen, above the sample.
+            chooser.transform.localPosition = new Vector3(0, 800);
             chooser.dropdown.AddOptions(new List<string>(Scenes.Samples));
             return chooser.transform.parent;
         }
