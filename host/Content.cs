@@ -8,7 +8,8 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// Prefab content the popups cannot do without (the rest of each popup prefab is the engine's placeholders).
+    /// Prefab content the popups cannot do without (the rest of each popup prefab is the engine's
+    /// placeholders).
     /// </summary>
     public static class Content
     {
@@ -55,8 +56,8 @@ namespace Host
         private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
 
         /// <summary>
-        /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the hidden container its text
-        /// tween shows in; the reveal removes the whole overlay.
+        /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the
+        /// hidden container its text tween shows in; the reveal removes the whole overlay.
         /// </summary>
         private static GameObject SomeTimeLater()
         {
@@ -70,10 +71,11 @@ namespace Host
         }
 
         /// <summary>
-        /// A character (injected when made): its agent, animator, body, item holder, dialog animation and AI (a customer's
-        /// own, else the idle cutscenes') on its own object, as the prefab's OnValidate wires them, its id, its animator
-        /// controller and its speech balloon (on a canvas of its own). A story character also hides while a skin is chosen
-        /// (a customer leaves then), listening after its AI, which has let go of its seat by then.
+        /// A character (injected when made): its agent, animator, body, item holder, dialog
+        /// animation and AI (a customer's own, else the idle cutscenes') on its own object, as the
+        /// prefab's OnValidate wires them, its id, its animator controller and its speech balloon
+        /// (on a canvas of its own). A story character also hides while a skin is chosen (a
+        /// customer leaves then), listening after its AI, which has let go of its seat by then.
         /// </summary>
         private static GameObject Character(string name)
         {
@@ -96,9 +98,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The characters' animator controller: idle; walking and running (WalkState moves the agent and stops it on
-        /// arrival); the actions PlayAction triggers by their enter parameter (a wave that ends, a looped clap); sitting,
-        /// and eating at the table. WalkSpeed is 1.
+        /// The characters' animator controller: idle; walking and running (WalkState moves the
+        /// agent and stops it on arrival); the actions PlayAction triggers by their enter parameter
+        /// (a wave that ends, a looped clap); sitting, and eating at the table. WalkSpeed is 1.
         /// </summary>
         public static RuntimeAnimatorController CharacterAnimator()
         {
@@ -124,9 +126,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The dialog window: its speech box plays its enter and exit clips on its own animator; the idle and
-        /// disabled states they lead to call back the box's AnimationControl. Its speaker on the left (the only side
-        /// the shipped dialogues use) plays its portrait's clips on an animator of its own. Its debug title is hidden.
+        /// The dialog window: its speech box plays its enter and exit clips on its own animator;
+        /// the idle and disabled states they lead to call back the box's AnimationControl. Its
+        /// speaker on the left (the only side the shipped dialogues use) plays its portrait's clips
+        /// on an animator of its own. Its debug title is hidden.
         /// </summary>
         private static GameObject DialogWindow()
         {
@@ -151,9 +154,9 @@ namespace Host
         }
 
         /// <summary>
-        /// A speaker's animator controller for its side: the enter clip calls back at its end (where the speaker
-        /// turns to the front or the back, each idling after), and the disabled state the exit leads to calls back
-        /// the exit.
+        /// A speaker's animator controller for its side: the enter clip calls back at its end
+        /// (where the speaker turns to the front or the back, each idling after), and the disabled
+        /// state the exit leads to calls back the exit.
         /// </summary>
         private static RuntimeAnimatorController SpeakerAnimator(string side) =>
             EngineLoop.CreateAnimatorController(null, null,
@@ -163,7 +166,8 @@ namespace Host
                 Scenes.Clip("Disabled_Character" + side, 0f, "OnAnimationCompleteWithName", "Exit_Character" + side));
 
         /// <summary>
-        /// The level-complete popup with the two coins it flies to the HUD (the last one changes the scene).
+        /// The level-complete popup with the two coins it flies to the HUD (the last one changes
+        /// the scene).
         /// </summary>
         public static void LevelSuccessPopup(BasePopup popup) =>
             ((LevelSuccessPopup)popup).coinAnimationComponents = new List<LevelSuccessCoinAnimationComponent> { Part<LevelSuccessCoinAnimationComponent>("Coin1", popup), Part<LevelSuccessCoinAnimationComponent>("Coin2", popup) };
@@ -179,7 +183,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The level-quit popup's close, continue and quit buttons and the goal item it lists each goal's progress with.
+        /// The level-quit popup's close, continue and quit buttons and the goal item it lists each
+        /// goal's progress with.
         /// </summary>
         public static void LevelQuitPopup(BasePopup popup)
         {
@@ -191,7 +196,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The booster recommendation's Use and Close buttons, the three boosters' pictures and its text.
+        /// The booster recommendation's Use and Close buttons, the three boosters' pictures and its
+        /// text.
         /// </summary>
         public static void BoosterRecommendationPopup(BasePopup popup)
         {
@@ -250,7 +256,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its close button.
+        /// The testers' tool popup: a button per tool (BombButton for BombButtonClick …) and its
+        /// close button.
         /// </summary>
         public static void ActionSelectionPopup(BasePopup popup)
         {
@@ -261,8 +268,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The testers' level list: its type button (with the type shown), the level number field and its button, the close
-        /// button, and the list's rows, each a button with its number, test group, difficulty and MaxLevel marks, or a gap mark.
+        /// The testers' level list: its type button (with the type shown), the level number field
+        /// and its button, the close button, and the list's rows, each a button with its number,
+        /// test group, difficulty and MaxLevel marks, or a gap mark.
         /// </summary>
         public static void LevelSelectionPopup(BasePopup popup)
         {
@@ -286,7 +294,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with its moves item and three booster slots.
+        /// The out-of-moves popup's offer: a layout for no, one, two and three boosters, each with
+        /// its moves item and three booster slots.
         /// </summary>
         public static void LevelOutOfMovesPopup(BasePopup popup)
         {
@@ -329,7 +338,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The spin popup's wheel of eight slices, and its bulbs, whose win animation tells the popup when it is over.
+        /// The spin popup's wheel of eight slices, and its bulbs, whose win animation tells the
+        /// popup when it is over.
         /// </summary>
         public static void SpinPopup(BasePopup popup)
         {
@@ -344,8 +354,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The tasks popup's "AssetTab": the contacts (a list, a bio page) and the cookbook (a list of rows, a tip page whose
-        /// first tip row stays), each page pointing back at its tab and the cookbook at its popup.
+        /// The tasks popup's "AssetTab": the contacts (a list, a bio page) and the cookbook (a list
+        /// of rows, a tip page whose first tip row stays), each page pointing back at its tab and
+        /// the cookbook at its popup.
         /// </summary>
         private static AssetTab AssetTab(BasePopup popup)
         {
@@ -366,7 +377,8 @@ namespace Host
             Project.Set(cookbook, "ScrollRect", list);
             Project.Set(cookbook, "ScrollRectEnsureVisible", list.gameObject.AddComponent<ScrollRectEnsureVisible>());
             Project.Set(cookbook, "TasksPopup", popup);
-            // A cookbook row; a food's unlock flies its polaroid (a step, then the end, as the clip's events).
+            // A cookbook row; a food's unlock flies its polaroid (a step, then the end, as the
+            // clip's events).
             var row = EngineLoop.CreatePrefab("CookbookItem", typeof(RectTransform), typeof(CookbookItem)).GetComponent<CookbookItem>();
             var unlock = EngineLoop.CreatePrefab("FoodUnlockAnimation", typeof(RectTransform), typeof(FoodUnlockAnimation), typeof(Animator));
             var clip = Scenes.Clip("FoodUnlock", 1, "OnAnimationEnd");
@@ -392,7 +404,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The bank's bundle cards (plain and orange), each with three hidden item slots for a bundle's boosters and lives, and its hidden badges.
+        /// The bank's bundle cards (plain and orange), each with three hidden item slots for a
+        /// bundle's boosters and lives, and its hidden badges.
         /// </summary>
         public static void BankPopup(BasePopup popup)
         {
@@ -414,8 +427,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The level entry's three booster items, each a button that calls its item's OnButtonClick and with the sound its count
-        /// plays as it ticks up after a buy.
+        /// The level entry's three booster items, each a button that calls its item's OnButtonClick
+        /// and with the sound its count plays as it ticks up after a buy.
         /// </summary>
         public static void LevelEnterPopup(BasePopup popup)
         {
@@ -457,8 +470,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab", its "AssetTab" and its "FriendsTab",
-        /// whose list has rows of its own, and a toggle per tab ("TasksToggle" …) in its tab button group.
+        /// The tasks popup with its "TasksTab" tab, whose rows are TaskItems, its "InboxTab", its
+        /// "AssetTab" and its "FriendsTab", whose list has rows of its own, and a toggle per tab
+        /// ("TasksToggle" …) in its tab button group.
         /// </summary>
         public static void TasksPopup(BasePopup popup)
         {
@@ -471,7 +485,8 @@ namespace Host
             Project.Set(friends, "TaskFriendItemPrefab", FriendRow<TaskFriendItem>("TaskFriendItemPrefab"));
             var tabs = new List<BaseTab> { tab, Part<InboxTab>("InboxTab", popup), AssetTab(popup), friends };
             Project.Set(popup, "Tabs", tabs);
-            // The tab buttons: one toggle per tab in the popup's toggle group, outside the tabs it switches on and off.
+            // The tab buttons: one toggle per tab in the popup's toggle group, outside the tabs it
+            // switches on and off.
             var group = Part<ToggleGroup>("TabButtonGroup", popup);
             Project.Set(popup, "TabButtonGroup", group);
             foreach (var page in tabs)
@@ -503,7 +518,8 @@ namespace Host
         public static void LifeRequestPopup(BasePopup popup) => Project.Set(popup, "FriendItemPrefab", FriendRow<LifeRequestFriendItem>("FriendItemPrefab"));
 
         /// <summary>
-        /// A friend row: its name label and its level label, whose texts are the marks the row fills.
+        /// A friend row: its name label and its level label, whose texts are the marks the row
+        /// fills.
         /// </summary>
         private static T FriendRow<T>(string name) where T : Component
         {
@@ -526,8 +542,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The episode-complete popup's animator, on the popup: its opening clip ends telling the popup it may be tapped,
-        /// and "Close" plays its closing.
+        /// The episode-complete popup's animator, on the popup: its opening clip ends telling the
+        /// popup it may be tapped, and "Close" plays its closing.
         /// </summary>
         public static void EpisodeCompletePopup(BasePopup popup)
         {
@@ -538,7 +554,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The cheat popup's list: the cheat rows go under the first child of its scroll view's viewport.
+        /// The cheat popup's list: the cheat rows go under the first child of its scroll view's
+        /// viewport.
         /// </summary>
         public static void CheatPopup(BasePopup popup)
         {

@@ -8,13 +8,15 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// What the user sees: the active objects of the loaded scenes, by path ("MainCanvas/Hud/PlayButton";
-    /// "Name#2" is the second child of that name under its parent), with their texts.
+    /// What the user sees: the active objects of the loaded scenes, by path
+    /// ("MainCanvas/Hud/PlayButton"; "Name#2" is the second child of that name under its parent),
+    /// with their texts.
     /// </summary>
     public static class Display
     {
         /// <summary>
-        /// The shown objects under the scenes (or under the object named), one a line, indented by depth, and the open popups.
+        /// The shown objects under the scenes (or under the object named), one a line, indented by
+        /// depth, and the open popups.
         /// </summary>
         public static string Print(string under = "")
         {
@@ -42,7 +44,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The shown object the name or path end points to; one inside the newest popup first, else the last one.
+        /// The shown object the name or path end points to; one inside the newest popup first, else
+        /// the last one.
         /// </summary>
         public static GameObject Find(string name)
         {
@@ -59,7 +62,8 @@ namespace Host
             go.transform.parent == null ? Label(go) : PathOf(go.transform.parent.gameObject) + "/" + Label(go);
 
         /// <summary>
-        /// Where the object is on the screen: objects on a canvas sit in screen space, others are seen through the main camera.
+        /// Where the object is on the screen: objects on a canvas sit in screen space, others are
+        /// seen through the main camera.
         /// </summary>
         public static Vector3 PointOf(GameObject go) =>
             go.GetComponentsInParent<Canvas>(true).Length > 0 || Camera.main == null ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);

@@ -10,26 +10,29 @@ namespace Host
 {
     /// <summary>
     /// "Match3EditorScene": the editor's objects and the references between them, its menu buttons,
-    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1 gnome,
-    /// Y: a cupcake block whose amount Alt+digit sets); the rest is left
-    /// to the engine's placeholders.
+    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1
+    /// gnome, Y: a cupcake block whose amount Alt+digit sets); the rest is left to the engine's
+    /// placeholders.
     /// </summary>
     public static class EditorScene
     {
         public static void Build()
         {
             var locator = Add<ServiceLocator>("ServiceLocator", null);
-            // The board's counts, on the locator's object: their Start comes before the level manager's, which fills the board.
+            // The board's counts, on the locator's object: their Start comes before the level
+            // manager's, which fills the board.
             Set(locator, "DropCountService", locator.gameObject.AddComponent<DropCountService>());
             Set(locator, "ObstacleCountService", locator.gameObject.AddComponent<ObstacleCountService>());
-            // The camera frames the canvas one to one: a screen point is the same world point (the cells' edges are found so).
+            // The camera frames the canvas one to one: a screen point is the same world point (the
+            // cells' edges are found so).
             var camera = Add<Camera>("Main Camera", null);
             camera.tag = "MainCamera";
             camera.orthographic = true;
             camera.orthographicSize = Screen.height / 2f;
             camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
             var canvas = Add<Canvas>("Canvas", null).transform;
-            // The canvas the project's PopupManager looks for while it lives on in this scene (after a test play).
+            // The canvas the project's PopupManager looks for while it lives on in this scene
+            // (after a test play).
             Scenes.MainCanvas();
 
             var tools = Add<AllTools>("AllTools", canvas);
@@ -46,14 +49,16 @@ namespace Host
             var toolManager = Add<ToolManager>("ToolManager", canvas);
             Set(toolManager, "DefaultToolButton", baseTool);
 
-            // The board's viewport covers the screen: the cells inside it take the mouse. The board in it has its cell 0,0
-            // at the lower left, so a board of up to 10x10 cells is all on screen.
+            // The board's viewport covers the screen: the cells inside it take the mouse. The board
+            // in it has its cell 0,0 at the lower left, so a board of up to 10x10 cells is all on
+            // screen.
             var viewport = Add<RectTransform>("Viewport", canvas);
             viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
             var board = Add<Board>("Board", viewport);
             board.transform.localPosition = new Vector3(-450, -450, 0);
             Set(board, "Viewport", viewport);
-            // The cell prefab is an asset of its own (its items lie deeper than the scene's placeholders reach).
+            // The cell prefab is an asset of its own (its items lie deeper than the scene's
+            // placeholders reach).
             Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
             // The layer sliders fade the items of their layer.
             Set(Add<LayerSlider>("DropLayerSlider", canvas), "Layer", Layer.Drop);
@@ -71,7 +76,8 @@ namespace Host
             var tutorial = Add<TutorialDataEnteryPanel>("TutorialPanel", canvas);
             tutorial.DataScrollRect = Add<ScrollRect>("DataScrollRect", tutorial.transform);
             tutorial.DataScrollRect.content = (RectTransform)tutorial.DataScrollRect.transform;
-            // A step's row: its Panel is the scene's (AddDataItem sets it again; left empty, each row would get a panel of its own).
+            // A step's row: its Panel is the scene's (AddDataItem sets it again; left empty, each
+            // row would get a panel of its own).
             var step = EngineLoop.CreatePrefab("TutorialDataItem", typeof(RectTransform), typeof(TutorialDataItem)).GetComponent<TutorialDataItem>();
             step.Panel = tutorial;
             Set(tutorial, "DataItemPrefab", step);
@@ -160,7 +166,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Sets a serialized field, as the scene file does (the rest get placeholders once the scene is built).
+        /// Sets a serialized field, as the scene file does (the rest get placeholders once the
+        /// scene is built).
         /// </summary>
         static void Set(Component target, string field, object value) =>
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

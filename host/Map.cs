@@ -6,11 +6,13 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The cafe map's Resources prefabs, each as the short list of objects the map code needs: area 1's room as its
-    /// editor preprocessing saved it (the counter, item 1, with its plain look (a stool at it) and its two skins; a table with two seats
-    /// and a dish spot), the area's locators (the door customers come in and leave by, the cutscenes' named points) and
-    /// the skin picker with a row per skin; area 3's room, not yet reached (its floor, art that is no item, drawn from
-    /// the map atlases); the marker a running timed task puts over its item; the items' animations.
+    /// The cafe map's Resources prefabs, each as the short list of objects the map code needs: area
+    /// 1's room as its editor preprocessing saved it (the counter, item 1, with its plain look (a
+    /// stool at it) and its two skins; a table with two seats and a dish spot), the area's locators
+    /// (the door customers come in and leave by, the cutscenes' named points) and the skin picker
+    /// with a row per skin; area 3's room, not yet reached (its floor, art that is no item, drawn
+    /// from the map atlases); the marker a running timed task puts over its item; the items'
+    /// animations.
     /// </summary>
     public static class Map
     {
@@ -54,7 +56,8 @@ namespace Host
             // The counter's plain look shows once the story puts it there.
             var plain = Node<MapItemBaseVisualController>("Base", visual.transform);
             Look(plain.transform);
-            // A stool at the plain counter's look (the spot a character walks to, the seat, a place to stand) and a dish spot.
+            // A stool at the plain counter's look (the spot a character walks to, the seat, a place
+            // to stand) and a dish spot.
             var stool = Node<MapLocatorGroupComponent>("Stool", plain.transform.GetChild(0), new Vector3(0, 0, -1));
             Node<ItemPreSitMapLocator>("PreSit", stool.transform, new Vector3(0, 0, -1.5f));
             Node<ItemSitMapLocator>("Sit", stool.transform);
@@ -100,7 +103,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Area 3's room: its floor, a sprite the editor showed, which the game draws from the atlas of its path.
+        /// Area 3's room: its floor, a sprite the editor showed, which the game draws from the
+        /// atlas of its path.
         /// </summary>
         private static GameObject LockedRoom()
         {

@@ -9,15 +9,15 @@ namespace Host
 {
     /// <summary>
     /// The "Match3Scene" as the host builds it: the SceneContext with Match3SceneInstaller, the
-    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its PopupContainer,
-    /// the settings panel and the HUD's two hammer buttons, the level's background (a tap on it puts a
-    /// picked hammer back), one object per board manager the code reaches through Instance (with the
-    /// testers' panel and its bots' buttons, hidden),
-    /// plus the prefab content the board cannot do without (the container, drop, obstacle, block and
-    /// wall prefabs with their animation clips, the almond, the generator, the biscuits and gnomes, the
-    /// hammers' blows, the shuffle's banners, the jam's and carpet's spread, the carpet's edge, the
-    /// smoothie glasses and coins that fly to the goals, the pool bins PoolManager sizes by name, a
-    /// match sound). Every other serialized field keeps the engine's placeholder.
+    /// Match3SceneLoader, the main camera (the board's camera), the MainCanvas with its
+    /// PopupContainer, the settings panel and the HUD's two hammer buttons, the level's background
+    /// (a tap on it puts a picked hammer back), one object per board manager the code reaches
+    /// through Instance (with the testers' panel and its bots' buttons, hidden), plus the prefab
+    /// content the board cannot do without (the container, drop, obstacle, block and wall prefabs
+    /// with their animation clips, the almond, the generator, the biscuits and gnomes, the hammers'
+    /// blows, the shuffle's banners, the jam's and carpet's spread, the carpet's edge, the smoothie
+    /// glasses and coins that fly to the goals, the pool bins PoolManager sizes by name, a match
+    /// sound). Every other serialized field keeps the engine's placeholder.
     /// </summary>
     public static class Match3Scene
     {
@@ -38,22 +38,24 @@ namespace Host
             Scenes.Add<Match3SceneLoader>("Match3SceneLoader");
             var camera = Scenes.MainCamera();
             var canvas = Scenes.MainCanvas().transform;
-            // The panels of the level's HUD that the level's popups hide; the left one holds the two hammers.
+            // The panels of the level's HUD that the level's popups hide; the left one holds the
+            // two hammers.
             var left = Scenes.Child("LeftPanel", canvas);
             SettingsPanel(canvas);
             BuildBoard().boardCamera = camera;
             var boosters = UnityEngine.Object.FindObjectOfType<BoosterManager>();
             boosters.hammerUIitem = BoosterButton<HammerUIComponent>("HammerButton", left);
             boosters.rainbowHammerUIitem = BoosterButton<RainbowHammerUIComponent>("RainbowHammerButton", left);
-            // The level's background behind the board: a sprite whose collider takes the taps that miss the board.
+            // The level's background behind the board: a sprite whose collider takes the taps that
+            // miss the board.
             var background = Scenes.Add<Match3BackgroundComponent>("Background");
             background.gameObject.AddComponent<SpriteRenderer>();
             background.gameObject.AddComponent<BoxCollider>();
         }
 
         /// <summary>
-        /// The level's settings: a button opens the panel (another closes it) with the music and sound switches and the
-        /// way out of the level.
+        /// The level's settings: a button opens the panel (another closes it) with the music and
+        /// sound switches and the way out of the level.
         /// </summary>
         private static void SettingsPanel(Transform canvas)
         {
@@ -82,8 +84,9 @@ namespace Host
         }
 
         /// <summary>
-        /// A booster button of the HUD: its item, the component that gives it its type, the button that clicks it, and its
-        /// amount: the count, a plus (none left: buy) or a check (picked), of which the amount animator's state shows one.
+        /// A booster button of the HUD: its item, the component that gives it its type, the button
+        /// that clicks it, and its amount: the count, a plus (none left: buy) or a check (picked),
+        /// of which the amount animator's state shows one.
         /// </summary>
         private static Match3BoosterItem BoosterButton<T>(string name, Transform parent) where T : MonoBehaviour
         {
@@ -141,7 +144,8 @@ namespace Host
             var dropManager = (DropManager)components[typeof(DropManager)];
             dropManager.dropColorPrefab = colorDrop;
             dropManager.cookieAnimalPrefab = cookie;
-            // An almond, held by honey until the honey breaks; then it flies to its goal from OnStartTween.
+            // An almond, held by honey until the honey breaks; then it flies to its goal from
+            // OnStartTween.
             dropManager.almondPrefab = Drop("Almond", typeof(AlmondDropController), typeof(AlmondDropView), typeof(AlmondAnimationComponent));
             dropManager.dropBombPrefab = PowerUp("Bomb");
             dropManager.dropFireworkPrefab = PowerUp("Firework");
@@ -149,8 +153,8 @@ namespace Host
             dropManager.dropPlanePrefab = PowerUp("Plane");
             ((ContainerManager)components[typeof(ContainerManager)]).containerPrefab = container;
 
-            // A generator over a spawn point: a thumbnail of the power-up it makes, which falls in (and
-            // comes back) as the generator makes one.
+            // A generator over a spawn point: a thumbnail of the power-up it makes, which falls in
+            // (and comes back) as the generator makes one.
             var generator = Prefab("Generator", new[] { typeof(GeneratorController), typeof(GeneratorView) }, Clip("Generator_Action", 0.3f));
             Project.Own(generator.GetComponent<GeneratorController>(), "generatorView", "animator");
             var generatorView = generator.GetComponent<GeneratorView>();
@@ -185,7 +189,8 @@ namespace Host
             gnomes.icePrefab = Obstacle("IceObstacle", typeof(IceObstacleView), "Biscuit", 3);
             gnomes.gnomePrefab = Gnome();
 
-            // The blocks: a cupcake block shows one cupcake per hit it takes (up to four), a smoothie block one glass per colour (five).
+            // The blocks: a cupcake block shows one cupcake per hit it takes (up to four), a
+            // smoothie block one glass per colour (five).
             var blocks = (BlockManager)components[typeof(BlockManager)];
             blocks.cupcakeBlockPrefab = Block("CupcakeBlock", typeof(CupcakeBlockController), typeof(CupcakeBlockView), typeof(CupcakeAnimationComponent), "cupcakes", "cupcakeTweenObjects", null, 4);
             blocks.smoothieBlockPrefab = Block("SmoothieBlock", typeof(SmoothieBlockController), typeof(SmoothieBlockView), typeof(SmoothieAnimationComponent), "smoothies", "smoothieTweenObjects", typeof(SmoothieItem), 5);
@@ -239,8 +244,8 @@ namespace Host
             boosterManager.hammerAnimation = Hammer("HammerAnimation");
             boosterManager.rainbowHammerAnimation = Hammer("RainbowHammerAnimation");
 
-            // The shuffle's stand-in drops (old and new drops change places), and its "no moves" and "shuffle"
-            // banners, hidden until a shuffle shows them.
+            // The shuffle's stand-in drops (old and new drops change places), and its "no moves"
+            // and "shuffle" banners, hidden until a shuffle shows them.
             var shuffle = (ShuffleManager)components[typeof(ShuffleManager)];
             shuffle.colorDropPrefab = colorDrop;
             shuffle.noMovesSprite = Child<SpriteRenderer>(shuffle, "NoMovesBanner");
@@ -252,7 +257,8 @@ namespace Host
             var jamAction = Prefab("JamAction", new[] { typeof(JamActionController), typeof(JamActionAnimationComponent) }, Clip("JamSpread", 0.4f));
             ((JamManager)components[typeof(JamManager)]).jamActionExpPrefab = jamAction;
 
-            // Carpet: border pieces draw its edge round the carpeted squares; a spread's animation redraws them at OnUpdateBorders.
+            // Carpet: border pieces draw its edge round the carpeted squares; a spread's animation
+            // redraws them at OnUpdateBorders.
             var carpets = (CarpetManager)components[typeof(CarpetManager)];
             carpets.itemMode = false;
             carpets.carpetAnimationPrefab = EngineLoop.CreatePrefab("CarpetAnimation", typeof(CarpetAnimationComponent), typeof(Animator));
@@ -267,8 +273,9 @@ namespace Host
             targets.coinTweenUIPrefab = EngineLoop.CreatePrefab("CoinTween", typeof(CoinTweenUIAnimationComponent), typeof(Animator));
             targets.coinTweenUIPrefab.GetComponent<Animator>().runtimeAnimatorController = EngineLoop.CreateAnimatorController("Fly", null, null, Clip("Fly", 0.1f, "OnStartMove", 0.05f));
 
-            // The power-up effects: each prefab's component calls the consumers' stages from its clip's keyframes,
-            // spaced as the stages were (0.15 s; a rocket steps a square every 0.05 s, its squares settle 0.3 s later).
+            // The power-up effects: each prefab's component calls the consumers' stages from its
+            // clip's keyframes, spaced as the stages were (0.15 s; a rocket steps a square every
+            // 0.05 s, its squares settle 0.3 s later).
             var effects = ((PowerUpManager)components[typeof(PowerUpManager)]).powerUpAnimationHelper;
             effects.bombEffectPrefab = Effect("BombEffect", new[] { typeof(BombAnimationComponent) },
                 Clip("Bomb", 0.75f, "OnStartSelfSquareShine", 0f, "OnStartWave", 0.15f, "OnFirstDestroyPhase", 0.15f,
@@ -292,7 +299,8 @@ namespace Host
             effects.rainbowEffectPrefab = Effect("RainbowEffect", new[] { typeof(RainbowRainbowAnimationComponent) },
                 Clip("Rainbow", 0.65f, "OnDestroyPhase", 0.5f), Clip("RainbowRainbow", 0.65f, "OnDestroyPhase", 0.5f));
             effects.rainbowTrailPrefab = EngineLoop.CreatePrefab("RainbowTrail", typeof(RainbowTrailAnimationComponent));
-            // The bursts where a firework goes off and a plane lands put themselves away once their particles are done.
+            // The bursts where a firework goes off and a plane lands put themselves away once their
+            // particles are done.
             effects.explosionEffectPrefab = EngineLoop.CreatePrefab("ExplosionEffect", typeof(ParticleSystemDespawner), typeof(ParticleSystem));
             var despawner = effects.explosionEffectPrefab.GetComponent<ParticleSystemDespawner>();
             despawner.minDuration = despawner.maxDuration = 0.3f;
@@ -321,8 +329,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Two art sets for the board and the drops (blank sprites named after their colour, the second's
-        /// with "B"), which the DebugManager hands out (the goal icons read it too).
+        /// Two art sets for the board and the drops (blank sprites named after their colour, the
+        /// second's with "B"), which the DebugManager hands out (the goal icons read it too).
         /// </summary>
         public static void ArtSets(DebugManager debug)
         {
@@ -338,10 +346,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The testers' panel, hidden until shown: the level's number, a button per tool of the DebugManager
-        /// (NextLevelButton for NextLevel …) and of the panel (NewBoardButton, ResetButton, ResetWith…Button),
-        /// the art set and probability dropdowns, the locks text, the bots' start buttons and stop button, and
-        /// the two ways out of a test scene.
+        /// The testers' panel, hidden until shown: the level's number, a button per tool of the
+        /// DebugManager (NextLevelButton for NextLevel …) and of the panel (NewBoardButton,
+        /// ResetButton, ResetWith…Button), the art set and probability dropdowns, the locks text,
+        /// the bots' start buttons and stop button, and the two ways out of a test scene.
         /// </summary>
         private static void DebugPanel(DebugManager debug, AutoPlayManager bots)
         {
@@ -383,7 +391,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A dropdown of the panel with its options (the value given chosen) that calls the action when another is picked.
+        /// A dropdown of the panel with its options (the value given chosen) that calls the action
+        /// when another is picked.
         /// </summary>
         private static UnityEngine.UI.Dropdown Dropdown(string name, Component panel, IEnumerable<string> options, UnityEngine.Events.UnityAction action, int value = 0)
         {
@@ -416,9 +425,9 @@ namespace Host
         }
 
         /// <summary>
-        /// An obstacle prefab: controller, view, animation component and animator, with a clip for each
-        /// stage (family name and 1..stages; 0: the name alone) that changes the sprite, lets the
-        /// pieces above fall and ends.
+        /// An obstacle prefab: controller, view, animation component and animator, with a clip for
+        /// each stage (family name and 1..stages; 0: the name alone) that changes the sprite, lets
+        /// the pieces above fall and ends.
         /// </summary>
         private static GameObject Obstacle(string name, Type viewType, string family, int stages, Type controllerType = null)
         {
@@ -450,8 +459,9 @@ namespace Host
         }
 
         /// <summary>
-        /// A block prefab: controller, view, animation component and animator (its decrease and destroy
-        /// clips), with its items (each an itemType, if one) and their flying copies in the controller's two lists.
+        /// A block prefab: controller, view, animation component and animator (its decrease and
+        /// destroy clips), with its items (each an itemType, if one) and their flying copies in the
+        /// controller's two lists.
         /// </summary>
         private static GameObject Block(string name, Type controllerType, Type viewType, Type animationType, string items, string tweens, Type itemType, int count)
         {
@@ -473,7 +483,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A drop prefab: controller, view, animation component (and any more components) and animator on one object.
+        /// A drop prefab: controller, view, animation component (and any more components) and
+        /// animator on one object.
         /// </summary>
         private static GameObject Drop(string name, Type controllerType, Type viewType, params Type[] more)
         {
@@ -491,13 +502,15 @@ namespace Host
         }
 
         /// <summary>
-        /// A power-up prefab of one kind (a vertical firework is the horizontal one turned by its view).
+        /// A power-up prefab of one kind (a vertical firework is the horizontal one turned by its
+        /// view).
         /// </summary>
         private static GameObject PowerUp(string kind) =>
             Shown(Drop(kind + "Drop", typeof(PowerUpDropController), typeof(PowerUpDropView)), kind);
 
         /// <summary>
-        /// Gives a power-up or teacup prefab its look: the view's rotation root holds a sprite named after the kind.
+        /// Gives a power-up or teacup prefab its look: the view's rotation root holds a sprite
+        /// named after the kind.
         /// </summary>
         private static GameObject Shown(GameObject drop, string kind)
         {

@@ -38,7 +38,8 @@ namespace Host
         public static int Main(string[] args)
         {
             var scene = args.Length > 0 ? args[0] : Scenes.PreLoader;
-            // The editor tools' content server: the stand-in, on this machine, unless the setting names one.
+            // The editor tools' content server: the stand-in, on this machine, unless the setting
+            // names one.
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("CONTENT_SERVER_URL")))
             {
                 Environment.SetEnvironmentVariable("CONTENT_SERVER_URL", new StandIns.ContentServer(System.IO.Path.Combine(Application.persistentDataPath, "content")).Url);
@@ -301,8 +302,9 @@ namespace Host
                 System.Console.WriteLine("Still nothing shown called " + argument);
             }
 
-            // The time let pass runs faster than the machine's clock, which the game server keeps: the server's clock
-            // moves on as far, else a timer the game starts now reads longer than its length at the next start.
+            // The time let pass runs faster than the machine's clock, which the game server keeps:
+            // the server's clock moves on as far, else a timer the game starts now reads longer
+            // than its length at the next start.
             var ahead = Time.realtimeSinceStartup - engineStart - (DateTime.UtcNow - machineStart).TotalSeconds;
             if (ahead > 0)
             {

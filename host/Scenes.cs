@@ -58,7 +58,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The scene's SceneContext with its installers; it comes first, so the scene is injected before the other Awakes.
+        /// The scene's SceneContext with its installers; it comes first, so the scene is injected
+        /// before the other Awakes.
         /// </summary>
         public static SceneContext Context(params Type[] installers)
         {
@@ -89,7 +90,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Binds the component in the scene's container (under the id, if one), as the scene's ZenjectBinding does.
+        /// Binds the component in the scene's container (under the id, if one), as the scene's
+        /// ZenjectBinding does.
         /// </summary>
         public static void Bind(Component component, string id = "")
         {
@@ -151,19 +153,20 @@ namespace Host
             stop.gameObject.SetActive(false);
             Project.Set(autoPlayer, "StopButton", stop);
             Add<SceneResourceHolder>("SceneResourceHolder").Hud = hud;
-            // The UI's event system, which the map asks whether a touch is over the UI; the red dot of the HUD's tasks,
-            // lit while a quest is new.
+            // The UI's event system, which the map asks whether a touch is over the UI; the red dot
+            // of the HUD's tasks, lit while a quest is new.
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             Add<NewQuestIcon>("NewQuestIcon", hud.transform);
             Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
             StoryCanvases();
             Add<Canvas>("WorldCanvas");
-            // The legacy task menu's button (with the image it fades during dialogs) and the "Canvas" the menu opens under.
+            // The legacy task menu's button (with the image it fades during dialogs) and the
+            // "Canvas" the menu opens under.
             var taskMenuButton = Add<TaskButton>("TaskMenuButton", Add<Canvas>("Canvas").transform);
             taskMenuButton.image = taskMenuButton.gameObject.AddComponent<Image>();
             Add<MainSceneEventListener>("MainSceneEventListener");
-            // The HUD's top right area: it slides back in when shown again ("Visible"), its clip's end saying the HUD is
-            // ready to the reward giver beside it.
+            // The HUD's top right area: it slides back in when shown again ("Visible"), its clip's
+            // end saying the HUD is ready to the reward giver beside it.
             var topRight = Add<Animator>("TopRightArea", hud.transform);
             Project.Set(hud.GetComponent<Hud>(), "TopRightAreaAnimator", topRight);
             topRight.runtimeAnimatorController = EngineLoop.SetStateMachine(EngineLoop.CreateAnimatorController("Shown",
@@ -174,8 +177,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The drop art the level-enter popup's goal icons read: the DebugManager's art set and the DropManager's other
-        /// drops, as in the match-3 scene.
+        /// The drop art the level-enter popup's goal icons read: the DebugManager's art set and the
+        /// DropManager's other drops, as in the match-3 scene.
         /// </summary>
         private static void DropArt()
         {
@@ -232,7 +235,8 @@ namespace Host
             // The panel that shows the data of the item last tapped.
             Child("ItemHint", canvas.transform).gameObject.AddComponent<CutsceneTestSceneItemHint>();
             Add<CutsceneTestSceneLoader>("CutsceneTestSceneLoader");
-            // The idles of the characters the cutscenes create, which the scene's installer does not bind.
+            // The idles of the characters the cutscenes create, which the scene's installer does
+            // not bind.
             Bind(Add<IdleManager>("IdleManager"));
             StoryCanvases();
         }
@@ -264,8 +268,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The cutscene tool scenes' map camera and "Canvas" (bound by the scene, the canvas as "MainUI"), the
-        /// HUD the cutscenes hide and show (its content asleep), the popup canvas, the prompt overlay and the UI's event system.
+        /// The cutscene tool scenes' map camera and "Canvas" (bound by the scene, the canvas as
+        /// "MainUI"), the HUD the cutscenes hide and show (its content asleep), the popup canvas,
+        /// the prompt overlay and the UI's event system.
         /// </summary>
         private static Canvas ToolCanvas(out Camera camera)
         {
@@ -307,7 +312,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A clip of the given length that ends with the named animation event (with a string parameter, if one).
+        /// A clip of the given length that ends with the named animation event (with a string
+        /// parameter, if one).
         /// </summary>
         public static AnimationClip Clip(string name, float length, string endEvent, string parameter = null)
         {

@@ -127,7 +127,8 @@ public class AutoPlayer : MonoBehaviour, IDialogSubscriber
 
             Debug.Log("AutoPlayer Task popup animasyonları bekleniyor.");
             yield return new WaitUntil(() => tasksPopup.IsReady());
-            // A new quest that the popup made active starts its first cutscene; it plays out before a task is paid.
+            // A new quest that the popup made active starts its first cutscene; it plays out before
+            // a task is paid.
             yield return CutsceneCheck("Pre");
             Debug.Log("AutoPlayer Rastgele bir task oynatılacak.");
             if (!tasksPopup.DoRandomTask())

@@ -9,8 +9,8 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Extension methods used all over the game: coroutine helpers on behaviours, list picks, parsing and
-/// transform shortcuts.
+/// Extension methods used all over the game: coroutine helpers on behaviours, list picks, parsing
+/// and transform shortcuts.
 /// </summary>
 public static class CommonExtensions
 {
@@ -54,7 +54,8 @@ public static class CommonExtensions
     }
 
     /// <summary>
-    /// An element drawn in proportion to its weight (zero and negative weights never); default when none can be drawn.
+    /// An element drawn in proportion to its weight (zero and negative weights never); default when
+    /// none can be drawn.
     /// </summary>
     public static T GetWeightedRandom<T>(this IList<T> list) where T : IWeighted
     {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Why DataManager could not get the player's data: ShowConnectionPopup when the server must be reached first.
+/// Why DataManager could not get the player's data: ShowConnectionPopup when the server must be
+/// reached first.
 /// </summary>
 public enum DataErrorType
 {

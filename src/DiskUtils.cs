@@ -3,8 +3,9 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// A buffer file of 32 blocks kept in persistentDataPath. It reserves disk space: when the disk is full,
-/// saves give up a block (FreeBlock) to go on; OnNumberOfBlockChanged tells how many blocks are left.
+/// A buffer file of 32 blocks kept in persistentDataPath. It reserves disk space: when the disk is
+/// full, saves give up a block (FreeBlock) to go on; OnNumberOfBlockChanged tells how many blocks
+/// are left.
 /// </summary>
 public static class DiskUtils
 {

@@ -1,7 +1,8 @@
 using FluxCore;
 
 /// <summary>
-/// Saved section "Common": the player's name, pet name, level and payments; DataManager stamps the last update.
+/// Saved section "Common": the player's name, pet name, level and payments; DataManager stamps the
+/// last update.
 /// </summary>
 public class FluxCommonData : SerializableData
 {

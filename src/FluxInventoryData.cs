@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using FluxCore;
 
 /// <summary>
-/// Saved section "Inventory": amounts by sub type (as text) of scores (coins: Constants.FluxMonetize.Gold) and boosters.
+/// Saved section "Inventory": amounts by sub type (as text) of scores (coins:
+/// Constants.FluxMonetize.Gold) and boosters.
 /// </summary>
 public class FluxInventoryData : SerializableData
 {

@@ -3,8 +3,8 @@ using Backend;
 using FluxCore;
 
 /// <summary>
-/// The user's session on the server. Starting one replaces the user's previous session; when the server
-/// says another session started after ours, onMultipleSession fires (once).
+/// The user's session on the server. Starting one replaces the user's previous session; when the
+/// server says another session started after ours, onMultipleSession fires (once).
 /// </summary>
 public class FluxSessionManager
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Anything a manager can hand events to (AddDelegate/RemoveDelegate); managers pick the interfaces they serve.
+/// Anything a manager can hand events to (AddDelegate/RemoveDelegate); managers pick the interfaces
+/// they serve.
 /// </summary>
 public interface ISubscriber
 {

@@ -167,7 +167,8 @@ public class IsometricCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the view by an H/V shift; H = (x + z) / 2 and V = (z − x) / 2 give x = H − V, z = H + V.
+    /// Moves the view by an H/V shift; H = (x + z) / 2 and V = (z − x) / 2 give x = H − V, z = H +
+    /// V.
     /// </summary>
     private void Move(Vector3 shift)
     {

@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// JSON reading and writing (Newtonsoft), also of files under Application.persistentDataPath. Writing can
-/// be switched off (full disk) for the installation, that is the current data folder.
+/// JSON reading and writing (Newtonsoft), also of files under Application.persistentDataPath.
+/// Writing can be switched off (full disk) for the installation, that is the current data folder.
 /// </summary>
 public static class JsonSupport
 {
@@ -27,8 +27,9 @@ public static class JsonSupport
         return JsonConvert.SerializeObject(obj);
     }
 
-    /// <summary>Reads path (relative to persistentDataPath, with or without ".json"); a new, empty T when there is no such file
-    /// (a device that never saved one, as the 1.2.0 save patch expects).</summary>
+    /// <summary>Reads path (relative to persistentDataPath, with or without ".json"); a new, empty
+    /// T when there is no such file (a device that never saved one, as the 1.2.0 save patch
+    /// expects).</summary>
     public static T LoadFromPersistent<T>(string path)
     {
         var file = PersistentFile(path);
@@ -41,8 +42,9 @@ public static class JsonSupport
     }
 
     /// <summary>
-    /// Writes obj as JSON to path (relative to persistentDataPath) unless writing is off. When the disk is
-    /// full a block of the DiskUtils buffer is given up and the write tried again. False when nothing was written.
+    /// Writes obj as JSON to path (relative to persistentDataPath) unless writing is off. When the
+    /// disk is full a block of the DiskUtils buffer is given up and the write tried again. False
+    /// when nothing was written.
     /// </summary>
     public static bool WriteToPersistent(string path, object obj)
     {

@@ -11,9 +11,9 @@ using Zenject;
 using ILogger = FluxCore.ILogger;
 
 /// <summary>
-/// The game's log: app messages (sendLog*Event, also written to the console), actions and states. Every
-/// entry goes to the player's log on the game server: from High priority up at once, the rest every few
-/// seconds. Actions are also handed to the added loggers.
+/// The game's log: app messages (sendLog*Event, also written to the console), actions and states.
+/// Every entry goes to the player's log on the game server: from High priority up at once, the rest
+/// every few seconds. Actions are also handed to the added loggers.
 /// </summary>
 public class LogManager : BaseManager<LogManager>
 {
@@ -191,7 +191,8 @@ public class LogManager : BaseManager<LogManager>
     }
 
     /// <summary>
-    /// Sends the waiting entries to the player's server log; they wait for the next try while it is not reached.
+    /// Sends the waiting entries to the player's server log; they wait for the next try while it is
+    /// not reached.
     /// </summary>
     private void Send()
     {
@@ -220,7 +221,8 @@ public class LogManager : BaseManager<LogManager>
     }
 
     /// <summary>
-    /// A snapshot of a logged value made of plain values only (numbers, text, lists, dictionaries); anything else as its text.
+    /// A snapshot of a logged value made of plain values only (numbers, text, lists, dictionaries);
+    /// anything else as its text.
     /// </summary>
     private static object Plain(object value)
     {

@@ -16,11 +16,11 @@ using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// The social vendors the server's "{VendorType}Enabled" settings allow, and their links to players: each
-/// player is linked to at most one account per vendor, kept in the player's server data as
-/// "vendor.{VendorType}" (empty once the account moved to another player). Login links the signed-in
-/// account through the added VendorController's handler; at start, a controller with autoConnect logs the
-/// linked accounts in again.
+/// The social vendors the server's "{VendorType}Enabled" settings allow, and their links to
+/// players: each player is linked to at most one account per vendor, kept in the player's server
+/// data as "vendor.{VendorType}" (empty once the account moved to another player). Login links the
+/// signed-in account through the added VendorController's handler; at start, a controller with
+/// autoConnect logs the linked accounts in again.
 /// </summary>
 public class SocialApiManager : BaseManager<SocialApiManager>
 {
@@ -32,7 +32,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     private readonly Dictionary<VendorType, SocialApi> _apis = new Dictionary<VendorType, SocialApi>();
 
     /// <summary>
-    /// Whether an account that is new to the server may start a new player when this one is linked to another account.
+    /// Whether an account that is new to the server may start a new player when this one is linked
+    /// to another account.
     /// </summary>
     public bool AllowCreate { get; set; } = true;
 
@@ -50,7 +51,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     }
 
     /// <summary>
-    /// The vendor's api, or null when the vendor is disabled. Facebook and FacebookGame share Facebook's game login.
+    /// The vendor's api, or null when the vendor is disabled. Facebook and FacebookGame share
+    /// Facebook's game login.
     /// </summary>
     public SocialApi getSocialApi(VendorType vendor)
     {
@@ -96,8 +98,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     }
 
     /// <summary>
-    /// Without a dialog: the account linked to the player is active again if the device is still signed in
-    /// to it; otherwise the player is asked to reconnect.
+    /// Without a dialog: the account linked to the player is active again if the device is still
+    /// signed in to it; otherwise the player is asked to reconnect.
     /// </summary>
     private void Reconnect(VendorType vendor)
     {
@@ -133,7 +135,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     }
 
     /// <summary>
-    /// Signs in to the vendor (force: even while connected) and links the account; handler shows each step.
+    /// Signs in to the vendor (force: even while connected) and links the account; handler shows
+    /// each step.
     /// </summary>
     public void Login(VendorType vendor, bool force, IVendorHandler handler)
     {
@@ -190,7 +193,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         else if (owner == null && string.IsNullOrEmpty(selfLink))
         {
             SetLink(self, vendor, account.Id);
-            // Only an account never linked before, to a player never linked to this vendor, earns the reward.
+            // Only an account never linked before, to a player never linked to this vendor, earns
+            // the reward.
             if (selfLink == null)
             {
                 handler.giveReward(vendor);
@@ -200,7 +204,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
         }
         else if (owner == null)
         {
-            // The player has another account of this vendor: the new account needs a player of its own.
+            // The player has another account of this vendor: the new account needs a player of its
+            // own.
             if (!AllowCreate)
             {
                 api.LogOut();
@@ -324,7 +329,8 @@ public class SocialApiManager : BaseManager<SocialApiManager>
     }
 
     /// <summary>
-    /// What the choice shows of a player's progress: "Common" and the coins of "Inventory" (0 when none are saved).
+    /// What the choice shows of a player's progress: "Common" and the coins of "Inventory" (0 when
+    /// none are saved).
     /// </summary>
     private static Dictionary<string, SerializableData> Summary(FluxCommonData common, FluxInventoryData inventory)
     {

@@ -14,8 +14,8 @@ using Zenject;
 /// Named timers per owner and key on server time, kept in PlayerPrefs so they outlive the program.
 /// An owner is known by its object's name; a timer bound to the owner's object tells that object's
 /// ITimeRegister components when it runs out, as it tells ITimeRegister delegates on an object of
-/// that name, and is then removed. A timer nobody can be told about waits: one that ran out while the
-/// program was closed fires once its owner binds it again (the rebound methods).
+/// that name, and is then removed. A timer nobody can be told about waits: one that ran out while
+/// the program was closed fires once its owner binds it again (the rebound methods).
 /// </summary>
 public class TimeManager : BaseManager<TimeManager>
 {
@@ -151,7 +151,8 @@ public class TimeManager : BaseManager<TimeManager>
     }
 
     /// <summary>
-    /// Binds the owner's timers that no live object holds (saved by an earlier run, started unbound or frozen).
+    /// Binds the owner's timers that no live object holds (saved by an earlier run, started unbound
+    /// or frozen).
     /// </summary>
     public void reboundAllUnboundedTimeEntries(GameObject owner)
     {
@@ -186,7 +187,8 @@ public class TimeManager : BaseManager<TimeManager>
     }
 
     /// <summary>
-    /// Sets the owner's timer under key (made if missing) to run from beginDate to endDate and binds it.
+    /// Sets the owner's timer under key (made if missing) to run from beginDate to endDate and
+    /// binds it.
     /// </summary>
     public void updateAndReboundTimeEntry(GameObject owner, string key, DateTime endDate, DateTime beginDate)
     {
@@ -198,7 +200,8 @@ public class TimeManager : BaseManager<TimeManager>
     }
 
     /// <summary>
-    /// Sets the owner's timer under key (made if missing) to durationSeconds from now, frozen or running, and binds it.
+    /// Sets the owner's timer under key (made if missing) to durationSeconds from now, frozen or
+    /// running, and binds it.
     /// </summary>
     public void updateAndReboundTimeEntry(GameObject owner, string key, int durationSeconds, bool isFrozen)
     {
@@ -211,7 +214,8 @@ public class TimeManager : BaseManager<TimeManager>
     }
 
     /// <summary>
-    /// An ITimeRegister delegate is told about the timers of the owner its object is named as, bound or not.
+    /// An ITimeRegister delegate is told about the timers of the owner its object is named as,
+    /// bound or not.
     /// </summary>
     public override void AddDelegate(ISubscriber subscriber)
     {

@@ -3,7 +3,8 @@ using UnityEngine;
 public class TorrerenGameObjectExtensions
 {
     /// <summary>
-    /// Bounds enclosing every enabled collider on the object and its children; at the object's position when it has none.
+    /// Bounds enclosing every enabled collider on the object and its children; at the object's
+    /// position when it has none.
     /// </summary>
     public static Bounds GetMaxBoundsByCollider(GameObject gameObject)
     {

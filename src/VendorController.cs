@@ -2,8 +2,8 @@ using System;
 using FluxCore;
 
 /// <summary>
-/// Hands the vendor connections started by the game to its IVendorHandler. autoConnect: linked accounts
-/// log in again at start (SocialApiManager).
+/// Hands the vendor connections started by the game to its IVendorHandler. autoConnect: linked
+/// accounts log in again at start (SocialApiManager).
 /// </summary>
 public class VendorController
 {
@@ -17,7 +17,8 @@ public class VendorController
     }
 
     /// <summary>
-    /// Connects vendor through the controller added to SocialApiManager; onComplete runs after the result is shown.
+    /// Connects vendor through the controller added to SocialApiManager; onComplete runs after the
+    /// result is shown.
     /// </summary>
     public static void StartVendorConnection(VendorType vendor, bool force, Action onComplete)
     {

@@ -8,9 +8,9 @@ using Zenject;
 namespace FluxCore
 {
     /// <summary>
-    /// Checks the device network and the game server every ConnectionCheckPeriod seconds and tells its
-    /// subscribers: IConnectionSubscriber about the network (LateConnectionLoss once it stays lost for the
-    /// subscriber's delay), IBaseConnectionSubscriber about the server.
+    /// Checks the device network and the game server every ConnectionCheckPeriod seconds and tells
+    /// its subscribers: IConnectionSubscriber about the network (LateConnectionLoss once it stays
+    /// lost for the subscriber's delay), IBaseConnectionSubscriber about the server.
     /// </summary>
     public class ConnectionManager : SingletonComponent<ConnectionManager>
     {
@@ -55,8 +55,8 @@ namespace FluxCore
 
         private IEnumerator CheckPeriodically()
         {
-            // As FluxManager's first call: on a later frame, after the objects made with this one (the loading
-            // screen that listens for a lost connection) have started.
+            // As FluxManager's first call: on a later frame, after the objects made with this one
+            // (the loading screen that listens for a lost connection) have started.
             yield return null;
             while (true)
             {

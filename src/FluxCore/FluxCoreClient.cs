@@ -7,9 +7,9 @@ using Core.Client;
 namespace FluxCore
 {
     /// <summary>
-    /// Sends requests to the game server, counting them and their response times per channel. A request the
-    /// server refuses throws ApiException with its code; one that does not reach it (code 0) also reports
-    /// the connection loss.
+    /// Sends requests to the game server, counting them and their response times per channel. A
+    /// request the server refuses throws ApiException with its code; one that does not reach it
+    /// (code 0) also reports the connection loss.
     /// </summary>
     public class FluxCoreClient
     {

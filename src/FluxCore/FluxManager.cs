@@ -11,8 +11,9 @@ namespace FluxCore
 {
     /// <summary>
     /// The player's identity on the game server. Activation finds the user id (kept in PlayerPrefs
-    /// "FluxAppUserID"; a new user is created on the first start), starts the session and reads the user's
-    /// test group and the game settings. With a known id it also activates while the server cannot be reached.
+    /// "FluxAppUserID"; a new user is created on the first start), starts the session and reads the
+    /// user's test group and the game settings. With a known id it also activates while the server
+    /// cannot be reached.
     /// </summary>
     public class FluxManager : BaseManager<FluxManager>
     {
@@ -41,7 +42,8 @@ namespace FluxCore
         protected override bool IsUseAssetLoader => false;
 
         /// <summary>
-        /// Makes id the player's id: stored locally and bound to this device on the server (applies from the next start).
+        /// Makes id the player's id: stored locally and bound to this device on the server (applies
+        /// from the next start).
         /// </summary>
         public static void ChangeFluxUniqueIdentifier(string id)
         {
@@ -61,7 +63,8 @@ namespace FluxCore
 
         protected override IEnumerator InitializeManager()
         {
-            // The server answers on a later frame, after the objects made with this one have started.
+            // The server answers on a later frame, after the objects made with this one have
+            // started.
             yield return null;
             while (!TryActivate())
             {
@@ -118,7 +121,8 @@ namespace FluxCore
                     return false;
                 }
 
-                // Known player: play on the local id; the session starts when the server answers again.
+                // Known player: play on the local id; the session starts when the server answers
+                // again.
                 _appUid = localUid;
                 FluxSessionManager.EndSession();
                 return true;
@@ -126,8 +130,8 @@ namespace FluxCore
         }
 
         /// <summary>
-        /// Called while the server answers: starts the session if activation had to go without the server,
-        /// else checks that no later session of this user replaced ours.
+        /// Called while the server answers: starts the session if activation had to go without the
+        /// server, else checks that no later session of this user replaced ours.
         /// </summary>
         public void CheckSession()
         {
@@ -170,7 +174,8 @@ namespace FluxCore
         }
 
         /// <summary>
-        /// The server's value of a game setting, read at activation; defaultValue when the server has none.
+        /// The server's value of a game setting, read at activation; defaultValue when the server
+        /// has none.
         /// </summary>
         public string getSettings(string key, string defaultValue)
         {

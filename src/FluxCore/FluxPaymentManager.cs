@@ -17,10 +17,10 @@ namespace FluxCore
     /// <summary>
     /// The store packages and their purchase. The catalogue comes from the game server, prices and
     /// payments of real-money packages from the store; the IPaymentHandler grants what was bought.
-    /// A price whose currency contains "#" is an in-game price: the handler charges it in coins (and
-    /// refunds it when the grant fails) instead of the store. A paid store purchase is counted in the
-    /// "Payment" data (TotalPayment in cents, LastPaymentTime in server seconds, buys per package).
-    /// Subscribers (IPaymentSubscriber) are told how each purchase ended.
+    /// A price whose currency contains "#" is an in-game price: the handler charges it in coins
+    /// (and refunds it when the grant fails) instead of the store. A paid store purchase is counted
+    /// in the "Payment" data (TotalPayment in cents, LastPaymentTime in server seconds, buys per
+    /// package). Subscribers (IPaymentSubscriber) are told how each purchase ended.
     /// </summary>
     public class FluxPaymentManager : BaseManager<FluxPaymentManager>
     {

@@ -13,7 +13,8 @@ namespace FluxCore
         void Init();
 
         /// <summary>
-        /// An action: data holds "itemId", "extra" (the caller's extras), "value", "description", "testGroup".
+        /// An action: data holds "itemId", "extra" (the caller's extras), "value", "description",
+        /// "testGroup".
         /// </summary>
         void CustomLog(int actionId, Dictionary<string, object> data = null);
     }

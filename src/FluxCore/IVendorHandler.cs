@@ -5,8 +5,8 @@ using FluxCore.ScriptableObjects;
 namespace FluxCore
 {
     /// <summary>
-    /// The game's side of a vendor connection: progress, results, the first-connect reward, the choice
-    /// between device and cloud progress, and the restart on an account switch.
+    /// The game's side of a vendor connection: progress, results, the first-connect reward, the
+    /// choice between device and cloud progress, and the restart on an account switch.
     /// </summary>
     public interface IVendorHandler
     {
@@ -31,7 +31,8 @@ namespace FluxCore
         /// </summary>
         void ShowInfo(ConnectionResult cr, Action callback);
         /// <summary>
-        /// chooseFunction(true) keeps the device's progress, (false) takes the cloud's; cancelFunction drops the connection.
+        /// chooseFunction(true) keeps the device's progress, (false) takes the cloud's;
+        /// cancelFunction drops the connection.
         /// </summary>
         void ShowSelectionPopUp(VendorType vt, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote,
             SelectionPopUpTypes popupType, Action<bool> chooseFunction, Action cancelFunction);

@@ -1,8 +1,8 @@
 namespace FluxCore
 {
     /// <summary>
-    /// How urgent a log entry is. The files use several spellings of the same level; they share its value.
-    /// Entries from High up are sent to the server at once, the others with the next batch.
+    /// How urgent a log entry is. The files use several spellings of the same level; they share its
+    /// value. Entries from High up are sent to the server at once, the others with the next batch.
     /// </summary>
     public enum LogPriority
     {

@@ -6,9 +6,9 @@ using Zenject;
 namespace FluxCore
 {
     /// <summary>
-    /// The one component of type T. Instance finds it or makes it on a new GameObject kept across scenes;
-    /// Inject (for the installers' FromMethod) makes it through a container so Awake sees injected fields,
-    /// and injects an existing one again for each later context that binds it.
+    /// The one component of type T. Instance finds it or makes it on a new GameObject kept across
+    /// scenes; Inject (for the installers' FromMethod) makes it through a container so Awake sees
+    /// injected fields, and injects an existing one again for each later context that binds it.
     /// </summary>
     public class SingletonComponent<T> : MonoBehaviour where T : MonoBehaviour
     {
@@ -51,8 +51,9 @@ namespace FluxCore
         }
 
         /// <summary>
-        /// Made inactive, placed with the context (under the ProjectContext, or in the scene of the scene
-        /// context), injected through context.Container, then activated. An existing one is injected again.
+        /// Made inactive, placed with the context (under the ProjectContext, or in the scene of the
+        /// scene context), injected through context.Container, then activated. An existing one is
+        /// injected again.
         /// </summary>
         public static T Inject(InjectContext context)
         {

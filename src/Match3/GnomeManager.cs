@@ -265,7 +265,8 @@ namespace Match3
                 LimitManager.Instance.DeleteFromCounter(obstacle.type);
                 RemoveIceObstacle(position);
                 RemoveIceObstacleObject(position);
-                // A figure freed by this hit is taken once the hit has run (a match clears its drops first).
+                // A figure freed by this hit is taken once the hit has run (a match clears its
+                // drops first).
                 DOTween.Sequence().AppendInterval(0f).OnComplete(CheckGnomes);
             }
         }

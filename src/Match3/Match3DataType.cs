@@ -49,7 +49,8 @@ namespace Match3
         None = 0,
         Base,
         /// <summary>
-        /// Older names: a cell without a square is Empty (SQUARE_EMPTY, Block), a playable one Normal.
+        /// Older names: a cell without a square is Empty (SQUARE_EMPTY, Block), a playable one
+        /// Normal.
         /// </summary>
         Empty = None,
         SQUARE_EMPTY = None,

@@ -25,7 +25,8 @@ namespace Match3Editor
                 if (group.Count() > 0 && Input.GetKeyDown(group.Key))
                 {
                     var index = group == _group ? (_index + 1) % group.Count() : 0;
-                    // The click goes through the tool button, which reports back by SetGroupAndIndex.
+                    // The click goes through the tool button, which reports back by
+                    // SetGroupAndIndex.
                     group.GetButton(index).onClick.Invoke();
                     return;
                 }

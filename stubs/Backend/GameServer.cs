@@ -1,4 +1,6 @@
-// Stand-in for the game's backend server: users and devices, saved data sections (a new user's from new_user.json), settings, logs, inboxes, temporary key/value data, sessions and server time, in a folder on this machine
+// Stand-in for the game's backend server: users and devices, saved data sections (a new user's from
+// new_user.json), settings, logs, inboxes, temporary key/value data, sessions and server time, in a
+// folder on this machine
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +11,8 @@ using UnityEngine;
 namespace Backend
 {
     /// <summary>
-    /// A failed server call. Code 0: the server was not reached; 404 unknown user; 409 revision conflict; 401 session replaced.
+    /// A failed server call. Code 0: the server was not reached; 404 unknown user; 409 revision
+    /// conflict; 401 session replaced.
     /// </summary>
     public class ServerException : Exception
     {
@@ -47,8 +50,9 @@ namespace Backend
 
     /// <summary>
     /// The server. Its folder is the environment variable GAME_BACKEND_PATH, else "backend" inside
-    /// Application.persistentDataPath (so each data path has its own server). What one run saves, the
-    /// next one reads. Every call fails with code 0 while the folder holds a file named "offline".
+    /// Application.persistentDataPath (so each data path has its own server). What one run saves,
+    /// the next one reads. Every call fails with code 0 while the folder holds a file named
+    /// "offline".
     /// </summary>
     public static class GameServer
     {
@@ -116,7 +120,8 @@ namespace Backend
         }
 
         /// <summary>
-        /// A new user (with the given id, else a new one) with the starting sections of Backend/new_user.json; test groups are handed out in turn.
+        /// A new user (with the given id, else a new one) with the starting sections of
+        /// Backend/new_user.json; test groups are handed out in turn.
         /// </summary>
         public static ServerUser CreateUser(string userId = null)
         {
@@ -178,7 +183,8 @@ namespace Backend
         }
 
         /// <summary>
-        /// Saves a section if the caller saw its latest revision and its session is the current one; returns the new revision.
+        /// Saves a section if the caller saw its latest revision and its session is the current
+        /// one; returns the new revision.
         /// </summary>
         public static int PutSection(string userId, string sessionId, string key, string json, int baseRevision)
         {

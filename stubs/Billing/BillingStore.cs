@@ -1,4 +1,5 @@
-// Stand-in for the app store's billing service: the products' prices (products.json) and purchases, which stay unpaid unless a test marks one paid
+// Stand-in for the app store's billing service: the products' prices (products.json) and purchases,
+// which stay unpaid unless a test marks one paid
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;

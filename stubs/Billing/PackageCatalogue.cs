@@ -1,4 +1,5 @@
-// Stand-in for the game backend's store catalogue: the packages (packages.json beside the billing stand-in) with their items, prices and bank display data
+// Stand-in for the game backend's store catalogue: the packages (packages.json beside the billing
+// stand-in) with their items, prices and bank display data
 using System.IO;
 
 namespace Backend

@@ -1,4 +1,5 @@
-// Stand-in for the content server of the editor tools: levels, cutscenes and generic contents kept as JSON files in a folder
+// Stand-in for the content server of the editor tools: levels, cutscenes and generic contents kept
+// as JSON files in a folder
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,12 +14,12 @@ using Newtonsoft.Json.Linq;
 namespace StandIns
 {
     /// <summary>
-    /// Answers on http://127.0.0.1:{port}/ the requests of the editor tools:
-    /// GET {collection}?field=value (list, filtered by item fields), GET {collection}/{id},
-    /// POST {collection} (create, 201), PUT {collection}/{id}, DELETE {collection}/{id}; for
+    /// Answers on http://127.0.0.1:{port}/ the requests of the editor tools: GET
+    /// {collection}?field=value (list, filtered by item fields), GET {collection}/{id}, POST
+    /// {collection} (create, 201), PUT {collection}/{id}, DELETE {collection}/{id}; for
     /// /api/contents an item is found by its type and itemId (body of PUT, query of DELETE).
-    /// Replies are {"error":false,"message":…,"data":…}; a missing item gives 404, a body that is not
-    /// JSON 400, a second content with the same type and itemId 409.
+    /// Replies are {"error":false,"message":…,"data":…}; a missing item gives 404, a body that is
+    /// not JSON 400, a second content with the same type and itemId 409.
     /// </summary>
     public sealed class ContentServer : IDisposable
     {

@@ -1,4 +1,5 @@
-// Stand-in for DOTween Pro: the DOTweenAnimation and DOTweenPath components (their tweens are set up in the editor)
+// Stand-in for DOTween Pro: the DOTweenAnimation and DOTweenPath components (their tweens are set
+// up in the editor)
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,5 @@
-// Stand-in for DOTween: settings, control and shortcut extensions (DOMove, DOFade, DOAnchorPos ...) and DOVirtual
+// Stand-in for DOTween: settings, control and shortcut extensions (DOMove, DOFade, DOAnchorPos ...)
+// and DOVirtual
 using System;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins;
@@ -118,8 +119,9 @@ namespace DG.Tweening
 
         public static void Complete(this Tween t) => Complete(t, false);
 
-        /// <summary>Goes to the end and fires OnComplete, then the tween is killed. withCallbacks: a
-        /// sequence's inner callbacks fire too. Tweens that loop forever and nested tweens are left alone.</summary>
+        /// <summary>Goes to the end and fires OnComplete, then the tween is killed. withCallbacks:
+        /// a sequence's inner callbacks fire too. Tweens that loop forever and nested tweens are
+        /// left alone.</summary>
         public static void Complete(this Tween t, bool withCallbacks)
         {
             if (!t.active || t.isSequenced || t.loops < 0) return;
@@ -223,7 +225,8 @@ namespace DG.Tweening
             => TweenerCore<Quaternion, Vector3, QuaternionOptions>.Create(() => target.rotation, x => target.rotation = x, endValue, duration, QuaternionPlugin.Instance, target);
 
         /// <summary>
-        /// Turns to face towards (read when the tween starts); an axis constraint turns only around that axis.
+        /// Turns to face towards (read when the tween starts); an axis constraint turns only around
+        /// that axis.
         /// </summary>
         public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint = AxisConstraint.None, Vector3? up = null)
         {
@@ -242,7 +245,8 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Moves to endValue while hopping numJumps times; the sequence's ease defaults to DOTween.defaultEaseType.
+        /// Moves to endValue while hopping numJumps times; the sequence's ease defaults to
+        /// DOTween.defaultEaseType.
         /// </summary>
         public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
@@ -259,7 +263,8 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Moves through the waypoints from the current position; pathMode and gizmoColor do not matter here.
+        /// Moves through the waypoints from the current position; pathMode and gizmoColor do not
+        /// matter here.
         /// </summary>
         public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear,
             PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)

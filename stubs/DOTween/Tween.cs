@@ -1,4 +1,5 @@
-// Stand-in for DOTween: tweens, sequences, eases and the tween manager driven by the engine's frames
+// Stand-in for DOTween: tweens, sequences, eases and the tween manager driven by the engine's
+// frames
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -62,15 +63,17 @@ namespace DG.Tweening
             Startup();
         }
 
-        /// <summary>Moves to time e (over all loops); returns true when this reaches the end. Without
-        /// callbacks (Complete(false)) neither this tween's nor its children's callbacks run.</summary>
+        /// <summary>Moves to time e (over all loops); returns true when this reaches the end.
+        /// Without callbacks (Complete(false)) neither this tween's nor its children's callbacks
+        /// run.</summary>
         internal bool Goto(float e, bool callbacks = true)
         {
             EnsureStarted();
             float full = duration <= 0f ? 0f : FullDuration;
             e = Mathf.Clamp(e, 0f, full);
-            // The frames' float sum falls short by rounding (75 frames of 1/60 s make 1.2499995 s): that close counts as
-            // the end, as it does for the engine clock (an Invoke of the same time runs in that frame).
+            // The frames' float sum falls short by rounding (75 frames of 1/60 s make 1.2499995 s):
+            // that close counts as the end, as it does for the engine clock (an Invoke of the same
+            // time runs in that frame).
             if (full - e < 1e-4f) e = full;
             int loop; float pos;
             if (duration <= 0f) { loop = 0; pos = 0f; }
@@ -141,7 +144,8 @@ namespace DG.Tweening
     {
         internal readonly List<ABSSequentiable> items = new List<ABSSequentiable>();
         internal float lastInsertTime;
-        private float lastT = -1f;   // sequence time already played in this loop (-1: loop not begun)
+        // sequence time already played in this loop (-1: loop not begun)
+        private float lastT = -1f;
 
         internal Sequence() { ease = Ease.Linear; }
 
@@ -285,12 +289,14 @@ namespace DG.Tweening
                 try { ended = t.Goto(t.backwards ? t.elapsed - deltaTime : t.elapsed + deltaTime); }
                 catch (Exception e)
                 {
-                    // A getter/setter failing (e.g. on an object destroyed meanwhile) ends the tween.
+                    // A getter/setter failing (e.g. on an object destroyed meanwhile) ends the
+                    // tween.
                     if (!Tween.IsDestroyed(t.target)) Debug.LogException(e);
                     Despawn(t);
                     continue;
                 }
-                if (t.backwards) { if (t.elapsed <= 0f) t.isPlaying = false; }   // rewound: waits at its start
+                // rewound: waits at its start
+                if (t.backwards) { if (t.elapsed <= 0f) t.isPlaying = false; }
                 else if (ended) Despawn(t);
             }
         }

@@ -1,4 +1,5 @@
-// Stand-in for DOTween: TweenerCore (one value tweened through a getter/setter), the value plugins, options and paths
+// Stand-in for DOTween: TweenerCore (one value tweened through a getter/setter), the value plugins,
+// options and paths
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Plugins;
@@ -61,15 +62,17 @@ namespace DG.Tweening.Plugins.Options
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
-    /// <summary>Waypoints a DOPath tween moves through at constant speed. The tween's start position is
-    /// the first point; CatmullRom segments are sampled at the path's resolution.</summary>
+    /// <summary>Waypoints a DOPath tween moves through at constant speed. The tween's start
+    /// position is the first point; CatmullRom segments are sampled at the path's
+    /// resolution.</summary>
     public class Path
     {
         internal readonly PathType type;
         internal readonly int resolution;
         internal readonly Vector3[] wps;
         private readonly List<Vector3> points = new List<Vector3>();
-        private readonly List<float> lengths = new List<float>();   // distance from the start to each point
+        // distance from the start to each point
+        private readonly List<float> lengths = new List<float>();
         internal float length;
 
         internal Path(PathType type, Vector3[] waypoints, int resolution)

@@ -1,4 +1,6 @@
-// Stand-in for the device's local notifications: the scheduled ones (id, title, body, fire time), kept in a file in the app's data folder as a device keeps them across restarts (in memory while that file cannot be written: a full disk)
+// Stand-in for the device's local notifications: the scheduled ones (id, title, body, fire time),
+// kept in a file in the app's data folder as a device keeps them across restarts (in memory while
+// that file cannot be written: a full disk)
 using System;
 using System.Collections.Generic;
 using System.IO;

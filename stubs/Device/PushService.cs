@@ -1,4 +1,5 @@
-// Stand-in for the push service (OneSignal/GCM): holds the app's registration, whether the player may post pushes, and the notification icons; it sends and receives nothing
+// Stand-in for the push service (OneSignal/GCM): holds the app's registration, whether the player
+// may post pushes, and the notification icons; it sends and receives nothing
 using System;
 
 namespace Device

@@ -1,4 +1,5 @@
-// Stand-in for Fabric Crashlytics and Answers: keeps what they are given in memory (nothing leaves the machine)
+// Stand-in for Fabric Crashlytics and Answers: keeps what they are given in memory (nothing leaves
+// the machine)
 using System;
 using System.Collections.Generic;
 

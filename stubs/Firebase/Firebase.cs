@@ -1,4 +1,5 @@
-// Stand-in for Firebase and Firebase.Analytics: dependencies always available, analytics settings kept in memory
+// Stand-in for Firebase and Firebase.Analytics: dependencies always available, analytics settings
+// kept in memory
 using System.Threading.Tasks;
 
 namespace Firebase

@@ -1,4 +1,5 @@
-// Stand-in for namespaces that project files only import (no type of theirs is used): one marker class each
+// Stand-in for namespaces that project files only import (no type of theirs is used): one marker
+// class each
 namespace BabyFood.Scripts.ServerSide.Services { }
 namespace BabyFood.Scripts.ServerSide.Services.SessionInformation { internal static class NamespaceMarker { } }
 namespace BaseProject { internal static class NamespaceMarker { } }

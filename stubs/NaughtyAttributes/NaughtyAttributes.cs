@@ -1,4 +1,5 @@
-// Stand-in for NaughtyAttributes: the inspector attributes the scripts carry (no effect outside the editor)
+// Stand-in for NaughtyAttributes: the inspector attributes the scripts carry (no effect outside the
+// editor)
 using System;
 
 namespace NaughtyAttributes

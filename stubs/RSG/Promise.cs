@@ -117,7 +117,8 @@ namespace RSG
         }
 
         /// <summary>
-        /// Resolves when every promise has resolved (at once for none); rejects with the first rejection.
+        /// Resolves when every promise has resolved (at once for none); rejects with the first
+        /// rejection.
         /// </summary>
         public static IPromise All(IEnumerable<IPromise> promises)
         {

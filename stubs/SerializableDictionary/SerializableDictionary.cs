@@ -1,4 +1,5 @@
-// Stand-in for SerializableDictionary (Unity asset): a Dictionary kept in key and value lists for Unity's serializer
+// Stand-in for SerializableDictionary (Unity asset): a Dictionary kept in key and value lists for
+// Unity's serializer
 using System;
 using System.Collections.Generic;
 using UnityEngine;

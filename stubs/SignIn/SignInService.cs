@@ -1,4 +1,5 @@
-// Stand-in for the social vendor's sign-in (login SDK): the account a setting names, the device's sign-in session and plain profile pictures
+// Stand-in for the social vendor's sign-in (login SDK): the account a setting names, the device's
+// sign-in session and plain profile pictures
 using System;
 using UnityEngine;
 
@@ -11,8 +12,9 @@ namespace SignIn
     }
 
     /// <summary>
-    /// Signs in as the local user named by the environment variable GAME_SIGNIN_USER (nobody when it is
-    /// empty: the sign-in fails). The account stays signed in on this device (PlayerPrefs) until LogOut.
+    /// Signs in as the local user named by the environment variable GAME_SIGNIN_USER (nobody when
+    /// it is empty: the sign-in fails). The account stays signed in on this device (PlayerPrefs)
+    /// until LogOut.
     /// </summary>
     public static class SignInService
     {
@@ -20,7 +22,8 @@ namespace SignIn
         private const string SessionKey = "SignInAccount";
 
         /// <summary>
-        /// The sign-in dialog: the named account, now signed in on this device; null when nobody signs in.
+        /// The sign-in dialog: the named account, now signed in on this device; null when nobody
+        /// signs in.
         /// </summary>
         public static SignInAccount LogIn()
         {

@@ -1,4 +1,5 @@
-// Stand-in for the Spine runtime: the types the included Spine files name (no skeletal animation runs here)
+// Stand-in for the Spine runtime: the types the included Spine files name (no skeletal animation
+// runs here)
 using System.Collections;
 using System.Collections.Generic;
 

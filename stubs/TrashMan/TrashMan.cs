@@ -1,4 +1,5 @@
-// Stand-in for the TrashMan object pool (prime31): recycle bins per prefab over Instantiate/SetActive
+// Stand-in for the TrashMan object pool (prime31): recycle bins per prefab over
+// Instantiate/SetActive
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,7 +39,8 @@ public class TrashManRecycleBin
         while (pooled.Count > 0)
         {
             var go = pooled.Pop();
-            if (go != null) return go;          // skip instances destroyed meanwhile (scene unloaded)
+            // skip instances destroyed meanwhile (scene unloaded)
+            if (go != null) return go;
             TrashMan.owner.Remove(go);
         }
         return TrashMan.CreateInstance(this);

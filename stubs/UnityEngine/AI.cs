@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: nav mesh agent walking straight to its destination, NavMeshSurface/Data, and the Assertions/Serialization namespaces
+// Stand-in for the Unity engine: nav mesh agent walking straight to its destination,
+// NavMeshSurface/Data, and the Assertions/Serialization namespaces
 using System;
 using System.Collections.Generic;
 
@@ -17,7 +18,8 @@ namespace UnityEngine.AI
     }
 
     /// <summary>
-    /// Walks its transform in a straight line toward the destination at its speed, every frame, until within the stopping distance.
+    /// Walks its transform in a straight line toward the destination at its speed, every frame,
+    /// until within the stopping distance.
     /// </summary>
     public sealed class NavMeshAgent : Behaviour, ITicking
     {
@@ -34,7 +36,8 @@ namespace UnityEngine.AI
         public bool hasPath => m_hasPath;
         public NavMeshPathStatus pathStatus => m_hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
         /// <summary>
-        /// Arrived (within float error of its stopping point), it reports no more than the stopping distance, as an agent brakes inside it.
+        /// Arrived (within float error of its stopping point), it reports no more than the stopping
+        /// distance, as an agent brakes inside it.
         /// </summary>
         public float remainingDistance
         {

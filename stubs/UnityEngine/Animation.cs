@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the events of its controller's clips, their objects' active curves and their scripts' field curves; runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
+// Stand-in for the Unity engine: Animator (keeps parameters, triggers and current state; plays the
+// events of its controller's clips, their objects' active curves and their scripts' field curves;
+// runs its states' behaviours), StateMachineBehaviour, AnimatorStateInfo, legacy Animation
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,8 +22,9 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    /// <summary>Nothing is drawn: the animator keeps its parameters, pending triggers and the state last played, whose time advances with the frames;
-    /// a state with a clip fires the clip's events (see Play).</summary>
+    /// <summary>Nothing is drawn: the animator keeps its parameters, pending triggers and the state
+    /// last played, whose time advances with the frames; a state with a clip fires the clip's
+    /// events (see Play).</summary>
     public class Animator : Behaviour, ITicking
     {
         [NonSerialized] readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
@@ -34,19 +37,21 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         /// <summary>
-        /// A disabled animator (its object deactivated, e.g. a pooled object put away) starts again from its entry state, unless it keeps its state.
+        /// A disabled animator (its object deactivated, e.g. a pooled object put away) starts again
+        /// from its entry state, unless it keeps its state.
         /// </summary>
         internal override void OnEngineDisable() { if (!keepAnimatorControllerStateOnDisable) { Rebind(); m_plays++; } }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
 
-        // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made here).
+        // FNV-1a: a stable hash per name (Unity uses its own; callers only compare hashes made
+        // here).
         public static int StringToHash(string name) { unchecked { uint h = 2166136261; foreach (var c in name ?? "") { h ^= c; h *= 16777619; } return (int)h; } }
         int Key(string name) { int h = StringToHash(name); m_names[h] = name; return h; }
         T Get<T>(int hash) { Bind(); return m_params.TryGetValue(hash, out var v) && v is T t ? t : default; }
         [NonSerialized] RuntimeAnimatorController m_bound;
         [NonSerialized] readonly Dictionary<StateMachineBehaviour, string> m_stateOf = new Dictionary<StateMachineBehaviour, string>();
-        // When the animator first plays a controller: its own copies of the controller's state behaviours, and the parameters' defaults
-        // (a parameter not set yet has its default value).
+        // When the animator first plays a controller: its own copies of the controller's state
+        // behaviours, and the parameters' defaults (a parameter not set yet has its default value).
         void Bind()
         {
             var c = runtimeAnimatorController;
@@ -64,7 +69,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_params[Key(name)] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public void SetInteger(string name, int value) => m_params[Key(name)] = value;
-        // A bool set to a new value also fires the transition named after the change ("Visible=true"), as a condition on it leads on.
+        // A bool set to a new value also fires the transition named after the change
+        // ("Visible=true"), as a condition on it leads on.
         public void SetBool(string name, bool value)
         {
             if (GetBool(name) != value) { m_triggers.Remove(StringToHash(name + "=" + !value)); m_triggers.Add(Key(name + "=" + value)); }
@@ -74,15 +80,17 @@ namespace UnityEngine
         public void SetTrigger(string name) => m_triggers.Add(Key(name));
         public void ResetTrigger(string name) => m_triggers.Remove(StringToHash(name));
         /// <summary>
-        /// Whether SetTrigger was called for it and it was not reset since (no transition consumes triggers here).
+        /// Whether SetTrigger was called for it and it was not reset since (no transition consumes
+        /// triggers here).
         /// </summary>
         public bool IsTriggerSet(string name) => m_triggers.Contains(StringToHash(name));
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        /// <summary>The previous state exits, the new one enters. A state's behaviours are the ones named after it
-        /// ("Popup_Enter" has PopupEnterState). A state plays the controller's clip of its name, if it has one: the
-        /// clip's events fire as the frames pass their time and the state ends with the clip (a looping clip starts
-        /// over). A state without a clip ends on the animator's next frame.</summary>
+        /// <summary>The previous state exits, the new one enters. A state's behaviours are the ones
+        /// named after it ("Popup_Enter" has PopupEnterState). A state plays the controller's clip
+        /// of its name, if it has one: the clip's events fire as the frames pass their time and the
+        /// state ends with the clip (a looping clip starts over). A state without a clip ends on
+        /// the animator's next frame.</summary>
         public void Play(string stateName, int layer, float normalizedTime)
         {
             int plays = m_plays;
@@ -101,9 +109,9 @@ namespace UnityEngine
         [NonSerialized] int m_plays;
         float StateLength => m_clip != null && m_clip.length > 0f ? m_clip.length : 1f;
 
-        /// <summary>Calls the clip's events whose time the state passed since the last call, on every behaviour of
-        /// this object that has the function, with the parameter its signature asks for. An event that plays
-        /// another state ends this round.</summary>
+        /// <summary>Calls the clip's events whose time the state passed since the last call, on
+        /// every behaviour of this object that has the function, with the parameter its signature
+        /// asks for. An event that plays another state ends this round.</summary>
         void FireEvents()
         {
             int play = m_plays;
@@ -151,7 +159,8 @@ namespace UnityEngine
             if (m_bound != null) foreach (var d in m_bound.m_defaults) m_params[Key(d.Key)] = d.Value;
         }
         [NonSerialized] bool m_entered;
-        // The controller's state machine: its entry state at the first frame, then the state of a trigger set (which it consumes).
+        // The controller's state machine: its entry state at the first frame, then the state of a
+        // trigger set (which it consumes).
         void Transition()
         {
             var c = runtimeAnimatorController;

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Application, Debug (standard error), Screen, SystemInfo, Input fed by the host, Cursor and small utilities
+// Stand-in for the Unity engine: Application, Debug (standard error), Screen, SystemInfo, Input fed
+// by the host, Cursor and small utilities
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,11 +62,13 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
         /// <summary>
-        /// No network while the game server stand-in is switched offline (its "offline" file), else the local network.
+        /// No network while the game server stand-in is switched offline (its "offline" file), else
+        /// the local network.
         /// </summary>
         public static NetworkReachability internetReachability => Backend.GameServer.Reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         /// <summary>
-        /// The language of the process's culture (LANG, e.g. de_DE.UTF-8 is German); Unknown when it names none of the enum.
+        /// The language of the process's culture (LANG, e.g. de_DE.UTF-8 is German); Unknown when
+        /// it names none of the enum.
         /// </summary>
         public static SystemLanguage systemLanguage
         {
@@ -76,7 +79,8 @@ namespace UnityEngine
             }
         }
         /// <summary>
-        /// The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest version the game ships a save patch for).
+        /// The installed version: the environment variable GAME_VERSION, else 1.2.0 (the newest
+        /// version the game ships a save patch for).
         /// </summary>
         public static string version => Environment.GetEnvironmentVariable("GAME_VERSION") is string v && v.Length > 0 ? v : "1.2.0";
         public static string identifier => "com.example.cafegame";
@@ -270,7 +274,8 @@ namespace UnityEngine
             s_fingers = new Vector2[0]; s_touches = new Touch[0];
         }
         internal static void PressKey(KeyCode key) => s_keysPending.Add(key);
-        // The screen point of an object: UI objects sit in screen space, others go through the main camera.
+        // The screen point of an object: UI objects sit in screen space, others go through the main
+        // camera.
         internal static Vector3 ScreenPointOf(GameObject go)
         {
             var p = go.m_transform.position;

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: asset types (TextAsset, textures, Sprite, AudioClip, Material, Font, animation assets, SpriteAtlas)
+// Stand-in for the Unity engine: asset types (TextAsset, textures, Sprite, AudioClip, Material,
+// Font, animation assets, SpriteAtlas)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -101,13 +102,14 @@ namespace UnityEngine
     {
         public virtual AnimationClip[] animationClips => m_clips.ToArray();
         internal readonly List<AnimationClip> m_clips = new List<AnimationClip>();
-        // The state an animator enters when it starts (none: it waits for Play) and the state each trigger leads to, from any state.
+        // The state an animator enters when it starts (none: it waits for Play) and the state each
+        // trigger leads to, from any state.
         internal string m_entry;
         internal readonly Dictionary<string, string> m_triggerStates = new Dictionary<string, string>();
         // The state that follows a state when its clip ends.
         internal readonly Dictionary<string, string> m_nextStates = new Dictionary<string, string>();
-        // The parameters' default values, and the state machine behaviours on its states: by type (a state has the ones named after
-        // it) or as a state's behaviour with its fields set.
+        // The parameters' default values, and the state machine behaviours on its states: by type
+        // (a state has the ones named after it) or as a state's behaviour with its fields set.
         internal readonly Dictionary<string, object> m_defaults = new Dictionary<string, object>();
         internal readonly List<Type> m_behaviours = new List<Type>();
         internal readonly List<KeyValuePair<string, StateMachineBehaviour>> m_stateBehaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
@@ -119,7 +121,8 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         readonly Dictionary<string, Sprite> m_sprites = new Dictionary<string, Sprite>();
-        // Every name answers with a blank sprite of that name (the atlas images are not in the repo).
+        // Every name answers with a blank sprite of that name (the atlas images are not in the
+        // repo).
         public Sprite GetSprite(string name)
         {
             if (name == null) return null;

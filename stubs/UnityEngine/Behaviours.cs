@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Behaviour, MonoBehaviour, ScriptableObject, yield instructions and script attributes
+// Stand-in for the Unity engine: Behaviour, MonoBehaviour, ScriptableObject, yield instructions and
+// script attributes
 using System;
 using System.Collections;
 

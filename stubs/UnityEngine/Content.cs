@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: placeholders for unwritten scene/prefab content, Instantiate (cloning), Resources and AssetBundle over data folders
+// Stand-in for the Unity engine: placeholders for unwritten scene/prefab content, Instantiate
+// (cloning), Resources and AssetBundle over data folders
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +27,8 @@ namespace UnityEngine
             foreach (var a in f.GetCustomAttributes(true)) if (a.GetType().Name.StartsWith("Inject", StringComparison.Ordinal)) return false;
             return true;
         }
-        // Serialized fields of the project's part of a type, base classes included (the stand-ins' own types fill their fields themselves).
+        // Serialized fields of the project's part of a type, base classes included (the stand-ins'
+        // own types fill their fields themselves).
         internal static FieldInfo[] Serialized(Type t)
         {
             lock (s_fields)
@@ -39,7 +41,8 @@ namespace UnityEngine
                 return s_fields[t] = l.ToArray();
             }
         }
-        // Fields Instantiate copies: the serialized ones, and the state of the stand-in's own components.
+        // Fields Instantiate copies: the serialized ones, and the state of the stand-in's own
+        // components.
         static FieldInfo[] CopyFields(Type t)
         {
             lock (s_copyFields)
@@ -61,7 +64,8 @@ namespace UnityEngine
         internal static object New(Type t) { try { return Activator.CreateInstance(t, true); } catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); } }
         static string FieldName(string n) { int i = n.IndexOf('>'); return n.StartsWith("<") && i > 0 ? n.Substring(1, i - 1) : n; }
 
-        // strings "", lists/arrays empty, [Serializable] classes new (as Unity's serializer leaves a new object)
+        // strings "", lists/arrays empty, [Serializable] classes new (as Unity's serializer leaves
+        // a new object)
         internal static void BasicFill(object target) => FillObject(target, null, 0, false);
         internal static void Fill(Component c) { if (c.m_filled) return; c.m_filled = true; FillObject(c, c.m_go, 0, true); }
         internal static void FillObject(object target, GameObject owner, int depth, bool full)
@@ -70,7 +74,8 @@ namespace UnityEngine
             {
                 if (f.FieldType.IsValueType) continue;
                 var current = f.GetValue(target);
-                // A [Serializable] object already there (made by a field initializer or the basic fill) gets its own fields filled.
+                // A [Serializable] object already there (made by a field initializer or the basic
+                // fill) gets its own fields filled.
                 if (current != null && full && depth < MaxNest && IsSerializableClass(current.GetType())) FillObject(current, owner, depth + 1, full);
                 if (current != null) continue;
                 object v;
@@ -89,7 +94,8 @@ namespace UnityEngine
             if (IsSerializableClass(t) && depth < MaxNest) { var o = New(t); FillObject(o, owner, depth + 1, full); return o; }
             return null;
         }
-        // An abstract engine component (LayoutGroup, Graphic, Collider …) stands for its first concrete engine subtype by name.
+        // An abstract engine component (LayoutGroup, Graphic, Collider …) stands for its first
+        // concrete engine subtype by name.
         static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();
         static Type Concrete(Type t)
         {
@@ -112,7 +118,8 @@ namespace UnityEngine
             if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Assets.Blank(t, name);
             bool prefab = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
             var go = prefab ? Assets.CreatePrefab(name, true) : NewChild(owner, name);
-            // A prefab asset is a root of its own: its content is filled, from depth 0, when it is instantiated.
+            // A prefab asset is a root of its own: its content is filled, from depth 0, when it is
+            // instantiated.
             go.m_depth = prefab ? 0 : d;
             if (t == typeof(GameObject)) return go;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return go.m_transform;
@@ -127,7 +134,8 @@ namespace UnityEngine
             var t = go.m_transform; t.m_parent = owner.m_transform; owner.m_transform.m_children.Add(t);
             return go;
         }
-        // Fills a prefab hierarchy before it is cloned, breadth first, so the clone carries its placeholders.
+        // Fills a prefab hierarchy before it is cloned, breadth first, so the clone carries its
+        // placeholders.
         internal static void FillTree(GameObject root)
         {
             for (int round = 0; round <= MaxDepth + 1; round++)
@@ -137,7 +145,8 @@ namespace UnityEngine
                 foreach (var m in todo) Fill(m);
             }
         }
-        // After JSON reading: no null strings, lists or [Serializable] objects anywhere in the tree.
+        // After JSON reading: no null strings, lists or [Serializable] objects anywhere in the
+        // tree.
         internal static void Normalize(object o, int depth = 0)
         {
             if (o == null || depth > 10) return;
@@ -429,9 +438,11 @@ namespace UnityEngine
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        // Prefab content the host gives a Resources path (EngineLoop.RegisterPrefab); other prefab files load as blank placeholders.
+        // Prefab content the host gives a Resources path (EngineLoop.RegisterPrefab); other prefab
+        // files load as blank placeholders.
         internal static readonly Dictionary<string, Func<GameObject>> s_content = new Dictionary<string, Func<GameObject>>();
-        // The content the host gives another asset file (EngineLoop.RegisterAsset), e.g. an animator controller.
+        // The content the host gives another asset file (EngineLoop.RegisterAsset), e.g. an
+        // animator controller.
         internal static readonly Dictionary<string, Func<Object>> s_assets = new Dictionary<string, Func<Object>>();
         public static Object Load(string path, Type systemTypeInstance)
         {

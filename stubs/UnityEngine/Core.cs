@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Object (destroyed equals null), GameObject, Component, Transform and RectTransform
+// Stand-in for the Unity engine: Object (destroyed equals null), GameObject, Component, Transform
+// and RectTransform
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +58,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_activeSelf = true;
         [NonSerialized] internal SceneData m_scene;      // meaningful on roots only
         [NonSerialized] internal bool m_prefab;          // root of (or part of) a prefab asset
-        [NonSerialized] internal bool m_content;         // scene/prefab content: placeholders are filled in
+        // scene/prefab content: placeholders are filled in
+        [NonSerialized] internal bool m_content;
         [NonSerialized] internal bool m_placeholder;     // answers GetComponent<T>() with a new T
         [NonSerialized] internal int m_depth;            // placeholder nesting depth
         [NonSerialized] internal bool m_dying;
@@ -86,7 +88,8 @@ namespace UnityEngine
         internal bool IsPrefabAsset => Root.m_prefab;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy { get { for (var t = m_transform; t != null; t = t.m_parent) if (!t.m_go.m_activeSelf) return false; return true; } }
-        // Active, in a scene, and that scene is not holding back its wakes (while it is being built).
+        // Active, in a scene, and that scene is not holding back its wakes (while it is being
+        // built).
         internal bool Live { get { var t = m_transform; while (true) { if (!t.m_go.m_activeSelf) return false; if (t.m_parent == null) break; t = t.m_parent; } var s = t.m_go.m_scene; return s != null && !s.suspended; } }
 
         public void SetActive(bool value)

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEvent/UnityAction (with the editor's persistent listeners) and the EventSystems pointer interfaces, event data and ExecuteEvents
+// Stand-in for the Unity engine: UnityEvent/UnityAction (with the editor's persistent listeners)
+// and the EventSystems pointer interfaces, event data and ExecuteEvents
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,13 +15,15 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_calls = new List<Delegate>();
-        // The listeners set in the editor (a prefab's or scene's): called first, kept by RemoveAllListeners, copied by Instantiate.
+        // The listeners set in the editor (a prefab's or scene's): called first, kept by
+        // RemoveAllListeners, copied by Instantiate.
         [NonSerialized] internal List<Delegate> m_persistent = new List<Delegate>();
         internal void Add(Delegate d) { if (d != null) (m_calls ??= new List<Delegate>()).Add(d); }
         internal Delegate[] Calls => (m_persistent ?? new List<Delegate>()).Concat(m_calls ?? new List<Delegate>()).ToArray();
         public void RemoveAllListeners() => m_calls?.Clear();
         /// <summary>
-        /// A copy for an Instantiate: the editor's listeners, each on the clone's copy of its target object.
+        /// A copy for an Instantiate: the editor's listeners, each on the clone's copy of its
+        /// target object.
         /// </summary>
         internal UnityEventBase Clone(Func<Object, Object> remap)
         {
@@ -51,7 +54,8 @@ namespace UnityEditor.Events
     using UnityEngine.Events;
 
     /// <summary>
-    /// The editor's way to wire an event in a prefab or scene (the host builds them): a listener that stays with copies.
+    /// The editor's way to wire an event in a prefab or scene (the host builds them): a listener
+    /// that stays with copies.
     /// </summary>
     public static class UnityEventTools
     {
@@ -129,7 +133,8 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
-        // Handlers on an object: components implementing T that are active and enabled (non-Behaviours always count).
+        // Handlers on an object: components implementing T that are active and enabled
+        // (non-Behaviours always count).
         static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
         {
             var l = new List<T>();

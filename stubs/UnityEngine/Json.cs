@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: JsonUtility with Unity's field rules (on Newtonsoft.Json) and PlayerPrefs kept in a JSON file
+// Stand-in for the Unity engine: JsonUtility with Unity's field rules (on Newtonsoft.Json) and
+// PlayerPrefs kept in a JSON file
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +12,8 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        // Public and [SerializeField] fields only (no properties, no [NonSerialized]), names as declared, Newtonsoft attributes ignored.
+        // Public and [SerializeField] fields only (no properties, no [NonSerialized]), names as
+        // declared, Newtonsoft attributes ignored.
         sealed class UnityFields : DefaultContractResolver
         {
             protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
@@ -82,7 +84,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// PlayerPrefs in PlayerPrefs.json under Application.persistentDataPath, written on each change.
+    /// PlayerPrefs in PlayerPrefs.json under Application.persistentDataPath, written on each
+    /// change.
     /// </summary>
     public static class PlayerPrefs
     {

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: maths types (Mathf, vectors, Quaternion, Color, Rect, Bounds, Ray, Random, AnimationCurve)
+// Stand-in for the Unity engine: maths types (Mathf, vectors, Quaternion, Color, Rect, Bounds, Ray,
+// Random, AnimationCurve)
 using System;
 using System.Globalization;
 

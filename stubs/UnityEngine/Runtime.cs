@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: the frame loop (EngineLoop), Time, script messages, lifecycle, coroutines, Invoke and Destroy
+// Stand-in for the Unity engine: the frame loop (EngineLoop), Time, script messages, lifecycle,
+// coroutines, Invoke and Destroy
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,7 +42,8 @@ namespace UnityEngine
         /// </summary>
         public static void FillPlaceholders(GameObject prefab) { if (prefab.IsPrefabAsset) Placeholders.FillTree(prefab); }
         /// <summary>
-        /// The content of the prefab file at a Resources path (without extension): Resources.Load gives what build makes (once per Reset) instead of a blank placeholder.
+        /// The content of the prefab file at a Resources path (without extension): Resources.Load
+        /// gives what build makes (once per Reset) instead of a blank placeholder.
         /// </summary>
         public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.s_content[resourcesPath] = build;
         /// <summary>
@@ -50,7 +52,8 @@ namespace UnityEngine
         /// </summary>
         public static void RegisterAsset(string resourcesPath, Func<Object> build) => Resources.s_assets[resourcesPath] = build;
         /// <summary>
-        /// An animator controller asset holding these clips; an Animator's state plays the clip of its name.
+        /// An animator controller asset holding these clips; an Animator's state plays the clip of
+        /// its name.
         /// </summary>
         public static RuntimeAnimatorController CreateAnimatorController(params AnimationClip[] clips)
         {
@@ -58,8 +61,9 @@ namespace UnityEngine
             controller.m_clips.AddRange(clips);
             return controller;
         }
-        /// <summary>The same with a state machine: the animator enters entryState (if any) when it starts, a trigger set on it moves it to
-        /// its state (triggerStates), and a state whose clip ended goes on to the next one (nextStates).</summary>
+        /// <summary>The same with a state machine: the animator enters entryState (if any) when it
+        /// starts, a trigger set on it moves it to its state (triggerStates), and a state whose
+        /// clip ended goes on to the next one (nextStates).</summary>
         public static RuntimeAnimatorController CreateAnimatorController(string entryState, IDictionary<string, string> triggerStates, IDictionary<string, string> nextStates, params AnimationClip[] clips)
         {
             var controller = CreateAnimatorController(clips);
@@ -68,16 +72,18 @@ namespace UnityEngine
             foreach (var pair in nextStates ?? new Dictionary<string, string>()) controller.m_nextStates[pair.Key] = pair.Value;
             return controller;
         }
-        /// <summary>Gives the controller's parameters default values (a parameter not set reads its default) and puts state machine
-        /// behaviours on its states: an animator in a state calls the behaviour named after it ("Walk" has WalkState) on entry, each frame and on exit.</summary>
+        /// <summary>Gives the controller's parameters default values (a parameter not set reads its
+        /// default) and puts state machine behaviours on its states: an animator in a state calls
+        /// the behaviour named after it ("Walk" has WalkState) on entry, each frame and on
+        /// exit.</summary>
         public static RuntimeAnimatorController SetStateMachine(RuntimeAnimatorController controller, IDictionary<string, object> defaults, params Type[] behaviours)
         {
             foreach (var pair in defaults ?? new Dictionary<string, object>()) controller.m_defaults[pair.Key] = pair.Value;
             controller.m_behaviours.AddRange(behaviours);
             return controller;
         }
-        /// <summary>Gives a state of the controller a behaviour, its fields set as the controller asset holds them (each animator playing the
-        /// controller gets its own copy).</summary>
+        /// <summary>Gives a state of the controller a behaviour, its fields set as the controller
+        /// asset holds them (each animator playing the controller gets its own copy).</summary>
         public static void AddStateBehaviour(RuntimeAnimatorController controller, string state, StateMachineBehaviour behaviour) =>
             controller.m_stateBehaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(state, behaviour));
         public static T CreateAsset<T>(Action<T> setFields = null) where T : ScriptableObject
@@ -103,7 +109,8 @@ namespace UnityEngine
         /// </summary>
         public static void Touch(params Vector2[] points) => Input.SetFingers(points);
         /// <summary>
-        /// Whether the object's behaviours and those of its parents that run have had their Start (a shown object may not have yet).
+        /// Whether the object's behaviours and those of its parents that run have had their Start
+        /// (a shown object may not have yet).
         /// </summary>
         public static bool Started(GameObject go)
         {
@@ -111,11 +118,13 @@ namespace UnityEngine
             return true;
         }
         /// <summary>
-        /// Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one after).
+        /// Key held down for the next frame (GetKeyDown/GetKey true in it, GetKeyUp in the one
+        /// after).
         /// </summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
         /// <summary>
-        /// Sends OnApplicationFocus(!paused) and OnApplicationPause(paused) to every behaviour, as a phone does when the app goes to the background.
+        /// Sends OnApplicationFocus(!paused) and OnApplicationPause(paused) to every behaviour, as
+        /// a phone does when the app goes to the background.
         /// </summary>
         public static void Pause(bool paused)
         {
@@ -162,7 +171,8 @@ namespace UnityEngine
                 return s_cache[t] = m;
             }
         }
-        // The most derived method of that name and parameter count, private and inherited ones too (as Unity finds messages).
+        // The most derived method of that name and parameter count, private and inherited ones too
+        // (as Unity finds messages).
         public static MethodInfo Find(Type t, string name, int paramCount)
         {
             lock (s_find)
@@ -501,7 +511,8 @@ namespace UnityEngine
                 if (co.m_done) return;
                 if (!moved) { co.m_stack.RemoveAt(co.m_stack.Count - 1); if (co.m_stack.Count == 0) { Finish(co); return; } continue; }
                 var y = top.Current;
-                // As in Unity, a yielded WaitUntil, WaitWhile … is first asked on the next frame, even when it need not wait.
+                // As in Unity, a yielded WaitUntil, WaitWhile … is first asked on the next frame,
+                // even when it need not wait.
                 if (y is CustomYieldInstruction cy) { co.m_wait = cy; break; }
                 if (y is IEnumerator inner) { co.m_stack.Add(inner); continue; }
                 if (y is Coroutine c && c.m_done) continue;

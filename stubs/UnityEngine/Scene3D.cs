@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Camera (real projection maths), renderers, colliders and Physics queries over their bounds, audio, particles
+// Stand-in for the Unity engine: Camera (real projection maths), renderers, colliders and Physics
+// queries over their bounds, audio, particles
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,7 +158,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Ray and sphere queries against the world bounds of active, enabled colliders (no rigid body simulation).
+    /// Ray and sphere queries against the world bounds of active, enabled colliders (no rigid body
+    /// simulation).
     /// </summary>
     public static class Physics
     {
@@ -194,7 +196,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its clip and settings; "plays" for the clip's length in game time (the clips here are blank).
+    /// Keeps its clip and settings; "plays" for the clip's length in game time (the clips here are
+    /// blank).
     /// </summary>
     public sealed class AudioSource : AudioBehaviour
     {
@@ -221,7 +224,8 @@ namespace UnityEngine
     public enum ParticleSystemCurveMode { Constant}
 
     /// <summary>
-    /// No particles are drawn: a system keeps its settings and is alive while playing (and for the start lifetime after emission ends).
+    /// No particles are drawn: a system keeps its settings and is alive while playing (and for the
+    /// start lifetime after emission ends).
     /// </summary>
     public sealed class ParticleSystem : Component, ITicking
     {

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: scenes (SceneManager, Scene, AsyncOperation) over scenes the host registers by name
+// Stand-in for the Unity engine: scenes (SceneManager, Scene, AsyncOperation) over scenes the host
+// registers by name
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -68,7 +69,8 @@ namespace UnityEngine
         }
         static List<SceneData> AllScenes() { var l = new List<SceneData>(s_loaded); if (s_loading != null && !l.Contains(s_loading)) l.Add(s_loading); l.Add(s_ddol); return l; }
 
-        // Where a new GameObject goes: a prefab asset, a detached clone being built, or the scene being loaded/the active scene.
+        // Where a new GameObject goes: a prefab asset, a detached clone being built, or the scene
+        // being loaded/the active scene.
         internal static void PlaceNew(GameObject go)
         {
             if (s_prefabMode > 0) { go.m_prefab = true; go.m_content = true; return; }
@@ -183,8 +185,10 @@ namespace UnityEngine
             {
                 if (p.mode == LoadSceneMode.Single) { SetActive(s); foreach (var o in others) UnloadNow(o); }
                 try { s_registry[p.name](); } catch (Exception e) { Debug.LogException(e); }
-                s_loading = prevLoading;   // objects made from here on (in the wakes) go to the active scene
-                // Placeholders of the scene content first (their objects join the scene), then the wakes in creation order.
+                // objects made from here on (in the wakes) go to the active scene
+                s_loading = prevLoading;
+                // Placeholders of the scene content first (their objects join the scene), then the
+                // wakes in creation order.
                 for (int i = 0; i < s.pending.Count; i++) if (s.pending[i] is MonoBehaviour mb && !mb.m_destroyed && mb.m_go.m_content && !mb.m_filled) Placeholders.Fill(mb);
                 s.suspended = false;
                 var pend = s.pending.ToArray(); s.pending.Clear();

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: UI components (Canvas, Graphic/Image/Text, Selectable/Button/Toggle/Slider/InputField/Dropdown, layout, ScrollRect) that hold their values and fire their events
+// Stand-in for the Unity engine: UI components (Canvas, Graphic/Image/Text,
+// Selectable/Button/Toggle/Slider/InputField/Dropdown, layout, ScrollRect) that hold their values
+// and fire their events
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -15,7 +17,8 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public float scaleFactor { get; set; } = 1f;
-        // A root screen-space canvas covers the screen: its rect is the screen, its centre the screen centre.
+        // A root screen-space canvas covers the screen: its rect is the screen, its centre the
+        // screen centre.
         internal override void OnEngineAdded()
         {
             if (transform.parent == null && transform is RectTransform rt)
@@ -61,7 +64,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Text measuring without glyphs: each character is half the font size wide, a line is the font size high.
+    /// Text measuring without glyphs: each character is half the font size wide, a line is the font
+    /// size high.
     /// </summary>
     public sealed class TextGenerator : IDisposable
     {
@@ -214,7 +218,8 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Graphic targetGraphic { get => m_TargetGraphic != null ? m_TargetGraphic : m_TargetGraphic = ContentGraphic(); set => m_TargetGraphic = value; }
         public Image image { get => targetGraphic as Image; set => m_TargetGraphic = value; }
-        // Unwritten scene/prefab content: the graphic on the same object, a placeholder one when the object is a placeholder.
+        // Unwritten scene/prefab content: the graphic on the same object, a placeholder one when
+        // the object is a placeholder.
         Graphic ContentGraphic() => m_go is null || !m_go.m_content ? null : m_go.Find(typeof(Graphic)) as Graphic ?? (m_go.m_placeholder && !m_go.m_destroyed ? m_go.AddComponent<Image>() : null);
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
@@ -224,7 +229,8 @@ namespace UnityEngine.UI
         internal override void OnEngineAdded() { if (m_TargetGraphic == null) m_TargetGraphic = gameObject.Find(typeof(Graphic)) as Graphic; }
         internal override void OnEngineEnable() { if (!s_all.Contains(this)) s_all.Add(this); }
         internal override void OnEngineDisable() { s_all.Remove(this); isPointerDown = false; isPointerInside = false; }
-        // Interactable unless a CanvasGroup above says otherwise (up to one that ignores its parents).
+        // Interactable unless a CanvasGroup above says otherwise (up to one that ignores its
+        // parents).
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;

@@ -1,4 +1,5 @@
-// Stand-in for Zenject: the fluent binders (From…, To, As…, WithArguments, WhenInjectedInto, NonLazy, convention and factory binders)
+// Stand-in for Zenject: the fluent binders (From…, To, As…, WithArguments, WhenInjectedInto,
+// NonLazy, convention and factory binders)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,8 @@ namespace Zenject
         internal ArgConditionCopyNonLazyBinder(Binding binding) : base(binding) { }
 
         /// <summary>
-        /// Values handed, matched by type and each used once, to constructor parameters and injected members.
+        /// Values handed, matched by type and each used once, to constructor parameters and
+        /// injected members.
         /// </summary>
         public ConditionCopyNonLazyBinder WithArguments(params object[] args)
         {
@@ -118,7 +120,8 @@ namespace Zenject
         }
 
         /// <summary>
-        /// The first component of the type (passing the predicate) in the context's scene, looked up on each resolve unless AsSingle.
+        /// The first component of the type (passing the predicate) in the context's scene, looked
+        /// up on each resolve unless AsSingle.
         /// </summary>
         public ScopeArgConditionCopyNonLazyBinder FromComponentInHierarchy(Func<TContract, bool> predicate = null, bool includeInactive = false)
         {

@@ -1,4 +1,5 @@
-// Stand-in for Zenject: ProjectContext, SceneContext, ZenjectBinding, ZenAutoInjecter, installers and IInitializable
+// Stand-in for Zenject: ProjectContext, SceneContext, ZenjectBinding, ZenAutoInjecter, installers
+// and IInitializable
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +41,8 @@ namespace Zenject
     public abstract class ScriptableObjectInstaller<TDerived> : ScriptableObjectInstaller { }
 
     /// <summary>
-    /// Scene content: binds each listed component by its own type in the scene's container, with Identifier (if not empty) as id.
+    /// Scene content: binds each listed component by its own type in the scene's container, with
+    /// Identifier (if not empty) as id.
     /// </summary>
     public class ZenjectBinding : MonoBehaviour
     {
@@ -48,9 +50,10 @@ namespace Zenject
         public string Identifier = "";
     }
 
-    /// <summary>Prefab content: a prefab made with a plain Instantiate gets its GameObject injected when it wakes, from the container
-    /// of its scene's SceneContext, else the ProjectContext's. An object already injected by a context is left as it is.
-    /// Put it first on the prefab's root, so the other components are injected before their own Awake.</summary>
+    /// <summary>Prefab content: a prefab made with a plain Instantiate gets its GameObject injected
+    /// when it wakes, from the container of its scene's SceneContext, else the ProjectContext's. An
+    /// object already injected by a context is left as it is. Put it first on the prefab's root, so
+    /// the other components are injected before their own Awake.</summary>
     public class ZenAutoInjecter : MonoBehaviour
     {
         bool _injected;
@@ -67,8 +70,9 @@ namespace Zenject
         }
     }
 
-    /// <summary>Runs installers, injects its objects, resolves NonLazy bindings, calls IInitializable.Initialize;
-    /// on destroy calls Dispose of the IDisposable bindings it made. A failing step is logged and the others go on.</summary>
+    /// <summary>Runs installers, injects its objects, resolves NonLazy bindings, calls
+    /// IInitializable.Initialize; on destroy calls Dispose of the IDisposable bindings it made. A
+    /// failing step is logged and the others go on.</summary>
     public abstract class Context : MonoBehaviour
     {
         public List<MonoInstaller> Installers = new List<MonoInstaller>();
@@ -164,9 +168,10 @@ namespace Zenject
         internal override void Adopt(GameObject created) => created.transform.SetParent(transform, false);
     }
 
-    /// <summary>A scene's container, child of the project container. Its Awake (which the engine runs before the other Awakes of the
-    /// scene) runs the installers, then injects every MonoBehaviour of its scene (inactive ones too), then resolves NonLazy bindings
-    /// and calls Initialize. Objects it creates go to its scene.</summary>
+    /// <summary>A scene's container, child of the project container. Its Awake (which the engine
+    /// runs before the other Awakes of the scene) runs the installers, then injects every
+    /// MonoBehaviour of its scene (inactive ones too), then resolves NonLazy bindings and calls
+    /// Initialize. Objects it creates go to its scene.</summary>
     public class SceneContext : Context
     {
         void Awake() => Run(ProjectContext.Instance?.Container,
@@ -178,6 +183,7 @@ namespace Zenject
     }
 }
 
-// Namespaces that project files import (GameObjectInjector.cs, Match3ResultTracker.cs) though they use no type from them.
+// Namespaces that project files import (GameObjectInjector.cs, Match3ResultTracker.cs) though they
+// use no type from them.
 namespace Zenject.ListenerExtensions { internal static class NamespaceMarker { } }
 namespace Assets.Zenject.Source.Core { internal static class NamespaceMarker { } }

@@ -1,4 +1,5 @@
-// Stand-in for Zenject: the container (bindings, resolution, injection), InjectAttribute, InjectContext, TypeAnalyzer, ZenjectException
+// Stand-in for Zenject: the container (bindings, resolution, injection), InjectAttribute,
+// InjectContext, TypeAnalyzer, ZenjectException
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +14,8 @@ namespace Zenject
     public class InjectAttribute : Attribute
     {
         /// <summary>
-        /// Matched against the id a binding was given (bindings without id match only requests without id).
+        /// Matched against the id a binding was given (bindings without id match only requests
+        /// without id).
         /// </summary>
         public object Id { get; set; }
     }
@@ -39,7 +41,8 @@ namespace Zenject
     }
 
     /// <summary>
-    /// What the container injects into a type: constructor, [Inject] fields/properties and methods (base class first, private too).
+    /// What the container injects into a type: constructor, [Inject] fields/properties and methods
+    /// (base class first, private too).
     /// </summary>
     public class InjectTypeInfo
     {
@@ -89,18 +92,21 @@ namespace Zenject
     internal enum From { New, Instance, Method, NewComponent, Hierarchy }
 
     /// <summary>
-    /// One Bind… statement: its contracts, how the value is made, scope, id, condition and arguments.
+    /// One Bind… statement: its contracts, how the value is made, scope, id, condition and
+    /// arguments.
     /// </summary>
     internal class Binding
     {
         /// <summary>
-        /// FromMethod singles being made right now; DiContainer.Inject publishes their instance early (cycles).
+        /// FromMethod singles being made right now; DiContainer.Inject publishes their instance
+        /// early (cycles).
         /// </summary>
         internal static readonly List<(Binding Binding, Type Concrete)> MethodsRunning = new List<(Binding, Type)>();
 
         internal readonly DiContainer Owner;
         internal readonly List<Type> Contracts;
-        internal Type Concrete;                      // null: each contract is its own concrete type (convention binding)
+        // null: each contract is its own concrete type (convention binding)
+        internal Type Concrete;
         internal From Kind;
         internal object Instance;
         internal Func<InjectContext, object> Method;
@@ -109,7 +115,8 @@ namespace Zenject
         internal object Id;
         internal object[] Args = Array.Empty<object>();
         internal Func<InjectContext, bool> Condition;
-        internal Type FactoryValue;                  // factory bindings: the type the factory creates
+        // factory bindings: the type the factory creates
+        internal Type FactoryValue;
         internal readonly Dictionary<Type, object> Singles = new Dictionary<Type, object>();
         readonly HashSet<Type> _building = new HashSet<Type>();
 
@@ -157,7 +164,8 @@ namespace Zenject
         }
 
         /// <summary>
-        /// Called right after New/NewComponent made the object, before its members are injected, so cycles through fields work.
+        /// Called right after New/NewComponent made the object, before its members are injected, so
+        /// cycles through fields work.
         /// </summary>
         internal void Made(Type concrete, object value)
         {
@@ -214,7 +222,8 @@ namespace Zenject
             new IdScopeConditionCopyNonLazyBinder(Add(new Binding(this, new[] { typeof(TContract) }, typeof(TContract)) { Kind = From.Instance, Instance = instance }));
 
         /// <summary>
-        /// A signal is one instance per container that declares it, made (and injected) when first asked for.
+        /// A signal is one instance per container that declares it, made (and injected) when first
+        /// asked for.
         /// </summary>
         public ConditionCopyNonLazyBinder DeclareSignal<TSignal>() =>
             new ConditionCopyNonLazyBinder(Add(new Binding(this, new[] { typeof(TSignal) }, typeof(TSignal)) { Single = true }));
@@ -305,7 +314,8 @@ namespace Zenject
         static string IntoText(Type objectType) => objectType == null ? "" : $" while injecting into '{objectType}'";
 
         /// <summary>
-        /// Resolves one value: a WithArguments value of a matching type first (each used once), else a binding.
+        /// Resolves one value: a WithArguments value of a matching type first (each used once),
+        /// else a binding.
         /// </summary>
         object Value(Type type, object id, Type objectType, List<object> args)
         {
@@ -334,7 +344,8 @@ namespace Zenject
             method.GetParameters().Select(p => Value(p.ParameterType, p.GetCustomAttribute<InjectAttribute>()?.Id, type, args)).ToArray();
 
         /// <summary>
-        /// FromNew: constructor injection (the [Inject] constructor, else the public one with fewest parameters), then members.
+        /// FromNew: constructor injection (the [Inject] constructor, else the public one with
+        /// fewest parameters), then members.
         /// </summary>
         internal object Instantiate(Type concrete, object[] args, Binding binding)
         {
@@ -355,7 +366,8 @@ namespace Zenject
         }
 
         /// <summary>
-        /// A new GameObject named after the type, created inactive, the component added and injected, then activated.
+        /// A new GameObject named after the type, created inactive, the component added and
+        /// injected, then activated.
         /// </summary>
         internal object NewComponent(Type concrete, object[] args, Binding binding)
         {
@@ -372,7 +384,8 @@ namespace Zenject
         }
 
         /// <summary>
-        /// FromComponentInHierarchy: the first matching component under the roots of the context's scene (else the active scene).
+        /// FromComponentInHierarchy: the first matching component under the roots of the context's
+        /// scene (else the active scene).
         /// </summary>
         internal object FindInHierarchy(Type concrete, Func<object, bool> filter, bool includeInactive)
         {

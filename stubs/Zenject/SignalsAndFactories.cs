@@ -1,4 +1,5 @@
-// Stand-in for Zenject: legacy signals as the project declares them (Signal<TDerived, TParam…>) and factories (Factory<…>)
+// Stand-in for Zenject: legacy signals as the project declares them (Signal<TDerived, TParam…>) and
+// factories (Factory<…>)
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,8 +56,9 @@ namespace Zenject
         }
     }
 
-    /// <summary>A factory bound by BindFactory: makes its value type (or the To&lt;T&gt; type) through the container that bound it,
-    /// the Create arguments matched by type to constructor parameters and injected members.</summary>
+    /// <summary>A factory bound by BindFactory: makes its value type (or the To&lt;T&gt; type)
+    /// through the container that bound it, the Create arguments matched by type to constructor
+    /// parameters and injected members.</summary>
     public abstract class FactoryBase<TValue> : IFactoryBinding
     {
         DiContainer _container;

@@ -53,7 +53,8 @@ namespace FluxCore.Adaptors
         }
 
         /// <summary>
-        /// The resource with its escaped query string, e.g. "/editor/levels?levelNo=3&amp;type=master".
+        /// The resource with its escaped query string, e.g.
+        /// "/editor/levels?levelNo=3&amp;type=master".
         /// </summary>
         public string GetPathAndQuery()
         {

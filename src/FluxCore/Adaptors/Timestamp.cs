@@ -7,7 +7,8 @@ namespace FluxCore.Adaptors
     /// <summary>
     /// The game server's time (UTC). Once FluxManager is ready its client asks the server for the
     /// time, which then runs on with the real time of this run. Until then, and while the server
-    /// cannot be reached, the device clock stands in (the server is asked again after a few seconds).
+    /// cannot be reached, the device clock stands in (the server is asked again after a few
+    /// seconds).
     /// </summary>
     public static class Timestamp
     {

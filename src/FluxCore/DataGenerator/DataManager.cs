@@ -11,12 +11,12 @@ using Zenject;
 namespace FluxCore.DataGenerator
 {
     /// <summary>
-    /// The player's saved data, in named sections (e.g. "Common", "Inventory"). Local first: sections are kept
-    /// in a file in persistentDataPath (the backup) and sent to the game server in the background (at once
-    /// when isImmediate). At start the server's sections are read: newer ones replace the local ones, unless
-    /// the local one also changed since the last send; then DataSelectionFunction lets the player choose
-    /// (true: keep the device's data). A section that fails its validation function is neither taken from
-    /// the server nor sent to it.
+    /// The player's saved data, in named sections (e.g. "Common", "Inventory"). Local first:
+    /// sections are kept in a file in persistentDataPath (the backup) and sent to the game server
+    /// in the background (at once when isImmediate). At start the server's sections are read: newer
+    /// ones replace the local ones, unless the local one also changed since the last send; then
+    /// DataSelectionFunction lets the player choose (true: keep the device's data). A section that
+    /// fails its validation function is neither taken from the server nor sent to it.
     /// </summary>
     public class DataManager : BaseManager<DataManager>
     {
@@ -53,7 +53,8 @@ namespace FluxCore.DataGenerator
         public static Action OnLocalReady;
         public static Action<DataErrorType> OnDataError;
         /// <summary>
-        /// Asked with (local sections, server sections, choose) when both changed; choose(true) keeps the local data, choose(false) takes the server's.
+        /// Asked with (local sections, server sections, choose) when both changed; choose(true)
+        /// keeps the local data, choose(false) takes the server's.
         /// </summary>
         public static Action<Dictionary<string, SerializableData>, Dictionary<string, SerializableData>, Action<bool>> DataSelectionFunction;
 
@@ -84,7 +85,8 @@ namespace FluxCore.DataGenerator
         protected override bool IsUseAssetLoader => false;
 
         /// <summary>
-        /// The section under key; a new one when nothing is saved there yet. Changes are kept by SyncFluxData.
+        /// The section under key; a new one when nothing is saved there yet. Changes are kept by
+        /// SyncFluxData.
         /// </summary>
         public T GetFluxData<T>(string key) where T : SerializableData
         {
@@ -108,7 +110,8 @@ namespace FluxCore.DataGenerator
         }
 
         /// <summary>
-        /// Keeps data as the section under key: written locally now, sent to the server in the background or, with isImmediate, now.
+        /// Keeps data as the section under key: written locally now, sent to the server in the
+        /// background or, with isImmediate, now.
         /// </summary>
         public void SyncFluxData(string key, SerializableData data, bool isImmediate = false)
         {
@@ -140,7 +143,8 @@ namespace FluxCore.DataGenerator
         }
 
         /// <summary>
-        /// validator(data) decides whether a section under key may be taken from or sent to the server.
+        /// validator(data) decides whether a section under key may be taken from or sent to the
+        /// server.
         /// </summary>
         public void AddValidationFunction(string key, Func<SerializableData, bool> validator)
         {
@@ -148,7 +152,8 @@ namespace FluxCore.DataGenerator
         }
 
         /// <summary>
-        /// generator(local, server) gives the details logged when the two sections under key disagree.
+        /// generator(local, server) gives the details logged when the two sections under key
+        /// disagree.
         /// </summary>
         public void AddLogExtraFunction(string key, Func<SerializableData, SerializableData, Dictionary<string, object>> generator)
         {
@@ -181,7 +186,8 @@ namespace FluxCore.DataGenerator
                 }
                 catch (ApiException e)
                 {
-                    // With data on the device the player goes on with it; without, the server is needed first.
+                    // With data on the device the player goes on with it; without, the server is
+                    // needed first.
                     if (_store.Sections.Count > 0 || e.ErrorCode != 0)
                     {
                         LogManager.sendLogWarningEvent("Server data not read: " + e.Message, LogPriority.High, nameof(DataManager), nameof(InitializeManager));
@@ -293,8 +299,9 @@ namespace FluxCore.DataGenerator
 
             if (!keepLocal)
             {
-                // The server's data: every section takes the server's copy (one that passes validation), and a
-                // section the server never got is dropped, not only the conflicting ones.
+                // The server's data: every section takes the server's copy (one that passes
+                // validation), and a section the server never got is dropped, not only the
+                // conflicting ones.
                 foreach (var key in _store.Unsent.Where(k => !remote.ContainsKey(k)).ToList())
                 {
                     _store.Sections.Remove(key);
@@ -329,7 +336,8 @@ namespace FluxCore.DataGenerator
         }
 
         /// <summary>
-        /// Sends the changed sections (not those waiting for the player's choice or failing validation).
+        /// Sends the changed sections (not those waiting for the player's choice or failing
+        /// validation).
         /// </summary>
         private void SendUnsent()
         {
@@ -407,7 +415,8 @@ namespace FluxCore.DataGenerator
         }
 
         /// <summary>
-        /// The section under key read as its data class (a new one for no JSON); null for a section the game does not know.
+        /// The section under key read as its data class (a new one for no JSON); null for a section
+        /// the game does not know.
         /// </summary>
         private static SerializableData Read(string key, string json)
         {

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace FluxCore.DataGenerator
 {
     /// <summary>
-    /// Saved section "Payment": total paid, time of the last payment, orders still waiting and how often each package was bought.
+    /// Saved section "Payment": total paid, time of the last payment, orders still waiting and how
+    /// often each package was bought.
     /// </summary>
     public class FluxPaymentData : SerializableData
     {

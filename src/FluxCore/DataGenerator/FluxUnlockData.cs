@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace FluxCore.DataGenerator
 {
     /// <summary>
-    /// Saved section "Unlock": one list of unlocked sub types per UnlockType, named after it (UnlockManager reads the fields by name).
+    /// Saved section "Unlock": one list of unlocked sub types per UnlockType, named after it
+    /// (UnlockManager reads the fields by name).
     /// </summary>
     public class FluxUnlockData : SerializableData
     {

@@ -8,7 +8,8 @@ using UnityEngine;
 namespace FluxCore.Social
 {
     /// <summary>
-    /// A player the player knows: server id, saved "Common" data and what each vendor tells about them.
+    /// A player the player knows: server id, saved "Common" data and what each vendor tells about
+    /// them.
     /// </summary>
     public class FriendInfo
     {
@@ -51,7 +52,8 @@ namespace FluxCore.Social
         }
 
         /// <summary>
-        /// Gets the picture of a vendor account (arrives on a later frame), then calls onLoaded; no picture without vendor data.
+        /// Gets the picture of a vendor account (arrives on a later frame), then calls onLoaded; no
+        /// picture without vendor data.
         /// </summary>
         public IEnumerator LoadFriendPicture(Action onLoaded, int width, int height, TextureFormat format)
         {

@@ -10,9 +10,10 @@ using Zenject;
 namespace FluxCore.Social
 {
     /// <summary>
-    /// The player's friends: the other players linked to the accounts of the connected vendors, with their
-    /// saved "Common" data. Read when a vendor connects and again on each LoadAllFriends; kept when the
-    /// server cannot be reached. Subscribers (IFriendVendorSubscriber) hear when friends get a vendor's data.
+    /// The player's friends: the other players linked to the accounts of the connected vendors,
+    /// with their saved "Common" data. Read when a vendor connects and again on each
+    /// LoadAllFriends; kept when the server cannot be reached. Subscribers
+    /// (IFriendVendorSubscriber) hear when friends get a vendor's data.
     /// </summary>
     public class FriendManager : BaseManager<FriendManager>
     {

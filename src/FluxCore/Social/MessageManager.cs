@@ -14,9 +14,9 @@ using Zenject;
 namespace FluxCore.Social
 {
     /// <summary>
-    /// Messages between players through the server's inboxes. StartMessageSync reads the player's inbox now
-    /// and then every SyncPeriod seconds; the manager is ready after the first read. New messages reach the
-    /// subscribers (IMessageSubscriber) in one batch per read.
+    /// Messages between players through the server's inboxes. StartMessageSync reads the player's
+    /// inbox now and then every SyncPeriod seconds; the manager is ready after the first read. New
+    /// messages reach the subscribers (IMessageSubscriber) in one batch per read.
     /// </summary>
     public class MessageManager : BaseManager<MessageManager>
     {
@@ -135,7 +135,8 @@ namespace FluxCore.Social
         }
 
         /// <summary>
-        /// Posts message into receiverId's inbox; callback gets the server's message id, or the ApiException.
+        /// Posts message into receiverId's inbox; callback gets the server's message id, or the
+        /// ApiException.
         /// </summary>
         public void SendMessage(FluxMessageBase message, string receiverId, FluxMessageType type, Action<object> callback)
         {
@@ -159,7 +160,8 @@ namespace FluxCore.Social
         }
 
         /// <summary>
-        /// Drops the message here; with sync also from the server's inbox (now, or at the next read).
+        /// Drops the message here; with sync also from the server's inbox (now, or at the next
+        /// read).
         /// </summary>
         public void RemoveMessage(FluxMessageInfo message, bool sync)
         {

@@ -4,9 +4,10 @@ using SignIn;
 namespace FluxCore.Social
 {
     /// <summary>
-    /// The player's session with one social vendor. IsReady once the vendor's sign-in is set up; IsActive
-    /// while a signed-in account is linked to the player. isReconnectNeeded: the player was connected but
-    /// the session is gone (logged out, or another account signed in on the device).
+    /// The player's session with one social vendor. IsReady once the vendor's sign-in is set up;
+    /// IsActive while a signed-in account is linked to the player. isReconnectNeeded: the player
+    /// was connected but the session is gone (logged out, or another account signed in on the
+    /// device).
     /// </summary>
     public class SocialApi
     {
@@ -31,7 +32,8 @@ namespace FluxCore.Social
         }
 
         /// <summary>
-        /// The vendor's account: with the sign-in dialog when interactive, else the device's session; null when nobody signs in.
+        /// The vendor's account: with the sign-in dialog when interactive, else the device's
+        /// session; null when nobody signs in.
         /// </summary>
         public SignInAccount SignIn(bool interactive)
         {

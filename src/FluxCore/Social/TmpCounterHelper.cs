@@ -9,10 +9,10 @@ using UnityEngine;
 namespace FluxCore.Social
 {
     /// <summary>
-    /// Counters that start again every periodSeconds of server time (periods counted from 1970): their data
-    /// is kept in the player's temporary server data under syncerKey together with its period. Data of an
-    /// earlier period loads as new; while the owner lives, a new period calls onPeriodReset and saves the
-    /// data it left.
+    /// Counters that start again every periodSeconds of server time (periods counted from 1970):
+    /// their data is kept in the player's temporary server data under syncerKey together with its
+    /// period. Data of an earlier period loads as new; while the owner lives, a new period calls
+    /// onPeriodReset and saves the data it left.
     /// </summary>
     public class TmpCounterHelper
     {

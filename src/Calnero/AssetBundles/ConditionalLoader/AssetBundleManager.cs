@@ -11,12 +11,13 @@ using Object = UnityEngine.Object;
 namespace Calnero.AssetBundles.ConditionalLoader
 {
     /// <summary>
-    /// Opens the game's asset bundles: folders under &lt;game&gt;/AssetBundles/ (no download server, so nothing is
-    /// downloaded). The optional list AssetBundles/bundles.json ({"bundles":[{"name":..,"level":..}]}) names
-    /// bundles to have open at start: once the level provider is ready, every listed bundle whose level is at
-    /// most the player's level is opened, with the status signal reporting the progress, and the manager is
-    /// ready. Other bundles open on first request. A bundle asked for with a lock owner is unloaded when its
-    /// last owner releases it (unless it was also asked for without one).
+    /// Opens the game's asset bundles: folders under &lt;game&gt;/AssetBundles/ (no download
+    /// server, so nothing is downloaded). The optional list AssetBundles/bundles.json
+    /// ({"bundles":[{"name":..,"level":..}]}) names bundles to have open at start: once the level
+    /// provider is ready, every listed bundle whose level is at most the player's level is opened,
+    /// with the status signal reporting the progress, and the manager is ready. Other bundles open
+    /// on first request. A bundle asked for with a lock owner is unloaded when its last owner
+    /// releases it (unless it was also asked for without one).
     /// </summary>
     public class AssetBundleManager : MonoBehaviour
     {

@@ -6,7 +6,8 @@ namespace Calnero.AssetBundles.ConditionalLoader
     public class AssetBundleManagerSettings
     {
         /// <summary>
-        /// Variant of the resolution-dependent bundles ("hd"/"sd"): folder "&lt;bundle&gt;.&lt;suffix&gt;" is used when there is one.
+        /// Variant of the resolution-dependent bundles ("hd"/"sd"): folder
+        /// "&lt;bundle&gt;.&lt;suffix&gt;" is used when there is one.
         /// </summary>
         public string AssetResolutionSuffix { get; set; }
     }

@@ -7,9 +7,10 @@ using UnityEngine;
 namespace Calnero.AssetBundles.ConditionalLoader
 {
     /// <summary>
-    /// Reads collections from one asset bundle (the installer's "collections"): the asset "&lt;name&gt;.json"
-    /// holds the collection's fields as JSON, read with Newtonsoft ([JsonProperty]/[JsonIgnore] apply) into a
-    /// new instance of the collection class; OnAfterDeserialize then runs on every object read that has it.
+    /// Reads collections from one asset bundle (the installer's "collections"): the asset
+    /// "&lt;name&gt;.json" holds the collection's fields as JSON, read with Newtonsoft
+    /// ([JsonProperty]/[JsonIgnore] apply) into a new instance of the collection class;
+    /// OnAfterDeserialize then runs on every object read that has it.
     /// </summary>
     public class AssetLoader : IAssetLoader
     {
@@ -51,7 +52,8 @@ namespace Calnero.AssetBundles.ConditionalLoader
         }
 
         /// <summary>
-        /// Runs ISerializationCallbackReceiver.OnAfterDeserialize on each object once its fields are read, as Unity does.
+        /// Runs ISerializationCallbackReceiver.OnAfterDeserialize on each object once its fields
+        /// are read, as Unity does.
         /// </summary>
         private class CallbackContractResolver : DefaultContractResolver
         {

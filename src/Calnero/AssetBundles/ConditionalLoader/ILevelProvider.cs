@@ -1,7 +1,8 @@
 namespace Calnero.AssetBundles.ConditionalLoader
 {
     /// <summary>
-    /// The player's progress level that decides which bundles are loaded at start (see AssetBundleManager).
+    /// The player's progress level that decides which bundles are loaded at start (see
+    /// AssetBundleManager).
     /// </summary>
     public interface ILevelProvider
     {

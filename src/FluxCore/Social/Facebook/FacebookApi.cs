@@ -3,7 +3,8 @@ using SignIn;
 namespace FluxCore.Social.Facebook
 {
     /// <summary>
-    /// Facebook's game login; selfSocialData is what Facebook tells about the player while connected.
+    /// Facebook's game login; selfSocialData is what Facebook tells about the player while
+    /// connected.
     /// </summary>
     public class FacebookApi : SocialApi
     {

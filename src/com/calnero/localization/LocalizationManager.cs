@@ -10,10 +10,10 @@ namespace com.calnero.localization
 {
     /// <summary>
     /// The game's texts by key in the active language. Resources/Localization/Languages.json lists
-    /// the languages; Resources/Localization/{code}.json holds one language's strings as a flat JSON
-    /// object of key to text, in which [[Name]] marks a replacement. A key the active language lacks
-    /// comes from English, and a key no language has stays as it is, so plain text (a player's name)
-    /// passes through. The chosen language is kept across restarts.
+    /// the languages; Resources/Localization/{code}.json holds one language's strings as a flat
+    /// JSON object of key to text, in which [[Name]] marks a replacement. A key the active language
+    /// lacks comes from English, and a key no language has stays as it is, so plain text (a
+    /// player's name) passes through. The chosen language is kept across restarts.
     /// </summary>
     public class LocalizationManager : BaseManager<LocalizationManager>
     {

@@ -12,9 +12,10 @@ using Object = UnityEngine.Object;
 namespace com.calnero.managers
 {
     /// <summary>
-    /// Base of the game's managers. Once awake it waits until CanInitialize() holds (by default: the
-    /// collection loader is ready, when the manager uses it), then runs InitializeManager(), which calls
-    /// SetManagerReady() when its data is in. Subclasses override Awake only by calling base.Awake().
+    /// Base of the game's managers. Once awake it waits until CanInitialize() holds (by default:
+    /// the collection loader is ready, when the manager uses it), then runs InitializeManager(),
+    /// which calls SetManagerReady() when its data is in. Subclasses override Awake only by calling
+    /// base.Awake().
     /// </summary>
     public abstract class BaseManager<T> : SingletonComponent<T> where T : MonoBehaviour
     {
@@ -31,12 +32,14 @@ namespace com.calnero.managers
         private int _waitingAssetCount;
 
         /// <summary>
-        /// False: the manager belongs to the scene it is made in and goes with it; true: it is kept across scene loads.
+        /// False: the manager belongs to the scene it is made in and goes with it; true: it is kept
+        /// across scene loads.
         /// </summary>
         protected virtual bool IsPersistent => true;
 
         /// <summary>
-        /// Whether the manager reads collections, so initialization waits for the collection loader.
+        /// Whether the manager reads collections, so initialization waits for the collection
+        /// loader.
         /// </summary>
         protected virtual bool IsUseAssetLoader => true;
 
@@ -103,7 +106,8 @@ namespace com.calnero.managers
         }
 
         /// <summary>
-        /// Loads what the manager needs and calls SetManagerReady(); a manager with nothing to load is ready at once.
+        /// Loads what the manager needs and calls SetManagerReady(); a manager with nothing to load
+        /// is ready at once.
         /// </summary>
         protected virtual IEnumerator InitializeManager()
         {
@@ -137,8 +141,9 @@ namespace com.calnero.managers
             Subscribers.Remove(subscriber);
         }
 
-        /// <summary>Reads the named collection through the "collections" loader; the manager waits for it
-        /// (IsWaitingAnyAsset) until onLoaded has run. The returned routine ends when this read is done.</summary>
+        /// <summary>Reads the named collection through the "collections" loader; the manager waits
+        /// for it (IsWaitingAnyAsset) until onLoaded has run. The returned routine ends when this
+        /// read is done.</summary>
         protected IEnumerator ReadCollection<TCollection>(string path, Action<TCollection> onLoaded) where TCollection : ScriptableObject
         {
             var done = false;

@@ -1,7 +1,8 @@
 namespace com.calnero.managers
 {
     /// <summary>
-    /// Owner of time entries: told when the entry under subscribeKey ran out, callTimes times (periods missed while away count).
+    /// Owner of time entries: told when the entry under subscribeKey ran out, callTimes times
+    /// (periods missed while away count).
     /// </summary>
     public interface ITimeRegister
     {

@@ -13,12 +13,12 @@ using Zenject;
 namespace com.calnero.quests
 {
     /// <summary>
-    /// Holds the quest definitions (collection "Quests") and the player's quests (flux data "Quests":
-    /// Quests keeps the quests not yet ended with their tasks' states, CompletedQuests the ended ones
-    /// with their final state). A quest becomes available (NEW) when it is activated, by id or
-    /// because all its requirements hold; it is FINISHED when its last task is done. Every change
-    /// goes to QuestRefreshed/TaskRefreshed and to the IQuestSubscriber/ITaskSubscriber objects added
-    /// with AddDelegate.
+    /// Holds the quest definitions (collection "Quests") and the player's quests (flux data
+    /// "Quests": Quests keeps the quests not yet ended with their tasks' states, CompletedQuests
+    /// the ended ones with their final state). A quest becomes available (NEW) when it is
+    /// activated, by id or because all its requirements hold; it is FINISHED when its last task is
+    /// done. Every change goes to QuestRefreshed/TaskRefreshed and to the
+    /// IQuestSubscriber/ITaskSubscriber objects added with AddDelegate.
     /// </summary>
     public class QuestManager : BaseManager<QuestManager>
     {
@@ -156,7 +156,8 @@ namespace com.calnero.quests
         }
 
         /// <summary>
-        /// Called by ActiveQuest.ChangeState: links a quest made elsewhere, updates its definition's flags and tells the subscribers.
+        /// Called by ActiveQuest.ChangeState: links a quest made elsewhere, updates its
+        /// definition's flags and tells the subscribers.
         /// </summary>
         internal void OnQuestStateChanged(ActiveQuest quest)
         {
@@ -174,7 +175,8 @@ namespace com.calnero.quests
         }
 
         /// <summary>
-        /// The definition's flags follow the quest: completed once FINISHED, accepted once ACCEPTED.
+        /// The definition's flags follow the quest: completed once FINISHED, accepted once
+        /// ACCEPTED.
         /// </summary>
         private static void UpdateQuestInfo(ActiveQuest quest)
         {

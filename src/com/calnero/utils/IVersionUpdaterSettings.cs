@@ -15,7 +15,8 @@ namespace com.calnero.utils
         void OnForceUpdate();
 
         /// <summary>
-        /// Called when a version patch did not succeed; the remaining patches wait for the next start.
+        /// Called when a version patch did not succeed; the remaining patches wait for the next
+        /// start.
         /// </summary>
         void OnUpdateFail();
     }

@@ -39,7 +39,8 @@ namespace com.calnero.utils
         }
 
         /// <summary>
-        /// For each id: its duration in ms, or a dictionary subId -> ms when it has sub timers. Running timers are left out.
+        /// For each id: its duration in ms, or a dictionary subId -> ms when it has sub timers.
+        /// Running timers are left out.
         /// </summary>
         public static Dictionary<string, object> GetTimesAsExtra(List<string> timerIds)
         {

@@ -11,7 +11,8 @@ namespace com.calnero.core.assetloader
         bool IsReady();
 
         /// <summary>
-        /// Reads the asset called name; onLoaded gets it once read (not called when there is no such asset).
+        /// Reads the asset called name; onLoaded gets it once read (not called when there is no
+        /// such asset).
         /// </summary>
         void Load<T>(string name, Action<T> onLoaded) where T : ScriptableObject;
     }

@@ -5,7 +5,8 @@ namespace com.calnero.core.objective
 {
     /// <summary>
     /// The object of a task class (TaskFactory makes it from a task definition). PrepareParameters
-    /// reads the definition's parameters by key; a derived task calls it first, then parses its own.
+    /// reads the definition's parameters by key; a derived task calls it first, then parses its
+    /// own.
     /// </summary>
     public abstract class TaskBase
     {

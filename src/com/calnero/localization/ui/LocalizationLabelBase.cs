@@ -62,8 +62,8 @@ namespace com.calnero.localization.ui
         }
 
         /// <summary>
-        /// Shows the key's text unless a setter did already: a writer that followed it on the same Text (the HUD's
-        /// life countdown) keeps the Text.
+        /// Shows the key's text unless a setter did already: a writer that followed it on the same
+        /// Text (the HUD's life countdown) keeps the Text.
         /// </summary>
         protected virtual void Start()
         {

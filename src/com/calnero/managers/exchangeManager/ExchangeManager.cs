@@ -8,8 +8,9 @@ namespace com.calnero.managers.exchangeManager
 {
     /// <summary>
     /// Carries out exchanges through the handler of their type. A commit changes the amount at once
-    /// but keeps it from the player's view; the submit of the same exchange shows it (the HUD counts
-    /// up when the reward's animation lands). ProcessExchangesAtomic applies a list all or none.
+    /// but keeps it from the player's view; the submit of the same exchange shows it (the HUD
+    /// counts up when the reward's animation lands). ProcessExchangesAtomic applies a list all or
+    /// none.
     /// </summary>
     public class ExchangeManager : BaseManager<ExchangeManager>
     {

@@ -10,10 +10,11 @@ namespace com.calnero.managers.inventoryManager
 {
     /// <summary>
     /// The player's amounts of scores and boosters, kept in the "Inventory" data (Score and Booster
-    /// by subtype). Process applies an exchange if the handler of its type allows it, stores what the
-    /// handler's Clamp leaves, logs it under the reason ids and tells OnInventoryProcess. An exchange
-    /// the ExchangeManager commits is stored at once but shown (GetValue, OnInventoryProcess) only
-    /// when it is submitted, so a reward's counter runs from the old amount to the new one.
+    /// by subtype). Process applies an exchange if the handler of its type allows it, stores what
+    /// the handler's Clamp leaves, logs it under the reason ids and tells OnInventoryProcess. An
+    /// exchange the ExchangeManager commits is stored at once but shown (GetValue,
+    /// OnInventoryProcess) only when it is submitted, so a reward's counter runs from the old
+    /// amount to the new one.
     /// </summary>
     public class InventoryManager : BaseManager<InventoryManager>
     {
@@ -23,7 +24,8 @@ namespace com.calnero.managers.inventoryManager
         [Inject] private LogManager _logManager;
 
         /// <summary>
-        /// Called after an exchange changed the inventory (for a committed exchange: when it is submitted).
+        /// Called after an exchange changed the inventory (for a committed exchange: when it is
+        /// submitted).
         /// </summary>
         public Action<ExchangeData> OnInventoryProcess;
 
@@ -63,7 +65,8 @@ namespace com.calnero.managers.inventoryManager
         }
 
         /// <summary>
-        /// The amount the player is shown: the stored one less what committed exchanges not yet submitted added.
+        /// The amount the player is shown: the stored one less what committed exchanges not yet
+        /// submitted added.
         /// </summary>
         public int GetValue(ExchangeType type, int subType)
         {
@@ -80,8 +83,8 @@ namespace com.calnero.managers.inventoryManager
         }
 
         /// <summary>
-        /// False, with nothing changed, when the type has no handler or store or the handler refuses
-        /// the exchange (for example spending more than is held).
+        /// False, with nothing changed, when the type has no handler or store or the handler
+        /// refuses the exchange (for example spending more than is held).
         /// </summary>
         public bool Process(ExchangeData exchange, int reasonId = 0, int reasonItemId = 0, Dictionary<string, object> extras = null)
         {
@@ -120,8 +123,8 @@ namespace com.calnero.managers.inventoryManager
         }
 
         /// <summary>
-        /// While held, a processed exchange changes the stored amount without showing it; Show shows
-        /// it and tells OnInventoryProcess (the ExchangeManager's commit and submit).
+        /// While held, a processed exchange changes the stored amount without showing it; Show
+        /// shows it and tells OnInventoryProcess (the ExchangeManager's commit and submit).
         /// </summary>
         internal void Hold(ExchangeData exchange)
         {
