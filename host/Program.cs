@@ -50,6 +50,11 @@ namespace Host
             {
                 scene = Scenes.LevelTestMapAsMain();
             }
+            else if (scene == Scenes.Main || scene == Scenes.Loading)
+            {
+                // They read the managers that the PreLoader readies, so a game reaches them through it.
+                scene = Scenes.PreLoader;
+            }
 
             Project.Register();
             SceneManager.LoadScene(scene);
