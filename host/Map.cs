@@ -21,6 +21,7 @@ namespace Host
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_1_processed", Room);
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Locators/Area_1_processed_Locators", Locators);
             EngineLoop.RegisterPrefab("Prefabs/MapUI/SkinSelectionUI", SkinSelection);
+            EngineLoop.RegisterPrefab("Prefabs/MapUI/ItemHoldArrow", HoldArrow);
             EngineLoop.RegisterPrefab("Prefabs/Rooms/Area_3_processed", LockedRoom);
             EngineLoop.RegisterPrefab("TimedQuestMapIndicator", () => Project.Prefab("TimedQuestMapIndicator", typeof(RectTransform), typeof(TimedQuestMapIndicator)));
             EngineLoop.RegisterAsset("Animations/MapItemAnimations/itemAnimController", ItemAnimations);
@@ -164,6 +165,22 @@ namespace Host
         /// <summary>
         /// The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.
         /// </summary>
+        /// <summary>
+        /// The arrow over a held item: its parts, faded out until the hold fades them in in turn.
+        /// </summary>
+        private static GameObject HoldArrow()
+        {
+            var arrow = Project.Prefab("ItemHoldArrow", typeof(RectTransform), typeof(ItemHoldArrowController)).GetComponent<ItemHoldArrowController>();
+            for (var i = 0; i < 3; i++)
+            {
+                var part = Content.Part<Image>("Part" + i, arrow);
+                part.color = new Color(1, 1, 1, 0);
+                arrow.partList.Add(part);
+            }
+
+            return arrow.gameObject;
+        }
+
         private static GameObject SkinSelection()
         {
             var picker = Project.Prefab("SkinSelectionUI", typeof(RectTransform), typeof(SkinSelectionUIController)).GetComponent<SkinSelectionUIController>();

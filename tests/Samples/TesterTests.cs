@@ -172,11 +172,12 @@ namespace Tests.Samples
             EngineLoop.RunSeconds(3.5f);
             Assert.Equal("1/2", slider.GetComponentsInChildren<Text>(true).Single(t => t.name == "RatioText").text);
 
-            // ItemHoldArrowController "StartAnimation" on the shipped arrow (no parts in its prefab): it resolves.
+            // ItemHoldArrowController "StartAnimation" on the shipped arrow: its parts fade in, then it resolves.
             var arrow = Object.Instantiate(Resources.Load<ItemHoldArrowController>("Prefabs/MapUI/ItemHoldArrow"));
             var done = false;
             arrow.StartAnimation().Then(() => done = true);
             Assert.True(EngineLoop.RunUntil(() => done, 1));
+            Assert.True(arrow.partList.Count > 0 && arrow.partList.All(p => p.color.a == 1f));
 
             // ExchangeSpriteCollection "Sort" on the shipped collection, turned round: by type, then subtype.
             var sprites = Resources.Load<ExchangeSpriteCollection>("ExchangeSpriteCollection");
