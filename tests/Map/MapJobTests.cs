@@ -225,7 +225,7 @@ namespace Tests.Map
             Restart();
             Inventory.Process(new ExchangeData(ExchangeType.Score, (int)ScoreType.Coin, 300));
 
-            Touch(Shown(Counter), 0.5f);
+            Touch(Shown(Counter), 1f);
             var picker = Object.FindObjectOfType<SkinSelectionUIController>();
             EngineLoop.Frame();
             Assert.True(Get<SkinSelectionSignal>().IsInSelection());
@@ -251,7 +251,7 @@ namespace Tests.Map
             var meg = GameObject.Find("Meg").transform.Find("RendererRoot").gameObject;
             Assert.True(meg.activeSelf);
 
-            Touch(Shown(Counter), 0.5f);
+            Touch(Shown(Counter), 1f);
             var picker = Object.FindObjectOfType<SkinSelectionUIController>();
             EngineLoop.Frame();
             Assert.False(meg.activeSelf);
