@@ -245,14 +245,17 @@ namespace Host
         }
 
         /// <summary>
-        /// The confirmation's accept button of its one-button mode, under that mode's root, which
-        /// the popup hides in its two-button mode.
+        /// The confirmation's buttons: each mode's under that mode's root, which the popup hides in
+        /// the other mode.
         /// </summary>
         public static void ConfirmationPopup(BasePopup popup)
         {
             var confirmation = (ConfirmationPopup)popup;
             confirmation.oneButtonModeRoot = Part<RectTransform>("oneButtonModeRoot", popup).gameObject;
             confirmation.oneButtonModeAccept = Part<Button>("oneButtonModeAccept", confirmation.oneButtonModeRoot.transform);
+            confirmation.twoButtonModeRoot = Part<RectTransform>("twoButtonModeRoot", popup).gameObject;
+            confirmation.twoButtonModeAccept = Part<Button>("twoButtonModeAccept", confirmation.twoButtonModeRoot.transform);
+            confirmation.twoButtonModeDecline = Part<Button>("twoButtonModeDecline", confirmation.twoButtonModeRoot.transform);
         }
 
         /// <summary>

@@ -107,14 +107,14 @@ namespace Tests.Economy
             Assert.Equal("Do you want to leave the cafe?", confirm.informationLabel.GetText());
             // The dialog itself ignores Escape: only its buttons answer.
             Program.Run("key Escape");
-            Press("ConfirmationPopup/twoButtonModeDecline");
+            Press("twoButtonModeRoot/twoButtonModeDecline");
             EngineLoop.RunSeconds(1);
             Assert.False(Popups.IsOpen<ConfirmationPopup>());
             Assert.False(EngineLoop.QuitRequested);
 
             Program.Run("key Escape");
             Opened<ConfirmationPopup>();
-            Press("ConfirmationPopup/twoButtonModeAccept");
+            Press("twoButtonModeRoot/twoButtonModeAccept");
             Assert.True(EngineLoop.QuitRequested);
             Assert.False(openAtQuit);
         }
