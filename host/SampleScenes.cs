@@ -127,9 +127,8 @@ namespace Host
         /// </summary>
         private static T Ui<T>(string name, Transform parent) where T : Component
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
+            var child = Scenes.Child(name, parent);
+            return child.GetComponent<T>() ?? child.gameObject.AddComponent<T>();
         }
     }
 }
