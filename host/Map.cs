@@ -163,9 +163,6 @@ namespace Host
         }
 
         /// <summary>
-        /// The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.
-        /// </summary>
-        /// <summary>
         /// The arrow over a held item: its parts, faded out until the hold fades them in in turn.
         /// </summary>
         private static GameObject HoldArrow()
@@ -181,6 +178,9 @@ namespace Host
             return arrow.gameObject;
         }
 
+        /// <summary>
+        /// The skin picker: its panel, cancel and confirm buttons and one row (a button) per skin.
+        /// </summary>
         private static GameObject SkinSelection()
         {
             var picker = Project.Prefab("SkinSelectionUI", typeof(RectTransform), typeof(SkinSelectionUIController)).GetComponent<SkinSelectionUIController>();

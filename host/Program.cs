@@ -52,7 +52,7 @@ namespace Host
             }
             else if (scene == Scenes.Main || scene == Scenes.Loading)
             {
-                // They read the managers that the PreLoader readies, so a game reaches them through it.
+                // They read the managers the PreLoader readies, so a game reaches them through it.
                 scene = Scenes.PreLoader;
             }
 

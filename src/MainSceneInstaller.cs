@@ -38,6 +38,6 @@ public class MainSceneInstaller : MonoInstaller<MainSceneInstaller>
         Container.Bind<AtlasManager>().FromMethod(SingletonComponent<AtlasManager>.Inject).AsSingle();
         Container.Bind<TaskIconProvider>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         // AreaUnlockListener is created at scene start, so it is in place before any area unlocks.
-        Container.Bind<AreaUnlockListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        Container.BindInterfacesAndSelfTo<AreaUnlockListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
     }
 }

@@ -72,9 +72,9 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IInitializePotentialDragHandler : IEventSystemHandler { }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { }
     public interface IScrollHandler : IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
@@ -127,9 +127,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(P<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(P<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(P<PointerEventData>(d));
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(P<PointerEventData>(d));
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(P<PointerEventData>(d));
-        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(P<PointerEventData>(d));
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
@@ -249,9 +247,8 @@ namespace UnityEngine
 
         // The mouse moves onto an object (a scene object or none counts as no UI object): exit to
         // the objects it leaves, enter to those it comes into (up to their common parent); while
-        // the left button is held on a UI object, the first move begins its drag handler's drag (a
-        // pressed object that is not that handler gets pointer-up and no click), and each move
-        // sends a drag.
+        // the left button is held on a UI object, each move sends a drag to its drag handler (at
+        // the first, a pressed object that is not that handler gets pointer-up and no click).
         internal static void Move(GameObject target)
         {
             if (!(target is null) && (target.m_destroyed || !(target.m_transform is RectTransform))) target = null;
@@ -270,7 +267,6 @@ namespace UnityEngine
             if (!s_dragging)
             {
                 s_dragging = true;
-                ExecuteEvents.Execute(s_drag, data, ExecuteEvents.beginDragHandler);
                 if (s_press != s_drag) { ExecuteEvents.Execute(s_press, data, ExecuteEvents.pointerUpHandler); s_press = data.pointerPress = null; }
             }
 
@@ -301,7 +297,7 @@ namespace UnityEngine
         }
 
         // The mouse button released: pointer-up to the pressed object, a click when the mouse is
-        // still over its click handler, end-drag to a dragged one.
+        // still over its click handler.
         internal static void Up()
         {
             var data = s_data;
@@ -309,7 +305,6 @@ namespace UnityEngine
             ExecuteEvents.Execute(s_press, data, ExecuteEvents.pointerUpHandler);
             var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(s_enter);
             if (s_press != null && s_press == click) { data.pointerClick = click; ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler); }
-            if (s_dragging) ExecuteEvents.Execute(s_drag, data, ExecuteEvents.endDragHandler);
             s_press = s_drag = data.pointerPress = null;
             s_dragging = false;
         }

@@ -432,9 +432,7 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public Vector2 normalizedPosition { get => m_Normalized; set { value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); if (value == m_Normalized) return; m_Normalized = value; onValueChanged.Invoke(value); } }
         public void StopMovement() => velocity = Vector2.zero;
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { if (content != null) content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f); }
-        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
     public static class LayoutRebuilder

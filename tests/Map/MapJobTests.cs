@@ -151,7 +151,8 @@ namespace Tests.Map
             Assert.False(dot.activeSelf);
         }
 
-        // M20: the legacy task-menu button, which the main scene holds under its "Canvas"; it fades out while a dialog runs.
+        // M20: the legacy task-menu button, which the main scene holds under its "Canvas"; it fades
+        // out while a dialog runs.
         [Fact]
         public void TheLegacyTaskButtonOpensOneTaskMenuUnderTheCanvas()
         {
@@ -343,6 +344,21 @@ namespace Tests.Map
             Assert.True(EngineLoop.RunUntil(() => floor.sprite.name == "Area_3-Area_3_items-Floor", 2));
             Assert.Equal(new Color(75f / 255f, 75f / 255f, 75f / 255f), floor.color);
             Assert.Equal(Color.white, Shown(counter).GetComponent<SpriteRenderer>().color);
+        }
+
+        // M7: a quest of another area becoming active unlocks that area.
+        [Fact]
+        public void AnAreaIsUnlockedWhenAQuestOfItBecomesActive()
+        {
+            StartGame();
+            // Test data: quest 30 is given to area 3.
+            Get<StoryQuestCollection>(Story, "StoryQuests").GetStoryQuestByQuestId(30).AreaId = 3;
+            Claim(29);
+            Story.ActivateNextQuest();
+            Assert.False(Get<UnlockManager>().IsUnlocked(UnlockType.Area, 3));
+            // The tasks list shows quest 30 and makes it active.
+            OpenTasks();
+            Assert.True(Get<UnlockManager>().IsUnlocked(UnlockType.Area, 3));
         }
 
         // M7: a running timed task marks the item it names, when it starts and when the map is built again.

@@ -67,8 +67,8 @@ namespace Tests.Match3
             Assert.Equal(4, Moves);
         }
 
-        // P15: the level list shows each level of a type, a gap mark where numbers skip (level 9 taken out),
-        // the hard level 4; a level picked from it is played.
+        // P15: the level list shows each level of a type, a gap mark where numbers skip (level 9
+        // taken out), the hard level 4; a level picked from it is played.
         [Fact]
         public void ALevelPickedFromTheLevelListIsPlayed()
         {

@@ -24,13 +24,6 @@ namespace Tests.Samples
         private static object Call(object target, string method) =>
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
 
-        private static T Part<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
         // T8: the tester's sprite is set from its map atlas, then released.
         [Fact]
         public void TheAtlasTesterLoadsAndReleasesItsSprite()
@@ -47,8 +40,8 @@ namespace Tests.Samples
             tester.ReleaseUnusedAssets();
         }
 
-        // T9: on the shipped room, the furniture under its "Items" shows as chosen, a program character from
-        // "TestCharacters" on each of its seats.
+        // T9: on the shipped room, the furniture under its "Items" shows as chosen, a program
+        // character from "TestCharacters" on each of its seats.
         [Fact]
         public void TheSitTesterSeatsTestCharactersOnTheChosenFurniture()
         {
@@ -172,14 +165,16 @@ namespace Tests.Samples
             EngineLoop.RunSeconds(3.5f);
             Assert.Equal("1/2", slider.GetComponentsInChildren<Text>(true).Single(t => t.name == "RatioText").text);
 
-            // ItemHoldArrowController "StartAnimation" on the shipped arrow: its parts fade in, then it resolves.
+            // ItemHoldArrowController "StartAnimation" on the shipped arrow: its parts fade in,
+            // then it resolves.
             var arrow = Object.Instantiate(Resources.Load<ItemHoldArrowController>("Prefabs/MapUI/ItemHoldArrow"));
             var done = false;
             arrow.StartAnimation().Then(() => done = true);
             Assert.True(EngineLoop.RunUntil(() => done, 1));
             Assert.True(arrow.partList.Count > 0 && arrow.partList.All(p => p.color.a == 1f));
 
-            // ExchangeSpriteCollection "Sort" on the shipped collection, turned round: by type, then subtype.
+            // ExchangeSpriteCollection "Sort" on the shipped collection, turned round: by type,
+            // then subtype.
             var sprites = Resources.Load<ExchangeSpriteCollection>("ExchangeSpriteCollection");
             var sorted = sprites.ExchangeSprites.Select(s => (s.Type, s.SubType)).OrderBy(p => p).ToList();
             sprites.ExchangeSprites.Reverse();
