@@ -56,15 +56,17 @@ namespace Host
         private static readonly Dictionary<string, int> CharacterIds = new Dictionary<string, int> { { "Meg", 1 }, { "Bruno", 2 }, { "Janet", 3 }, { "Customer1", 101 } };
 
         /// <summary>
-        /// The "some time later" overlay: its wipe (the effect, over the mask) and, beside it, the
-        /// hidden container its text tween shows in; the reveal removes the whole overlay.
+        /// The "some time later" overlay: its canvas "SomeTimeLaterCanvas", where a reveal finds
+        /// the wipe (the effect, over the mask), and beside the wipe the hidden container its text
+        /// tween shows in; the reveal removes the whole overlay.
         /// </summary>
         private static GameObject SomeTimeLater()
         {
-            var overlay = EngineLoop.CreatePrefab("SomeTimeLater", typeof(RectTransform), typeof(Canvas));
-            var effect = Part<SomeTimeLaterTransEffect>("Wipe", overlay.transform);
+            var overlay = EngineLoop.CreatePrefab("SomeTimeLater", typeof(RectTransform));
+            var canvas = Part<Canvas>("SomeTimeLaterCanvas", overlay.transform);
+            var effect = Part<SomeTimeLaterTransEffect>("Wipe", canvas);
             effect.mask = Scenes.Child("Mask", effect.transform);
-            effect.textTweenContainer = Scenes.Child("TextTweenContainer", overlay.transform);
+            effect.textTweenContainer = Scenes.Child("TextTweenContainer", canvas.transform);
             effect.textTweenContainer.gameObject.SetActive(false);
             effect.toDestroy = overlay;
             return overlay;

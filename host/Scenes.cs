@@ -158,7 +158,8 @@ namespace Host
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             Add<NewQuestIcon>("NewQuestIcon", hud.transform);
             Project.Set(Add<Badge>("TasksBadge", hud.transform), "BadgeName", "taskpopup.todo");
-            StoryCanvases();
+            // The canvas the cutscenes' dialog window opens in.
+            Add<Canvas>("DialogCanvas");
             Add<Canvas>("WorldCanvas");
             // The legacy task menu's button (with the image it fades during dialogs) and the
             // "Canvas" the menu opens under.
@@ -184,18 +185,6 @@ namespace Host
         {
             Match3Scene.ArtSets(Add<Match3.DebugManager>("DebugManager"));
             Add<Match3.DropManager>("DropManager");
-        }
-
-        /// <summary>
-        /// The canvas the cutscenes' dialog window opens in ("DialogCanvas") and the scene's "some
-        /// time later" wipe, which a cutscene opens once, then removes with its canvas.
-        /// </summary>
-        private static void StoryCanvases()
-        {
-            Add<Canvas>("DialogCanvas");
-            var someTimeLater = Add<SomeTimeLaterTransEffect>("SomeTimeLater", Add<Canvas>("SomeTimeLaterCanvas").transform);
-            someTimeLater.mask = Child("Mask", someTimeLater.transform);
-            someTimeLater.toDestroy = someTimeLater.transform.parent.gameObject;
         }
 
         private static void BuildLoading()
@@ -238,7 +227,8 @@ namespace Host
             // The idles of the characters the cutscenes create, which the scene's installer does
             // not bind.
             Bind(Add<IdleManager>("IdleManager"));
-            StoryCanvases();
+            // The canvas the cutscenes' dialog window opens in.
+            Add<Canvas>("DialogCanvas");
         }
 
         private static void BuildCutsceneEditor()

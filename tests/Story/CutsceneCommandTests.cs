@@ -102,8 +102,8 @@ namespace Tests.Story
             // PlayCustomMapAnimation: the map animation plays for its half second.
             Until(() => GameObject.Find("Sparkle(Clone)") != null);
             Until(() => GameObject.Find("Sparkle(Clone)") == null);
-            // SomeTimeLaterTransition: the scene's transition opens.
-            Until(() => GameObject.Find("SomeTimeLaterCanvas") == null);
+            // SomeTimeLaterTransition: the transition opens, and nothing of it is left.
+            Until(() => GameObject.Find("SomeTimeLater(Clone)") == null);
 
             // NewTaskIntroduce (C7): a row per active quest, then the popup goes.
             Until(() => Object.FindObjectsOfType<TaskIntroduceItem>().Length == Get<ExtendedQuestManager>().GetActiveQuests().Count);
