@@ -27,6 +27,7 @@ namespace Host
             "pinch A B A' B' move two fingers from the points A, B to A', B' (X,Y each) over 10 frames\n" +
             "slide NAME N    drag a slider's handle to the value N\n" +
             "type NAME TEXT  type the text into an input field (no text empties it)\n" +
+            "copy TEXT       put the text (the rest of the line) on the clipboard, as a user copies it\n" +
             "pick NAME TEXT  open a dropdown and tap its option with that text\n" +
             "key KEY[+KEY]   press keys together for a frame (Escape, W, LeftAlt+Alpha7 ...)\n" +
             "wait N | Ns     let N frames or N seconds pass\n" +
@@ -149,6 +150,9 @@ namespace Host
 
                     field[0].text = argument.Substring(Math.Min(cut + 1, argument.Length));
                     field[0].onEndEdit.Invoke(field[0].text);
+                    return true;
+                case "copy":
+                    GUIUtility.systemCopyBuffer = argument;
                     return true;
                 case "pick":
                     Pick(argument);

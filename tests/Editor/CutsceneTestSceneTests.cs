@@ -37,6 +37,19 @@ namespace Tests.Editor
             Assert.True(WaitFor(() => cutscenes.currentCutscene?.CutsceneName == "c12-wait"));
             Assert.True(WaitFor(() => canvas.playLocalCutsceneButton.interactable));
             Assert.Null(cutscenes.currentCutscene);
+
+            // C12 and C8: a copied array of two commands, a some-time-later hide and reveal, played
+            // twice by Play Raw: each plays, the buttons come back and nothing of it is left.
+            string Command(int id, string hide) => "{\"id\":" + id + ",\"commandName\":\"SomeTimeLaterTransition\",\"parameters\":{\"IsHideMode\":\""
+                + hide + "\",\"TransitionDuration\":\"0.2\",\"TextDuration\":\"0.2\"}}";
+            Program.Run("copy [" + Command(1, "true") + "," + Command(2, "false") + "]");
+            for (var i = 0; i < 2; i++)
+            {
+                EngineLoop.Click(canvas.playRawButton.gameObject);
+                Assert.True(WaitFor(() => GameObject.Find("SomeTimeLater(Clone)") != null));
+                Assert.True(WaitFor(() => canvas.playRawButton.interactable));
+                Assert.Null(GameObject.Find("SomeTimeLater(Clone)"));
+            }
         }
     }
 }
