@@ -10,9 +10,9 @@ namespace Host
 {
     /// <summary>
     /// "Match3EditorScene": the editor's objects and the references between them, its menu buttons,
-    /// and a few tools (keys Q: base/empty cell, W: red/green drop, E: box, R: spawn, T: a 2x1
-    /// gnome, Y: a cupcake block whose amount Alt+digit sets); the rest is left to the engine's
-    /// placeholders.
+    /// and the tools the shipped levels use (keys Q: base/empty cell, W: their drops, E: box/wall,
+    /// R: spawn/portal in/portal out, T: a 2x1 gnome, Y: a cupcake block whose amount Alt+digit
+    /// sets); the rest is left to the engine's placeholders.
     /// </summary>
     public static class EditorScene
     {
@@ -40,9 +40,11 @@ namespace Host
             toolParent.SetParent(canvas, false);
             Set(tools, "ToolParent", toolParent);
             var baseTool = Group(toolParent, KeyCode.Q, new ToolData { TargetLayer = Layer.Grid, SquareType = SquareType.Base }, new ToolData { TargetLayer = Layer.Grid });
-            Group(toolParent, KeyCode.W, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color1 }, new ToolData { TargetLayer = Layer.Drop, DropType = DropType.Color2 });
-            Group(toolParent, KeyCode.E, new ToolData { TargetLayer = Layer.Top, ObstacleType = ObstacleType.Box1 });
-            Group(toolParent, KeyCode.R, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.Spawn });
+            Group(toolParent, KeyCode.W, new[] { DropType.Color1, DropType.Color2, DropType.Color3, DropType.Color4, DropType.CookieAnimal1 }.Select(d => new ToolData { TargetLayer = Layer.Drop, DropType = d }).ToArray());
+            // A wall square takes its sprite from the left wall tool, a portal's ends from the
+            // portal tools.
+            Group(toolParent, KeyCode.E, new ToolData { TargetLayer = Layer.Top, ObstacleType = ObstacleType.Box1 }, new ToolData { TargetLayer = Layer.Wall, ObstacleType = ObstacleType.WallLeft });
+            Group(toolParent, KeyCode.R, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.Spawn }, new ToolData { TargetLayer = Layer.MetaExit, MetaType = EditorMetaType.PortalIn }, new ToolData { TargetLayer = Layer.MetaEnter, MetaType = EditorMetaType.PortalOut });
             Group(toolParent, KeyCode.T, new ToolData { TargetLayer = Layer.Gnome, GnomeType = GnomeType.Gnome2x1H });
             var cupcake = Group(toolParent, KeyCode.Y, new ToolData { TargetLayer = Layer.Drop, BlockType = BlockType.CupcakeBlock, BlockAmount = 8 });
             Set(Add<CupcakeAmountEdit>("CupcakeAmount", canvas), "ToolButton", cupcake.GetComponent<ToolButton>());
@@ -58,8 +60,16 @@ namespace Host
             board.transform.localPosition = new Vector3(-450, -450, 0);
             Set(board, "Viewport", viewport);
             // The cell prefab is an asset of its own (its items lie deeper than the scene's
-            // placeholders reach).
-            Set(board, "SquarePrefab", EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>());
+            // placeholders reach). Its wall item draws the four sides (left, right, up, down) in
+            // images of their own.
+            var square = EngineLoop.CreatePrefab("Square", typeof(Image), typeof(Square)).GetComponent<Square>();
+            var items = Scenes.Child("Items", square.transform).gameObject.AddComponent<ItemSpawner>();
+            square.SetItemSpawner(items);
+            Set(items, "Square", square);
+            var wall = EngineLoop.CreatePrefab("WallItem", typeof(RectTransform), typeof(WallItem)).GetComponent<WallItem>();
+            wall.Images = new[] { "Left", "Right", "Up", "Down" }.Select(side => Scenes.Child(side, wall.transform).gameObject.AddComponent<Image>()).ToList();
+            Set(items, "WallItemPrefab", wall);
+            Set(board, "SquarePrefab", square);
             // The layer sliders fade the items of their layer.
             Set(Add<LayerSlider>("DropLayerSlider", canvas), "Layer", Layer.Drop);
             Set(Add<RectTransform>("BoardFrame", canvas).gameObject.AddComponent<AutoSize>(), "Target", viewport);
@@ -69,6 +79,9 @@ namespace Host
             modes.maxValue = 2;
             modes.value = 2;
             Set(visibility, "Slider", modes);
+            Set(visibility, "InfoText", Add<Text>("InfoText", visibility.transform));
+            Set(visibility, "Board", board);
+            Set(visibility, "ToolManager", toolManager);
             var background = Add<BoardBackground>("BoardBackground", viewport);
             background.transform.localPosition = board.transform.localPosition;
             Set(background, "Board", board);
@@ -134,6 +147,11 @@ namespace Host
             var patterns = new GameObject("SquarePatternArea").transform;
             patterns.SetParent(canvas, false);
             Set(locator, "SquarePatternArea", patterns);
+            // The hovered tool's name and counts, in its image, which the pointer's leave hides.
+            var toolName = Add<Image>("ToolNameImage", canvas);
+            Set(locator, "ToolNameImage", toolName);
+            Set(locator, "ToolNameText", Add<Text>("ToolNameText", toolName.transform));
+            toolName.gameObject.SetActive(false);
         }
 
         /// <summary>
