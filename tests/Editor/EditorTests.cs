@@ -127,11 +127,15 @@ namespace Tests.Editor
             Assert.False(ServiceLocator.Instance.ShortcutManager.enabled);
         }
 
-        // ED5: the board is saved to the content server through the server panel (LevelApiRequester),
-        // listed there, reopened from the list, and saved again over the same level.
+        // ED5: a shipped level (3, with a limit for CookieAnimal1) is saved to the content server
+        // through the server panel (LevelApiRequester), listed there, reopened from the list, and
+        // saved again over the same level with its limit.
         [Fact]
         public void LevelIsSavedListedAndReopenedFromTheServer()
         {
+            var shipped = AssetBundle.LoadFromFile("levels").LoadAsset<TextAsset>("Level_3_ABCD.json").text;
+            Object.FindObjectOfType<EditorLevelManager>().New(new Level { data = JsonUtility.FromJson<LevelData>(shipped) }, true);
+            EngineLoop.Frames(2);
             var editor = Object.FindObjectOfType<EditorLevelManager>();
             Field("TargetArea/LimitInput").text = "30";
             editor.OpenServerPanel();
@@ -161,6 +165,7 @@ namespace Tests.Editor
             Assert.True(WaitFor(() => stored != null));
             Assert.Equal(25, stored.data.moveLimit);
             Assert.Equal("master", stored.type);
+            Assert.Equal(3, stored.data.limitData.dropLimits.Single(l => l.dropType == DropType.CookieAnimal1).levelLimit);
         }
     
 

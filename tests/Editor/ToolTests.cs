@@ -98,9 +98,9 @@ namespace Tests.Editor
             Assert.Equal((2, 1), gnomes.Select(g => (g.x, g.y)).Single());
         }
 
-        // ED1: with the cupcake tool (Y), Alt and a digit write the amount into its field, the cell painted
-        // next keeps that amount; the drop layer's slider fades the items of that layer, the visibility
-        // slider shows only the tool's layer.
+        // ED1: with the cupcake tool (Y), Alt and a digit write the amount into its field, the cell
+        // painted next keeps that amount; the drop layer's slider fades the items of that layer,
+        // the visibility slider shows only the tool's layer.
         [Fact]
         public void ACupcakeTakesTheAmountSetWithAltAndADigit()
         {
@@ -116,7 +116,7 @@ namespace Tests.Editor
             GameObject.Find("DropLayerSlider").GetComponentInChildren<Slider>().value = 0.5f;
             Assert.Equal(0.5f, locator.Board.GetLayerImageAlpha(Layer.Drop));
             GameObject.Find("VisibilitySlider").GetComponentInChildren<Slider>().value = 0;
-            Assert.All(Cell(1, 2).GetComponentsInChildren<Item>(), i => Assert.Equal(locator.ToolManager.CurrentTool.TargetLayer, i.GetLayer()));
+            Assert.Equal(locator.ToolManager.CurrentTool.TargetLayer, Assert.Single(Cell(1, 2).GetComponentsInChildren<Item>()).GetLayer());
         }
 
         // ED8: the scene-authoring helpers: "Tile!" lays a grid of named locator copies at their offsets;
