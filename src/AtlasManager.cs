@@ -232,14 +232,16 @@ public sealed class AtlasManager : com.calnero.managers.BaseManager<AtlasManager
         
         string bundleName = null;
 
-        if (!_bundleNameLookUp.TryGetValue(spritePath.atlasPath, out bundleName))
+        string lookUpKey = spritePath.atlasGroup + "/" + spritePath.atlasPath;
+
+        if (!_bundleNameLookUp.TryGetValue(lookUpKey, out bundleName))
         {
             // Only the first two underscore-separated parts of the atlas path form the bundle
             // name. For example, group "MapAtlases" with path "area1_items_0" gives
             // "mapatlases_area1_items".
             string path = string.Join("_", spritePath.atlasPath.Split('_').Take(2).ToArray());
             bundleName = spritePath.atlasGroup.ToLowerInvariant() + "_" + path.ToLowerInvariant();
-            _bundleNameLookUp[spritePath.atlasPath] = bundleName;
+            _bundleNameLookUp[lookUpKey] = bundleName;
         }
 
         return bundleName;
@@ -360,6 +362,12 @@ public sealed class AtlasManager : com.calnero.managers.BaseManager<AtlasManager
             foreach (int key in requestKeys)
             {
                 var request = requestList[key];
+
+                if (request.renderer == null)
+                {
+                    requestList.Remove(key);
+                    continue;
+                }
 
                 if (request.IsAtlasMatches(atlasInfo))
                 {
