@@ -28,8 +28,8 @@ public class BaseContentHelper
         request.AddQueryList(queryList);
         restClient.ExecuteAsync(request, (rr) =>
         {
-            // Any status below 400 counts as success, including 3xx responses.
-            if (rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            // Any nonzero status below 400 counts as success, including 3xx responses.
+            if (rr.StatusCode != 0 && rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 // The callback is not null-checked, while error may be null and is then skipped.
                 callback(rr.Content);
@@ -49,7 +49,7 @@ public class BaseContentHelper
             request.AddParameter("application/json", JsonSupport.Serialize(PostBody), ParameterType.RequestBody);
         restClient.ExecuteAsync(request, (rr) =>
         {
-            if (rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (rr.StatusCode != 0 && rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 callback(JsonSupport.LoadFromString<T>(rr.Content));
             }
@@ -68,7 +68,7 @@ public class BaseContentHelper
             request.AddParameter("application/json", JsonSupport.Serialize(PostBody), ParameterType.RequestBody);
         restClient.ExecuteAsync(request, (rr) =>
         {
-            if (rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (rr.StatusCode != 0 && rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 callback(JsonSupport.LoadFromString<T>(rr.Content));
             }
@@ -86,7 +86,7 @@ public class BaseContentHelper
 
         restClient.ExecuteAsync(request, (rr) =>
         {
-            if (rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (rr.StatusCode != 0 && rr.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 callback(JsonSupport.LoadFromString<T>(rr.Content));
             }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -34,8 +37,8 @@ namespace Tests.Editor
             Assert.Empty(JObject.Parse(reply)["data"]);
         }
 
-        // C12: an error status (update of a cutscene the server does not hold) reaches the error
-        // callback with the server's answer.
+        // C12, ED5: an error status (update of a cutscene the server does not hold) reaches the error
+        // callback with the server's answer, and so does a server that can't be reached.
         [Fact]
         public void AnErrorStatusReachesTheErrorCallback()
         {
@@ -43,6 +46,17 @@ namespace Tests.Editor
             new CutsceneApiRequester().Update(new CutsceneData(999999, "missing"), c => Assert.Fail("no such cutscene"), e => error = e);
             Assert.True(WaitFor(() => error != null));
             Assert.Contains("Not found", error);
+
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            var url = Environment.GetEnvironmentVariable("CONTENT_SERVER_URL");
+            Environment.SetEnvironmentVariable("CONTENT_SERVER_URL", "http://localhost:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            var levels = new ContentLevelHelper();
+            Environment.SetEnvironmentVariable("CONTENT_SERVER_URL", url);
+            error = null;
+            levels.Get(l => Assert.Fail("no server"), e => error = e);
+            Assert.True(WaitFor(() => error != null));
         }
     }
 }
