@@ -34,9 +34,11 @@ public class CharacterManualController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            // ScreenToWorldPoint with mouse z at zero gives a point on the camera's near plane,
-            // not a ground hit.
-            var worldPosition = _camera.ScreenToWorldPoint(Input.mousePosition);
+            // ScreenToWorldPoint with mouse z set to the character's depth gives a point at that
+            // depth, not a ground hit.
+            var screenPosition = Input.mousePosition;
+            screenPosition.z = _camera.WorldToScreenPoint(transform.position).z;
+            var worldPosition = _camera.ScreenToWorldPoint(screenPosition);
             Character.MoveToCustomAnimation(worldPosition, WalkAnimationName, Speed);
         }
     }
