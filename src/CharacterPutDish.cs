@@ -25,12 +25,16 @@ public class CharacterPutDish : CutsceneCommand
         CharacterControl cc = _characterManager.CreateOrGetCharacter(_characterName);
         CharacterAI characterAI = cc.GetComponent<CharacterAI>();
 
-        // If this does not hold, Complete is never called and the cutscene does not finish.
+        // If this does not hold, the command completes at once without serving the dish.
         if (characterAI.GetCurrentLocator() != null && characterAI.GetCurrentLocator().HasStandLocator())
         {
             FoodInfo food = _foodManager.GetFood(_foodId);
             characterAI.PutDish(food);
             cc.PlayAction("SitEat",null, () => Complete());
+        }
+        else
+        {
+            Complete();
         }
     }
 
