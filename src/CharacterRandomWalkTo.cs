@@ -29,6 +29,11 @@ public class CharacterRandomWalkTo : CutsceneCommand
         // If none of the listed areas are unlocked, the filtered list is empty and there is no
         // locator to walk to.
         var areas = _locators.FindAll(l => _unlockManager.IsUnlocked(UnlockType.Area, l.AreaId));
+        if (areas.Count == 0)
+        {
+            Complete();
+            return;
+        }
         LocatorData locatorData = areas.GetRandomElement();
 
         MapLocator locator = _locatorLoader.GetLocator(locatorData.AreaId,locatorData.Name);
