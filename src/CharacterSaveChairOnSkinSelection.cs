@@ -46,6 +46,7 @@ public class CharacterSaveChairOnSkinSelection : MonoBehaviour
     public void OnSkinSelectionBegin()
     {
         _character.Hide();
+        _itemCache = null;
 
         var group = _ai.GetCurrentLocator();
         if (group != null && group.HasSitLocator())
