@@ -55,6 +55,10 @@ public class Cutscene
                 {
                     LogManager.sendLogErrorEvent("Cutscene Promise Catch. error.Message : " + error.Message + " stack : " + error.StackTrace, FluxCore.LogPriority.CRIT);
                     UnityEngine.Debug.LogError(error.Message+" stack : "+error.StackTrace);
+                    if (OnComplete != null && OnComplete.CurState == PromiseState.Pending)
+                    {
+                        OnComplete.Reject(error);
+                    }
                 });
             }
         }
