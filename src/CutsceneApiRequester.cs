@@ -54,9 +54,17 @@ public class CutsceneApiRequester
         {
             if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
-                // Takes the first match only. An empty result list throws
-                // ArgumentOutOfRangeException inside the response handler.
-                onSucces(JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data[0]);
+                // Takes the first match only. An empty result list is
+                // reported through onError.
+                List<CutsceneData> matches = JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data;
+                if (matches.Count > 0)
+                {
+                    onSucces(matches[0]);
+                }
+                else
+                {
+                    onError(response.Content);
+                }
             }
             else
             {
