@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -61,12 +62,12 @@ public class CutsceneCommandData
     }
     
     /// <summary>
-    /// float.Parse uses the current culture, so "1.5" can fail or misread where the decimal
-    /// separator is a comma.
+    /// Parses with the invariant culture, so "1.5" reads the same whatever the device's decimal
+    /// separator is.
     /// </summary>
     public float GetFloatParam(string key)
     {
-        return float.Parse(parameters[key]);
+        return float.Parse(parameters[key], CultureInfo.InvariantCulture);
     }
 
     /// <summary>
