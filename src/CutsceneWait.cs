@@ -10,10 +10,12 @@ public class CutsceneWait : CutsceneCommand
     public override void Start()
     {
         base.Start();
-        // With zero, a negative or a missing Duration no tween is made and Complete is never
-        // called here.
+        // With zero, a negative or a missing Duration no tween is made and Complete is
+        // called at once.
         if (_duration > 0)
             DOTween.Sequence().AppendInterval(_duration).OnComplete(() => { Complete(); });
+        else
+            Complete();
     }
 
     public override void Complete()
