@@ -129,13 +129,13 @@ public class DialogArea : BaseDialogElement
                 if (i + a < ce.Length)
                 {
                     // Reads from '<' until the '>' after a '/', e.g. "<b>hi</b>" is added whole; a
-                    // tag without a closing '/' and '>' runs past the end of the array.
+                    // tag without a closing '/' and '>' takes the rest of the text.
                     if (ce[i + a] == '<')
                     {
                         i += a;
                         int j = 1;
                         bool isEndingTag = false;
-                        while (j > 0)
+                        while (j > 0 && i < ce.Length)
                         {
                             letter += ce[i];
                             if (isEndingTag && ce[i] == '>')

@@ -38,6 +38,10 @@ namespace Tests.Story
 
             EngineLoop.Click(window.NextButton.gameObject);
             Assert.True(EngineLoop.RunUntil(() => window.Speech.text.text == "I'm Meg. What's your name?" && Shown(window.SkipButton.gameObject), 5));
+            // A '<' that opens no tag is typed out like any letter.
+            window.Speech.Fill("Two < three", Side.Left);
+            window.Speech.Enter();
+            Assert.True(EngineLoop.RunUntil(() => !window.Speech.isLoading && window.Speech.text.text == "Two < three", 5));
             Assert.False(ended);
             EngineLoop.Click(window.SkipButton.gameObject);
             Assert.True(meg.animator.animator.GetCurrentAnimatorStateInfo(0).IsName("Exit_CharacterL1") && !Shown(meg.Name.gameObject));
