@@ -418,6 +418,10 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
         }
 
         ActiveTimeEntry aTime = _timeManager.getActiveEntry(gameObject, TimedTaskPrefix + activeTask.TaskId);
+        if (aTime == null)
+        {
+            return System.DateTime.Now;
+        }
         return aTime.beginDate.AddSeconds(aTime.durationSeconds);
     }
 
@@ -590,9 +594,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
 
                 if (t.TaskInfo.Type == 2)
                 {
-                    // COMPLETED is caught by this first branch, so a completed timed task adds
-                    // only its time start scene and not its time up scene.
-                    if (t.State == TaskState.STARTED || t.State == TaskState.COMPLETED)
+                    // A started timed task adds only its time start scene. A completed one also
+                    // adds its time up scene.
+                    if (t.State == TaskState.STARTED)
                     {
                         if (!string.IsNullOrEmpty(StoryTasks.getStoryTaskByTaskId(t.TaskId).TimeStartSceneId))
                         {
