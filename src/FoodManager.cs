@@ -68,16 +68,16 @@ public sealed class FoodManager : BaseManager<FoodManager>
     /// <summary>
     /// Gives the newest unlock (last in the list) the largest weight, then the second and third
     /// newest, and every older food the default weight. With defaults and four foods the weights
-    /// are 13000, 5000, 3000, 1000, and the running totals are 13000, 18000, 21000, 22000.
+    /// are 13000, 5000, 3000, 1000, and the running totals, oldest first, are 1000, 4000, 9000, 22000.
     /// </summary>
     public void CalculateFoodWeights() 
     {
         _cumulativeFoodWeight = 0;
-        // The loop walks backwards, so the newest food gets the smallest cumulative value. The
-        // Sort afterwards puts the list in ascending cumulative order, which GetRandomUnlockedFood
-        // relies on. After this, list order no longer matches unlock order, so calling this again
-        // gives the "last unlocked" weight to whichever food sorted last.
-        for(int i= _taskUnlockedFoods.Count - 1; i >= 0; i--)
+        // The loop walks forwards in unlock order, so the newest food gets the largest cumulative
+        // value. The Sort afterwards keeps the list in ascending cumulative order, which
+        // GetRandomUnlockedFood relies on, and list order still matches unlock order when this
+        // is called again.
+        for(int i= 0; i < _taskUnlockedFoods.Count; i++)
         {
             if (i == _taskUnlockedFoods.Count - 1)
             {
