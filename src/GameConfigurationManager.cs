@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using com.calnero.managers;
 using FluxCore;
@@ -86,13 +87,13 @@ public class GameConfigurationManager : BaseManager<GameConfigurationManager>
     
     public float GetFloatConfiguration(string name, float defaultValue = 0)
     {
-        // float.ToString and float.TryParse both use the current culture, so a value written with
-        // a '.' decimal separator can fail to parse under cultures that use ','.
-        var stringValue = GetStringConfiguration(name, defaultValue.ToString());
+        // float.ToString and float.TryParse both use the invariant culture, so values use a '.'
+        // decimal separator regardless of the device culture.
+        var stringValue = GetStringConfiguration(name, defaultValue.ToString(CultureInfo.InvariantCulture));
 
         float floatValue;
 
-        if (float.TryParse(stringValue, out floatValue))
+        if (float.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue))
         {
             return floatValue;
         }
