@@ -8,8 +8,7 @@ using System.Linq;
 public class Graph<T> {
     Dictionary<T, GraphNode<T>> nodeSet = new Dictionary<T, GraphNode<T>>();
     /// <summary>
-    /// Ancestor lists are cached per value and never invalidated, so calling Add or Remove after
-    /// ListToRoot can return stale lists.
+    /// Ancestor lists are cached per value; Add(parent, child) and Remove clear the cache.
     /// </summary>
     Dictionary<T, List<T>> _listCache = new Dictionary<T, List<T>>();
 
@@ -26,12 +25,14 @@ public class Graph<T> {
         var ch = GetNode(child);
         var par = GetNode(parent);
         Relate(par, ch);
+        _listCache.Clear();
     }
 
     public void Remove(T value) {
         var node = Find(value);
         if (node != null) {
             nodeSet.Remove(value);
+            _listCache.Clear();
             foreach (var item in nodeSet) {
                 if (item.Value.parents.Contains(node)) {
                     item.Value.parents.Remove(node);
@@ -120,6 +121,11 @@ public class Graph<T> {
             }
             
 
+        }
+        foreach (var item in l2) {
+            if (!combined.Contains(item)) {
+                combined.Add(item);
+            }
         }
 
         return combined;
