@@ -68,6 +68,7 @@ public class InboxItemLifeReceived : MonoBehaviour
     public IEnumerator PlayAnimation()
     {
         var remainingGift = _exchanges.Count;
+        var takenCount = _exchanges.Count;
         // Runs backwards so RemoveAt in each completion never shifts the index of a tween still in
         // flight.
         for (int i = _exchanges.Count - 1; i >= 0; i--)
@@ -76,7 +77,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             var index = i;
             // Gifts left after this heart, e.g. 5 gifts with 2 taken: index 1 shows 4, index 0
             // shows 3.
-            remainingGift = _giftMessages.Count - (_exchanges.Count - index);
+            remainingGift = _giftMessages.Count - (takenCount - index);
             CountLabel.text = remainingGift.ToString();
             Destroy(_socialFiendAvatars[_giftMessages[index]].gameObject);
             lifeTween.transform.DOJumpVertical(DropFloatController.Terminals[DropFloatTerminalType.Life].transform.position, 1f, 1, TweenDuration).OnComplete(() =>
@@ -92,6 +93,7 @@ public class InboxItemLifeReceived : MonoBehaviour
         yield return new WaitForSeconds(TweenDuration);
         if (remainingGift > 0)
         {
+            _giftMessages = _giftMessages.Skip(takenCount).ToList();
             AcceptButton.enabled = true;
         }
         else
