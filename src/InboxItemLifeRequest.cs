@@ -41,8 +41,11 @@ public class InboxItemLifeRequest : MonoBehaviour
         _giftFriendInfos = _giftRequestMessages.Select(g => FluxCore.SingletonComponent<FluxCore.Social.FriendManager>.Instance.GetFriend(g.senderId))
             .Where(f => f != null).ToList();
         CountLabel.text = _giftRequestMessages.Count.ToString();
-        MessageLabel.SetData(_giftFriendInfos[0]);
-        MessageLabel.SetTranslationKey(_giftFriendInfos.Count == 1 ? "ui.popup.tasks.tab.inbox.request.label.singular" : "ui.popup.tasks.tab.inbox.request.label.plural");
+        if (_giftFriendInfos.Count > 0)
+        {
+            MessageLabel.SetData(_giftFriendInfos[0]);
+        }
+        MessageLabel.SetTranslationKey(_giftRequestMessages.Count == 1 ? "ui.popup.tasks.tab.inbox.request.label.singular" : "ui.popup.tasks.tab.inbox.request.label.plural");
         // Avatars are capped at DisplayAvatarCount while the label still shows the full request
         // count.
         var displayAvatarCount = Mathf.Min(DisplayAvatarCount, _giftFriendInfos.Count);
