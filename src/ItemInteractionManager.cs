@@ -180,7 +180,7 @@ public class ItemInteractionManager : MonoBehaviour {
 					}
 
 				} else {
-					if (_holdAborted == false && _isPointerOverUi == false && CurrentActive.OnPressed != null && _dragDetected == false) {
+					if (_holdAborted == false && _mouseUpRequired == false && _isPointerOverUi == false && CurrentActive.OnPressed != null && _dragDetected == false) {
 
 						CurrentActive.OnPressed(CurrentActive.lastActiveVisual);
 						if (interactionSignal != null) {
