@@ -215,8 +215,8 @@ public class LivesPopup : BasePopup
         if (lifeCount == 0 && !_lifeManager.IsLimitless)
         {
             RefillButton.gameObject.SetActive(true);
-            // This adds a listener on every life update while lives are zero, so one tap can
-            // charge more than once.
+            // The listener is removed before adding so repeated life updates keep a single one.
+            RefillButton.onClick.RemoveListener(RefillLives);
             RefillButton.onClick.AddListener(RefillLives);
             RefillCost.text = (-1 * _refillCost.Value).ToString();
             rectTransform.sizeDelta = new Vector2(initialWidth, initialHeight);

@@ -39,6 +39,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => m_calls?.Remove(call);
         public void Invoke() { foreach (UnityAction d in Calls) d(); }
     }
     [Serializable]

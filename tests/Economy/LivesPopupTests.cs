@@ -30,10 +30,13 @@ namespace Tests.Economy
             Assert.Equal(0, Lives.GetLife());
             Assert.Equal(500, Coins);
 
-            Inventory.Process(Score(ScoreType.Coin, 500));
+            // A life comes in and is spent again while the popup is open; one tap still charges once.
+            EngineLoop.RunSeconds(19 * 60);
+            Assert.Equal(0, Lives.SpendLife(1, 0));
+            Inventory.Process(Score(ScoreType.Coin, 1300));
             EngineLoop.Click(refill);
             Assert.Equal(5, Lives.GetLife());
-            Assert.Equal(100, Coins);
+            Assert.Equal(900, Coins);
             Assert.False(popups.IsOpen<LivesPopup>());
         }
     }
