@@ -90,15 +90,18 @@ public class MapItemRepairController : MonoBehaviour, IItemVisualController
                 promiseList.Add(_repairStateList[i].SetVisualState(MapItemVisualStates.Invisible, instant));
         }
 
+        if (repairIndex < 0 || repairIndex >= _repairStateList.Count)
+            repairIndex = -1;
+
         // The register changes only on a real index change, so a visual is never added twice.
         if (_activeRepairIndex != repairIndex)
         {
             if (_activeRepairIndex >= 0)
                 _itemInteractionRegister.RemoveItems(_repairStateList[_activeRepairIndex].GetVisualList());
             
-            // An index outside the list throws here, after the visual changes above have already
-            // started.
-            _itemInteractionRegister.AddItems(_repairStateList[repairIndex].GetVisualList());
+            // An index outside the list was turned into -1 above, so no stage is registered.
+            if (repairIndex >= 0)
+                _itemInteractionRegister.AddItems(_repairStateList[repairIndex].GetVisualList());
         }
         
         _activeRepairIndex = repairIndex;
