@@ -149,9 +149,8 @@ public class MapItemSkinController : MonoBehaviour, IItemVisualController
                 if (command.data.visualState != MapItemVisualStates.Undefined && ItemInteractionVisualHelper.IsAnimatable(_mainController.ItemTemplateName) && !command.executeInstantly)
                 {
                     // The skin is set instantly, then the new active skin plays its appear or
-                    // disappear; this branch does not return that promise, so the caller gets an
-                    // already resolved one.
-                    SetSkin(int.Parse(indexString), true).Then(() => AppearDisappear(command));
+                    // disappear; the caller gets the promise of that whole sequence.
+                    return SetSkin(int.Parse(indexString), true).Then(() => AppearDisappear(command));
                 }
                 else 
                     return SetSkin(int.Parse(indexString), command.executeInstantly);
