@@ -28,8 +28,24 @@ namespace Match3
         /// </summary>
         static int pathIndex = 0;
 
-        void Awake()
+        Vector3 initialLocalPosition;
+        Quaternion initialLocalRotation;
+        bool initialPoseStored;
+
+        void OnEnable()
         {
+            // Runs on every spawn from the pool; a reused bee starts again from its original pose.
+            if (!initialPoseStored)
+            {
+                initialLocalPosition = beeObject.transform.localPosition;
+                initialLocalRotation = beeObject.transform.localRotation;
+                initialPoseStored = true;
+            }
+            else
+            {
+                beeObject.transform.localPosition = initialLocalPosition;
+                beeObject.transform.localRotation = initialLocalRotation;
+            }
             Vector3 end;
             DOTweenPath path = topLeftPath;
             // Index modulo 4 picks the path and its matching exit point in the same quadrant.
@@ -110,6 +126,13 @@ namespace Match3
                 .SetOptions(false, AxisConstraint.None, AxisConstraint.None)
                 .OnUpdate(() => lookAt())
                 .OnComplete(() => TrashMan.despawn(gameObject));
+        }
+
+        void OnDisable()
+        {
+            // A bee put back in the pool stops its flight, so only the flight of its next spawn
+            // moves or despawns it.
+            if (beeObject != null) beeObject.transform.DOKill();
         }
     }
 }
