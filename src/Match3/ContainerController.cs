@@ -69,6 +69,8 @@ namespace Match3
 			PrepareAnimation();
 			SquarePosition from = path.from;
 			SquarePosition to = path.to;
+			preFrom = from;
+			preTo = to;
 			var trackerKey = AnimationTracker.Instance.RegisterAnimation("AnimateTo" + from.ToString() + to.ToString());
 			// 记录目前处于移动状态
 			isMoving = true;
