@@ -207,10 +207,10 @@ namespace Match3
             int completeCount = 0;
             int targetCount = 0;
 
-            // targetCount counts non-empty squares so onComplete fires once, after the last of one
-            // or two animations.
-            if (!fromSquare.IsEmpty()) targetCount++;
-            if (!toSquare.IsEmpty()) targetCount++;
+            // targetCount counts squares with a spawned container so onComplete fires once, after the
+            // last of one or two animations.
+            if (HasContainerAt(from)) targetCount++;
+            if (HasContainerAt(to)) targetCount++;
 
             if (HasContainerAt(from))
             {
@@ -260,8 +260,8 @@ namespace Match3
             int completeCount = 0;
             int targetCount = 0;
 
-            if (!fromSquare.IsEmpty()) targetCount++;
-            if (!toSquare.IsEmpty()) targetCount++;
+            if (HasContainerAt(from)) targetCount++;
+            if (HasContainerAt(to)) targetCount++;
 
             if (HasContainerAt(from))
             {
