@@ -75,9 +75,13 @@ namespace Match3
             //
             // Animation timing. Precise the end of the current animation.
             //
+            var finisher = immediateCompleteAnimation;
             TweenCallback completeAction = delegate
             {
-                immediateCompleteAnimation();
+                if (immediateCompleteAnimation == finisher)
+                {
+                    immediateCompleteAnimation();
+                }
             };
             DOTween.Sequence()
                 .AppendInterval(0.5f)
