@@ -43,7 +43,7 @@ namespace Match3
 
             // Reuse an existing entry for either end so the same edge is not recorded twice under
             // swapped keys.
-            if (borders.ContainsKey(primaryPosition))
+            if (borders.ContainsKey(primaryPosition) && (borders[primaryPosition].ContainsKey(secondaryPosition) || !borders.ContainsKey(secondaryPosition) || !borders[secondaryPosition].ContainsKey(primaryPosition)))
             {
             }
             else if (borders.ContainsKey(secondaryPosition))
