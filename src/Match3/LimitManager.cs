@@ -79,9 +79,8 @@ namespace Match3
             currentMoveLimit--;
             madeMoves++;
             
-            // True only on the first move after the budget is set, e.g. budget 20 drops to 19; a
-            // later AddMove shifts this.
-            if (initialMoveLimit - 1 == currentMoveLimit)
+            // True only on the first move of an attempt, whatever moves were added before it.
+            if (!firstMoveMade)
             {
                 MakeFirstMoveActions();
             }
