@@ -30,9 +30,11 @@ namespace Match3
             // Are we in AdditionalDrop Mode? If so, treat probabilities equal
             if (additionalDropMode)
             {
-                // The integer overload of Random.Range excludes its upper bound, so this yields 1
-                // to 6 inclusive, cast straight to DropType. The result does not depend on the
-                // contents of dropTypes.
+                // The integer overload of Random.Range excludes its upper bound, so this yields
+                // an index into dropTypes, each entry with an equal chance; a set without entries
+                // draws from the six colours, 1 to 6 inclusive.
+                if (domainDropTypes.Count > 0)
+                    return domainDropTypes[UnityEngine.Random.Range(0, domainDropTypes.Count)];
                 return (DropType)UnityEngine.Random.Range(1, 7);
             }
             else
