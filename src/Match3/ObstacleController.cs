@@ -297,8 +297,9 @@ namespace Match3
 		{
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 		}
 
