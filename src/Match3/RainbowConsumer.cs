@@ -703,6 +703,7 @@ namespace Match3
                     
                 TriggerRouter.Trigger(position, TriggerSource.PowerUp, DropType.Rainbow);
                 GravityManager.Instance.CheckSquareGravity(pos);
+                AnimationTracker.Instance.UnregisterAnimation(trackerKey);
             }
         }
 
