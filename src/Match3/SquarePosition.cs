@@ -79,9 +79,9 @@ namespace Match3
         public static bool Contains(int col, int row)
         {
             var hashIndex = (col + allocationOffset) + (row + allocationOffset)*allocationWidth;
-            // Checks only the flat index range, so a column past the right edge can still pass by
-            // wrapping into the next row.
-            return hashIndex < positions.Length && hashIndex >= 0;
+            // Checks the column against the allocated width as well as the flat index range.
+            return col + allocationOffset >= 0 && col + allocationOffset < allocationWidth
+                && hashIndex < positions.Length && hashIndex >= 0;
         }
 
         /// <summary>
@@ -138,9 +138,9 @@ namespace Match3
 
         public override int GetHashCode()
         {
-            // Uses the table index, which is 0 for the direction constants and PosFromVector2
-            // results.
-            return hash;
+            // Derived from col and row only, so it agrees with Equals for interned and uninterned
+            // instances.
+            return unchecked((col * 397) ^ row);
         }
 
         public override bool Equals(object obj)
