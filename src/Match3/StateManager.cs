@@ -364,15 +364,15 @@ namespace Match3
 		protected IEnumerator UseRemainingMoves()
 		{
 			int moves = LimitManager.Instance.GetRemainingMoves();
+			List<SquareModel> randomSquares = RandomPowerUpPositions();
 
-			if (moves > 0)
+			if (moves > 0 && randomSquares.Count > 10)
 			{
-				List<SquareModel> randomSquares = RandomPowerUpPositions();
 				List<SquarePosition> positions = new List<SquarePosition>();
 
 				// The bound is min(moves, eligible squares - 10), so at least ten plain squares
 				// stay untouched; with 25 eligible and 8 moves, 8 trails fly, and with 12 eligible
-				// only 2 do. When 10 or fewer are eligible, no trail spawns and no move is spent.
+				// only 2 do. When 10 or fewer are eligible, the else branch runs instead.
 				for (int i = 0; i < Mathf.Min(moves, randomSquares.Count - 10); i++)
 				{
 					SquarePosition randomPosition = randomSquares[i].pos;
@@ -429,8 +429,8 @@ namespace Match3
 				}
 
 				// This loops back into UseRemainingPowerUps, which ends by calling this method
-				// again; the cycle only stops once TriggerMove has brought the remaining moves to
-				// zero and the else branch shows the success popup.
+				// again; the cycle only stops once the remaining moves reach zero or too few
+				// eligible squares remain, and the else branch shows the success popup.
 				StartCoroutine(UseRemainingPowerUps());
 			}
 			else

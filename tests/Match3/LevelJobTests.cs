@@ -41,6 +41,20 @@ namespace Tests.Match3
             Assert.Equal(5, Get<MockScoreManager>().GetLevel());
             Assert.Equal(1, Get<InventoryManager>().GetValue(ExchangeType.Score, ScoreType.Star));
         }
+
+        // P3: on a board of nine cells, too few for the left moves' power-ups (ten stay plain), a win
+        // with moves left still ends in the success popup.
+        [Fact]
+        public void AWonSmallBoardWithMovesLeftEnds()
+        {
+            var level = Board("112", "341", "434");
+            level.targets[0].goal = 3;
+            StartOn(2);
+            Levels.currentLevelNo = 2;
+            PlayBoard(level);
+            Swap(2, 1, SquarePosition.Up);
+            Assert.True(EngineLoop.RunUntil(() => Shown("LevelSuccessPopup"), 30));
+        }
     
 
         private Match3ResultTracker Results => Get<Match3ResultTracker>();
