@@ -663,7 +663,7 @@ namespace Match3
             TargetModel targetModel = currentTargets.Find((TargetModel t) => t.targetType == type);
             if (targetModel != null)
             {
-                return targetModel.current != targetModel.goal;
+                return targetModel.current == targetModel.goal;
             }
             return false;
         }
