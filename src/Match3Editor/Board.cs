@@ -154,8 +154,12 @@ namespace Match3Editor {
 		public void SetPortals(List<PortalData> portals) {
 			int i = 0;
 			foreach (var portal in portals) {
-				_squareTable[portal.inX, portal.inY].SetPortalData(i, true);
-				_squareTable[portal.outX, portal.outY].SetPortalData(i, false);
+				if (portal.inX >= 0 && portal.inY >= 0) {
+					_squareTable[portal.inX, portal.inY].SetPortalData(i, true);
+				}
+				if (portal.outX >= 0 && portal.outY >= 0) {
+					_squareTable[portal.outX, portal.outY].SetPortalData(i, false);
+				}
 				i++;
 			}
 		}

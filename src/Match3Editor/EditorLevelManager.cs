@@ -278,12 +278,19 @@ namespace Match3Editor
                 blockData.y++;
             }
             
+            // A portal side not placed stays at -1,-1.
             foreach (var blockData in levelData.portals)
             {
-                blockData.inX++;
-                blockData.inY++;
-                blockData.outX++;
-                blockData.outY++;
+                if (blockData.inX >= 0 && blockData.inY >= 0)
+                {
+                    blockData.inX++;
+                    blockData.inY++;
+                }
+                if (blockData.outX >= 0 && blockData.outY >= 0)
+                {
+                    blockData.outX++;
+                    blockData.outY++;
+                }
             }
 
             for (int i = 0; i < levelData.width; i++)
