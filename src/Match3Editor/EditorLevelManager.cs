@@ -164,8 +164,8 @@ namespace Match3Editor
                 }
             }
 
-            // Passes false because this grid has no border yet, so the new level is not expanded.
-            New(_level, false);
+            // Passes true because this grid has no border yet, so the new level is expanded.
+            New(_level, true);
         }
 
         public void New()

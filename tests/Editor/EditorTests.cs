@@ -44,10 +44,11 @@ namespace Tests.Editor
             EngineLoop.PressKey(KeyCode.W);
             EngineLoop.Frame();
             Assert.Equal(DropType.Color2, locator.ToolManager.CurrentTool.DropType);
-            Paint(1, 2, 0);
+            // The new level lies inside a one-cell border, so its cell (1,2) is the board's (2,3).
+            Paint(2, 3, 0);
             // The base cell tool's rubber (right button) removes a cell.
             EngineLoop.Click(GameObject.Find("Base"));
-            Paint(4, 5, 1);
+            Paint(5, 6, 1);
             EngineLoop.Frame();
             Assert.Equal(29, locator.Board.GetBaseSquareCount());
 
