@@ -143,21 +143,21 @@ namespace Match3Editor
             {
                 return;
             }
-            // Only changes to or from None are counted, so replacing one obstacle type with
-            // another leaves both counts unchanged.
-            if (ToolData.ObstacleType == Match3.ObstacleType.None && newToolData.ObstacleType != Match3.ObstacleType.None)
+            // When the type changes, the old type is removed from the counts and the new type
+            // is added; None is never counted.
+            if (ToolData.ObstacleType != newToolData.ObstacleType && newToolData.ObstacleType != Match3.ObstacleType.None)
             {
                 ServiceLocator.Instance.ObstacleCountService.Increase(newToolData.ObstacleType);
             }
-            if (ToolData.ObstacleType != Match3.ObstacleType.None && newToolData.ObstacleType == Match3.ObstacleType.None)
+            if (ToolData.ObstacleType != Match3.ObstacleType.None && newToolData.ObstacleType != ToolData.ObstacleType)
             {
                 ServiceLocator.Instance.ObstacleCountService.Decrease(ToolData.ObstacleType);
             }
-            if (ToolData.DropType == Match3.DropType.None && newToolData.DropType != Match3.DropType.None)
+            if (ToolData.DropType != newToolData.DropType && newToolData.DropType != Match3.DropType.None)
             {
                 ServiceLocator.Instance.DropCountService.Increase(newToolData.DropType);
             }
-            if (ToolData.DropType != Match3.DropType.None && newToolData.DropType == Match3.DropType.None)
+            if (ToolData.DropType != Match3.DropType.None && newToolData.DropType != ToolData.DropType)
             {
                 ServiceLocator.Instance.DropCountService.Decrease(ToolData.DropType);
             }
