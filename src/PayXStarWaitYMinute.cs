@@ -9,6 +9,6 @@ public class PayXStarWaitYMinute : TaskBase
     {
         base.PrepareParameters();
         // Duration is given in minutes and stored in seconds, so "2.5" gives 150.
-        duration = float.Parse(parameters[YParameterName]) * 60;
+        duration = float.Parse(parameters[YParameterName], System.Globalization.CultureInfo.InvariantCulture) * 60;
     }
 }
