@@ -98,7 +98,7 @@ public class Preloader : MonoBehaviour
     private bool _isDataLocalReady;
     private bool _blockLoading;
 
-    private int _areaLeft;
+    private int _areaLeft = -1;
 
     private int _pauseCount;
     private int _downloadedFileSize;
