@@ -98,9 +98,13 @@ public class SkinSelectionUIController : MonoBehaviour
     void OnItemInteraction(ItemInteractionData interactionData)
     {
         // A tap on a non-skinned item closes the picker and instantly puts back the original skin.
-        // It uses _skinController even in set mode, where that field may never have been set.
+        // In set mode a skin must be confirmed, so such a tap does not close the picker.
         if (interactionData.itemRegister.mainController != null && !interactionData.itemRegister.mainController.IsSkinnedItem())
         {
+            if (_isInMultipleSkinSetMode)
+            {
+                return;
+            }
             _skinController.SetSkin(_skinControllerSelectedIndex, true);
             StartHideSequence();
         }
