@@ -14,6 +14,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);

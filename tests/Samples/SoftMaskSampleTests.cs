@@ -95,10 +95,11 @@ namespace Tests.Samples
         public void TheCameraKeepsItsHorizontalFieldOfView()
         {
             var camera = Load<HorizontalFovSetter>("Minimap").GetComponent<Camera>();
-            Assert.Equal(90 / camera.aspect, camera.fieldOfView, 3);
+            // 90 degrees across a 9:16 screen is 121.284 degrees high, across 16:9 58.716.
+            Assert.Equal(121.284f, camera.fieldOfView, 3);
             Screen.SetResolution(1920, 1080, true);
             EngineLoop.Frame();
-            Assert.Equal(50.625f, camera.fieldOfView, 3);
+            Assert.Equal(58.716f, camera.fieldOfView, 3);
         }
     }
 }

@@ -16,9 +16,10 @@ namespace SoftMasking.Samples
 
         public void Update()
         {
-            // fieldOfView is vertical, so the horizontal value is divided by aspect. For example,
-            // 90 / (16/9) = 50.625. It is recomputed each frame to follow resizes.
-            _camera.fieldOfView = horizontalFov / _camera.aspect;
+            // fieldOfView is vertical, so the horizontal value is converted through the tangent of
+            // the half-angle divided by aspect. For example, 90 at 16/9 gives about 58.72.
+            // It is recomputed each frame to follow resizes.
+            _camera.fieldOfView = 2f * Mathf.Atan(Mathf.Tan(horizontalFov * 0.5f * Mathf.Deg2Rad) / _camera.aspect) * Mathf.Rad2Deg;
         }
     }
 }
