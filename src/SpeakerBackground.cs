@@ -100,6 +100,7 @@ public class SpeakerBackground : BaseDialogElement
         // path.
         if (!isEntered)
         {
+            image.transform.DOKill();
             gameObject.SetActive(false);
             return;
         }
