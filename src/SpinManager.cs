@@ -84,7 +84,7 @@ public class SpinManager : BaseManager<SpinManager>, ITimeRegister
 
 	/// <summary>
 	/// Only replaces an existing entry. Without a running cooldown, nothing starts. Subscribers are
-	/// notified from inside DeleteTimeEntry.
+	/// notified from inside DeleteTimeEntry and again once the new entry starts.
 	/// </summary>
 	public void SetRemainingTime(float timeInSeconds)
 	{
@@ -93,6 +93,8 @@ public class SpinManager : BaseManager<SpinManager>, ITimeRegister
 		{
 			DeleteTimeEntry();
 			_timeManager.startTimeEntry(gameObject, TimeKey, timeInSeconds);
+			if (SpinStateChange != null)
+				SpinStateChange.Invoke(IsSpinReady());
 		}
 		else
 		{
