@@ -164,6 +164,10 @@ public class SpriteItemVisual : ItemVisualBase
         }
         else
         {
+            if (_spriteRenderers.Count == 0)
+            {
+                animPromise.Resolve();
+            }
             foreach (var sr in _spriteRenderers)
             {
                 // Each renderer fades out over a random 0.1 to 0.6s. The promise resolves on the
