@@ -69,17 +69,18 @@ public class TaskIconProvider : MonoBehaviour, IQuestSubscriber
     }
 
     /// <summary>
-    /// A cached sprite is passed to the callback at once, but the load below still runs, so the
-    /// callback may fire twice.
+    /// A cached sprite is passed to the callback at once and no load is started; while a load is
+    /// still running another one starts, so this callback is called too.
     /// </summary>
     public void GetSprite(int questId, Action<Sprite> callback)
     {
-        if (_questSpriteCache.TryGetValue(questId, out var spriteCache))
+        if (_questSpriteCache.TryGetValue(questId, out var spriteCache) && spriteCache != null)
         {
-            if (spriteCache != null && callback != null)
+            if (callback != null)
             {
                 callback(spriteCache);
             }
+            return;
         }
         // A null entry marks a load in progress, which stops QuestRefreshed from starting another
         // load.
