@@ -162,6 +162,10 @@ public class TasksPopup : BasePopup
         base.PlayShowAnimation(() =>
         {
             EnterAnimationFinished = true;
+            if (callback != null)
+            {
+                callback();
+            }
         });
     }
 
