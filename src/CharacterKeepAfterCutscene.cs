@@ -78,7 +78,7 @@ public class CharacterKeepAfterCutscene : CutsceneCommand, IExecuteOnStartup
             }
             
             // RotationY is read only when keep is true, so it may be absent otherwise.
-            rotation = float.Parse(commandData.GetParam(Params.RotationY.ToString()));
+            rotation = float.Parse(commandData.GetParam(Params.RotationY.ToString()), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

@@ -90,7 +90,7 @@ public class CutsceneCommandData
     
     public float GetOptionalFloatParam(string key, float defaultValue = 0)
     {
-        return HasParam(key) ? float.Parse(parameters[key]) : defaultValue;
+        return HasParam(key) ? float.Parse(parameters[key], CultureInfo.InvariantCulture) : defaultValue;
     }
 
     /// <summary>

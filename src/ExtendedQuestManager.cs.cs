@@ -495,9 +495,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
     {
         StoryTask s = StoryTasks.getStoryTaskByTaskId(activeTask.TaskInfo.Id);
         // The wait parameter is in minutes and is turned into seconds, so 2.5 gives 150 seconds.
-        // float.Parse uses the current culture and throws if the parameter is missing or
+        // float.Parse uses the invariant culture and throws if the parameter is missing or
         // unreadable.
-        float seconds = float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value) * 60;
+        float seconds = float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value, System.Globalization.CultureInfo.InvariantCulture) * 60;
 
         // The timer is started and the task is set to STARTED before the start scene plays. The
         // callback runs either after the scene finishes, or at once when there is none.

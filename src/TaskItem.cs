@@ -145,7 +145,7 @@ public class TaskItem : MonoBehaviour
                     TimerArea.SetActive(true);
                     // The Y parameter is in minutes and is converted to seconds, so "5" gives 300
                     // seconds. float.Parse throws if the value is not numeric.
-                    float duration = float.Parse(ActiveTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value) * 60;
+                    float duration = float.Parse(ActiveTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value, System.Globalization.CultureInfo.InvariantCulture) * 60;
                     Timer.SetTimeSpan(TimeSpan.FromSeconds(duration));
                     
                 }
