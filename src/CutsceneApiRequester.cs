@@ -19,7 +19,7 @@ public class CutsceneApiRequester
         _restClient.realExecuteAsync(createRequest, int.MaxValue, response =>
         {
             // Unlike BaseContentHelper, onError is called without a null check.
-            if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (response.StatusCode != 0 && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
             }
@@ -35,7 +35,7 @@ public class CutsceneApiRequester
         RestRequest createRequest = new RestRequest(ApiPath, Method.GET);
         _restClient.realExecuteAsync(createRequest, int.MaxValue, response =>
         {
-            if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (response.StatusCode != 0 && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 onSucces(JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data);
             }
@@ -52,7 +52,7 @@ public class CutsceneApiRequester
         createRequest.AddQueryParameter(key, value);
         _restClient.realExecuteAsync(createRequest, int.MaxValue, response =>
         {
-            if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (response.StatusCode != 0 && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 // Takes the first match only. An empty result list is
                 // reported through onError.
@@ -80,7 +80,7 @@ public class CutsceneApiRequester
         createRequest.AddParameter("application/json", JsonConvert.SerializeObject(cutsceneData), ParameterType.RequestBody);
         _restClient.realExecuteAsync(createRequest, int.MaxValue, response =>
         {
-            if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (response.StatusCode != 0 && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
             }
@@ -96,7 +96,7 @@ public class CutsceneApiRequester
         RestRequest createRequest = new RestRequest($"{ApiPath}/{id}", Method.DELETE);
         _restClient.realExecuteAsync(createRequest, int.MaxValue, response =>
         {
-            if (response.StatusCode < System.Net.HttpStatusCode.BadRequest)
+            if (response.StatusCode != 0 && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
             {
                 // Delete still expects a CutsceneResponse body and passes its data on.
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
