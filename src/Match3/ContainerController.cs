@@ -803,8 +803,9 @@ namespace Match3
 			}
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 			containerAnimationComponent.ClearEvents();
 			// Rotations left by swap or shake animations are reset, so every animation starts
@@ -825,8 +826,9 @@ namespace Match3
 			}
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 			containerAnimationComponent.ClearEvents();
 		}

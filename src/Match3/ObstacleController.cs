@@ -311,8 +311,9 @@ namespace Match3
 		{
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 		}
 	}
