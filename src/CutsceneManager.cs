@@ -138,9 +138,9 @@ public class CutsceneManager : BaseManager<CutsceneManager>
             Debug.Log("CutsceneManager cutscene started : " + currentCutscene.CutsceneName);
             BeforeCutsceneStart();
             IPromise cutscenePromise = currentCutscene.Start();
-            // Clearing the current scene is chained on completion, so a scene that never finishes
-            // blocks every later one.
-            cutscenePromise.Then(OnCutsceneComplete);
+            // Clearing the current scene is chained on its end, failed or not, so only a scene that
+            // never finishes blocks every later one.
+            cutscenePromise.Catch(error => { }).Then(OnCutsceneComplete);
             return cutscenePromise;
         }
 

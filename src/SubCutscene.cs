@@ -40,6 +40,12 @@ public class SubCutscene : CutsceneCommand, IExecuteOnStartup
         subCutscene.Start().Then(() =>
         {
             Complete();
+        }).Catch(error =>
+        {
+            if (OnCompleted.CurState == RSG.PromiseState.Pending)
+            {
+                OnCompleted.Reject(error);
+            }
         });
     }
 
