@@ -222,5 +222,32 @@ namespace Tests.Story
             Assert.Equal("Phew, on the very last move!", Says(meg));
             Until(() => !Cutscenes.IsAnyCutsceneRunning());
         }
+
+        private static CutsceneCommandData Command(int id, string name, params string[] parameters)
+        {
+            var command = new CutsceneCommandData { id = id, commandName = name };
+            for (int i = 0; i < parameters.Length; i += 2) command.parameters[parameters[i]] = parameters[i + 1];
+            return command;
+        }
+
+        // C1: a command with nothing to do (a wait of 0, a dish put down by a standing character, a walk
+        // to locked areas only) or one that fails (an area that isn't there) does not hold up the
+        // cutscenes: a later one plays to its end.
+        [Theory]
+        [InlineData("CutsceneWait", "Duration", "0")]
+        [InlineData("CharacterPutDish", "CharacterName", "Bruno", "FoodId", "1")]
+        [InlineData("CharacterRandomWalkTo", "CharacterName", "Meg", "LocatorAreaIds", "2", "LocatorNames", "Door")]
+        [InlineData("SetItemVisualState", "AreaId", "999", "ItemId", "1", "MapItemVisualState", "Visible", "VisualCommandType", "SetBaseEnable")]
+        public void ACommandWithNothingToDoOrFailingEndsItsCutscene(string name, params string[] parameters)
+        {
+            Start();
+            Cutscenes.PlayCutSceneByData(new CutsceneData(0, "test") { data = new List<CutsceneCommandData> {
+                Command(1, "CharacterCreateAndSet", "CharacterName", "Bruno", "LocatorAreaId", "1", "LocatorName", "Door", "RotationY", "0"),
+                Command(2, name, parameters) } });
+            Until(() => !Cutscenes.IsAnyCutsceneRunning());
+            var later = false;
+            Cutscenes.PlayCutSceneByData(new CutsceneData(0, "later") { data = new List<CutsceneCommandData> { Command(1, "CutsceneWait", "Duration", "0.1") } }).Then(() => later = true);
+            Until(() => later);
+        }
     }
 }
