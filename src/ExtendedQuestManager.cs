@@ -749,7 +749,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
                             if (EpisodeCompletePercentage >= 100)
                             {
 
-                                CompleteEpisode((ActiveQuest)task.activeObjective);
+                                CompleteEpisode(task.activeObjective);
                             }
                             else
                             {
@@ -779,7 +779,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
                         if (EpisodeCompletePercentage >= 100)
                         {
 
-                            CompleteEpisode((ActiveQuest)task.activeObjective);
+                            CompleteEpisode(task.activeObjective);
                         }
                         else
                         {

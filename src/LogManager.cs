@@ -182,7 +182,7 @@ public class LogManager : BaseManager<LogManager>
         Pending.Add(entry);
         if (priority >= LogPriority.High)
         {
-            var manager = ExistingInstance as LogManager;
+            var manager = ExistingInstance;
             if (manager != null && manager.IsReady())
             {
                 manager.Send();

@@ -87,7 +87,7 @@ public class PaymentHandler : IPaymentHandler
         }
         ExchangeReason reason = ExchangeReason.BankPurchase;
         // All rewards are applied atomically under the package id, so a failure grants nothing.
-        return _exchangeManager.ProcessExchangesAtomic(rewards, (int)reason, (int)package.id.Value);
+        return _exchangeManager.ProcessExchangesAtomic(rewards, (int)reason, package.id.Value);
     }
 
     public static bool PackageToExchange(Package package, out List<ExchangeData> rewards)

@@ -10,7 +10,7 @@ public class SortingLayerUtils
 	public static Dictionary<SpriteRenderer, string> ChangeAllLayerNames(Transform t, string name)
 	{
         Dictionary<SpriteRenderer, string> previousLayerNamesDict = new Dictionary<SpriteRenderer, string>();
-		SpriteRenderer sr = t.GetComponent<SpriteRenderer>() as SpriteRenderer;
+		SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
 
 		if (sr != null)
 		{
@@ -44,7 +44,7 @@ public class SortingLayerUtils
 
 	public static void IncreaseAllSortingOrders(Transform t, int amount)
 	{
-        SpriteRenderer sr = t.GetComponent<SpriteRenderer>() as SpriteRenderer;
+        SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
 
         if (sr != null)
         {

@@ -101,7 +101,7 @@ public sealed class SpecialOfferManager : BaseManager<SpecialOfferManager>, ITim
         // Assumes the time entry exists whenever an offer is active.
         var timeEntry = _timeManager.getActiveEntry(gameObject, TimeEntryKey);
 
-        return (int) timeEntry.GetSecondsToFinish();
+        return timeEntry.GetSecondsToFinish();
     }
 
     public void RequestNewSpecialOffer()

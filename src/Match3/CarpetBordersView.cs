@@ -22,7 +22,7 @@ namespace Match3
             {
                 // The cast is redundant, because the dictionary already holds CarpetBorderView
                 // values.
-                var carpetBorderView = borders[position.hash] as CarpetBorderView;
+                var carpetBorderView = borders[position.hash];
                 carpetBorderView.SetBorder();
             }
             else

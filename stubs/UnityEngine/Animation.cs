@@ -59,7 +59,7 @@ namespace UnityEngine
             m_bound = c;
             foreach (var pair in c.m_stateBehaviours)
             {
-                var b = (StateMachineBehaviour)Instantiate(pair.Value);
+                var b = Instantiate(pair.Value);
                 m_behaviours.Add(b);
                 m_stateOf[b] = pair.Key;
             }

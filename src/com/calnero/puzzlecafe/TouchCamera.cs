@@ -68,7 +68,7 @@ namespace com.calnero.puzzlecafe
                     transform.position += transform.TransformDirection(((Vector2)(oldTouchPositions[0]+ oldTouchPositions[1]) - screen) * GetComponent<Camera>().orthographicSize / screen.y);
                     // Fingers moving apart from 100 px to 200 px halves the size, zooming in.
                     GetComponent<Camera>().orthographicSize *= oldTouchDistance / newTouchDistance;
-                    transform.position -=(Vector3) transform.TransformDirection(((newTouchPositions[0]+ newTouchPositions[1]) - screen)
+                    transform.position -= transform.TransformDirection(((newTouchPositions[0]+ newTouchPositions[1]) - screen)
                         * GetComponent<Camera>().orthographicSize / screen.y);
                     oldTouchPositions[0] = newTouchPositions[0];
                     oldTouchPositions[1] = newTouchPositions[1];
