@@ -45,8 +45,6 @@ public static class CSECharacterHelper
         Animator animator = characterPrefab.GetComponent<Animator>();
         GenericAnimationStateBehaviour[] animationStateBehaviours = animator.GetBehaviours<GenericAnimationStateBehaviour>();
 
-        List<GenericAnimationStateBehaviour> behaviours = new List<GenericAnimationStateBehaviour>();
-
         foreach (GenericAnimationStateBehaviour behaviour in animationStateBehaviours)
         {
             // States with no enter parameter can't be triggered by name and are left out.

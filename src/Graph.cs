@@ -16,7 +16,7 @@ public class Graph<T> {
     public bool Contains(T value) => Find(value) != null;
 
     public void Add(T value) {
-        var current = GetNode(value);
+        GetNode(value);
     }
     /// <summary>
     /// Creates missing nodes on both ends; linking the same pair again adds no duplicate edge.

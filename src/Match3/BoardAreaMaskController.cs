@@ -128,8 +128,6 @@ namespace Match3 {
         /// last row needs no mask.
         /// </summary>
         public void PartiallyEnableMasks() {
-            int height = LevelManager.Instance.currentLevel.height;
-            int width = LevelManager.Instance.currentLevel.width;
             SquarePosition startPos = LevelManager.Instance.currentLevel.boardAreas[BoardManager.Instance.activeBoardAreaIndex].startPosition;
             SquarePosition endPos = LevelManager.Instance.currentLevel.boardAreas[BoardManager.Instance.activeBoardAreaIndex].endPosition;
             boardAreaMaskLeft.gameObject.SetActive(!(startPos.col == 0));

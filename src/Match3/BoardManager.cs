@@ -202,9 +202,6 @@ namespace Match3
         /// Calculates the camera position for the given board area and sets the camera size.
         /// </summary>
         private Vector3 CalculateCameraPosition(int boardAreaIndex) {
-            var cameraHeight = 2f * boardCamera.orthographicSize;
-            var cameraWidth = cameraHeight * boardCamera.aspect;
-
             var start = currentLevel.boardAreas[boardAreaIndex].startPosition;
             var end = currentLevel.boardAreas[boardAreaIndex].endPosition;
 

@@ -265,7 +265,7 @@ namespace Match3
 
         public void ChangeActionMode()
         {
-            ActionSelectionPopup actionSelectionPopup = _popupManager.Show<ActionSelectionPopup>();
+            _popupManager.Show<ActionSelectionPopup>();
         }
 
         public void ChangeEmptyProbability()

@@ -41,7 +41,7 @@ namespace Match3
         {
             // The bee comes from the TrashMan pool at this tile's position; the returned instance
             // is not kept.
-            var bee = TrashMan.spawn(beePrefab, transform.position, Quaternion.identity);
+            TrashMan.spawn(beePrefab, transform.position, Quaternion.identity);
         }
         
         public void PlayBeeAudio()
