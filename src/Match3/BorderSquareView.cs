@@ -36,7 +36,7 @@ namespace Match3
             SquareModel TopRight = BoardManager.Instance.GetSquare(pos + SquarePosition.TopRight);
             SquareType topRightSquareType = TopRight == null ? SquareType.None : TopRight.type;
             // This counts the Base squares around the corner. It assumes None casts to 0 and Base
-            // to 1. The checks for 0 below rely on the same values.
+            // to 1.
             int typeSum = (int)currentSquareType + (int)topSide + (int)rightSide + (int)topRightSquareType;
 
             // Sprites are reloaded from the selected board set on every call, so a set change
@@ -59,13 +59,13 @@ namespace Match3
                 SpriteRef.sprite = CornerOuter;
                 // With three filled squares, the rotation points the outer corner at the one empty
                 // square.
-                if ((int)currentSquareType == 0)
+                if (currentSquareType == SquareType.None)
                     transform.rotation = Quaternion.Euler(0, 0, 0);
 
-                else if ((int)rightSide == 0)
+                else if (rightSide == SquareType.None)
                     transform.rotation = Quaternion.Euler(0, 0, 90);
 
-                else if ((int)topRightSquareType == 0)
+                else if (topRightSquareType == SquareType.None)
                     transform.rotation = Quaternion.Euler(0, 0, 180);
 
                 else
