@@ -37,11 +37,11 @@ namespace Match3Editor
             Match3.SquareType me = _board.GetSquareType(x, y);
             Match3.SquareType left = _board.GetSquareType(x, y - 1);
             Match3.SquareType top = _board.GetSquareType(x - 1, y);
-            Match3.SquareType cetnter = _board.GetSquareType(x - 1, y - 1);
+            Match3.SquareType center = _board.GetSquareType(x - 1, y - 1);
             // The count works because SquareType casts to 0 for None and 1 for Base. Four gives
             // the inside tile, 3 an outer corner, 2 a side or a diagonal cross, 1 an inner corner
             // and 0 transparent. The rotation faces the odd cell out.
-            int validCount = (int)me + (int)left + (int)top + (int)cetnter;
+            int validCount = (int)me + (int)left + (int)top + (int)center;
             if (validCount == 4)
             {
                 Image.sprite = Inside;
@@ -53,7 +53,7 @@ namespace Match3Editor
                     transform.rotation = Quaternion.Euler(0, 0, 180);
                 else if (top == Match3.SquareType.None)
                     transform.rotation = Quaternion.Euler(0, 0, 270);
-                else if (cetnter == Match3.SquareType.None)
+                else if (center == Match3.SquareType.None)
                     transform.rotation = Quaternion.Euler(0, 0, 0);
                 else
                     transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -63,9 +63,9 @@ namespace Match3Editor
                 Image.sprite = Side;
                 if (me == Match3.SquareType.Base && top == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 180);
-                else if (top == Match3.SquareType.Base && cetnter == Match3.SquareType.Base)
+                else if (top == Match3.SquareType.Base && center == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 270);
-                else if (cetnter == Match3.SquareType.Base && left == Match3.SquareType.Base)
+                else if (center == Match3.SquareType.Base && left == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 0);
                 else if (left == Match3.SquareType.Base && me == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -74,7 +74,7 @@ namespace Match3Editor
                     // Two diagonal Base cells give the cross sprite. The diagonal me and center
                     // gets 180 degrees, and left and top gets 270.
                     Image.sprite = Cross;
-                    if (me == Match3.SquareType.Base && cetnter == Match3.SquareType.Base)
+                    if (me == Match3.SquareType.Base && center == Match3.SquareType.Base)
                         transform.rotation = Quaternion.Euler(0, 0, 180);
                     else if (left == Match3.SquareType.Base && top == Match3.SquareType.Base)
                         transform.rotation = Quaternion.Euler(0, 0, 270);
@@ -87,7 +87,7 @@ namespace Match3Editor
                     transform.rotation = Quaternion.Euler(0, 0, 180);
                 else if (top == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 270);
-                else if (cetnter == Match3.SquareType.Base)
+                else if (center == Match3.SquareType.Base)
                     transform.rotation = Quaternion.Euler(0, 0, 360);
                 else
                     transform.rotation = Quaternion.Euler(0, 0, 90);
