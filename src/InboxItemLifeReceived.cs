@@ -28,7 +28,7 @@ public class InboxItemLifeReceived : MonoBehaviour
     [SerializeField] protected GameObject LifeTweenPrefab;
 
     private List<FluxCore.DataGenerator.FluxMessageInfo> _giftMessages;
-    private Dictionary<FluxCore.DataGenerator.FluxMessageInfo, SocialFriendAvatar> _socialFiendAvatars = new Dictionary<FluxCore.DataGenerator.FluxMessageInfo, SocialFriendAvatar>();
+    private Dictionary<FluxCore.DataGenerator.FluxMessageInfo, SocialFriendAvatar> _socialFriendAvatars = new Dictionary<FluxCore.DataGenerator.FluxMessageInfo, SocialFriendAvatar>();
     private List<ExchangeData> _exchanges = new List<ExchangeData>();
     [SerializeField] public float TweenInterval = 0.2f;
     [SerializeField] public float TweenDuration = 1f;
@@ -79,7 +79,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             // shows 3.
             remainingGift = _giftMessages.Count - (takenCount - index);
             CountLabel.text = remainingGift.ToString();
-            Destroy(_socialFiendAvatars[_giftMessages[index]].gameObject);
+            Destroy(_socialFriendAvatars[_giftMessages[index]].gameObject);
             lifeTween.transform.DOJumpVertical(DropFloatController.Terminals[DropFloatTerminalType.Life].transform.position, 1f, 1, TweenDuration).OnComplete(() =>
             {
                 _exchangeManager.SubmitExchange(_exchanges[index]);
@@ -122,10 +122,10 @@ public class InboxItemLifeReceived : MonoBehaviour
             var friendInfo = FluxCore.SingletonComponent<FluxCore.Social.FriendManager>.Instance.GetFriend(giftMessage.senderId);
             var socialFriendAvatar = Instantiate(AvatarPrefab, AvatarContainer);
             socialFriendAvatar.SetData(friendInfo);
-            _socialFiendAvatars.Add(giftMessage, socialFriendAvatar);
+            _socialFriendAvatars.Add(giftMessage, socialFriendAvatar);
         }
         CountLabel.text = _giftMessages.Count.ToString();
-        MessageLabel.SetData(_socialFiendAvatars[_giftMessages[0]].GetData());
+        MessageLabel.SetData(_socialFriendAvatars[_giftMessages[0]].GetData());
         MessageLabel.SetTranslationKey(_giftMessages.Count == 1 ? "ui.popup.tasks.tab.inbox.received.label.singular" : "ui.popup.tasks.tab.inbox.received.label.plural");
     }
     
