@@ -69,6 +69,8 @@ namespace Match3
 			PrepareAnimation();
 			SquarePosition from = path.from;
 			SquarePosition to = path.to;
+			preFrom = from;
+			preTo = to;
 			var trackerKey = AnimationTracker.Instance.RegisterAnimation("AnimateTo" + from.ToString() + to.ToString());
 			// 记录目前处于移动状态
 			isMoving = true;
@@ -801,8 +803,9 @@ namespace Match3
 			}
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 			containerAnimationComponent.ClearEvents();
 			// Rotations left by swap or shake animations are reset, so every animation starts
@@ -823,8 +826,9 @@ namespace Match3
 			}
 			if (immediateCompleteAnimation != null)
 			{
-				immediateCompleteAnimation();
+				Action pendingAnimation = immediateCompleteAnimation;
 				immediateCompleteAnimation = null;
+				pendingAnimation();
 			}
 			containerAnimationComponent.ClearEvents();
 		}

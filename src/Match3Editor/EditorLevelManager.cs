@@ -164,8 +164,8 @@ namespace Match3Editor
                 }
             }
 
-            // Passes false because this grid has no border yet, so the new level is not expanded.
-            New(_level, false);
+            // Passes true because this grid has no border yet, so the new level is expanded.
+            New(_level, true);
         }
 
         public void New()
@@ -278,12 +278,19 @@ namespace Match3Editor
                 blockData.y++;
             }
             
+            // A portal side not placed stays at -1,-1.
             foreach (var blockData in levelData.portals)
             {
-                blockData.inX++;
-                blockData.inY++;
-                blockData.outX++;
-                blockData.outY++;
+                if (blockData.inX >= 0 && blockData.inY >= 0)
+                {
+                    blockData.inX++;
+                    blockData.inY++;
+                }
+                if (blockData.outX >= 0 && blockData.outY >= 0)
+                {
+                    blockData.outX++;
+                    blockData.outY++;
+                }
             }
 
             for (int i = 0; i < levelData.width; i++)

@@ -418,6 +418,10 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
         }
 
         ActiveTimeEntry aTime = _timeManager.getActiveEntry(gameObject, TimedTaskPrefix + activeTask.TaskId);
+        if (aTime == null)
+        {
+            return System.DateTime.Now;
+        }
         return aTime.beginDate.AddSeconds(aTime.durationSeconds);
     }
 
@@ -491,9 +495,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
     {
         StoryTask s = StoryTasks.getStoryTaskByTaskId(activeTask.TaskInfo.Id);
         // The wait parameter is in minutes and is turned into seconds, so 2.5 gives 150 seconds.
-        // float.Parse uses the current culture and throws if the parameter is missing or
+        // float.Parse uses the invariant culture and throws if the parameter is missing or
         // unreadable.
-        float seconds = float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value) * 60;
+        float seconds = float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value, System.Globalization.CultureInfo.InvariantCulture) * 60;
 
         // The timer is started and the task is set to STARTED before the start scene plays. The
         // callback runs either after the scene finishes, or at once when there is none.
@@ -590,9 +594,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
 
                 if (t.TaskInfo.Type == 2)
                 {
-                    // COMPLETED is caught by this first branch, so a completed timed task adds
-                    // only its time start scene and not its time up scene.
-                    if (t.State == TaskState.STARTED || t.State == TaskState.COMPLETED)
+                    // A started timed task adds only its time start scene. A completed one also
+                    // adds its time up scene.
+                    if (t.State == TaskState.STARTED)
                     {
                         if (!string.IsNullOrEmpty(StoryTasks.getStoryTaskByTaskId(t.TaskId).TimeStartSceneId))
                         {
@@ -745,7 +749,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
                             if (EpisodeCompletePercentage >= 100)
                             {
 
-                                CompleteEpisode((ActiveQuest)task.activeObjective);
+                                CompleteEpisode(task.activeObjective);
                             }
                             else
                             {
@@ -775,7 +779,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, com.calne
                         if (EpisodeCompletePercentage >= 100)
                         {
 
-                            CompleteEpisode((ActiveQuest)task.activeObjective);
+                            CompleteEpisode(task.activeObjective);
                         }
                         else
                         {
