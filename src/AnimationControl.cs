@@ -14,10 +14,12 @@ public class AnimationControl : MonoBehaviour {
     /// </summary>
     public void Play(string animationName, Action callback)
     {
-        if (_callbacks.ContainsKey(animationName))
+        Action pending;
+        if (_callbacks.TryGetValue(animationName, out pending))
         {
-            _callbacks[animationName]();
+            // Taken out before it runs, so a callback that replays this name keeps its new one.
             _callbacks.Remove(animationName);
+            pending();
         }
         if (callback != null)
             _callbacks.Add(animationName, callback);
@@ -41,9 +43,9 @@ public class AnimationControl : MonoBehaviour {
         Action callback;
         if (_callbacks.TryGetValue(animationName, out callback))
         {
+            _callbacks.Remove(animationName);
             if(callback != null)
                 callback();
-            _callbacks.Remove(animationName);
         }
     }
 }

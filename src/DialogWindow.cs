@@ -105,8 +105,9 @@ public class DialogWindow : MonoBehaviour
 				{
                     element.Exit();
 				}
-                endCallback();
+                // Hidden before the caller hears of the end, so a dialog it starts there shows.
                 instance.gameObject.SetActive(false);
+                endCallback();
             });
 
         };

@@ -48,6 +48,32 @@ namespace Tests.Story
             Assert.True(EngineLoop.RunUntil(() => ended && !window.gameObject.activeSelf, 5));
             Assert.NotEqual("...", Says(Character("Meg")));
             Assert.True(EngineLoop.RunUntil(() => GameServer.ReadLog("player").Any(l => l.Contains("\"id\":200102,")), 10));
+
+            // A dialog started from the end of another shows.
+            var chain = new DialogSub();
+            chain.OnDialogEnd = () =>
+            {
+                Get<DialogManager>().RemoveDelegate(chain);
+                Get<DialogManager>().StartDialog("gamestart_2");
+            };
+            Get<DialogManager>().StartDialog("gamestart_1");
+            Assert.True(EngineLoop.RunUntil(() => Shown(window.SkipButton.gameObject), 5));
+            Get<DialogManager>().AddDelegate(chain);
+            EngineLoop.Click(window.SkipButton.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => window.Speech.text.text.StartsWith("Nice to meet you") && !window.Speech.isLoading, 5));
+            Assert.True(window.gameObject.activeSelf);
+
+            // A callback that replays its animation runs once; the replay's callback waits for its own end.
+            var runs = 0;
+            meg.animator.Play("GetFront_Character", () =>
+            {
+                if (++runs == 1)
+                    meg.animator.Play("GetFront_Character", () => runs += 10);
+            });
+            meg.animator.OnAnimationCompleteWithName("GetFront_Character");
+            Assert.Equal(1, runs);
+            meg.animator.OnAnimationCompleteWithName("GetFront_Character");
+            Assert.Equal(11, runs);
         }
 
         // C9: a task's reward counts at once, and lands (with the coin animation) 2 s after the HUD is back from the
