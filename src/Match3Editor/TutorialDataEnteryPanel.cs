@@ -50,6 +50,11 @@ namespace Match3Editor
 
         public void Deselect()
         {
+            // As in SetSelected, the open fields are written back before the selection is let go.
+            if (_selectedItem != null)
+            {
+                _selectedItem.SetData(InputGroup.GetData());
+            }
             _selectedItem = null;
             InputGroup.gameObject.SetActive(false);
         }

@@ -122,10 +122,15 @@ namespace Tests.Editor
             Assert.Equal(("puzzle.tutorial.hammer", (int)TutorialType.Hammer, "2", "180"), (fields.Key.text, fields.Dropdown.value, fields.PrimaryY.text, fields.Angle.text));
             Assert.Equal("4", fields.PositionScrollBar.content.GetComponentInChildren<TutorialPositionDataItem>().InputY.text);
 
-            // Deleting the step leaves the keys away from the tools while the panel stays open.
+            // Deleting the step leaves the keys away from the tools while the panel stays open, and
+            // keeps what was typed for another, selected step.
+            EngineLoop.Click(panel.AddDataButton.gameObject);
+            EngineLoop.Frame();
+            fields.Key.text = "puzzle.tutorial.swap";
             EngineLoop.Click(item.DestoryButton.gameObject);
             EngineLoop.Frame();
             Assert.False(ServiceLocator.Instance.ShortcutManager.enabled);
+            Assert.Equal("puzzle.tutorial.swap", panel.GetTutorialData().Single().bubbleTranslationKey);
         }
 
         // ED5: a shipped level (3, with a limit for CookieAnimal1) is saved to the content server
