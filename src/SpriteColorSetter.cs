@@ -5,7 +5,7 @@ using UnityEngine;
 // Constantly sets the animation component's color to the child renderers
 
 public class SpriteColorSetter : MonoBehaviour {
-    public bool isEnabled;
+    public bool isEnabled = true;
 	public SpriteItemVisualAnimationHelper helper;
 
 	private SpriteItemVisualAnimationComponent animationComponent;
@@ -25,10 +25,10 @@ public class SpriteColorSetter : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Checks the component's enabled flag, not isEnabled.
+	/// SetEnable(false) stops the copying until it is turned on again.
 	/// </summary>
 	private void Update() {
-	    if (!enabled) {
+	    if (!isEnabled) {
 	        return;
 	    }
 
