@@ -210,14 +210,19 @@ namespace Match3
         }
 
         /// <summary>
-        /// targetCount counts every position, including squares with no container; if any of them
-        /// is empty, nearEnd and onComplete never fire.
+        /// targetCount counts every position; a square with no container counts as done at once,
+        /// and with no positions both callbacks fire at once.
         /// </summary>
         public void RemoveDrops(List<SquarePosition> positions, Action nearEnd, Action onComplete)
         {
             int completeCount = 0;
             int nearEndCount = 0;
             int targetCount = positions.Count;
+            if (targetCount == 0)
+            {
+                nearEnd();
+                onComplete();
+            }
 
             foreach (var position in positions)
             {
@@ -240,6 +245,21 @@ namespace Match3
                             onComplete();
                         }
                     });
+                }
+                else
+                {
+                    nearEndCount++;
+                    completeCount++;
+
+                    if (nearEndCount == targetCount)
+                    {
+                        nearEnd();
+                    }
+
+                    if (completeCount == targetCount)
+                    {
+                        onComplete();
+                    }
                 }
             }
         }
@@ -289,14 +309,17 @@ namespace Match3
         }
 
         /// <summary>
-        /// Squares with no container add to the count at once so the total can still be reached; if
-        /// the last non-empty square finishes before all empty ones are counted, onComplete is
-        /// skipped.
+        /// Squares with no container add to the count at once so the total can still be reached;
+        /// with no positions onComplete fires at once.
         /// </summary>
         public void MergeDrops(List<SquarePosition> fromPositions, SquarePosition to, Action onComplete)
         {
             int completeCount = 0;
             int targetCount = fromPositions.Count;
+            if (targetCount == 0)
+            {
+                onComplete();
+            }
 
             foreach (var position in fromPositions)
             {
@@ -315,6 +338,11 @@ namespace Match3
                 else
                 {
                     completeCount++;
+
+                    if (completeCount == targetCount)
+                    {
+                        onComplete();
+                    }
                 }
             }
         }

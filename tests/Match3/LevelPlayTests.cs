@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Match3;
 using Xunit;
@@ -57,6 +58,14 @@ namespace Tests.Match3
                 Assert.NotEqual(DropType.None, DropAt(col, 1));
                 Assert.NotEqual(DropType.FireworkHorizontal, DropAt(col, 1));
             }
+
+            // Merging or removing cells that hold no piece (the border's), or none at all, ends at once.
+            var border = new List<SquarePosition> { SquarePosition.New(-1, 1) };
+            var ends = 0;
+            DropManager.Instance.MergeDrops(border, SquarePosition.New(2, 1), () => ends++);
+            DropManager.Instance.MergeDrops(new List<SquarePosition>(), SquarePosition.New(2, 1), () => ends++);
+            DropManager.Instance.RemoveDrops(border, () => ends++, () => ends++);
+            Assert.Equal(4, ends);
         }
 
         [Fact]
